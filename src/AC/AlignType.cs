@@ -1,0 +1,10 @@
+namespace AC;
+
+/// <summary>
+/// YAxisOnly is 0, the default, and CopyFullRotation is 1.
+/// </summary>
+public enum AlignType
+{
+	YAxisOnly,
+	CopyFullRotation
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ListItemBase : MonoBehaviour
+{
+    protected int mItemDataIndex = -1;
+}
