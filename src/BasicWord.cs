@@ -1,5 +1,4 @@
-using AILayer.AiEngine;
-using Google.Protobuf.Protocol;
+using static AILayer.AiEngine;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

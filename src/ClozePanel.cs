@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using UIEvent;
+using static UIEvent;
 using UnityEngine.SceneManagement;
 
 /// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using UIEvent;
+using static UIEvent;
 
 /// <summary>
 /// 完形填空记录选单

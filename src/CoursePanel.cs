@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using UnityEngine.Windows;
 using File = System.IO.File;
 using TMPro;
 using DG.Tweening;

@@ -9,8 +9,6 @@ using Newtonsoft.Json;
 
 using static Constants;
 
-using AssetBundles;
-using AssetBundles.Utility;
 
 using DevelopEngine;
 

@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GT.Develop;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using System.IO;
-using GT.Data;
 using System.Linq;
 using System;
-using HttpUtils;
-using GT.User;
 
 /// <summary>
 /// 临时调试

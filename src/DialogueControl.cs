@@ -1,5 +1,4 @@
-using AILayer.AiEngine;
-using Dialogue;
+using static AILayer.AiEngine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

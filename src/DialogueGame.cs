@@ -1,5 +1,5 @@
 using AILayer;
-using AILayer.AiEngine;
+using static AILayer.AiEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;

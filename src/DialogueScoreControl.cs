@@ -1,4 +1,3 @@
-using MCSpace;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using static Data;
-using static ExamNormalData;
 
 /// <summary>
 /// Base view for one exam question: shows the passage text, image and audio button, builds the

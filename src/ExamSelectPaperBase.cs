@@ -2,12 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
-using static ExamSelectPaperData;
-using static ExamSelectPaperData.PaperSelectData;
-using static ExamSelectPaperData.PaperSelectData.PaperTypeData;
-using static ExamSelectPaperData.PaperSelectData.PaperTypeData.PaperTermData;
-using static ExamSelectPaperData.PaperSelectData.PaperTypeData.PaperTermData.PaperQualityData;
-using static ExamSelectPaperData.PaperSelectData.PaperTypeData.PaperTermData.PaperQualityData.PaperData;
 public class ExamSelectPaperBase : MonoBehaviour
 {
     public Dropdown examTypeDropdown;

@@ -6,10 +6,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using static Data;
-using static ExamNormalData;
-using WordBankData;
+using static WordBankData;
 using static Chivox;
-using static ExamTopicCtrl;
 using static WordBankData.WordBankObj;
 
 public class ExamSpokenBase : ExamTitleTypeBase

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using AILayer.AiEngine;
-using KnowledgeScene;
+using static AILayer.AiEngine;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using AILayer.AiEngine;
+using static AILayer.AiEngine;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

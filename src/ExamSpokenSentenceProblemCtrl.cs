@@ -1,4 +1,3 @@
-using Moba.Framework;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Text;
-using AILayer.AiEngine;
+using static AILayer.AiEngine;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using WordBankData;
+using static WordBankData;
 
 /// <summary>
 /// Controls a short-answer question with several accepted answers: each scoring callback may start

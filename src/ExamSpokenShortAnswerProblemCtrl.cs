@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Moba.Framework;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using UnityEngine.EventSystems;
-using XCharts.Runtime;
 
 /// <summary>
 /// Base view for one question item; hovering it makes it the current question in the manager and

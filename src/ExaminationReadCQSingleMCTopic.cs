@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Photon.Pun.Demo.PunBasics;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

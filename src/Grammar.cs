@@ -7,7 +7,6 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
-using cfg;
 using DG.Tweening;
 using Random = UnityEngine.Random;
 

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Proyecto26;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -6,7 +6,7 @@ using Photon.Realtime;
 using Photon.Pun;
 using TMPro;
 using UnityEngine.UI;
-using AILayer.AiEngine;
+using static AILayer.AiEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 /// <summary>

@@ -1,13 +1,9 @@
 using Constants;
 using DG.Tweening;
-using Scene_Tools;
-using Scene_UI_Tools;
 using System.Threading.Tasks;
-using DrawingBoard_Tools;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UtilityCore_Tools;
 using Data_Tools;
 using System.Linq;
 using System.Collections.Generic;

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using NetGame;
-using PlayVideo;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UIEvent;
+using static UIEvent;
 
 /// <summary>
 /// Subject picker for the learning record screen. The dropdown subject and the selected TagButton

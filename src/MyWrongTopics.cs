@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using NetGame.Response;
 using TMPro;
 using ZenFulcrum.EmbeddedBrowser;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.IO;
-using AIMS.Word.Cartoon;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

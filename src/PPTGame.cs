@@ -1,8 +1,4 @@
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Core.PathCore;
-using DG.Tweening.Plugins.Options;
-using SimpleJSON;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Photon.Pun;
 using UnityEngine;
-using Layer.CALLEVIK;
 using LitJson;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Proyecto26;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;

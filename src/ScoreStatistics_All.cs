@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using DelegateManager;
+using static DelegateManager;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UIEvent;
+using static UIEvent;
 
 public class ScoreStatistics_All : MonoBehaviour
 {

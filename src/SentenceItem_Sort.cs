@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using UnityEngine.SocialPlatforms.Impl;
 
 /// <summary>
 /// A single dialogue line in the sort exercise. It is used both as an answer slot (with nameText)

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Collections;
 using System.Globalization;
-using UnityEngine.AI;
 using System.Security.Cryptography.X509Certificates;
 
 /// <summary>

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AILayer.AiEngine;
-using cn.sdk.quabetix.kouyu;
-using PelbeRex;
+using static AILayer.AiEngine;
 using ExitGames.Client.Photon;
 using Photon.Pun;
 using Photon.Realtime;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using AILayer;
-using AILayer.Network;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -48,7 +48,7 @@ public class UnityUISingleton<T> : MonoBehaviour
         gameObject.SetActive(true);
         isShow = true;
         if (showEvent != null)
-            showEvent();
+            showEvent.Invoke();
     }
 
     /// <summary>
@@ -59,17 +59,17 @@ public class UnityUISingleton<T> : MonoBehaviour
         IsShow = false;
         gameObject.SetActive(false);
         if (closeEvent != null)
-            closeEvent();
+            closeEvent.Invoke();
     }
     protected virtual void OnEnable()
     {
         if (showEvent != null)
-            showEvent();
+            showEvent.Invoke();
     }
 
     protected virtual void OnDisable()
     {
         if (closeEvent != null)
-            closeEvent();
+            closeEvent.Invoke();
     }
 }

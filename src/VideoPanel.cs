@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Video;
 using UnityEngine.UI;
 using DG.Tweening;
-using UnityEngine.Playables;
 
 public class VideoPanel : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using AC;
 using AILayer;
-using AILayer.Tools;
 using CP.ProChart;
 using Newtonsoft.Json;
 using TMPro;

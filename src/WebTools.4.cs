@@ -5,13 +5,9 @@ using System.Text;
 using DG.Tweening;
 using LitJson;
 using Newtonsoft.Json;
-using Valdenor.Admin;
-using Valdenor.Admin.Classes;
-using Valdenor.Admin.Students;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using ZF;
 
 public partial class WebTools
 {

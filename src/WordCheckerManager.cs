@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using PronounceEvaluation;
 using UnityEngine;
-using cn.sharesdk.unity3d;
 using System;
 
 public class WordCheckerManager

@@ -1,4 +1,4 @@
-using AILayer.AiEngine;
+using static AILayer.AiEngine;
 using UnityEngine;
 using UnityEngine.UI;
 

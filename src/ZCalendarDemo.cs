@@ -152,30 +152,3 @@ public class ZCalendarDemo : MonoBehaviour {
     }
 
 }
-
-/// <summary>
-/// 每月做题记录数据解析
-/// </summary>
-[Serializable]
-public class MonthlyRecordsData {
-    /// <summary>
-    /// // 日期（第几天）
-    /// </summary>
-    public int day;
-    /// <summary>
-    /// 教师布置的作业 tp tinyint(1) 是否有教师布置的作业 0 没有 1 有，非必要字段
-    /// </summary>
-    public int tp;
-    /// <summary>
-    /// // 考试（智能组卷） autoTp tinyint(1) 是否有完成的智能组卷 0 没有 1 有 ，非必要字段
-    /// </summary>
-    public int autoTp;
-    /// <summary>
-    /// // 错题（占时没有做错题本功能） topic tinyint(1) 是否有错题 0 没有 1 有，非必要字段
-    /// </summary>
-    public int topic;
-    /// <summary>
-    /// // 是否有成就
-    /// </summary>
-    public int type;
-}

@@ -8,7 +8,7 @@ using DG.Tweening;
 using TMPro;
 using CP.ProChart;
 using Newtonsoft.Json;
-using WordBankData;
+using static WordBankData;
 using UnityEngine.Networking;
 using SuperScrollView;
 

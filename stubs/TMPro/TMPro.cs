@@ -1,0 +1,219 @@
+// Stand-in for TextMesh Pro (TMPro), the Unity package: Unity is the host and is not rebuilt here. The text
+// components keep their text and raise their events as the package's do; nothing is laid out or drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public enum TextAlignmentOptions { TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516, Justified = 528, BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, Midline = 4610, MidlineLeft = 4609, CenterGeoAligned = 4626 }
+    [Flags] public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32, Strikethrough = 64 }
+    public enum TextOverflowModes { Overflow, Ellipsis, Masking, Truncate, ScrollRect, Page, Linked }
+
+    public class TMP_FontAsset : ScriptableObject { }
+    public class TMP_SpriteAsset : ScriptableObject { }
+
+    public struct TMP_LinkInfo
+    {
+        internal string id, linkText;
+        public int linkTextfirstCharacterIndex, linkTextLength;
+        public string GetLinkID() => id;
+        public string GetLinkText() => linkText;
+    }
+    public struct TMP_WordInfo { public int firstCharacterIndex, lastCharacterIndex, characterCount; internal string word; public string GetWord() => word; }
+    public struct TMP_CharacterInfo { public char character; public int index; public bool isVisible; }
+    public class TMP_TextInfo
+    {
+        public int characterCount, wordCount, linkCount, lineCount = 1;
+        public TMP_CharacterInfo[] characterInfo = new TMP_CharacterInfo[0];
+        public TMP_WordInfo[] wordInfo = new TMP_WordInfo[0];
+        public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
+    }
+
+    public abstract class TMP_Text : MaskableGraphic
+    {
+        string value = "";
+        public virtual string text { get => value; set { this.value = value ?? ""; havePropertiesChanged = true; } }
+        public bool havePropertiesChanged { get; set; }
+        public TMP_FontAsset font { get; set; }
+        public float fontSize { get; set; } = 36;
+        public float fontSizeMin { get; set; } = 18;
+        public float fontSizeMax { get; set; } = 72;
+        public bool enableAutoSizing { get; set; }
+        public FontStyles fontStyle { get; set; }
+        public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
+        public bool richText { get; set; } = true;
+        public bool enableWordWrapping { get; set; } = true;
+        public TextOverflowModes overflowMode { get; set; }
+        public float characterSpacing { get; set; }
+        public float lineSpacing { get; set; }
+        public float wordSpacing { get; set; }
+        public int maxVisibleCharacters { get; set; } = 99999;
+        public Vector4 margin { get; set; }
+        public Color faceColor { get; set; } = Color.white;
+        public Color outlineColor { get; set; } = Color.black;
+        public float outlineWidth { get; set; }
+        public bool isTextOverflowing => false;
+        /// <summary>The text without rich-text tags, split into characters, words and &lt;link&gt; runs.</summary>
+        public TMP_TextInfo textInfo
+        {
+            get
+            {
+                var info = new TMP_TextInfo();
+                var links = new List<TMP_LinkInfo>();
+                var plain = new System.Text.StringBuilder();
+                foreach (Match m in Regex.Matches(value, "<link=\"?([^\">]*)\"?>(.*?)</link>|<[^>]+>|[^<]+|<"))
+                {
+                    if (m.Groups[1].Success)
+                    {
+                        var inner = Regex.Replace(m.Groups[2].Value, "<[^>]+>", "");
+                        links.Add(new TMP_LinkInfo { id = m.Groups[1].Value, linkText = inner, linkTextfirstCharacterIndex = plain.Length, linkTextLength = inner.Length });
+                        plain.Append(inner);
+                    }
+                    else if (!richText || !m.Value.StartsWith("<") || m.Value == "<") plain.Append(m.Value);
+                }
+                var s = plain.ToString();
+                info.characterCount = s.Length;
+                info.characterInfo = s.Select((c, i) => new TMP_CharacterInfo { character = c, index = i, isVisible = !char.IsWhiteSpace(c) }).ToArray();
+                info.wordInfo = Regex.Matches(s, @"[\w']+").Cast<Match>().Select(m => new TMP_WordInfo { firstCharacterIndex = m.Index, lastCharacterIndex = m.Index + m.Length - 1, characterCount = m.Length, word = m.Value }).ToArray();
+                info.wordCount = info.wordInfo.Length;
+                info.linkInfo = links.ToArray(); info.linkCount = links.Count;
+                info.lineCount = 1 + s.Count(c => c == '\n');
+                return info;
+            }
+        }
+        public string GetParsedText() => new string(textInfo.characterInfo.Select(c => c.character).ToArray());
+        public void SetText(string sourceText) => text = sourceText;
+        public void SetText(string sourceText, float arg0) => text = Format(sourceText, arg0);
+        public void SetText(string sourceText, float arg0, float arg1) => text = Format(sourceText, arg0, arg1);
+        static string Format(string s, params float[] a) => Regex.Replace(s, @"\{(\d)(?::(\d+))?\}", m => { var v = a[int.Parse(m.Groups[1].Value)]; return m.Groups[2].Success ? v.ToString("F" + m.Groups[2].Value) : v.ToString(); });
+        public void ForceMeshUpdate() { }
+        public void ForceMeshUpdate(bool ignoreActiveState, bool forceTextReparsing) { }
+        /// <summary>An estimate: half the font size per character, one line per line break.</summary>
+        public float preferredWidth => GetParsedText().Split('\n').Max(l => l.Length) * fontSize * 0.5f;
+        public float preferredHeight => fontSize * textInfo.lineCount;
+        public Vector2 GetPreferredValues() => new Vector2(preferredWidth, preferredHeight);
+        public Vector2 GetPreferredValues(string t) { var old = value; value = t ?? ""; var r = GetPreferredValues(); value = old; return r; }
+        public float renderedWidth => preferredWidth;
+        public float renderedHeight => preferredHeight;
+        public Bounds textBounds => new Bounds(Vector3.zero, new Vector3(preferredWidth, preferredHeight, 0));
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+    public class TextMeshPro : TMP_Text { }
+
+    public static class TMP_TextUtilities
+    {
+        /// <summary>No pointer here, so no link is under it.</summary>
+        public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera) => -1;
+        public static int FindIntersectingWord(TMP_Text text, Vector3 position, Camera camera) => -1;
+        public static int FindIntersectingCharacter(TMP_Text text, Vector3 position, Camera camera, bool visibleOnly) => -1;
+    }
+
+    public class TMP_InputField : Selectable, ISubmitHandler
+    {
+        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum InputType { Standard, AutoCorrect, Password }
+        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
+        public enum CharacterValidation { None, Digit, Integer, Decimal, Alphanumeric, Name, Regex, EmailAddress, CustomValidator }
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public class SelectionEvent : UnityEvent<string> { }
+        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
+        string value = "";
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
+        public SelectionEvent onSelect { get; set; } = new SelectionEvent();
+        public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
+        public OnValidateInput onValidateInput { get; set; }
+        public TMP_Text textComponent { get; set; }
+        public Graphic placeholder { get; set; }
+        public RectTransform textViewport { get; set; }
+        public TMP_FontAsset fontAsset { get; set; }
+        public float pointSize { get; set; } = 36;
+        public ContentType contentType { get; set; }
+        public InputType inputType { get; set; }
+        public LineType lineType { get; set; }
+        public CharacterValidation characterValidation { get; set; }
+        public int characterLimit { get; set; }
+        public bool readOnly { get; set; }
+        public bool richText { get; set; } = true;
+        public bool isFocused { get; private set; }
+        public int caretPosition { get; set; }
+        public int stringPosition { get; set; }
+        public int selectionAnchorPosition { get; set; }
+        public int selectionFocusPosition { get; set; }
+        public bool multiLine => lineType != LineType.SingleLine;
+        public bool shouldHideMobileInput { get; set; }
+        public bool resetOnDeActivation { get; set; } = true;
+        public string text { get => value; set => Set(value, true); }
+        public void SetTextWithoutNotify(string v) => Set(v, false);
+        void Set(string v, bool notify)
+        {
+            v ??= "";
+            if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+            if (value == v) return;
+            value = v;
+            if (textComponent != null) textComponent.text = contentType == ContentType.Password || inputType == InputType.Password ? new string('*', v.Length) : v;
+            caretPosition = stringPosition = v.Length;
+            if (notify) onValueChanged.Invoke(v);
+        }
+        public void ActivateInputField() { if (!isFocused) { isFocused = true; onSelect.Invoke(value); } }
+        public void DeactivateInputField() => DeactivateInputField(false);
+        public void DeactivateInputField(bool clearSelection) { if (isFocused) { isFocused = false; onEndEdit.Invoke(value); onDeselect.Invoke(value); } }
+        public void MoveTextEnd(bool shift) => caretPosition = stringPosition = value.Length;
+        public void MoveTextStart(bool shift) => caretPosition = stringPosition = 0;
+        public void ForceLabelUpdate() { }
+        public virtual void OnSubmit(BaseEventData eventData) { onSubmit.Invoke(value); DeactivateInputField(); }
+        public override void OnSelect(BaseEventData eventData) => ActivateInputField();
+        public override void OnDeselect(BaseEventData eventData) => DeactivateInputField();
+    }
+
+    public class TMP_Dropdown : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class OptionData
+        {
+            public string text { get; set; }
+            public Sprite image { get; set; }
+            public OptionData() { }
+            public OptionData(string text) { this.text = text; }
+            public OptionData(Sprite image) { this.image = image; }
+            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
+        }
+        [Serializable] public class OptionDataList { public List<OptionData> options = new List<OptionData>(); }
+        [Serializable] public class DropdownEvent : UnityEvent<int> { }
+        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+        public List<OptionData> options { get; set; } = new List<OptionData>();
+        public TMP_Text captionText { get; set; }
+        public Image captionImage { get; set; }
+        public TMP_Text itemText { get; set; }
+        public Image itemImage { get; set; }
+        public RectTransform template { get; set; }
+        public bool IsExpanded { get; private set; }
+        int current;
+        public int value { get => current; set => Set(value, true); }
+        public void SetValueWithoutNotify(int v) => Set(v, false);
+        void Set(int v, bool notify)
+        {
+            v = options.Count == 0 ? 0 : Mathf.Clamp(v, 0, options.Count - 1);
+            bool changed = v != current;
+            current = v; RefreshShownValue();
+            if (notify && changed) onValueChanged.Invoke(v);
+        }
+        public void RefreshShownValue() { if (captionText != null) captionText.text = options.Count > 0 ? options[Mathf.Clamp(current, 0, options.Count - 1)].text : ""; }
+        public void AddOptions(List<string> list) { options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
+        public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
+        public void AddOptions(List<Sprite> list) { options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
+        public void ClearOptions() { options.Clear(); current = 0; RefreshShownValue(); }
+        public void Show() => IsExpanded = true;
+        public void Hide() => IsExpanded = false;
+        public virtual void OnPointerClick(PointerEventData eventData) => Show();
+    }
+}

@@ -1,0 +1,110 @@
+// Stand-in for the Unity engine (AudioClip, AudioSource, AudioListener, Microphone): Unity is the host and is not
+// rebuilt here. Clips keep their samples; a playing source plays for the clip's length in game time; no sound is made.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
+    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
+
+    public sealed class AudioClip : Object
+    {
+        float[] data = new float[0];
+        public int samples { get; private set; }
+        public int channels { get; private set; } = 1;
+        public int frequency { get; private set; } = 16000;
+        public float length => frequency == 0 ? 0 : (float)samples / frequency;
+        public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
+        public bool LoadAudioData() => true;
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, data = new float[lengthSamples * channels] };
+
+        public bool GetData(float[] buffer, int offsetSamples)
+        {
+            for (int i = 0; i < buffer.Length; i++)
+            {
+                int j = offsetSamples * channels + i;
+                buffer[i] = data.Length == 0 ? 0 : data[j % data.Length];
+            }
+            return true;
+        }
+        public bool SetData(float[] buffer, int offsetSamples)
+        {
+            for (int i = 0; i < buffer.Length && data.Length > 0; i++) data[(offsetSamples * channels + i) % data.Length] = buffer[i];
+            return true;
+        }
+
+        /// <summary>Reads 8/16/32-bit PCM WAV bytes into a clip.</summary>
+        internal static AudioClip FromWav(byte[] wav)
+        {
+            using var r = new BinaryReader(new MemoryStream(wav));
+            if (wav.Length < 44 || new string(r.ReadChars(4)) != "RIFF") return null;
+            r.ReadInt32(); r.ReadChars(4);
+            int ch = 1, rate = 16000, bits = 16;
+            while (r.BaseStream.Position + 8 <= wav.Length)
+            {
+                var id = new string(r.ReadChars(4)); int size = r.ReadInt32();
+                if (id == "fmt ") { r.ReadInt16(); ch = r.ReadInt16(); rate = r.ReadInt32(); r.ReadInt32(); r.ReadInt16(); bits = r.ReadInt16(); r.BaseStream.Position += size - 16; }
+                else if (id == "data")
+                {
+                    size = (int)Math.Min(size, wav.Length - r.BaseStream.Position);
+                    int n = size / (bits / 8);
+                    var clip = Create("wav", n / ch, ch, rate, false);
+                    var f = new float[n];
+                    for (int i = 0; i < n; i++)
+                        f[i] = bits == 8 ? (r.ReadByte() - 128) / 128f : bits == 16 ? r.ReadInt16() / 32768f : r.ReadInt32() / 2147483648f;
+                    clip.SetData(f, 0);
+                    return clip;
+                }
+                else r.BaseStream.Position += size;
+            }
+            return null;
+        }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        float startedAt = -1;
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1;
+        public float pitch { get; set; } = 1;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public float spatialBlend { get; set; }
+        public float time { get => isPlaying ? Time.time - startedAt : 0; set => startedAt = Time.time - value; }
+        public int timeSamples { get => clip == null ? 0 : (int)(time * clip.frequency); set => time = clip == null ? 0 : (float)value / clip.frequency; }
+        public bool isPlaying => startedAt >= 0 && clip != null && (loop || Time.time - startedAt < clip.length);
+        public void Play() { if (clip != null) startedAt = Time.time; }
+        public void Play(ulong delay) => Play();
+        public void PlayOneShot(AudioClip c) { }
+        public void PlayOneShot(AudioClip c, float volumeScale) { }
+        public void Stop() => startedAt = -1;
+        public void Pause() => startedAt = -1;
+        public void UnPause() { }
+        public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1;
+        public static bool pause { get; set; }
+    }
+
+    /// <summary>No microphone on this machine: there are no devices and nothing records.</summary>
+    public static class Microphone
+    {
+        public static string[] devices => new string[0];
+        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
+        {
+            Debug.LogError("Microphone: no device to record from");
+            return null;
+        }
+        public static void End(string deviceName) { }
+        public static bool IsRecording(string deviceName) => false;
+        public static int GetPosition(string deviceName) => 0;
+        public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq) { minFreq = 0; maxFreq = 0; }
+    }
+}

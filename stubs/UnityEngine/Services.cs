@@ -1,0 +1,310 @@
+// Stand-in for the Unity engine (Time, Debug, Application, PlayerPrefs, Screen, Input, SystemInfo, Cursor, attributes):
+// Unity is the host and is not rebuilt here. Paths are folders of the run; there is no screen, keyboard or mouse.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static readonly Stopwatch clock = Stopwatch.StartNew();
+        public static float timeScale { get; set; } = 1f;
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeSinceLevelLoad => time;
+        public static int frameCount => EngineLoop.FrameCount;
+        public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
+        internal static void Advance(float dt)
+        {
+            unscaledDeltaTime = dt; unscaledTime += dt;
+            deltaTime = dt * timeScale; time += deltaTime;
+        }
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        /// <summary>Where the log lines go; the console by default.</summary>
+        public static TextWriter Output { get; set; } = Console.Out;
+        public static bool isDebugBuild => true;
+        static void Write(LogType type, object message)
+        {
+            var text = message?.ToString() ?? "Null";
+            lock (Output) Output.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            Application.RaiseLog(text, type == LogType.Exception ? Environment.StackTrace : "", type);
+        }
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void Log(object message, Object context) => Write(LogType.Log, message);
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
+        public static void LogError(object message) => Write(LogType.Error, message);
+        public static void LogError(object message, Object context) => Write(LogType.Error, message);
+        public static void LogException(Exception e) => Write(LogType.Exception, e);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+    }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum UserAuthorization { WebCam = 1, Microphone = 2 }
+    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, Unknown = 42 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application
+    {
+        static string root;
+        /// <summary>The folder of this run: persistentDataPath, streamingAssetsPath and dataPath lie under it.
+        /// Set by the host, or by the environment variable UNITY_RUN_DIR; else ./run.</summary>
+        public static string RootFolder
+        {
+            get => root ??= Path.GetFullPath(Environment.GetEnvironmentVariable("UNITY_RUN_DIR") ?? Path.Combine(Directory.GetCurrentDirectory(), "run"));
+            set { root = Path.GetFullPath(value); PlayerPrefs.Reload(); }
+        }
+        static string Folder(string name) { var p = Path.Combine(RootFolder, name); Directory.CreateDirectory(p); return p; }
+        public static string persistentDataPath => Folder("persistent");
+        public static string streamingAssetsPath => Folder("StreamingAssets");
+        public static string dataPath => Folder("Data");
+        public static string temporaryCachePath => Folder("cache");
+        public static string version { get; set; } = "1.0.0";
+        public static string productName { get; set; } = "Program";
+        public static string identifier { get; set; } = "com.program";
+        public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static bool isMobilePlatform => false;
+        public static bool isFocused => true;
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+        public static SystemLanguage systemLanguage => SystemLanguage.ChineseSimplified;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        internal static void RaiseLog(string text, string stack, LogType type) => logMessageReceived?.Invoke(text, stack, type);
+
+        /// <summary>Set once the program has asked to quit (and no OnApplicationQuit cancelled it).</summary>
+        public static bool QuitRequested { get; private set; }
+        static bool cancelQuit;
+        public static event Func<bool> wantsToQuit;
+        public static event Action quitting;
+        public static void Quit() => Quit(0);
+        public static void Quit(int exitCode)
+        {
+            if (wantsToQuit != null) foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;
+            cancelQuit = false;
+            EngineLoop.SendQuit();
+            if (cancelQuit) return;
+            quitting?.Invoke();
+            PlayerPrefs.Save();
+            QuitRequested = true;
+        }
+        public static void CancelQuit() => cancelQuit = true;
+        internal static void ResetQuit() { QuitRequested = false; cancelQuit = false; }
+        /// <summary>No browser here: the URL is logged.</summary>
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+        /// <summary>No device asks the user here: nothing is granted.</summary>
+        public static AsyncOperation RequestUserAuthorization(UserAuthorization mode) { var op = new AsyncOperation(); op.Finish(); return op; }
+        public static bool HasUserAuthorization(UserAuthorization mode) => false;
+    }
+
+    /// <summary>Kept in PlayerPrefs.json in the run's folder.</summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> values;
+        static string FilePath => Path.Combine(Application.RootFolder, "PlayerPrefs.json");
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (values != null) return values;
+                values = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath)) : null;
+                return values ??= new Dictionary<string, object>();
+            }
+        }
+        internal static void Reload() => values = null;
+        static void Set(string key, object v) { Values[key] = v; Save(); }
+        public static void SetString(string key, string value) => Set(key, value);
+        public static void SetInt(string key, int value) => Set(key, value);
+        public static void SetFloat(string key, float value) => Set(key, value);
+        public static string GetString(string key) => GetString(key, "");
+        public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+        public static int GetInt(string key) => GetInt(key, 0);
+        public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out var v) && v is long l ? (int)l : v is int i ? i : defaultValue;
+        public static float GetFloat(string key) => GetFloat(key, 0);
+        public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out var v) && (v is double || v is float || v is long) ? Convert.ToSingle(v) : defaultValue;
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
+        public static void DeleteAll() { Values.Clear(); Save(); }
+        public static void Save()
+        {
+            if (values == null) return;
+            Directory.CreateDirectory(Application.RootFolder);
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(values, Formatting.Indented));
+        }
+    }
+
+    public struct Resolution { public int width, height, refreshRate; }
+    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1920;
+        public static int height { get; private set; } = 1080;
+        public static bool fullScreen { get; set; }
+        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
+        public static float dpi => 96;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static int sleepTimeout { get; set; }
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127, KeypadEnter = 271, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+    }
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public struct Touch { public Vector2 position; public TouchPhase phase; public int fingerId; public Vector2 deltaPosition; }
+
+    /// <summary>No keyboard, mouse or touch here: nothing is ever pressed.</summary>
+    public static class Input
+    {
+        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyDown(string name) => false;
+        public static bool GetKeyUp(KeyCode key) => false;
+        public static bool GetKey(KeyCode key) => false;
+        public static bool GetKey(string name) => false;
+        public static bool GetMouseButtonDown(int button) => false;
+        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetMouseButton(int button) => false;
+        public static bool GetButtonDown(string name) => false;
+        public static float GetAxis(string name) => 0;
+        public static float GetAxisRaw(string name) => 0;
+        public static Vector3 mousePosition => Vector3.zero;
+        public static Vector2 mouseScrollDelta => Vector2.zero;
+        public static bool anyKey => false;
+        public static bool anyKeyDown => false;
+        public static int touchCount => 0;
+        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+        public static bool multiTouchEnabled { get; set; }
+        public static string inputString => "";
+    }
+
+    public static class SystemInfo
+    {
+        /// <summary>A stable id for this machine, made from its name.</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                using var md5 = System.Security.Cryptography.MD5.Create();
+                return BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).Replace("-", "").ToLowerInvariant();
+            }
+        }
+        public static string deviceModel => "PC";
+        public static string deviceName => Environment.MachineName;
+        public static string operatingSystem => Environment.OSVersion.ToString();
+    }
+
+    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorLockMode { None, Locked, Confined }
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+        public static CursorLockMode lockState { get; set; }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode mode) { }
+    }
+
+    public static class Physics
+    {
+        public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default; return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { hit = default; return false; }
+    }
+    public struct Ray { public Vector3 origin, direction; public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; } }
+    public struct RaycastHit { public Transform transform; public Vector3 point; public Collider collider; }
+    public class Collider : Component { }
+    public class Collider2D : Behaviour { public bool isTrigger { get; set; } }
+    public class Rigidbody2D : Component { public Vector2 velocity { get; set; } }
+    public class Renderer : Component { public bool enabled { get; set; } = true; public Material material { get; set; } }
+    public class SpriteRenderer : Renderer { public Sprite sprite { get; set; } public Color color { get; set; } = Color.white; }
+    public class Material : Object
+    {
+        public Color color { get; set; } = Color.white;
+        public Material(Shader shader) { }
+        public Material(Material source) { color = source.color; }
+        public void SetFloat(string n, float v) { }
+        public void SetColor(string n, Color v) { }
+    }
+    public class Shader : Object { public static Shader Find(string n) => new Shader { name = n }; }
+    public class Animator : Behaviour
+    {
+        public float speed { get; set; } = 1;
+        public void Play(string state) { }
+        public void SetTrigger(string n) { }
+        public void SetBool(string n, bool v) { }
+        public void SetInteger(string n, int v) { }
+        public void SetFloat(string n, float v) { }
+    }
+    public class Animation : Behaviour { public bool Play() => true; public bool Play(string n) => true; public void Stop() { } public bool isPlaying => false; }
+    public class LineRenderer : Renderer { public int positionCount { get; set; } public void SetPosition(int i, Vector3 p) { } }
+    public class ParticleSystem : Component { public void Play() { } public void Stop() { } public bool isPlaying => false; }
+
+    // Attributes that src/ puts on its classes and fields.
+    public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class NonReorderable : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class PropertyAttribute : Attribute { }
+    public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
+    public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
+    public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
+    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1;
+        public RequireComponent(Type t) { m_Type0 = t; }
+        public RequireComponent(Type t, Type t2) { m_Type0 = t; m_Type1 = t2; }
+    }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } public AddComponentMenu(string menu, int order) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string item) { } }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
+    /// <summary>Java objects exist only on an Android build; on this desktop player they can't be made.</summary>
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) => throw new Exception("AndroidJavaObject: " + className + " exists only on an Android build");
+        public void Call(string methodName, params object[] args) { }
+        public void CallStatic(string methodName, params object[] args) { }
+        public void Dispose() { }
+    }
+    public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
+    }
+}

@@ -1,0 +1,83 @@
+// Stand-in for the Unity engine (UnityEngine.Video, UnityEngine.Android): Unity is the host and is not rebuilt here.
+// A video player keeps its clip and plays for the clip's length in game time; nothing is shown. On the desktop no Android permission is asked.
+using UnityEngine;
+
+namespace UnityEngine.Video
+{
+    public enum VideoSource { VideoClip, Url }
+    public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture, MaterialOverride, APIOnly }
+    public enum VideoAudioOutputMode { None, AudioSource, Direct, APIOnly }
+
+    public sealed class VideoClip : Object
+    {
+        public double length { get; set; }
+        public ulong frameCount { get; set; }
+        public double frameRate { get; set; } = 30;
+        public uint width { get; set; }
+        public uint height { get; set; }
+    }
+
+    public sealed class VideoPlayer : Behaviour
+    {
+        public delegate void EventHandler(VideoPlayer source);
+        public delegate void ErrorEventHandler(VideoPlayer source, string message);
+        public event EventHandler loopPointReached;
+        public event EventHandler prepareCompleted;
+        public event EventHandler started;
+        public event ErrorEventHandler errorReceived;
+        double startedAt = -1, pausedAt = -1;
+        public VideoClip clip { get; set; }
+        public string url { get; set; }
+        public VideoSource source { get; set; }
+        public VideoRenderMode renderMode { get; set; }
+        public VideoAudioOutputMode audioOutputMode { get; set; }
+        public RenderTexture targetTexture { get; set; }
+        public Texture texture => targetTexture;
+        public bool playOnAwake { get; set; } = true;
+        public bool isLooping { get; set; }
+        public float playbackSpeed { get; set; } = 1;
+        public bool isPrepared { get; private set; }
+        public bool isPaused => pausedAt >= 0;
+        public double length => clip?.length ?? 0;
+        public bool isPlaying => startedAt >= 0 && pausedAt < 0 && (isLooping || Time.time - startedAt < length);
+        public double time
+        {
+            get => startedAt < 0 ? 0 : pausedAt >= 0 ? pausedAt - startedAt : Time.time - startedAt;
+            set { if (startedAt < 0) startedAt = Time.time; startedAt = (pausedAt >= 0 ? pausedAt : Time.time) - value; }
+        }
+        public void Prepare() { isPrepared = true; prepareCompleted?.Invoke(this); }
+        public void Play()
+        {
+            if (!isPrepared) Prepare();
+            if (pausedAt >= 0) { startedAt += Time.time - pausedAt; pausedAt = -1; }
+            else if (startedAt < 0) startedAt = Time.time;
+            started?.Invoke(this);
+        }
+        public void Pause() { if (startedAt >= 0 && pausedAt < 0) pausedAt = Time.time; }
+        public void Stop() { startedAt = -1; pausedAt = -1; }
+        public void SetDirectAudioVolume(ushort track, float volume) { }
+        public void SetTargetAudioSource(ushort track, AudioSource source) { }
+        void Update()
+        {
+            if (startedAt >= 0 && pausedAt < 0 && clip != null && Time.time - startedAt >= length)
+            {
+                if (isLooping) startedAt = Time.time; else startedAt = -1;
+                loopPointReached?.Invoke(this);
+            }
+        }
+    }
+}
+
+namespace UnityEngine.Android
+{
+    /// <summary>The desktop player: nothing is asked, as every permission counts as granted.</summary>
+    public struct Permission
+    {
+        public const string Camera = "android.permission.CAMERA";
+        public const string Microphone = "android.permission.RECORD_AUDIO";
+        public const string ExternalStorageRead = "android.permission.READ_EXTERNAL_STORAGE";
+        public const string ExternalStorageWrite = "android.permission.WRITE_EXTERNAL_STORAGE";
+        public static bool HasUserAuthorizedPermission(string permission) => true;
+        public static void RequestUserPermission(string permission) { }
+    }
+}
