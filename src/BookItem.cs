@@ -111,9 +111,7 @@ public class BookItem : MonoBehaviour
 
         if (Data.isCyclopedia)
         {
-               PageManager.Get.ChangePage(Constants.AppPage.Cyclopedia,
-                action: false,
-                isPushPageStack: false);
+               PageManager.Get.ChangePage(Constants.AppPage.Cyclopedia, false, false);
         }
         else
         {
@@ -130,9 +128,7 @@ public class BookItem : MonoBehaviour
             }
 
             Director.unitType = -1;
-            PageManager.Get.ChangePage(Constants.AppPage.Unit,
-                action: false,
-                isPushPageStack: false);
+            PageManager.Get.ChangePage(Constants.AppPage.Unit, false, false);
         }
     }
 

@@ -128,9 +128,9 @@ public class DialogueListenWrite : GameModule {
         base.LoadQuestion();
         dialogue = Data.runData.dialogueDict[element.index];
         // Courses in the old list load clips through the older loader; every other course uses the
-        // EVLEDEX list.
+        // four-digit numbering of loadBBCEssayAudioList.
         if (!Constants.oldCouresrList.Contains(Data.courseObj.chosenversion)) {
-            audioClips = LoadAudioSources.loadEVLEDEXEssayAudioList(dialogue.id, 0, dialogue.lines.Count);
+            audioClips = LoadAudioSources.loadBBCEssayAudioList(dialogue.id, 0, dialogue.lines.Count);
         } else {
             audioClips = LoadAudioSources.loadEssayAudioList(dialogue.id, 0, dialogue.lines.Count);
         }

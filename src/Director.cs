@@ -253,7 +253,7 @@ public class Director
         inGrammar = true;
         if (!isTask)
         {
-            if (Data.gradeType == GradeType.PRIMARY)
+            if (Data.gradeType == Constants.GradeType.Primary)
             {
                 Data.InitTaskGraScoreData((int)Data.gradeType, Data.grammarData.grammar[int.Parse(ExplainManager.grammarName.Substring(3, 2)) - 1].name,ExplainManager.grammarTag);
             }

@@ -7,5 +7,6 @@ public enum ElementType
 	Sentence,
 	Dialogue,
 	Paragraph,
-	Problem
+	Problem,
+	Normal
 }

@@ -188,9 +188,9 @@ public class ExaminationCtrl : MonoBehaviour
         // For example, two singles plus a complex topic with 3 questions gives ids 1 to 5 and a
         // count of 5.
         int id = 1;
-        for (int i = 0; i < ExaminationManager.Get.GetExamNormalData().tp.Length; i++)
+        for (int i = 0; i < ExaminationManager.Get.GetExamNormalData().tp.Count; i++)
         {
-            for (int j = 0; j < ExaminationManager.Get.GetExamNormalData().tp[i].topic.Length; j++)
+            for (int j = 0; j < ExaminationManager.Get.GetExamNormalData().tp[i].topic.Count; j++)
             {
                 if (ExaminationManager.Get.GetExamNormalData().tp[i].topic[j].type == 0)
                 {
@@ -199,7 +199,7 @@ public class ExaminationCtrl : MonoBehaviour
                 }
                 else
                 {
-                    for (int k = 0; k < ExaminationManager.Get.GetExamNormalData().tp[i].topic[j].complex.questions.Length;
+                    for (int k = 0; k < ExaminationManager.Get.GetExamNormalData().tp[i].topic[j].complex.questions.Count;
                         k++)
                     {
                         ExaminationManager.Get.GetExamNormalData().tp[i].topic[j].complex.questions[k].id = id;

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using EventTriggerListener=OpenAES.EventTriggerListener;
 
 /// <summary>
 /// 试卷图片查看器

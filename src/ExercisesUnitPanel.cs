@@ -164,7 +164,7 @@ public class ExercisesUnitPanel : MonoBehaviour
             if (toggleList[i].isOn)
             {
                 //construct selected unit id chain into a string
-                ExercisesUnit examUnit = exercisesBook.data[i];
+                ExercisesKnowledge examUnit = exercisesBook.data[i];
                 str += examUnit.id;
                 str += "_";
             }

@@ -14,7 +14,9 @@ public class GameManager : MonoBehaviourPunCallbacks
         OFFLINE, //离线
         READY, //准备
         NOREADY, //未准备
-        ENTER //进入房间
+        ENTER, //进入房间
+        LOADING, //加载中
+        LEAVEING //离开
     }
 
     /// <summary>

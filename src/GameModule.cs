@@ -258,7 +258,7 @@ public partial class GameModule : MonoBehaviour
 
         if (element.type != Constants.TaskType.Word)
         {
-            if (Director.gameType != Constants.TaskType.Word)
+            if (Director.gameType != GameType.Reading)
             {
                 // Listen/speak visit data is saved only after at least one visit has been
                 // recorded.

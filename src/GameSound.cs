@@ -36,7 +36,7 @@ public class GameSound : MonoBehaviour
 
     public delegate void PlayEndDelegate();
 
-    public virtual void PlayWaitClip(PlayEndDelegate playEnd)
+    public virtual void PlayWaitClip(PlayEndDelegate playEnd = null)
     {
         // A repeat wait request while the wait clip is set is ignored, so its callback is not
         // called again.
@@ -45,23 +45,23 @@ public class GameSound : MonoBehaviour
         audioSource.clip = waitClip;
         StartCoroutine(PlaySound(playEnd));
     }
-    public virtual void PlaySecondClip(PlayEndDelegate playEnd)
+    public virtual void PlaySecondClip(PlayEndDelegate playEnd = null)
     {
         audioSource.clip = secondClip;
         StartCoroutine(PlaySound(playEnd));
     }
-    public void PlayStartClip(PlayEndDelegate playEnd)
+    public void PlayStartClip(PlayEndDelegate playEnd = null)
     {
         audioSource.clip = startClip;
         StartCoroutine(PlaySound(playEnd));
     }
 
-    public virtual void PlayWinClip(PlayEndDelegate playEnd)
+    public virtual void PlayWinClip(PlayEndDelegate playEnd = null)
     {
         audioSource.clip = winClip;
         StartCoroutine(PlaySound(playEnd));
     }
-    public virtual void PlayLoseClip(PlayEndDelegate playEnd)
+    public virtual void PlayLoseClip(PlayEndDelegate playEnd = null)
     {
         audioSource.clip = loseClip;
         StartCoroutine(PlaySound(playEnd));

@@ -1,5 +1,5 @@
 using System.Linq;
-using Constants;
+using static Constants;
 using DG.Tweening;
 using Newtonsoft.Json.Linq;
 using Scene_Tools;
@@ -10,7 +10,6 @@ using UnityEngine.Android;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UtilityCore_Tools;
-using Data_Tools;
 
 
 public class LoginPanel : MonoBehaviour
@@ -141,11 +140,11 @@ public class LoginPanel : MonoBehaviour
         hintPane.SetActive(false);
         // A stored account means the user chose to remember it earlier, which also implies the
         // agreement was accepted, so both toggles are switched back on.
-        if (PlayerPrefs.HasKey(Data_Tools.Constants.ppLoginAccount))
+        if (PlayerPrefs.HasKey(Constants.ppLoginAccount))
         {
             agreementToggle.isOn = true;
             passwordToggle.isOn = true;
-            _accountInputText.text = PlayerPrefs.GetString(Data_Tools.Constants.ppLoginAccount);
+            _accountInputText.text = PlayerPrefs.GetString(Constants.ppLoginAccount);
         }
         // Called with pOpen false so it hides the popup and clears isClick without counting as a
         // failure.
@@ -182,11 +181,11 @@ public class LoginPanel : MonoBehaviour
             if (!GameObject.Find("Savelog").GetComponent<SaveLog>())
             {
                 GameObject.Find("Savelog").AddComponent<SaveLog>();
-                if (Data_Tools.Constants.isTest)
+                if (Constants.isTest)
                 {
                     GameObject.Find("Savelog").AddComponent<TimeTest>();
                 }
-                Instantiate(Resources.Load(Data_Tools.Constants.pathPrefabRes + "Canvas"), GameObject.Find("Savelog").transform);
+                Instantiate(Resources.Load(Constants.pathPrefabRes + "Canvas"), GameObject.Find("Savelog").transform);
                 UnityUISingletonDontDes<GlobalSet>.Instance.Close();
             }
             if (!Director.IsLogin)
@@ -234,13 +233,13 @@ public class LoginPanel : MonoBehaviour
         // only at the next login.
         if (!passwordToggle.isOn)
         {
-            if (PlayerPrefs.HasKey(Data_Tools.Constants.ppLoginAccount))
+            if (PlayerPrefs.HasKey(Constants.ppLoginAccount))
             {
-                PlayerPrefs.DeleteKey(Data_Tools.Constants.ppLoginAccount);
+                PlayerPrefs.DeleteKey(Constants.ppLoginAccount);
             }
-            if (PlayerPrefs.HasKey(Data_Tools.Constants.ppLoginPassword))
+            if (PlayerPrefs.HasKey(Constants.ppLoginPassword))
             {
-                PlayerPrefs.DeleteKey(Data_Tools.Constants.ppLoginPassword);
+                PlayerPrefs.DeleteKey(Constants.ppLoginPassword);
             }
         }
     }
@@ -284,7 +283,7 @@ public class LoginPanel : MonoBehaviour
     /// </summary>
     public static IEnumerator GetPermission()
     {
-        foreach (var item in Data_Tools.Constants.PermissionList)
+        foreach (var item in Constants.PermissionList)
         {
             if (!Permission.HasUserAuthorizedPermission(item))
             {

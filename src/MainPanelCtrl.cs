@@ -1,10 +1,9 @@
-using Constants;
+using static Constants;
 using DG.Tweening;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Data_Tools;
 using System.Linq;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -70,10 +69,10 @@ public class MainPanelCtrl : MonoBehaviour
                 switch (i)
                 {
                     case 0:
-                        isOpen = Data.CardDic[Data_Tools.Constants.CardList[5]];
+                        isOpen = Data.CardDic[Constants.CardList[5]];
                         break;
                     case 1:
-                        isOpen = Data.CardDic[Data_Tools.Constants.CardList[1]];
+                        isOpen = Data.CardDic[Constants.CardList[1]];
                         break;
                 }
                 classList.Add(isOpen);

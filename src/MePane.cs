@@ -80,7 +80,7 @@ public class MePane : MonoBehaviour
         speakList.Clear();
         foreach (var ele in Data.mastery.elementlist)
         {
-            if (ele.type == ElementType.word)
+            if (ele.type == ElementType.Word)
             {
                 if (ele.attemptSpeaking > 0 && ele.speakingScore < 60)
                 {

@@ -201,7 +201,7 @@ public class NewTaskItem : MonoBehaviour
                                 CoreEngine.Get.confirmDialog.SetActive(false);
                             }, delegate
                             {
-                            }, singleButton: false);
+                            }, cancelEnabled: true);
                         }
                         else
                         {
@@ -259,7 +259,7 @@ public class NewTaskItem : MonoBehaviour
                                     CoreEngine.Get.confirmDialog.SetActive(false);
                                 }, delegate
                                 {
-                                }, singleButton: false);
+                                }, cancelEnabled: true);
                             }
                             else
                             {
@@ -402,7 +402,7 @@ public class NewTaskItem : MonoBehaviour
                 CoreEngine.Get.confirmDialog.SetActive(false);
             }, delegate
             {
-            }, singleButton: false);
+            }, cancelEnabled: true);
             return;
         }
 
@@ -413,7 +413,7 @@ public class NewTaskItem : MonoBehaviour
                 CoreEngine.Get.confirmDialog.SetActive(false);
             }, delegate
             {
-            }, singleButton: false);
+            }, cancelEnabled: true);
             return;
         }
 
@@ -426,7 +426,7 @@ public class NewTaskItem : MonoBehaviour
                 CoreEngine.Get.confirmDialog.SetActive(false);
             }, delegate
             {
-            }, singleButton: false);
+            }, cancelEnabled: true);
             return;
         }
 
@@ -631,7 +631,7 @@ public class NewTaskItem : MonoBehaviour
                             CoreEngine.Get.confirmDialog.SetActive(false);
                         }, delegate
                         {
-                        }, singleButton: false);
+                        }, cancelEnabled: true);
                     });
                     break;
                 }
@@ -641,7 +641,7 @@ public class NewTaskItem : MonoBehaviour
                 PageManager.Get.ChangePage(Constants.AppPage.IPA);
                 break;
             case NewTaskUnitType.EnglishLetters:
-                Data.LoadAIMSBookData("SCHOOL", "ABC");
+                Data.LoadAIMSBookData("SCHOOL", "ABC", 0);
                 Director.OpenUnit(0);
                 break;
             case NewTaskUnitType.startExam:

@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static AILayer.AiEngine;
+using HotUpdateScript.Scripts.HotUpdateScript.PK;
 
 /// <summary>
 /// 游戏大厅控制器
@@ -43,7 +44,7 @@ public class PKGameHallCtrl : MonoBehaviourPunCallbacks
     /// <summary>
     /// 游戏结束时间戳
     /// </summary>
-    public static string ROOM_ENDTIME = "ROOM_ENDTIME";
+    public const string ROOM_ENDTIME = "ROOM_ENDTIME";
     /// <summary>
     /// 房间id
     /// </summary>
@@ -315,7 +316,7 @@ public class PKGameHallCtrl : MonoBehaviourPunCallbacks
             {Constants.PLAYER_ACCOUNT, Data.loginData.data.account},
             {Constants.PLAYER_USERNAME, Data.loginData.data.username },
             {Constants.PLAYER_AVATAR, Data.loginData.data.avatar },
-            {Constants.PLAYER_STATUS, (int)PlayerStatus.NotReadyYet },
+            {Constants.PLAYER_STATUS, (int)GameManager.PlayerStatus.NOREADY },
             {Constants.PLAYER_GROUP, (int)PlayerGroup.Spectator},
             {Constants.PLAYER_SCORE, 0},
             {Constants.PLAYER_IS_CHANGEGROUP, false },
@@ -447,7 +448,7 @@ public class PKGameHallCtrl : MonoBehaviourPunCallbacks
             {
                 foreach (var dialog_id in item.dialogueids)
                 {
-                    DialogueData.DialogueObj tempDialog = Data.FindDialogue(dialog_id);
+                    DialogueObj tempDialog = Data.FindDialogue(dialog_id);
                     foreach (Lines sentence in tempDialog.lines)
                     {
                         // Lines are trimmed before the duplicate check, so copies that differ only

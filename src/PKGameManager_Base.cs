@@ -168,7 +168,7 @@ public class PKGameManager_Base : MonoBehaviourPunCallbacks
     /// </summary>
     /// <param name="playerDelegate"></param>
     /// <param name="roomDelegate"></param>
-    public virtual void SetDelegate(PropertiesUpdate playerDelegate, PropertiesUpdate roomDelegate)
+    public virtual void SetDelegate(PropertiesUpdate playerDelegate, PropertiesUpdate roomDelegate = null)
     {
         playerPropertiesUpdate = playerDelegate;
         roomPropertiesUpdate = roomDelegate;

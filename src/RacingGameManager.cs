@@ -250,7 +250,7 @@ public class RacingGameManager : PKGameManager_Base
     void SetWordConstants(string w)
     {
         if (w == null || w.Trim() == "") return;
-        WordData.WordObj sw = WordData.Data.FindMasterWord(w);
+        WordData.WordObj sw = Data.FindMasterWord(w);
         wordText.text = "";
         if (sw != null)
         {

@@ -61,7 +61,7 @@ public class ScorePanel_ChoiseProblem : MonoBehaviour
         Data.taskScoreObj.score = Data.explainScoreData.score;
         Data.taskScoreObj.spend_time = Data.explainScoreData.spend_time;
         StartCoroutine(WebTools.SaveTaskData());
-        StartCoroutine(WebTools.UpdateCourseScore(Data.explainScoreData));
+        StartCoroutine(WebTools.UpdateCourseScore(Data.explainScoreData, false));
     }
 
     public void onQuitButton()

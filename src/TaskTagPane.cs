@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using static DayItem;
-using static LoginData.LoginList;
 
 /// <summary>
 /// Groups a day's tasks under named tags. The first list is split by unit type, the second goes

@@ -53,20 +53,20 @@ public class UnitItem : MonoBehaviour
         }
         // Word is kept as the fallback, so any powerbadgesNum other than 1 or 2 reads the word
         // plan.
-        Data.ElementType eleType = Data.ElementType.Word;
+        ElementType eleType = ElementType.Word;
         switch (powerbadgesNum)
         {
             case 0:
                 Debug.Log("单词");
-                eleType = Data.ElementType.Word;
+                eleType = ElementType.Word;
                 break;
             case 1:
                 Debug.Log("对话");
-                eleType = Data.ElementType.Dialogue;
+                eleType = ElementType.Dialogue;
                 break;
             case 2:
                 Debug.Log("文章");
-                eleType = Data.ElementType.Paragraph;
+                eleType = ElementType.Paragraph;
                 break;
         }
         try
@@ -307,14 +307,14 @@ public class UnitItem : MonoBehaviour
                         // The total counts every dialogue line in the unit, while the mastered
                         // count comes from Director for each dialogue.
                         bookNum += dialogueObj.lines.Count;
-                        planNum += Director.FindGraspNum(idName, Data.ElementType.Dialogue, gameType);
+                        planNum += Director.FindGraspNum(idName, ElementType.Dialogue, gameType);
                     }
                 }
                 else
                 {
                     DialogueObj dialogueObj = Data.FindDialogue(diaId);
                     bookNum += dialogueObj.lines.Count;
-                    planNum += Director.FindGraspNum(diaId, Data.ElementType.Dialogue, gameType);
+                    planNum += Director.FindGraspNum(diaId, ElementType.Dialogue, gameType);
                 }
                 rateText.text = "掌握量：" + planNum + "/" + bookNum;
                 break;
@@ -325,14 +325,14 @@ public class UnitItem : MonoBehaviour
                     {
                         ParagraphData.ParagraphObj paragraphObj = Data.FindParagraphData(idName);
                         bookNum += paragraphObj.sentences.Count;
-                        planNum += Director.FindGraspNum(idName, Data.ElementType.Paragraph, gameType);
+                        planNum += Director.FindGraspNum(idName, ElementType.Paragraph, gameType);
                     }
                 }
                 else
                 {
                     ParagraphData.ParagraphObj paragraphObj = Data.FindParagraphData(diaId);
                     bookNum += paragraphObj.sentences.Count;
-                    planNum += Director.FindGraspNum(diaId, Data.ElementType.Paragraph, gameType);
+                    planNum += Director.FindGraspNum(diaId, ElementType.Paragraph, gameType);
                 }
                 rateText.text = "掌握量：" + planNum + "/" + bookNum;
                 break;

@@ -971,7 +971,7 @@ public partial class WebTools
 		string account = Data.loginData.data.account;
 
 		int mold = 2;
-		if (Data.gradeType==GradeType.小学生)
+		if (Data.gradeType==Constants.GradeType.PrimarySchool)
 		{
 			mold = 1;
 		}
@@ -1023,7 +1023,7 @@ public partial class WebTools
 
 		WWWForm form = new WWWForm();
 		int mold = 2;
-		if (Data.gradeType == GradeType.小学生)
+		if (Data.gradeType == Constants.GradeType.PrimarySchool)
 		{
 			mold = 1;
 		}

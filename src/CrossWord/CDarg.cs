@@ -127,7 +127,7 @@ namespace CrossWord
 
         public static GameObject Bobj = null;
 
-        public static Dir dir = Dir.up;
+        public static Dir dir = Dir.Up;
 
         public static CWord word = null;
 

@@ -20,7 +20,7 @@ namespace CrossWord
                 {
                     CDarg.Zobj = this.gameObject;
                     CDarg.Bobj = collision.gameObject;
-                    CDarg.dir = gameObject.name.Contains("D") ? Dir.down : Dir.up;
+                    CDarg.dir = gameObject.name.Contains("D") ? Dir.Down : Dir.Up;
                     CDarg.IsRight = true;
                     CDarg.word = CrossWordGame.Get._ObjLetter[collision.gameObject].WordS;
                 }
@@ -33,7 +33,7 @@ namespace CrossWord
                 {
                     CDarg.Zobj = this.gameObject;
                     CDarg.Bobj = collision.gameObject;
-                    CDarg.dir = gameObject.name.Contains("L") ? Dir.left : Dir.right;
+                    CDarg.dir = gameObject.name.Contains("L") ? Dir.Left : Dir.Right;
                     CDarg.word = CrossWordGame.Get._ObjLetter[collision.gameObject].WordH;
                     CDarg.IsRight = true;
                 }

@@ -69,11 +69,11 @@ namespace DG.Tweening
             return false;
         }
 
-        public void Play() { if (!killed) playing = true; }
-        public void Pause() => playing = false;
+        internal void DoPlay() { if (!killed) playing = true; }
+        internal void DoPause() => playing = false;
         public void TogglePause() => playing = !playing;
-        public void PlayForward() { isBackwards = false; Play(); }
-        public void PlayBackwards() { if (completed) { completed = false; elapsed = delayValue; } isBackwards = true; Play(); }
+        public void PlayForward() { isBackwards = false; DoPlay(); }
+        public void PlayBackwards() { if (completed) { completed = false; elapsed = delayValue; } isBackwards = true; DoPlay(); }
         public void Restart() { elapsed = 0; loopsDone = 0; completed = false; isBackwards = false; Apply(0); playing = true; }
         public void Rewind() { elapsed = 0; loopsDone = 0; completed = false; if (started) Apply(0); playing = false; }
         public void Complete() { if (killed || completed) return; elapsed = delayValue + Duration(); Advance(0); }
@@ -179,6 +179,9 @@ namespace DG.Tweening
             float from = 0;
             return new Tweener(() => from = getter(), k => setter(Mathf.LerpUnclamped(from, endValue, k)), duration);
         }
+        /// <summary>A virtual tween: the setter gets the value moving from start to end.</summary>
+        public static Tweener To(TweenCallback<float> setter, float startValue, float endValue, float duration)
+            => new Tweener(null, k => setter(Mathf.LerpUnclamped(startValue, endValue, k)), duration);
         public static Tweener To(Core.DOGetter<int> getter, Core.DOSetter<int> setter, int endValue, float duration)
         {
             int from = 0;
@@ -206,8 +209,8 @@ namespace DG.Tweening
             return list.Count;
         }
         public static int KillAll(bool complete = false) { var list = active.ToList(); foreach (var t in list) t.Kill(complete); return list.Count; }
-        public static int PauseAll() { foreach (var t in active) t.Pause(); return active.Count; }
-        public static int PlayAll() { foreach (var t in active) t.Play(); return active.Count; }
+        public static int PauseAll() { foreach (var t in active) t.DoPause(); return active.Count; }
+        public static int PlayAll() { foreach (var t in active) t.DoPlay(); return active.Count; }
         public static bool IsTweening(object targetOrId) => active.Any(t => Equals(t.target, targetOrId) && t.IsPlaying());
         public static void Init() { }
     }
@@ -265,8 +268,8 @@ namespace DG.Tweening
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
         public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { t.onStepComplete = action; return t; }
-        public static T Play<T>(this T t) where T : Tween { t.Play(); return t; }
-        public static T Pause<T>(this T t) where T : Tween { t.Pause(); return t; }
+        public static T Play<T>(this T t) where T : Tween { t.DoPlay(); return t; }
+        public static T Pause<T>(this T t) where T : Tween { t.DoPause(); return t; }
     }
 
     public static class ShortcutExtensions

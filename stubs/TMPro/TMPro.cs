@@ -152,6 +152,7 @@ namespace TMPro
         public bool multiLine => lineType != LineType.SingleLine;
         public bool shouldHideMobileInput { get; set; }
         public bool resetOnDeActivation { get; set; } = true;
+        public bool onFocusSelectAll { get; set; } = true;
         public string text { get => value; set => Set(value, true); }
         public void SetTextWithoutNotify(string v) => Set(v, false);
         void Set(string v, bool notify)

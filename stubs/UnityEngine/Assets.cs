@@ -67,6 +67,7 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps) { }
         /// <summary>Nothing is rendered here: the read pixels are those of an empty screen.</summary>
         public void ReadPixels(Rect source, int destX, int destY) { encoded = null; }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { encoded = null; }
         public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; encoded = null; return true; }
 
         /// <summary>The loaded bytes when unchanged, else the pixels as a real PNG (RGBA, no filter).</summary>
@@ -109,12 +110,15 @@ namespace UnityEngine
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
         public static RenderTexture active { get; set; }
+        public static RenderTexture GetTemporary(int width, int height) => new RenderTexture(width, height, 0);
+        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     public class WebCamTexture : Texture
     {
         public WebCamTexture() { }
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight) { this.deviceName = deviceName; width = requestedWidth; height = requestedHeight; }
+        public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS) : this(deviceName, requestedWidth, requestedHeight) { }
         public string deviceName { get; set; }
         /// <summary>No camera here.</summary>
         public static WebCamDevice[] devices => new WebCamDevice[0];

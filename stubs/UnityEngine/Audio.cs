@@ -79,12 +79,20 @@ namespace UnityEngine
         public bool isPlaying => startedAt >= 0 && clip != null && (loop || Time.time - startedAt < clip.length);
         public void Play() { if (clip != null) startedAt = Time.time; }
         public void Play(ulong delay) => Play();
+        public void PlayScheduled(double time) => Play();
         public void PlayOneShot(AudioClip c) { }
         public void PlayOneShot(AudioClip c, float volumeScale) { }
         public void Stop() => startedAt = -1;
         public void Pause() => startedAt = -1;
         public void UnPause() { }
         public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
+    }
+
+    public static class AudioSettings
+    {
+        /// <summary>The audio clock in seconds: game time here, as nothing is heard.</summary>
+        public static double dspTime => Time.time;
+        public static int outputSampleRate => 48000;
     }
 
     public class AudioListener : Behaviour

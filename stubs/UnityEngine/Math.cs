@@ -322,6 +322,23 @@ namespace UnityEngine
         public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8);
         public static float DeltaAngle(float cur, float target) { var d = Repeat(target - cur, 360); return d > 180 ? d - 360 : d; }
         public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
+        /// <summary>Smooth noise in 0..1 over the plane (gradient noise on a hashed lattice).</summary>
+        public static float PerlinNoise(float x, float y)
+        {
+            int x0 = FloorToInt(x), y0 = FloorToInt(y);
+            float fx = x - x0, fy = y - y0;
+            float Grad(int ix, int iy, float dx, float dy)
+            {
+                int h = (ix * 374761393 + iy * 668265263) & 0x7fffffff; h = (h ^ (h >> 13)) * 1274126177;
+                float a = (h & 0xffff) / 65536f * 2 * PI;
+                return Cos(a) * dx + Sin(a) * dy;
+            }
+            float Fade(float t) => t * t * t * (t * (t * 6 - 15) + 10);
+            float u = Fade(fx), v = Fade(fy);
+            float n0 = LerpUnclamped(Grad(x0, y0, fx, fy), Grad(x0 + 1, y0, fx - 1, fy), u);
+            float n1 = LerpUnclamped(Grad(x0, y0 + 1, fx, fy - 1), Grad(x0 + 1, y0 + 1, fx - 1, fy - 1), u);
+            return Clamp01(LerpUnclamped(n0, n1, v) * 0.7071f + 0.5f);
+        }
         public static bool IsPowerOfTwo(int v) => v > 0 && (v & (v - 1)) == 0;
     }
 

@@ -176,7 +176,7 @@ namespace UnityEngine.Networking
         }
 
         /// <summary>Where UNITY_WEB_REDIRECT is set, a URL to a host that is not this machine is pointed at it.</summary>
-        internal static string Redirect(string url)
+        public static string Redirect(string url)
         {
             var to = Environment.GetEnvironmentVariable("UNITY_WEB_REDIRECT");
             if (string.IsNullOrEmpty(to) || !Uri.TryCreate(url, UriKind.Absolute, out var u) || u.IsLoopback || !u.Scheme.StartsWith("http")) return url;
@@ -199,6 +199,20 @@ namespace UnityEngine.Networking
         {
             try
             {
+                if (target.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
+                {
+                    // A local file, as Unity reads file:// addresses: 404 where it is missing.
+                    var path = new Uri(target).LocalPath;
+                    var bytes = System.IO.File.Exists(path) ? System.IO.File.ReadAllBytes(path) : null;
+                    EngineLoop.Post(() =>
+                    {
+                        responseCode = bytes == null ? 404 : 200;
+                        if (bytes != null) { downloadedBytes = (ulong)bytes.Length; downloadHandler?.Receive(bytes, bytes.Length); result = Result.Success; }
+                        else { result = Result.ConnectionError; error = "Cannot connect to destination host"; }
+                        Finish();
+                    });
+                    return;
+                }
                 using var msg = new HttpRequestMessage(new HttpMethod(method), target);
                 if (uploadHandler?.data != null)
                 {

@@ -142,6 +142,8 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
         public bool activeSelf => activeSelfValue;
+        [Obsolete("GameObject.active is obsolete. Use GameObject.SetActive(), activeSelf or activeInHierarchy.")]
+        public bool active { get => activeInHierarchy; set => SetActive(value); }
         public bool activeInHierarchy => !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public bool CompareTag(string t) => tag == t;
 
@@ -238,6 +240,7 @@ namespace UnityEngine
             }
         }
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => SendMessage(methodName, value);
         public void BroadcastMessage(string methodName)
         {
             SendMessage(methodName);

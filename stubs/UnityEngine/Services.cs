@@ -238,12 +238,15 @@ namespace UnityEngine
     {
         public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default; return false; }
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { hit = default; return false; }
+        /// <summary>There are no colliders in this stand-in's world: a ray hits nothing.</summary>
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => false;
     }
     public struct Ray { public Vector3 origin, direction; public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; } }
     public struct RaycastHit { public Transform transform; public Vector3 point; public Collider collider; }
     public class Collider : Component { }
     public class Collider2D : Behaviour { public bool isTrigger { get; set; } }
-    public class Rigidbody2D : Component { public Vector2 velocity { get; set; } }
+    public class Rigidbody2D : Component { public Vector2 velocity { get; set; } public float gravityScale { get; set; } = 1; }
+    public class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; public Vector2 offset { get; set; } }
     public class Renderer : Component { public bool enabled { get; set; } = true; public Material material { get; set; } }
     public class SpriteRenderer : Renderer { public Sprite sprite { get; set; } public Color color { get; set; } = Color.white; }
     public class Material : Object
@@ -254,6 +257,8 @@ namespace UnityEngine
         public void SetFloat(string n, float v) { }
         public void SetColor(string n, Color v) { }
     }
+    /// <summary>Nothing is rendered: a blit leaves the target as it is.</summary>
+    public static class Graphics { public static void Blit(Texture source, RenderTexture dest) { } }
     public class Shader : Object { public static Shader Find(string n) => new Shader { name = n }; }
     public class Animator : Behaviour
     {

@@ -66,6 +66,8 @@ namespace UnityEngine.UI
         public TextAnchor alignment { get; set; }
         public bool supportRichText { get; set; } = true;
         public bool resizeTextForBestFit { get; set; }
+        public int resizeTextMinSize { get; set; } = 10;
+        public int resizeTextMaxSize { get; set; } = 40;
         public float lineSpacing { get; set; } = 1;
         public HorizontalWrapMode horizontalOverflow { get; set; }
         public VerticalWrapMode verticalOverflow { get; set; }

@@ -57,6 +57,11 @@ namespace UnityEngine.Video
         public void Stop() { startedAt = -1; pausedAt = -1; }
         public void SetDirectAudioVolume(ushort track, float volume) { }
         public void SetTargetAudioSource(ushort track, AudioSource source) { }
+        public float frameRate => (float)(clip?.frameRate ?? 30);
+        public long frame { get => (long)(time * frameRate); set => time = value / (double)frameRate; }
+        public ulong frameCount => clip?.frameCount ?? 0;
+        public bool IsAudioTrackEnabled(ushort trackIndex) => audioOutputMode != VideoAudioOutputMode.None;
+        public void EnableAudioTrack(ushort trackIndex, bool enabled) { }
         void Update()
         {
             if (startedAt >= 0 && pausedAt < 0 && clip != null && Time.time - startedAt >= length)
