@@ -1,10 +1,11 @@
 // Stand-in for the Chivox speech-evaluation SDK (ChivoxAIEngine), a cloud service that can't be had here: written
-// from its callers in src/. The engine takes the request and the audio fed to it and, on Stop, answers through the
-// listener with a result in the format the app parses, its values computed by SpeechScorer from the reference text
-// and the sound fed for each part of it (silence scores low). Results are delivered on UnityUpdate, as the SDK does.
+// from its callers in src/. Like the SDK, it is a wrapper over the native engine, here the native stand-in
+// (stubs/Native, "aienginecloud"), which scores the audio fed against the request. Results reach the listener on
+// UnityUpdate, as the SDK delivers them.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using LitJson;
 using UnityEngine;
 
@@ -66,66 +67,82 @@ namespace ChivoxAIEngine
 
     public class Engine
     {
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        delegate int Callback(IntPtr usrdata, [MarshalAs(UnmanagedType.LPStr)] string id, int type, IntPtr message, int size);
+        [DllImport("aienginecloud")] static extern IntPtr aiengine_new(string cfg);
+        [DllImport("aienginecloud")] static extern int aiengine_delete(IntPtr engine);
+        [DllImport("aienginecloud")] static extern int aiengine_start(IntPtr engine, string param, byte[] id, Callback callback, IntPtr usrdata);
+        [DllImport("aienginecloud")] static extern int aiengine_feed(IntPtr engine, byte[] data, int size);
+        [DllImport("aienginecloud")] static extern int aiengine_stop(IntPtr engine);
+        [DllImport("aienginecloud")] static extern int aiengine_cancel(IntPtr engine);
+
         static readonly List<Engine> engines = new List<Engine>();
+        static readonly Callback callback = OnNative;
         readonly Queue<Action> pending = new Queue<Action>();
-        readonly MemoryStream audio = new MemoryStream();
-        JsonData request;
+        IntPtr handle;
+        GCHandle self;
         IEvalResultListener listener;
         AudioSrc source;
         string token;
-        bool started;
-        int nextToken = 1;
 
         public JsonData Config { get; private set; }
 
         public static void Create(JsonData cfg, Action<Engine> onSuccess, Action<RetValue> onFail)
         {
             var engine = new Engine { Config = cfg };
+            engine.handle = aiengine_new(cfg.ToJson());
+            if (engine.handle == IntPtr.Zero) { onFail?.Invoke(new RetValue(50001, "engine not created")); return; }
+            engine.self = GCHandle.Alloc(engine);
             engines.Add(engine);
             onSuccess?.Invoke(engine);
         }
 
+        static int OnNative(IntPtr usrdata, string id, int type, IntPtr message, int size)
+        {
+            var engine = (Engine)GCHandle.FromIntPtr(usrdata).Target;
+            var bytes = new byte[Math.Max(0, size - 1)];
+            Marshal.Copy(message, bytes, 0, bytes.Length);
+            var result = new EvalResult { TokenID = id, Text = System.Text.Encoding.UTF8.GetString(bytes) };
+            if (engine.source is AudioSrc.InnerRecorder rec) result.RecFilePath = rec.recordParam?.SaveFile;
+            var target = engine.listener;
+            lock (engine.pending) engine.pending.Enqueue(() => target?.OnEvalResult(id, result));
+            return 0;
+        }
+
         public RetValue Start(AudioSrc src, out string tokenID, JsonData cfg, IEvalResultListener listener)
         {
-            tokenID = token = DateTime.Now.ToString("yyyyMMddHHmmss") + (nextToken++).ToString("D4");
-            if (started) return new RetValue(40001, "engine busy");
-            request = cfg;
+            var id = new byte[64];
             this.listener = listener;
             source = src;
-            audio.SetLength(0);
-            started = true;
-            return new RetValue();
+            int ret = aiengine_start(handle, cfg?.ToJson() ?? "{}", id, callback, GCHandle.ToIntPtr(self));
+            tokenID = token = System.Text.Encoding.ASCII.GetString(id).TrimEnd('\0');
+            return new RetValue(ret, ret == 0 ? "" : "start failed");
         }
 
         public RetValue Feed(byte[] data, int size)
         {
-            if (!started) return new RetValue(40002, "not started");
-            audio.Write(data, 0, Math.Min(size, data.Length));
-            return new RetValue();
+            int ret = aiengine_feed(handle, data, Math.Min(size, data.Length));
+            return new RetValue(ret, ret == 0 ? "" : "not started");
         }
 
-        /// <summary>Scores what was fed and queues the result for the next UnityUpdate.</summary>
+        /// <summary>Ends the audio: the engine scores it, and the result waits for the next UnityUpdate.</summary>
         public RetValue Stop()
         {
-            if (!started) return new RetValue(40002, "not started");
-            started = false;
-            var wav = audio.ToArray();
-            string recPath = null;
             if (source is AudioSrc.InnerRecorder rec && rec.recordParam?.SaveFile != null)
-            {
-                recPath = rec.recordParam.SaveFile;
-                File.WriteAllBytes(recPath, wav.Length > 0 ? wav : SpeechScorer.EmptyWav());
-            }
-            var text = SpeechScorer.Evaluate(request?.ToJson() ?? "{}", wav, token);
-            var result = new EvalResult { TokenID = token, Text = text, RecFilePath = recPath };
-            var target = listener;
-            var tk = token;
-            lock (pending) pending.Enqueue(() => target?.OnEvalResult(tk, result));
-            return new RetValue();
+                File.WriteAllBytes(rec.recordParam.SaveFile, EmptyWav());
+            int ret = aiengine_stop(handle);
+            return new RetValue(ret, ret == 0 ? "" : "not started");
         }
 
-        public RetValue Cancel() { started = false; audio.SetLength(0); return new RetValue(); }
-        public void Destroy() { Cancel(); engines.Remove(this); }
+        public RetValue Cancel() => new RetValue(aiengine_cancel(handle), "");
+        public void Destroy()
+        {
+            if (handle == IntPtr.Zero) return;
+            aiengine_delete(handle);
+            handle = IntPtr.Zero;
+            engines.Remove(this);
+            self.Free();
+        }
 
         /// <summary>Delivers the queued results to their listeners.</summary>
         public void UnityUpdate()
@@ -138,5 +155,17 @@ namespace ChivoxAIEngine
             }
         }
         public static void StaticUnityUpdate() { foreach (var e in engines.ToArray()) e.UnityUpdate(); }
+
+        /// <summary>The recording of the inner recorder: there is no microphone here, so no samples.</summary>
+        static byte[] EmptyWav()
+        {
+            using var ms = new MemoryStream();
+            using var w = new BinaryWriter(ms);
+            w.Write("RIFF".ToCharArray()); w.Write(36); w.Write("WAVE".ToCharArray());
+            w.Write("fmt ".ToCharArray()); w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(16000); w.Write(32000); w.Write((short)2); w.Write((short)16);
+            w.Write("data".ToCharArray()); w.Write(0);
+            w.Flush();
+            return ms.ToArray();
+        }
     }
 }
