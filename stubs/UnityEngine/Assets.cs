@@ -167,10 +167,28 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Func<Object>> registered = new Dictionary<string, Func<Object>>();
+        static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        static GameObject shelf;
         public static string Folder => Environment.GetEnvironmentVariable("UNITY_RESOURCES_DIR") ?? Path.Combine(Application.RootFolder, "Resources");
 
-        /// <summary>For the host: a prefab or other asset that a path of Resources names.</summary>
+        /// <summary>For the host: an asset that a path of Resources names.</summary>
         public static void Register(string path, Func<Object> asset) => registered[path] = asset;
+
+        /// <summary>
+        /// For the host: a prefab that a path of Resources names. It is built once, kept on an inactive shelf that
+        /// survives scene loads (so it is not part of the scene and wakes nothing), and instantiated by its callers.
+        /// </summary>
+        public static void RegisterPrefab(string path, Func<GameObject> build)
+        {
+            registered[path] = () =>
+            {
+                if (prefabs.TryGetValue(path, out var p) && p != null) return p;
+                if (shelf == null) { shelf = new GameObject("[Resources]"); shelf.SetActive(false); Object.DontDestroyOnLoad(shelf); }
+                p = build();
+                p.transform.SetParent(shelf.transform, false);
+                return prefabs[path] = p;
+            };
+        }
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path) => Load(path, typeof(Object));

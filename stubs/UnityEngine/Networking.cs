@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Networking: UnityWebRequest and its handlers; WWW, WWWForm): Unity is
-// the host and is not rebuilt here. Requests are real HTTP through .NET's HttpClient; what they receive is handed to
-// the download handler on the frame loop, and they finish while the coroutine waits. Where UNITY_WEB_REDIRECT names a
+// the host and is not rebuilt here. Requests are real HTTP through .NET's HttpClient, run on a worker thread as
+// Unity runs them: they finish while the coroutine waits (or while a caller polls isDone). What arrives is handed to
+// a script download handler on the frame loop, as Unity calls script handlers on its main thread. Where UNITY_WEB_REDIRECT names a
 // base address (http://127.0.0.1:port), a request to any host that is not this machine goes there instead.
 using System;
 using System.Collections.Generic;
@@ -139,7 +140,8 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; }
-        public bool isDone { get; private set; }
+        volatile bool done;
+        public bool isDone { get => done; private set => done = value; }
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
         public bool isModifiable => operation == null;
@@ -195,6 +197,13 @@ namespace UnityEngine.Networking
         }
         public UnityWebRequestAsyncOperation Send() => SendWebRequest();
 
+        /// <summary>Runs an action where a handler's work belongs: a script handler's on the frame loop, the rest at once.</summary>
+        void Deliver(Action action)
+        {
+            if (downloadHandler is DownloadHandlerScript) EngineLoop.Post(action);
+            else lock (this) action();
+        }
+
         async Task Run(string target, CancellationToken token)
         {
             try
@@ -204,7 +213,7 @@ namespace UnityEngine.Networking
                     // A local file, as Unity reads file:// addresses: 404 where it is missing.
                     var path = new Uri(target).LocalPath;
                     var bytes = System.IO.File.Exists(path) ? System.IO.File.ReadAllBytes(path) : null;
-                    EngineLoop.Post(() =>
+                    Deliver(() =>
                     {
                         responseCode = bytes == null ? 404 : 200;
                         if (bytes != null) { downloadedBytes = (ulong)bytes.Length; downloadHandler?.Receive(bytes, bytes.Length); result = Result.Success; }
@@ -230,7 +239,7 @@ namespace UnityEngine.Networking
                 var headers = resp.Headers.Concat(resp.Content.Headers).ToDictionary(h => h.Key, h => string.Join(", ", h.Value));
                 var code = (long)resp.StatusCode;
                 var length = resp.Content.Headers.ContentLength;
-                EngineLoop.Post(() =>
+                Deliver(() =>
                 {
                     responseHeaders = headers; responseCode = code;
                     if (length.HasValue) { contentLength = (ulong)length.Value; downloadHandler?.ContentLength((ulong)length.Value); }
@@ -241,10 +250,10 @@ namespace UnityEngine.Networking
                 while ((n = await stream.ReadAsync(buf, 0, buf.Length, token)) > 0)
                 {
                     var chunk = buf.Take(n).ToArray();
-                    EngineLoop.Post(() => { downloadedBytes += (ulong)chunk.Length; downloadHandler?.Receive(chunk, chunk.Length); });
+                    Deliver(() => { downloadedBytes += (ulong)chunk.Length; downloadHandler?.Receive(chunk, chunk.Length); });
                 }
                 var reason = resp.ReasonPhrase;
-                EngineLoop.Post(() =>
+                Deliver(() =>
                 {
                     if (code >= 400) { result = Result.ProtocolError; error = "HTTP/1.1 " + code + " " + reason; }
                     else result = Result.Success;
@@ -254,7 +263,7 @@ namespace UnityEngine.Networking
             catch (Exception e)
             {
                 var aborted = token.IsCancellationRequested;
-                EngineLoop.Post(() =>
+                Deliver(() =>
                 {
                     result = Result.ConnectionError;
                     error = aborted ? (timeout > 0 ? "Request timeout" : "Request aborted") : "Cannot connect to destination host";
@@ -269,7 +278,8 @@ namespace UnityEngine.Networking
             if (isDone) return;
             downloadHandler?.Complete();
             isDone = true;
-            operation.Finish();
+            if (downloadHandler is DownloadHandlerScript) operation.Finish();
+            else EngineLoop.Post(operation.Finish);
         }
 
         public void Abort() => cancel?.Cancel();

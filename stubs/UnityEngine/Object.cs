@@ -85,10 +85,13 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
+        /// <summary>Keeps a root object across scene loads; as in Unity, an object that has a parent is not kept.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
             var t = TransformOf(target);
-            if (t != null) t.root.gameObject.dontDestroyOnLoad = true;
+            if (t == null) return;
+            if (t.parent != null) { Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
+            t.gameObject.dontDestroyOnLoad = true;
         }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);

@@ -1,0 +1,193 @@
+// Part of the player, the stand-in for Unity's part of running the app: builds the objects of the first scene,
+// AppMain, from the project's real classes and gives their serialized fields the objects the scene would. Scenes are
+// not written: this is the least the code needs to come up. Fields of UI types that are not given here get a child
+// object of that type, named after the field; the prefabs the code loads from Resources are registered plainly.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static class AppMainScene
+    {
+        public const string Name = "AppMain";
+
+        static GameObject Go(string name, Transform parent, bool active = true)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.SetActive(active);
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        static T Add<T>(string name, Transform parent, bool active = true) where T : Component => Go(name, parent, active).AddComponent<T>();
+
+        static void Set(object target, string field, object value)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>
+        /// Gives every unset serialized field of a UI type (or GameObject) a child object of that type named after
+        /// the field; arrays get the given number of children.
+        /// </summary>
+        static void Wire(Component c, Dictionary<string, int> sizes = null)
+        {
+            for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+                    if (f.GetValue(c) != null) continue;
+                    var type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                    if (!Makeable(type)) continue;
+                    if (f.FieldType.IsArray)
+                    {
+                        int n = sizes != null && sizes.TryGetValue(f.Name, out var size) ? size : 0;
+                        var array = Array.CreateInstance(type, n);
+                        for (int i = 0; i < n; i++) array.SetValue(Make(type, f.Name + i, c.transform), i);
+                        f.SetValue(c, array);
+                    }
+                    else f.SetValue(c, Make(type, f.Name, c.transform));
+                }
+        }
+
+        static bool Makeable(Type type) => type == typeof(GameObject) ||
+            typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && (type.Assembly == typeof(GameObject).Assembly);
+
+        static object Make(Type type, string name, Transform parent)
+        {
+            var go = Go(name, parent);
+            if (type == typeof(GameObject)) return go;
+            if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
+            var c = go.AddComponent(type);
+            if (c is Button || c is Toggle || c is TMP_Dropdown) Add<TextMeshProUGUI>("Label", go.transform);
+            if (c is Button || c is Toggle) go.AddComponent<Image>();
+            if (c is InputField input) input.textComponent = Add<Text>("Text", go.transform);
+            if (c is TMP_InputField tmpInput) tmpInput.textComponent = Add<TextMeshProUGUI>("Text", go.transform);
+            if (c is Slider slider) slider.fillRect = Go("Fill", go.transform).GetComponent<RectTransform>();
+            return c;
+        }
+
+        /// <summary>Prefabs the start path loads from Resources, in their plainest working form.</summary>
+        public static void RegisterPrefabs()
+        {
+            Resources.RegisterPrefab(Constants.pathPrefabRes + "BlackCard", () =>
+            {
+                var go = new GameObject("BlackCard", typeof(RectTransform));
+                go.AddComponent<Canvas>();
+                go.AddComponent<uGuiAutoAdaption>();
+                Add<Image>("Black", go.transform);
+                return go;
+            });
+            Resources.RegisterPrefab(Constants.pathPrefabRes + "Canvas", () =>
+            {
+                var go = new GameObject("Canvas", typeof(RectTransform));
+                go.AddComponent<Canvas>();
+                return go;
+            });
+            Resources.RegisterPrefab("SingletonPrefabs/GlobalSet", () =>
+            {
+                var go = new GameObject("GlobalSet", typeof(RectTransform));
+                var icons = Go("GlobalIcons", go.transform);
+                icons.AddComponent<MyUIEvent>();
+                foreach (var n in new[] { "FullScreen", "_FullScreen", "Quit" }) Add<Button>(n, icons.transform).gameObject.AddComponent<Image>();
+                go.AddComponent<GlobalSet>();
+                return go;
+            });
+            Resources.RegisterPrefab(Constants.pathPrefabRes + "ConfirmGroup", () =>
+            {
+                var go = new GameObject("ConfirmGroup", typeof(RectTransform));
+                var dialog = Go("ConfirmDialog", go.transform);
+                Add<Text>("DetailsText", dialog.transform);
+                Add<Button>("YesButton", dialog.transform);
+                Add<Button>("NoButton", dialog.transform);
+                return go;
+            });
+            Resources.RegisterPrefab(Constants.pathPrefabRes + "ExitMessage", () =>
+            {
+                var go = new GameObject("ExitMessage", typeof(RectTransform));
+                Add<Text>("Text", go.transform).text = "再按一次退出";
+                return go;
+            });
+        }
+
+        /// <summary>Builds the scene's objects; their Awake and OnEnable run as each comes alive.</summary>
+        public static void Build()
+        {
+            RegisterPrefabs();
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            new GameObject("Savelog");
+            var canvas = new GameObject("Canvas", typeof(RectTransform));
+            canvas.AddComponent<Canvas>();
+            var root = canvas.transform;
+
+            // Everything is made inactive first and switched on at the end, as a scene's objects all wake together.
+            var scene = Go("Scene", root, false);
+            var at = scene.transform;
+
+            var circles = Add<CircleMamager>("CircleMamager", at);
+            circles.CircleList = Enumerable.Range(0, 7).Select(i => Add<Image>("Circle" + i, circles.transform).transform).ToArray();
+
+            var pages = Add<PageManager>("PageManager", at);
+            var login = Add<LoginPanel>("LoginPanel", at, false);
+            var loading = Add<APPLoadingPanel>("LoadingPanel", at, false);
+            var main = Add<MainPanelCtrl>("MainPanel", at, false);
+            var update = Add<UpdatePanel>("UpdatePanel", at, false);
+            var signUp = Add<SignUpPanelCtrl>("SignUpPanel", at, false);
+            Set(pages, "loginPanel", login.gameObject);
+            Set(pages, "loadingPanel", loading.gameObject);
+            Set(pages, "pPLoadingPanel", loading);
+            Set(pages, "mainPanel", main.gameObject);
+            Set(pages, "updatePanel", update.gameObject);
+            Set(pages, "signUpPanel", signUp);
+            Wire(pages);
+            foreach (var f in typeof(PageManager).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+            {
+                var page = (GameObject)f.GetValue(pages);
+                if (page.transform.parent == pages.transform) { page.SetActive(false); page.transform.SetParent(at, false); }
+            }
+            pages.backButton.SetActive(false);
+
+            var tools = Add<LoginTools>("LoginTools", at);
+            tools.loginPanel = login;
+            login.loginTools = tools;
+            Wire(login);
+            login.loadingImage.SetActive(false);
+            Add<Image>("Spinner", login.loadingImage.transform);
+            Add<TextMeshProUGUI>("Text", login.loadingImage.transform);
+            Go("UserTextParent", login.transform).transform.SetParent(login.transform);
+            login.userText.transform.SetParent(login.transform.Find("UserTextParent"), false);
+            login.loginButton.gameObject.AddComponent<Image>();
+            Add<TextMeshProUGUI>("Label", login.loginButton);
+
+            Wire(loading);
+            Wire(main, new Dictionary<string, int> { ["transforms"] = 15, ["classObjList"] = 3 });
+            main.transforms[0].gameObject.AddComponent<Image>();
+            main.transforms[1].gameObject.AddComponent<TextMeshProUGUI>();
+            main.transforms[2].gameObject.AddComponent<TextMeshProUGUI>();
+            Wire(signUp);
+
+            var app = Add<AppMain>("AppMain", at);
+            app.mainGroup = Go("MainGroup", at, false);
+            var top = Add<TopPanleCtrl>("TopPanel", app.mainGroup.transform);
+            Wire(top);
+            Wire(app);
+
+            var updateCtrl = Add<UpdateCtrl>("UpdateCtrl", at);
+            Wire(updateCtrl);
+            Add<CoreEngine>("CoreEngine", at);
+
+            scene.SetActive(true);
+        }
+    }
+}
