@@ -107,7 +107,7 @@ namespace Player
             {
                 var go = new GameObject("ConfirmGroup", typeof(RectTransform));
                 var dialog = Go("ConfirmDialog", go.transform);
-                Add<Text>("DetailsText", dialog.transform);
+                Add<TextMeshProUGUI>("DetailsText", dialog.transform);
                 Add<Button>("YesButton", dialog.transform);
                 Add<Button>("NoButton", dialog.transform);
                 return go;
@@ -168,9 +168,14 @@ namespace Player
             Go("UserTextParent", login.transform).transform.SetParent(login.transform);
             login.userText.transform.SetParent(login.transform.Find("UserTextParent"), false);
             login.loginButton.gameObject.AddComponent<Image>();
+            // The UI events the scene wires to the login page's handlers.
+            foreach (var field in new[] { "_accountInputText", "_passwordInputText" })
+                ((InputField)typeof(LoginPanel).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(login)).onValueChanged.AddListener(_ => login.onValueChanged());
+            login.passwordToggle.onValueChanged.AddListener(_ => login.onPasswordToggleValueChanged());
             Add<TextMeshProUGUI>("Label", login.loginButton);
 
             Wire(loading);
+            loading.slider.onValueChanged.AddListener(_ => loading.onSliderValueChange());
             Wire(main, new Dictionary<string, int> { ["transforms"] = 15, ["classObjList"] = 3 });
             main.transforms[0].gameObject.AddComponent<Image>();
             main.transforms[1].gameObject.AddComponent<TextMeshProUGUI>();
@@ -181,6 +186,8 @@ namespace Player
             app.mainGroup = Go("MainGroup", at, false);
             var top = Add<TopPanleCtrl>("TopPanel", app.mainGroup.transform);
             Wire(top);
+            top.examButtonRect.gameObject.AddComponent<Image>();
+            top.simulationButtonRect.gameObject.AddComponent<Image>();
             Wire(app);
 
             var updateCtrl = Add<UpdateCtrl>("UpdateCtrl", at);

@@ -26,7 +26,20 @@ namespace Program.Tests
             return go.AddComponent<T>();
         }
 
-        protected static bool RunFrames(Func<bool> until, float seconds = 60) => EngineLoop.RunUntil(until, (int)(seconds * 60));
+        /// <summary>
+        /// Runs frames of 1/60 s of game time until the condition holds or the time is spent; each frame also lets a
+        /// millisecond of real time pass, for the web requests that run on their own threads.
+        /// </summary>
+        protected static bool RunFrames(Func<bool> until, float seconds = 60)
+        {
+            for (int i = 0; i < (int)(seconds * 60); i++)
+            {
+                if (until()) return true;
+                EngineLoop.Frame(1f / 60f);
+                System.Threading.Thread.Sleep(1);
+            }
+            return until();
+        }
 
         public void Dispose()
         {

@@ -1,0 +1,61 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Program.Tests
+{
+    public class LoadingTests : StartScene
+    {
+        [Fact]
+        public void LoadingDownloadsWhatIsNewerOpensTheDataBaseAndTheMainMenu()
+        {
+            StartBehindTheCardCheck();
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "AI.db")));
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "AI", "books.ab")));
+            Assert.Contains("cat", Data.masterWordList);
+            Assert.Equal("1", Data.FindVersion("AI").version);
+            Assert.Equal(1f, PageManager.Get.pPLoadingPanel.slider.value);
+            Assert.Equal("100%", PageManager.Get.pPLoadingPanel.text.text);
+        }
+
+        [Fact]
+        public void TheMainMenuShowsTheAccountAndOpensItsPages()
+        {
+            StartBehindTheCardCheck();
+            var top = Get<TopPanleCtrl>();
+            Assert.True(top.gameObject.activeInHierarchy);
+            Assert.Equal("Li Ming", top.nameText.text);
+            Assert.Equal("120", top.goldText.text);
+            Assert.Matches(@"^\d+:\d\d$", top.timeText.text);
+            Assert.True(Director.IsLogin);
+
+            var menu = Get<MainPanelCtrl>();
+            // The exam needs a card this account lacks: the card check answers.
+            menu.OnExamButtonClicked();
+            Assert.Equal(Constants.AppPage.MainMenu, PageManager.Get.CurrentPage);
+            Assert.Equal("此课程未开通，或课程卡已过期", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            menu.onTaskButtonClicked();
+            Assert.Equal(Constants.AppPage.Task, PageManager.Get.CurrentPage);
+            Assert.True(PageManager.Get.taskPanel.activeSelf);
+            Assert.False(PageManager.Get.mainPanel.activeSelf);
+        }
+
+        [Fact]
+        public void QuittingWhileLoggedInSavesFirstThenQuits()
+        {
+            StartBehindTheCardCheck();
+            Data.runTime = 90;
+            Application.Quit();
+            Assert.False(Application.QuitRequested);
+            Assert.Equal("正在保存相关数据，请稍等...", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(RunFrames(() => Application.QuitRequested, 5));
+            Assert.False(Director.IsLogin);
+            var log = ServerLog.ToString();
+            Assert.Contains("POST /UpdateUserCardTime", log);
+            Assert.Contains("POST /SaveOutUrl", log);
+        }
+    }
+}

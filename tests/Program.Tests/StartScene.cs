@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Player;
+using Server;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The first scene on the player, against the server stand-in on a free port of this machine, serving a copy of
+    /// the shipped data folder that a test may change.
+    /// </summary>
+    public abstract class StartScene : Scene
+    {
+        protected readonly string DataFolder;
+        protected readonly StringWriter ServerLog = new StringWriter();
+        readonly FileServer server;
+
+        protected StartScene()
+        {
+            DataFolder = Path.Combine(RunFolder, "serverdata");
+            Copy(Path.Combine(AppContext.BaseDirectory, "data"), DataFolder);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            server = new FileServer(DataFolder, port, ServerLog);
+            Environment.SetEnvironmentVariable("PROGRAM_SERVER_URL", server.BaseUrl);
+            Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", server.BaseUrl);
+            Environment.SetEnvironmentVariable("UNITY_RESOURCES_DIR", Path.Combine(AppContext.BaseDirectory, "Resources"));
+            typeof(Director).GetField("isLogin", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
+            Data.loginData = null;
+            SceneManager.SceneBuilder = name => { if (name == AppMainScene.Name) AppMainScene.Build(); };
+        }
+
+        static void Copy(string from, string to)
+        {
+            foreach (var dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories)) Directory.CreateDirectory(dir.Replace(from, to));
+            Directory.CreateDirectory(to);
+            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories)) File.Copy(file, file.Replace(from, to));
+        }
+
+        /// <summary>What the server answers at a path from now on.</summary>
+        protected void Answer(string path, string text) => File.WriteAllText(Path.Combine(DataFolder, path), text);
+
+        /// <summary>Loads the first scene and runs it until the version check has had its answer.</summary>
+        protected void Start()
+        {
+            SceneManager.LoadNow(AppMainScene.Name);
+            var update = Get<UpdateCtrl>();
+            Xunit.Assert.True(RunFrames(() => !update.text.text.StartsWith("正在检测"), 10));
+            RunFrames(() => false, 0.2f);
+        }
+
+        /// <summary>
+        /// Starts the app and goes on behind the login's card check, which the shipped account does not pass: the
+        /// server's login answer is taken as the login page takes it, and the app goes on from there to the main menu.
+        /// </summary>
+        protected void StartBehindTheCardCheck()
+        {
+            Start();
+            Data.LoadLoginData(File.ReadAllText(Path.Combine(DataFolder, "LoginURL")));
+            Data.InitCardDic();
+            typeof(LoginTools).GetMethod("LoginSuccess", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(Get<LoginTools>(), new object[] { false });
+            Xunit.Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 10));
+            RunFrames(() => false, 1);
+        }
+
+        protected static T Get<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>(true);
+
+        protected static object Field(object target, string name)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                if (f != null) return f.GetValue(target);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        public new void Dispose()
+        {
+            server.Dispose();
+            foreach (var v in new[] { "PROGRAM_SERVER_URL", "UNITY_WEB_REDIRECT", "UNITY_RESOURCES_DIR" }) Environment.SetEnvironmentVariable(v, null);
+            base.Dispose();
+        }
+    }
+}
