@@ -42,5 +42,17 @@ namespace Program.Tests
             OperatingDB.Instance.db.UpdateInto("MasterWordList", new[] { "theme" }, new[] { "'fruit'" }, "word", "'pear'");
             Assert.Equal("fruit", Data.FindMasterWord("pear").theme);
         }
+
+        [Fact]
+        public void TheDataBaseIsKeptAcrossSceneLoadsAndTheSceneIsNot()
+        {
+            var sceneObject = Make<CircleMamager>("CircleMamager");
+            CreateWordTable();
+            var db = OperatingDB.Instance;
+            UnityEngine.SceneManagement.SceneManager.LoadNow("PKLogin");
+            Assert.True(sceneObject == null);
+            Assert.True(OperatingDB.Instance == db);
+            Assert.Equal("PKLogin", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
     }
 }
