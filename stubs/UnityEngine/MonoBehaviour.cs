@@ -291,6 +291,7 @@ namespace UnityEngine
             behaviours.Clear(); toDestroy.Clear(); lock (mainThread) mainThread.Clear();
             QuitRequested = false;
             Application.ResetQuit();
+            SceneManagement.SceneManager.Reset();
         }
     }
 }

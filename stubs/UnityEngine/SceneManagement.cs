@@ -81,8 +81,25 @@ namespace UnityEngine.SceneManagement
             }
             SceneBuilder?.Invoke(name);
             op.Finish();
-            sceneLoaded?.Invoke(new Scene { name = name, buildIndex = BuildScenes.IndexOf(name) }, mode);
-            if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(old, active);
+            var loaded = new Scene { name = name, buildIndex = BuildScenes.IndexOf(name) };
+            Raise(sceneLoaded, h => h(loaded, mode));
+            if (mode == LoadSceneMode.Single) Raise(activeSceneChanged, h => h(old, active));
+        }
+
+        /// <summary>Calls each handler; as in Unity, one that throws is logged and the others still run.</summary>
+        static void Raise<T>(T handlers, Action<T> call) where T : Delegate
+        {
+            if (handlers == null) return;
+            foreach (T h in handlers.GetInvocationList())
+                try { call(h); } catch (Exception e) { Debug.LogException(e); }
+        }
+
+        /// <summary>Forgets the loaded scene, a pending load and the handlers: a fresh start for the next run in this process.</summary>
+        public static void Reset()
+        {
+            pending = null;
+            active = new Scene { name = "", buildIndex = -1 };
+            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
         }
     }
 }
