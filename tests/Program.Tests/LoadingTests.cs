@@ -44,6 +44,22 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ThePKButtonLoadsItsSceneAndComingBackRoutesToTheMainMenu()
+        {
+            StartBehindTheCardCheck();
+            Get<MainPanelCtrl>().onPkButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PKLogin", 1));
+            Assert.Null(Get<PageManager>());
+
+            // The PK scenes leave Director.isPK set and load AppMain to come back.
+            SceneManager.LoadScene("AppMain");
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 2));
+            Assert.True(AppMain.Get.mainGroup.activeSelf);
+            Assert.False(Director.isPK);
+            Assert.False(Get<LoginPanel>().gameObject.activeSelf);
+        }
+
+        [Fact]
         public void QuittingWhileLoggedInSavesFirstThenQuits()
         {
             StartBehindTheCardCheck();
