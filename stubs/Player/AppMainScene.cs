@@ -120,6 +120,23 @@ namespace Player
             });
         }
 
+        /// <summary>The panel class of each page of PageManager, and whether it stands on a child of the page.</summary>
+        static readonly Dictionary<string, (Type type, bool child)> Panels = new Dictionary<string, (Type, bool)>
+        {
+            ["unitPanel"] = (typeof(UnitPanel), false), ["courseBooksPanel"] = (typeof(CourseBooksPanel), false),
+            ["booksPanel"] = (typeof(BooksPanel), false), ["bookshlefPanel"] = (typeof(BooksShelfPanel), false),
+            ["mePanel"] = (typeof(MePanel), false), ["coursePanel"] = (typeof(CoursePanel), false),
+            ["settingPanel"] = (typeof(SettingPanel), false), ["HeadportraitPanel"] = (typeof(HeadportraitPanelCtrl), false),
+            ["cyclopediaPanel"] = (typeof(CyclopediaPanel), false), ["videoPanel"] = (typeof(VideoPanel), false),
+            ["mistakesPanel"] = (typeof(MistakesPanel), false), ["examinationMistakesPanel"] = (typeof(ExaminationMistakesPanel), false),
+            ["examPanel"] = (typeof(ExamPanel), false), ["examinationPanel"] = (typeof(ExaminationPanel), false),
+            ["basicUnitPanel"] = (typeof(BasicUnitPanel), false), ["privacyPanel"] = (typeof(PrivacyPanel), false),
+            ["exercisesPanel"] = (typeof(ExercisesPanel), false), ["ipaPanel"] = (typeof(IPAPanel), false),
+            ["clozePanel"] = (typeof(ClozePanel), false), ["essayPanel"] = (typeof(EssayPanel), false),
+            ["taskPanel"] = (typeof(TaskManager), false), ["grammarPanel"] = (typeof(GrammarPanel), false),
+            ["downloadImage"] = (typeof(DownloadImage), true), ["witRead"] = (typeof(WitRMainBar), true),
+        };
+
         /// <summary>Builds the scene's objects; their Awake and OnEnable run as each comes alive.</summary>
         public static void Build()
         {
@@ -154,8 +171,14 @@ namespace Player
             foreach (var f in typeof(PageManager).GetFields().Where(f => f.FieldType == typeof(GameObject)))
             {
                 var page = (GameObject)f.GetValue(pages);
-                if (page.transform.parent == pages.transform) { page.SetActive(false); page.transform.SetParent(at, false); }
+                if (page.transform.parent != pages.transform) continue;
+                page.SetActive(false);
+                page.transform.SetParent(at, false);
+                // Each page holds its panel class (some on a child), with its UI fields given as above.
+                if (Panels.TryGetValue(f.Name, out var panel))
+                    Wire(panel.child ? Go(panel.type.Name, page.transform).AddComponent(panel.type) : page.AddComponent(panel.type));
             }
+            Wire(Go("TaskPanel", pages.taskPanel.transform).AddComponent<TaskPanel>());
             pages.backButton.SetActive(false);
 
             var tools = Add<LoginTools>("LoginTools", at);
