@@ -115,7 +115,7 @@ namespace TMPro
         public static int FindIntersectingCharacter(TMP_Text text, Vector3 position, Camera camera, bool visibleOnly) => -1;
     }
 
-    public class TMP_InputField : Selectable, ISubmitHandler
+    public class TMP_InputField : InputFieldBase
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         public enum InputType { Standard, AutoCorrect, Password }
@@ -125,7 +125,6 @@ namespace TMPro
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class SelectionEvent : UnityEvent<string> { }
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
-        string value = "";
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
@@ -141,42 +140,20 @@ namespace TMPro
         public InputType inputType { get; set; }
         public LineType lineType { get; set; }
         public CharacterValidation characterValidation { get; set; }
-        public int characterLimit { get; set; }
-        public bool readOnly { get; set; }
         public bool richText { get; set; } = true;
-        public bool isFocused { get; private set; }
-        public int caretPosition { get; set; }
-        public int stringPosition { get; set; }
-        public int selectionAnchorPosition { get; set; }
-        public int selectionFocusPosition { get; set; }
+        public int stringPosition { get => caretPosition; set => caretPosition = value; }
         public bool multiLine => lineType != LineType.SingleLine;
-        public bool shouldHideMobileInput { get; set; }
         public bool resetOnDeActivation { get; set; } = true;
         public bool onFocusSelectAll { get; set; } = true;
-        public string text { get => value; set => Set(value, true); }
-        public void SetTextWithoutNotify(string v) => Set(v, false);
-        void Set(string v, bool notify)
-        {
-            v ??= "";
-            if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
-            if (value == v) return;
-            value = v;
-            if (textComponent != null) textComponent.text = contentType == ContentType.Password || inputType == InputType.Password ? new string('*', v.Length) : v;
-            caretPosition = stringPosition = v.Length;
-            if (notify) onValueChanged.Invoke(v);
-        }
-        public void ActivateInputField() { if (!isFocused) { isFocused = true; onSelect.Invoke(value); } }
-        public void DeactivateInputField() => DeactivateInputField(false);
-        public void DeactivateInputField(bool clearSelection) { if (isFocused) { isFocused = false; onEndEdit.Invoke(value); onDeselect.Invoke(value); } }
-        public void MoveTextEnd(bool shift) => caretPosition = stringPosition = value.Length;
-        public void MoveTextStart(bool shift) => caretPosition = stringPosition = 0;
-        public void ForceLabelUpdate() { }
-        public virtual void OnSubmit(BaseEventData eventData) { onSubmit.Invoke(value); DeactivateInputField(); }
-        public override void OnSelect(BaseEventData eventData) => ActivateInputField();
-        public override void OnDeselect(BaseEventData eventData) => DeactivateInputField();
+        protected override bool IsPassword => contentType == ContentType.Password || inputType == InputType.Password;
+        protected override void ShowText(string shown) { if (textComponent != null) textComponent.text = shown; }
+        protected override void Changed(string v) => onValueChanged.Invoke(v);
+        protected override void EndEdit(string v) => onEndEdit.Invoke(v);
+        protected override void Submitted(string v) => onSubmit.Invoke(v);
+        protected override void Focused(bool focused, string v) { if (focused) onSelect.Invoke(v); else onDeselect.Invoke(v); }
     }
 
-    public class TMP_Dropdown : Selectable, IPointerClickHandler
+    public class TMP_Dropdown : DropdownBase<TMP_Dropdown.OptionData>
     {
         [Serializable]
         public class OptionData
@@ -189,32 +166,12 @@ namespace TMPro
             public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
         [Serializable] public class OptionDataList { public List<OptionData> options = new List<OptionData>(); }
-        [Serializable] public class DropdownEvent : UnityEvent<int> { }
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-        public List<OptionData> options { get; set; } = new List<OptionData>();
         public TMP_Text captionText { get; set; }
         public Image captionImage { get; set; }
         public TMP_Text itemText { get; set; }
         public Image itemImage { get; set; }
-        public RectTransform template { get; set; }
-        public bool IsExpanded { get; private set; }
-        int current;
-        public int value { get => current; set => Set(value, true); }
-        public void SetValueWithoutNotify(int v) => Set(v, false);
-        void Set(int v, bool notify)
-        {
-            v = options.Count == 0 ? 0 : Mathf.Clamp(v, 0, options.Count - 1);
-            bool changed = v != current;
-            current = v; RefreshShownValue();
-            if (notify && changed) onValueChanged.Invoke(v);
-        }
-        public void RefreshShownValue() { if (captionText != null) captionText.text = options.Count > 0 ? options[Mathf.Clamp(current, 0, options.Count - 1)].text : ""; }
-        public void AddOptions(List<string> list) { options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
-        public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
-        public void AddOptions(List<Sprite> list) { options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
-        public void ClearOptions() { options.Clear(); current = 0; RefreshShownValue(); }
-        public void Show() => IsExpanded = true;
-        public void Hide() => IsExpanded = false;
-        public virtual void OnPointerClick(PointerEventData eventData) => Show();
+        protected override OptionData Option(string text, Sprite image) => new OptionData(text, image);
+        protected override string TextOf(OptionData option) => option.text;
+        protected override void ShowCaption(string text) { if (captionText != null) captionText.text = text; }
     }
 }

@@ -186,7 +186,49 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable, ISubmitHandler
+    /// <summary>What InputField and TMP_InputField share: the text and its limit, the caret, focus and submit.</summary>
+    public abstract class InputFieldBase : Selectable, ISubmitHandler
+    {
+        string value = "";
+        public int characterLimit { get; set; }
+        public bool readOnly { get; set; }
+        public bool isFocused { get; private set; }
+        public int caretPosition { get; set; }
+        public int selectionAnchorPosition { get; set; }
+        public int selectionFocusPosition { get; set; }
+        public bool shouldHideMobileInput { get; set; }
+        public Color caretColor { get; set; }
+        public string text { get => value; set => Set(value, true); }
+        public void SetTextWithoutNotify(string v) => Set(v, false);
+        protected abstract bool IsPassword { get; }
+        /// <summary>Puts the text (masked for a password) on the text component.</summary>
+        protected abstract void ShowText(string shown);
+        protected abstract void Changed(string v);
+        protected abstract void EndEdit(string v);
+        protected abstract void Submitted(string v);
+        protected virtual void Focused(bool focused, string v) { }
+        void Set(string v, bool notify)
+        {
+            v ??= "";
+            if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+            if (value == v) return;
+            value = v;
+            ShowText(IsPassword ? new string('*', v.Length) : v);
+            caretPosition = v.Length;
+            if (notify) Changed(v);
+        }
+        public void ActivateInputField() { if (!isFocused) { isFocused = true; Focused(true, value); } }
+        public void DeactivateInputField() => DeactivateInputField(false);
+        public void DeactivateInputField(bool clearSelection) { if (isFocused) { isFocused = false; EndEdit(value); Focused(false, value); } }
+        public void MoveTextEnd(bool shift) => caretPosition = value.Length;
+        public void MoveTextStart(bool shift) => caretPosition = 0;
+        public void ForceLabelUpdate() { }
+        public virtual void OnSubmit(BaseEventData eventData) { Submitted(value); DeactivateInputField(); }
+        public override void OnSelect(BaseEventData eventData) => ActivateInputField();
+        public override void OnDeselect(BaseEventData eventData) => DeactivateInputField();
+    }
+
+    public class InputField : InputFieldBase
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         public enum InputType { Standard, AutoCorrect, Password }
@@ -195,7 +237,6 @@ namespace UnityEngine.UI
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
-        string value = "";
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public OnChangeEvent onValueChange { get => onValueChanged; set => onValueChanged = value; }
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
@@ -208,35 +249,12 @@ namespace UnityEngine.UI
         public LineType lineType { get; set; }
         public CharacterValidation characterValidation { get; set; }
         public TouchScreenKeyboardType keyboardType { get; set; }
-        public int characterLimit { get; set; }
-        public bool readOnly { get; set; }
-        public bool isFocused { get; private set; }
-        public int caretPosition { get; set; }
-        public int selectionAnchorPosition { get; set; }
-        public int selectionFocusPosition { get; set; }
         public bool multiLine => lineType != LineType.SingleLine;
-        public bool shouldHideMobileInput { get; set; }
-        public Color caretColor { get; set; }
-        public string text { get => value; set => Set(value, true); }
-        public void SetTextWithoutNotify(string v) => Set(v, false);
-        void Set(string v, bool notify)
-        {
-            v ??= "";
-            if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
-            if (value == v) return;
-            value = v;
-            if (textComponent != null) textComponent.text = contentType == ContentType.Password || inputType == InputType.Password ? new string('*', v.Length) : v;
-            caretPosition = v.Length;
-            if (notify) onValueChanged.Invoke(v);
-        }
-        public void ActivateInputField() => isFocused = true;
-        public void DeactivateInputField() { if (isFocused) { isFocused = false; onEndEdit.Invoke(value); } }
-        public void MoveTextEnd(bool shift) => caretPosition = value.Length;
-        public void MoveTextStart(bool shift) => caretPosition = 0;
-        public void ForceLabelUpdate() { }
-        public virtual void OnSubmit(BaseEventData eventData) { onSubmit.Invoke(value); DeactivateInputField(); }
-        public override void OnSelect(BaseEventData eventData) => ActivateInputField();
-        public override void OnDeselect(BaseEventData eventData) => DeactivateInputField();
+        protected override bool IsPassword => contentType == ContentType.Password || inputType == InputType.Password;
+        protected override void ShowText(string shown) { if (textComponent != null) textComponent.text = shown; }
+        protected override void Changed(string v) => onValueChanged.Invoke(v);
+        protected override void EndEdit(string v) => onEndEdit.Invoke(v);
+        protected override void Submitted(string v) => onSubmit.Invoke(v);
     }
     public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
 
@@ -321,34 +339,45 @@ namespace UnityEngine.UI
         public virtual void OnScroll(PointerEventData data) { }
     }
 
-    public class Dropdown : Selectable, IPointerClickHandler
+    /// <summary>What Dropdown and TMP_Dropdown share: the options, the chosen one and its caption.</summary>
+    public abstract class DropdownBase<TOption> : Selectable, IPointerClickHandler
     {
-        [Serializable] public class OptionData { public string text; public Sprite image; public OptionData() { } public OptionData(string text) { this.text = text; } public OptionData(Sprite image) { this.image = image; } public OptionData(string text, Sprite image) { this.text = text; this.image = image; } }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-        public List<OptionData> options { get; set; } = new List<OptionData>();
-        public Text captionText { get; set; }
-        public Image captionImage { get; set; }
+        public List<TOption> options { get; set; } = new List<TOption>();
         public RectTransform template { get; set; }
+        public bool IsExpanded { get; private set; }
         int current;
         public int value { get => current; set => Set(value, true); }
         public void SetValueWithoutNotify(int v) => Set(v, false);
+        protected abstract TOption Option(string text, Sprite image);
+        protected abstract string TextOf(TOption option);
+        protected abstract void ShowCaption(string text);
         void Set(int v, bool notify)
         {
             v = options.Count == 0 ? 0 : Mathf.Clamp(v, 0, options.Count - 1);
-            if (v == current && captionText != null && options.Count > 0 && captionText.text == options[v].text) return;
             bool changed = v != current;
             current = v; RefreshShownValue();
             if (notify && changed) onValueChanged.Invoke(v);
         }
-        public void RefreshShownValue() { if (captionText != null) captionText.text = options.Count > 0 ? options[Mathf.Clamp(current, 0, options.Count - 1)].text : ""; }
-        public void AddOptions(List<string> list) { options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
-        public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
-        public void AddOptions(List<Sprite> list) { options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
+        public void RefreshShownValue() => ShowCaption(options.Count > 0 ? TextOf(options[Mathf.Clamp(current, 0, options.Count - 1)]) : "");
+        public void AddOptions(List<string> list) { options.AddRange(list.Select(s => Option(s, null))); RefreshShownValue(); }
+        public void AddOptions(List<TOption> list) { options.AddRange(list); RefreshShownValue(); }
+        public void AddOptions(List<Sprite> list) { options.AddRange(list.Select(s => Option(null, s))); RefreshShownValue(); }
         public void ClearOptions() { options.Clear(); current = 0; RefreshShownValue(); }
-        public void Show() { }
-        public void Hide() { }
+        public void Show() => IsExpanded = true;
+        public void Hide() => IsExpanded = false;
         public virtual void OnPointerClick(PointerEventData eventData) => Show();
+    }
+
+    public class Dropdown : DropdownBase<Dropdown.OptionData>
+    {
+        [Serializable] public class OptionData { public string text; public Sprite image; public OptionData() { } public OptionData(string text) { this.text = text; } public OptionData(Sprite image) { this.image = image; } public OptionData(string text, Sprite image) { this.text = text; this.image = image; } }
+        public Text captionText { get; set; }
+        public Image captionImage { get; set; }
+        protected override OptionData Option(string text, Sprite image) => new OptionData(text, image);
+        protected override string TextOf(OptionData option) => option.text;
+        protected override void ShowCaption(string text) { if (captionText != null) captionText.text = text; }
     }
 
     public abstract class LayoutGroup : UIBehaviour
