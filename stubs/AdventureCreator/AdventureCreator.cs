@@ -38,7 +38,6 @@ namespace AC
     public class ActionListManager
     {
         internal readonly List<ActionList> running = new List<ActionList>();
-        public bool IsListRunning(ActionList list) => running.Contains(list);
         public void KillAllLists() { foreach (var list in running.ToList()) list.Kill(); }
     }
 
@@ -51,7 +50,6 @@ namespace AC
     {
         public List<Action> actions = new List<Action>();
         Coroutine routine;
-        public bool AreActionsRunning() => routine != null;
         public void Interact() => RunFromIndex(0);
         public void RunFromIndex(int index)
         {

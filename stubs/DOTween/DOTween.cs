@@ -11,7 +11,6 @@ namespace DG.Tweening
 {
     public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce, InElastic, OutElastic, InOutElastic, Flash }
     public enum LoopType { Restart, Yoyo, Incremental }
-    public enum UpdateType { Normal, Late, Fixed, Manual }
     public delegate void TweenCallback();
     public delegate void TweenCallback<in T>(T value);
 
@@ -39,7 +38,6 @@ namespace DG.Tweening
         public float Elapsed(bool includeLoops = true) => elapsed;
         public bool IsPlaying() => playing && !completed && !killed;
         public bool IsActive() => !killed;
-        public bool IsComplete() => completed;
 
         /// <summary>Moves the tween to time t of one loop (0..duration).</summary>
         internal abstract void Apply(float t);
@@ -71,13 +69,8 @@ namespace DG.Tweening
 
         internal void DoPlay() { if (!killed) playing = true; }
         internal void DoPause() => playing = false;
-        public void TogglePause() => playing = !playing;
-        public void PlayForward() { isBackwards = false; DoPlay(); }
-        public void PlayBackwards() { if (completed) { completed = false; elapsed = delayValue; } isBackwards = true; DoPlay(); }
         public void Restart() { elapsed = 0; loopsDone = 0; completed = false; isBackwards = false; Apply(0); playing = true; }
-        public void Rewind() { elapsed = 0; loopsDone = 0; completed = false; if (started) Apply(0); playing = false; }
         public void Complete() { if (killed || completed) return; elapsed = delayValue + Duration(); Advance(0); }
-        public void Goto(float to, bool andPlay = false) { elapsed = delayValue + to; Apply(Mathf.Min(to, durationValue)); playing = andPlay; }
         public void Kill(bool complete = false)
         {
             if (killed) return;
@@ -95,7 +88,6 @@ namespace DG.Tweening
         internal Tweener(Action capture, Action<float> apply, float duration) { this.capture = capture; applyEased = apply; durationValue = duration; }
         internal override void Begin() => capture?.Invoke();
         internal override void Apply(float t) => applyEased(durationValue <= 0 ? 1 : Easing.Evaluate(ease, t / durationValue));
-        public Tweener ChangeEndValue(object newEndValue, bool snapStartValue = false) => this;
     }
 
     public sealed class Sequence : Tween
@@ -111,17 +103,8 @@ namespace DG.Tweening
         public Sequence Append(Tween t) { Own(t); lastStart = durationValue; steps.Add((durationValue, t, null)); durationValue += t.Duration() + t.delayValue; return this; }
         public Sequence Join(Tween t) { Own(t); steps.Add((lastStart, t, null)); durationValue = Mathf.Max(durationValue, lastStart + t.Duration() + t.delayValue); return this; }
         public Sequence Insert(float atPosition, Tween t) { Own(t); steps.Add((atPosition, t, null)); durationValue = Mathf.Max(durationValue, atPosition + t.Duration() + t.delayValue); return this; }
-        public Sequence Prepend(Tween t)
-        {
-            Own(t); var d = t.Duration() + t.delayValue;
-            for (int i = 0; i < steps.Count; i++) steps[i] = (steps[i].at + d, steps[i].tween, steps[i].callback);
-            steps.Insert(0, (0, t, null)); durationValue += d; lastStart = 0; return this;
-        }
         public Sequence AppendInterval(float interval) { durationValue += interval; return this; }
-        public Sequence PrependInterval(float interval) { for (int i = 0; i < steps.Count; i++) steps[i] = (steps[i].at + interval, steps[i].tween, steps[i].callback); durationValue += interval; return this; }
         public Sequence AppendCallback(TweenCallback callback) { steps.Add((durationValue, null, callback)); return this; }
-        public Sequence InsertCallback(float atPosition, TweenCallback callback) { steps.Add((atPosition, null, callback)); durationValue = Mathf.Max(durationValue, atPosition); return this; }
-        public Sequence PrependCallback(TweenCallback callback) { steps.Insert(0, (0, null, callback)); return this; }
 
         /// <summary>Steps run in the order of their start time; a callback runs once the sequence has reached it.</summary>
         internal override void Apply(float t)
@@ -156,7 +139,6 @@ namespace DG.Tweening
     {
         static readonly List<Tween> active = new List<Tween>();
         static DOTweenComponent runner;
-        public static bool defaultAutoPlay = true;
         public static Ease defaultEaseType = Ease.OutQuad;
 
         internal static void Add(Tween t)
@@ -208,10 +190,6 @@ namespace DG.Tweening
             foreach (var t in list) t.Kill(complete);
             return list.Count;
         }
-        public static int KillAll(bool complete = false) { var list = active.ToList(); foreach (var t in list) t.Kill(complete); return list.Count; }
-        public static int PauseAll() { foreach (var t in active) t.DoPause(); return active.Count; }
-        public static int PlayAll() { foreach (var t in active) t.DoPlay(); return active.Count; }
-        public static bool IsTweening(object targetOrId) => active.Any(t => Equals(t.target, targetOrId) && t.IsPlaying());
         public static void Init() { }
     }
 
@@ -259,15 +237,8 @@ namespace DG.Tweening
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
         public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
-        public static T SetId<T>(this T t, object id) where T : Tween { t.target ??= id; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween => t;
-        public static T SetUpdate<T>(this T t, UpdateType updateType) where T : Tween => t;
-        public static T SetRelative<T>(this T t) where T : Tween => t;
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { t.onStepComplete = action; return t; }
         public static T Play<T>(this T t) where T : Tween { t.DoPlay(); return t; }
         public static T Pause<T>(this T t) where T : Tween { t.DoPause(); return t; }
     }
@@ -277,28 +248,18 @@ namespace DG.Tweening
         static Tweener Target(Tweener t, object target) { t.target = target; return t; }
         public static Tweener DOScale(this Transform target, float endValue, float duration) => DOScale(target, new Vector3(endValue, endValue, endValue), duration);
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) => Target(DOTween.To(() => target.localScale, v => target.localScale = v, endValue, duration), target);
-        public static Tweener DOScaleX(this Transform target, float endValue, float duration) => Target(DOTween.To(() => target.localScale.x, v => target.localScale = new Vector3(v, target.localScale.y, target.localScale.z), endValue, duration), target);
-        public static Tweener DOScaleY(this Transform target, float endValue, float duration) => Target(DOTween.To(() => target.localScale.y, v => target.localScale = new Vector3(target.localScale.x, v, target.localScale.z), endValue, duration), target);
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) => Target(DOTween.To(() => target.position, v => target.position = v, endValue, duration), target);
         public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false) => Target(DOTween.To(() => target.position.x, v => target.position = new Vector3(v, target.position.y, target.position.z), endValue, duration), target);
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) => Target(DOTween.To(() => target.position.y, v => target.position = new Vector3(target.position.x, v, target.position.z), endValue, duration), target);
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) => Target(DOTween.To(() => target.localPosition, v => target.localPosition = v, endValue, duration), target);
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) => Target(DOTween.To(() => target.localPosition.x, v => target.localPosition = new Vector3(v, target.localPosition.y, target.localPosition.z), endValue, duration), target);
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false) => Target(DOTween.To(() => target.localPosition.y, v => target.localPosition = new Vector3(target.localPosition.x, v, target.localPosition.z), endValue, duration), target);
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration) => Target(DOTween.To(() => target.eulerAngles, v => target.eulerAngles = v, endValue, duration), target);
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration) => Target(DOTween.To(() => target.localEulerAngles, v => target.localEulerAngles = v, endValue, duration), target);
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false) => Target(DOTween.To(() => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration), target);
-        public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false) => Target(DOTween.To(() => target.sizeDelta, v => target.sizeDelta = v, endValue, duration), target);
         public static Tweener DOColor(this Graphic target, Color endValue, float duration) => Target(DOTween.ToColor(() => target.color, v => target.color = v, endValue, duration), target);
-        public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration) => Target(DOTween.ToColor(() => target.color, v => target.color = v, endValue, duration), target);
-        public static Tweener DOColor(this Material target, Color endValue, float duration) => Target(DOTween.ToColor(() => target.color, v => target.color = v, endValue, duration), target);
         public static Tweener DOFade(this Graphic target, float endValue, float duration) => Target(DOTween.To(() => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration), target);
-        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) => Target(DOTween.To(() => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration), target);
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) => Target(DOTween.To(() => target.alpha, a => target.alpha = a, endValue, duration), target);
         public static Tweener DOFade(this AudioSource target, float endValue, float duration) => Target(DOTween.To(() => target.volume, a => target.volume = a, endValue, duration), target);
         public static Tweener DOFillAmount(this Image target, float endValue, float duration) => Target(DOTween.To(() => target.fillAmount, v => target.fillAmount = v, endValue, duration), target);
         public static Tweener DOValue(this Slider target, float endValue, float duration, bool snapping = false) => Target(DOTween.To(() => target.value, v => target.value = v, endValue, duration), target);
         public static Tweener DOOrthoSize(this Camera target, float endValue, float duration) => Target(DOTween.To(() => target.orthographicSize, v => target.orthographicSize = v, endValue, duration), target);
-        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
     }
 }

@@ -33,7 +33,6 @@ namespace Mono.Data.Sqlite
         public MS.SqliteParameterCollection Parameters => inner.Parameters;
         public SqliteDataReader ExecuteReader() => new SqliteDataReader(inner.ExecuteReader());
         public int ExecuteNonQuery() => inner.ExecuteNonQuery();
-        public object ExecuteScalar() => inner.ExecuteScalar();
         public void Dispose() => inner.Dispose();
     }
 
@@ -42,28 +41,18 @@ namespace Mono.Data.Sqlite
         readonly MS.SqliteDataReader inner;
         internal SqliteDataReader(MS.SqliteDataReader inner) { this.inner = inner; }
         public bool Read() => inner.Read();
-        public bool HasRows => inner.HasRows;
-        public int FieldCount => inner.FieldCount;
         public bool IsClosed => inner.IsClosed;
         public int GetOrdinal(string name) => inner.GetOrdinal(name);
         public string GetName(int i) => inner.GetName(i);
         /// <summary>A column's text; numbers are given as text, as SQLite converts them.</summary>
         public string GetString(int i) => inner.IsDBNull(i) ? null : inner.GetString(i);
         public int GetInt32(int i) => inner.GetInt32(i);
-        public long GetInt64(int i) => inner.GetInt64(i);
         public float GetFloat(int i) => inner.GetFloat(i);
-        public double GetDouble(int i) => inner.GetDouble(i);
-        public bool GetBoolean(int i) => inner.GetBoolean(i);
         public object GetValue(int i) => inner.GetValue(i);
         public bool IsDBNull(int i) => inner.IsDBNull(i);
         public object this[int i] => inner[i];
         public object this[string name] => inner[name];
         public void Close() => inner.Close();
         public void Dispose() => inner.Dispose();
-    }
-
-    public class SqliteException : DbException
-    {
-        public SqliteException(string message) : base(message) { }
     }
 }

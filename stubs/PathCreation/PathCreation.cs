@@ -33,8 +33,6 @@ namespace PathCreation
         readonly float[] cumulative;
         public bool isClosedLoop { get; }
         public float length => cumulative[cumulative.Length - 1];
-        public int NumPoints => points.Length;
-        public Vector3 GetPoint(int index) => points[index];
 
         public VertexPath(BezierPath bezierPath, Transform transform)
         {

@@ -38,7 +38,6 @@ namespace Photon.Realtime
 
     public enum LobbyType : byte { Default = 0, SqlLobby = 2, AsyncRandomLobby = 3 }
     public enum ServerConnection { MasterServer, GameServer, NameServer }
-    public enum ClientState { PeerCreated, ConnectingToMasterServer, ConnectedToMasterServer, JoinedLobby, Joining, Joined, Leaving, Disconnecting, Disconnected }
     public enum DisconnectCause { None, ExceptionOnConnect, Exception, ServerTimeout, ClientTimeout, DisconnectByServerLogic, DisconnectByServerReasonUnknown, InvalidAuthentication, MaxCcuReached, InvalidRegion, OperationNotAllowedInCurrentState, CustomAuthenticationFailed, DisconnectByClientLogic }
 
     public static class ErrorCode
@@ -56,7 +55,6 @@ namespace Photon.Realtime
         public static readonly TypedLobby Default = new TypedLobby();
         public TypedLobby() { Name = ""; }
         public TypedLobby(string name, LobbyType type) { Name = name ?? ""; Type = type; }
-        public bool IsDefault => string.IsNullOrEmpty(Name);
         public override string ToString() => "lobby '" + Name + "'[" + Type + "]";
     }
 
@@ -76,10 +74,7 @@ namespace Photon.Realtime
         public bool IsVisible = true;
         public bool IsOpen = true;
         public byte MaxPlayers;
-        public int PlayerTtl;
-        public int EmptyRoomTtl;
         public bool PublishUserId;
-        public bool CleanupCacheOnLeave = true;
         public Hashtable CustomRoomProperties;
         public string[] CustomRoomPropertiesForLobby = new string[0];
     }
@@ -90,8 +85,6 @@ namespace Photon.Realtime
         public string UserId { get; internal set; }
         public string NickName { get; set; } = "";
         public bool IsLocal { get; internal set; }
-        public bool IsInactive => false;
-        public object TagObject { get; set; }
         public Hashtable CustomProperties { get; internal set; } = new Hashtable();
         internal Room room;
         public bool IsMasterClient => room != null && room.MasterClientId == ActorNumber;
@@ -130,7 +123,6 @@ namespace Photon.Realtime
         public Dictionary<int, Player> Players => players;
         public override int PlayerCount => players.Count;
         public int MasterClientId => masterClientId;
-        public bool IsOffline => false;
 
         /// <summary>Merges the properties (a null value removes the key) and tells every callback target.</summary>
         public bool SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, object webFlags = null)
@@ -163,7 +155,6 @@ namespace Photon.Pun
         readonly Queue<object> data = new Queue<object>();
         public PhotonStream(bool write) { IsWriting = write; }
         public bool IsWriting { get; internal set; }
-        public bool IsReading => !IsWriting;
         public int Count => data.Count;
         public void SendNext(object obj) => data.Enqueue(obj);
         public object ReceiveNext() => data.Count > 0 ? data.Dequeue() : null;
@@ -199,13 +190,8 @@ namespace Photon.Pun
 
     public class PhotonView : MonoBehaviour
     {
-        static int nextViewId = 1;
-        public int ViewID { get; set; } = nextViewId++;
         public Player Owner { get; internal set; }
-        public Player Controller => Owner;
-        public bool IsMine => Owner == null || Owner.IsLocal;
         public bool IsRoomView { get; internal set; }
-        public List<Component> ObservedComponents { get; set; } = new List<Component>();
         public static PhotonView Get(Component component) => component.GetComponent<PhotonView>();
         public static PhotonView Get(GameObject gameObj) => gameObj.GetComponent<PhotonView>();
 
@@ -252,13 +238,11 @@ namespace Photon.Pun
         public virtual void OnConnectedToMaster() { }
         public virtual void OnDisconnected(DisconnectCause cause) { }
         public virtual void OnJoinedLobby() { }
-        public virtual void OnLeftLobby() { }
         public virtual void OnRoomListUpdate(List<RoomInfo> roomList) { }
         public virtual void OnCreatedRoom() { }
         public virtual void OnCreateRoomFailed(short returnCode, string message) { }
         public virtual void OnJoinedRoom() { }
         public virtual void OnJoinRoomFailed(short returnCode, string message) { }
-        public virtual void OnJoinRandomFailed(short returnCode, string message) { }
         public virtual void OnLeftRoom() { }
         public virtual void OnPlayerEnteredRoom(Player newPlayer) { }
         public virtual void OnPlayerLeftRoom(Player otherPlayer) { }
@@ -276,21 +260,17 @@ namespace Photon.Pun
         public static ServerSettings PhotonServerSettings { get; } = new ServerSettings();
         public static string GameVersion { get; set; } = "";
         public static string NickName { get => LocalPlayer.NickName; set => LocalPlayer.NickName = value; }
-        public static bool AutomaticallySyncScene { get; set; }
         public static bool IsConnected { get; private set; }
         public static bool InLobby { get; private set; }
         public static bool InRoom => CurrentRoom != null;
         public static ServerConnection Server { get; private set; } = ServerConnection.NameServer;
-        public static ClientState NetworkClientState { get; private set; } = ClientState.PeerCreated;
         public static TypedLobby CurrentLobby { get; private set; } = TypedLobby.Default;
         public static Room CurrentRoom { get; private set; }
         public static Player LocalPlayer { get; private set; } = NewLocalPlayer();
         public static IPunPrefabPool PrefabPool { get; set; } = new DefaultPool();
         public static Player[] PlayerList => CurrentRoom == null ? new Player[0] : CurrentRoom.players.Values.OrderBy(p => p.ActorNumber).ToArray();
-        public static Player[] PlayerListOthers => PlayerList.Where(p => !p.IsLocal).ToArray();
         public static Player MasterClient => CurrentRoom?.GetPlayer(CurrentRoom.MasterClientId);
         public static bool IsMasterClient => CurrentRoom == null || CurrentRoom.MasterClientId == LocalPlayer.ActorNumber;
-        public static int CountOfRooms => rooms.Count;
 
         static Player NewLocalPlayer() => new Player { IsLocal = true, UserId = "user" + nextUser++ };
 
@@ -326,7 +306,6 @@ namespace Photon.Pun
         {
             IsConnected = true;
             Server = ServerConnection.MasterServer;
-            NetworkClientState = ClientState.ConnectedToMasterServer;
             Raise(t => t.OnConnectedToMaster());
             return true;
         }
@@ -335,7 +314,6 @@ namespace Photon.Pun
         {
             if (InRoom) LeaveRoomNow();
             IsConnected = false; InLobby = false;
-            NetworkClientState = ClientState.Disconnected;
             Raise(t => t.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
         }
 
@@ -345,14 +323,11 @@ namespace Photon.Pun
             if (!IsConnected || InRoom) return false;
             CurrentLobby = typedLobby ?? TypedLobby.Default;
             InLobby = true;
-            NetworkClientState = ClientState.JoinedLobby;
             Raise(t => t.OnJoinedLobby());
             var list = RoomList(CurrentLobby);
             Raise(t => t.OnRoomListUpdate(list));
             return true;
         }
-
-        public static bool LeaveLobby() { InLobby = false; return true; }
 
         public static bool GetCustomRoomList(TypedLobby typedLobby, string sqlLobbyFilter)
         {
@@ -404,7 +379,6 @@ namespace Photon.Pun
             CurrentRoom = room;
             InLobby = false;
             Server = ServerConnection.GameServer;
-            NetworkClientState = ClientState.Joined;
             RoomListChanged(room.lobby);
         }
 
@@ -451,7 +425,6 @@ namespace Photon.Pun
             LocalPlayer.CustomProperties = new Hashtable();
             CurrentRoom = null;
             Server = ServerConnection.MasterServer;
-            NetworkClientState = ClientState.ConnectedToMasterServer;
             if (room.players.Count == 0) rooms.Remove(room.Name);
             else if (room.masterClientId == LocalPlayer.ActorNumber) room.masterClientId = room.players.Keys.Min();
             RoomListChanged(room.lobby);
@@ -476,7 +449,7 @@ namespace Photon.Pun
         {
             rooms.Clear(); targets.Clear();
             IsConnected = false; InLobby = false; CurrentRoom = null; CurrentLobby = TypedLobby.Default;
-            Server = ServerConnection.NameServer; NetworkClientState = ClientState.PeerCreated;
+            Server = ServerConnection.NameServer;
             LocalPlayer = NewLocalPlayer();
         }
     }

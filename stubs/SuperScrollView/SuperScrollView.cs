@@ -28,7 +28,6 @@ namespace SuperScrollView
         int first;
 
         public int ItemTotalCount { get; private set; }
-        public IReadOnlyList<LoopListViewItem2> ShownItems => shown;
         Transform Content => ContainerTrans != null ? (Transform)ContainerTrans : GetComponent<ScrollRect>()?.content ?? transform;
 
         public void InitListView(int itemTotalCount, Func<LoopListView2, int, LoopListViewItem2> onGetItemByIndex, object initParam = null)

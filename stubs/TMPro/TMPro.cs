@@ -11,13 +11,6 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum TextAlignmentOptions { TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516, Justified = 528, BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, Midline = 4610, MidlineLeft = 4609, CenterGeoAligned = 4626 }
-    [Flags] public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, LowerCase = 8, UpperCase = 16, SmallCaps = 32, Strikethrough = 64 }
-    public enum TextOverflowModes { Overflow, Ellipsis, Masking, Truncate, ScrollRect, Page, Linked }
-
-    public class TMP_FontAsset : ScriptableObject { }
-    public class TMP_SpriteAsset : ScriptableObject { }
-
     public struct TMP_LinkInfo
     {
         internal string id, linkText;
@@ -40,25 +33,10 @@ namespace TMPro
         string value = "";
         public virtual string text { get => value; set { this.value = value ?? ""; havePropertiesChanged = true; } }
         public bool havePropertiesChanged { get; set; }
-        public TMP_FontAsset font { get; set; }
         public float fontSize { get; set; } = 36;
-        public float fontSizeMin { get; set; } = 18;
-        public float fontSizeMax { get; set; } = 72;
-        public bool enableAutoSizing { get; set; }
-        public FontStyles fontStyle { get; set; }
-        public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
         public bool richText { get; set; } = true;
-        public bool enableWordWrapping { get; set; } = true;
-        public TextOverflowModes overflowMode { get; set; }
-        public float characterSpacing { get; set; }
         public float lineSpacing { get; set; }
-        public float wordSpacing { get; set; }
-        public int maxVisibleCharacters { get; set; } = 99999;
         public Vector4 margin { get; set; }
-        public Color faceColor { get; set; } = Color.white;
-        public Color outlineColor { get; set; } = Color.black;
-        public float outlineWidth { get; set; }
-        public bool isTextOverflowing => false;
         /// <summary>The text without rich-text tags, split into characters, words and &lt;link&gt; runs.</summary>
         public TMP_TextInfo textInfo
         {
@@ -99,9 +77,6 @@ namespace TMPro
         public float preferredHeight => fontSize * textInfo.lineCount;
         public Vector2 GetPreferredValues() => new Vector2(preferredWidth, preferredHeight);
         public Vector2 GetPreferredValues(string t) { var old = value; value = t ?? ""; var r = GetPreferredValues(); value = old; return r; }
-        public float renderedWidth => preferredWidth;
-        public float renderedHeight => preferredHeight;
-        public Bounds textBounds => new Bounds(Vector3.zero, new Vector3(preferredWidth, preferredHeight, 0));
     }
 
     public class TextMeshProUGUI : TMP_Text { }
@@ -111,8 +86,6 @@ namespace TMPro
     {
         /// <summary>No pointer here, so no link is under it.</summary>
         public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera) => -1;
-        public static int FindIntersectingWord(TMP_Text text, Vector3 position, Camera camera) => -1;
-        public static int FindIntersectingCharacter(TMP_Text text, Vector3 position, Camera camera, bool visibleOnly) => -1;
     }
 
     public class TMP_InputField : InputFieldBase
@@ -123,34 +96,25 @@ namespace TMPro
         public enum CharacterValidation { None, Digit, Integer, Decimal, Alphanumeric, Name, Regex, EmailAddress, CustomValidator }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class SelectionEvent : UnityEvent<string> { }
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
-        public SelectionEvent onSelect { get; set; } = new SelectionEvent();
-        public SelectionEvent onDeselect { get; set; } = new SelectionEvent();
         public OnValidateInput onValidateInput { get; set; }
         public TMP_Text textComponent { get; set; }
         public Graphic placeholder { get; set; }
-        public RectTransform textViewport { get; set; }
-        public TMP_FontAsset fontAsset { get; set; }
-        public float pointSize { get; set; } = 36;
         public ContentType contentType { get; set; }
         public InputType inputType { get; set; }
         public LineType lineType { get; set; }
         public CharacterValidation characterValidation { get; set; }
         public bool richText { get; set; } = true;
-        public int stringPosition { get => caretPosition; set => caretPosition = value; }
         public bool multiLine => lineType != LineType.SingleLine;
-        public bool resetOnDeActivation { get; set; } = true;
         public bool onFocusSelectAll { get; set; } = true;
         protected override bool IsPassword => contentType == ContentType.Password || inputType == InputType.Password;
         protected override void ShowText(string shown) { if (textComponent != null) textComponent.text = shown; }
         protected override void Changed(string v) => onValueChanged.Invoke(v);
         protected override void EndEdit(string v) => onEndEdit.Invoke(v);
         protected override void Submitted(string v) => onSubmit.Invoke(v);
-        protected override void Focused(bool focused, string v) { if (focused) onSelect.Invoke(v); else onDeselect.Invoke(v); }
     }
 
     public class TMP_Dropdown : DropdownBase<TMP_Dropdown.OptionData>
@@ -165,11 +129,9 @@ namespace TMPro
             public OptionData(Sprite image) { this.image = image; }
             public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
-        [Serializable] public class OptionDataList { public List<OptionData> options = new List<OptionData>(); }
         public TMP_Text captionText { get; set; }
         public Image captionImage { get; set; }
         public TMP_Text itemText { get; set; }
-        public Image itemImage { get; set; }
         protected override OptionData Option(string text, Sprite image) => new OptionData(text, image);
         protected override string TextOf(OptionData option) => option.text;
         protected override void ShowCaption(string text) { if (captionText != null) captionText.text = text; }

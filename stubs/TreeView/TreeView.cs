@@ -19,7 +19,6 @@ namespace Assets.TreeView.Script
         public TreeViewItem _parent;
         public TreeViewControl Control { get; internal set; }
         public bool IsExpanding { get; private set; }
-        public int Hierarchy => _parent == null ? 0 : _parent.Hierarchy + 1;
 
         public void SetExpanding(bool expanding) => IsExpanding = expanding;
 

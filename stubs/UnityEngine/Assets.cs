@@ -11,15 +11,11 @@ using Newtonsoft.Json.Serialization;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -57,12 +53,7 @@ namespace UnityEngine
             pixels = new Color[width * height];
             return true;
         }
-        public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; encoded = null; }
         public Color[] GetPixels() => (Color[])pixels.Clone();
-        public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); encoded = null; }
-        public Color32[] GetPixels32() => pixels.Select(c => (Color32)c).ToArray();
-        public void SetPixels32(Color32[] colors) { for (int i = 0; i < Math.Min(colors.Length, pixels.Length); i++) pixels[i] = colors[i]; encoded = null; }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         /// <summary>Nothing is rendered here: the read pixels are those of an empty screen.</summary>
@@ -128,9 +119,8 @@ namespace UnityEngine
         public void Pause() { }
         public Color[] GetPixels() => new Color[width * height];
     }
-    public struct WebCamDevice { public string name; public bool isFrontFacing; }
+    public struct WebCamDevice { public string name; }
 
-    public enum SpriteMeshType { FullRect, Tight }
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
@@ -139,13 +129,11 @@ namespace UnityEngine
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width, rect.height, 0));
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name ?? "" };
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot);
     }
     public struct Bounds
     {
         public Vector3 center, size;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 extents => size * 0.5f;
     }
 
     public class TextAsset : Object
@@ -209,14 +197,7 @@ namespace UnityEngine
             }
             return null;
         }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var dir = Path.Combine(Folder, path);
-            if (!Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).Select(f => AssetFile.Load(f, typeof(T)) as T).Where(o => o != null).ToArray();
-        }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
-        public static void UnloadAsset(Object o) { }
     }
 
     static class AssetFile
@@ -267,7 +248,6 @@ namespace UnityEngine
             var tmp = Path.GetTempFileName(); File.WriteAllBytes(tmp, binary);
             try { return LoadFromFile(tmp); } finally { File.Delete(tmp); }
         }
-        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() => loaded.ToList();
 
         string Find(string name)
         {
@@ -277,7 +257,6 @@ namespace UnityEngine
                 || Path.GetFileNameWithoutExtension(k).Equals(Path.GetFileNameWithoutExtension(n), StringComparison.OrdinalIgnoreCase) && (Path.GetDirectoryName(n) == "" || k.StartsWith(Path.GetDirectoryName(n).Replace('\\', '/'), StringComparison.OrdinalIgnoreCase)));
         }
         public bool Contains(string name) => Find(name) != null;
-        public string[] GetAllAssetNames() => entries.Keys.ToArray();
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public Object LoadAsset(string name, Type type)
@@ -294,9 +273,7 @@ namespace UnityEngine
             }
             finally { File.Delete(tmp); }
         }
-        public T[] LoadAllAssets<T>() where T : Object => entries.Keys.Select(k => LoadAsset(k, typeof(T)) as T).Where(o => o != null).ToArray();
         public void Unload(bool unloadAllLoadedObjects) { loaded.Remove(this); entries.Clear(); }
-        public static void UnloadAllAssetBundles(bool unloadAllObjects) => loaded.Clear();
     }
 
     /// <summary>Unity's JsonUtility through Newtonsoft.Json: public and [SerializeField] fields, no properties.</summary>
@@ -327,33 +304,20 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json)) return null;
             return JsonConvert.DeserializeObject(json, type, settings);
         }
-        public static void FromJsonOverwrite(string json, object target) => JsonConvert.PopulateObject(json, target, settings);
         public static string ToJson(object obj) => ToJson(obj, false);
         public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public class Camera : Behaviour
     {
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
-        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>();
         public float orthographicSize { get; set; } = 5;
         public bool orthographic { get; set; }
-        public float fieldOfView { get; set; } = 60;
         public float depth { get; set; }
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
-        public int cullingMask { get; set; } = -1;
         public RenderTexture targetTexture { get; set; }
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
-        public Vector3 ScreenToWorldPoint(Vector3 p) => p;
         public Vector3 WorldToScreenPoint(Vector3 p) => p;
-        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
-        public Ray ScreenPointToRay(Vector3 p) => new Ray(p, Vector3.forward);
-        public void Render() { }
     }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
@@ -361,14 +325,7 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public float planeDistance { get; set; } = 100;
         public float scaleFactor { get; set; } = 1;
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
-        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
-        public Canvas rootCanvas { get { Canvas c = this; for (var t = transform.parent; t != null; t = t.parent) { var p = t.GetComponent<Canvas>(); if (p != null) c = p; } return c; } }
-        public static void ForceUpdateCanvases() { }
     }
     public class CanvasGroup : Behaviour
     {

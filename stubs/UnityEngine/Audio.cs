@@ -6,7 +6,6 @@ using System.IO;
 namespace UnityEngine
 {
     public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
 
     public sealed class AudioClip : Object
     {
@@ -15,8 +14,6 @@ namespace UnityEngine
         public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 16000;
         public float length => frequency == 0 ? 0 : (float)samples / frequency;
-        public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
-        public bool LoadAudioData() => true;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
             => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, data = new float[lengthSamples * channels] };
@@ -69,13 +66,10 @@ namespace UnityEngine
         float startedAt = -1;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
         public float time { get => isPlaying ? Time.time - startedAt : 0; set => startedAt = Time.time - value; }
-        public int timeSamples { get => clip == null ? 0 : (int)(time * clip.frequency); set => time = clip == null ? 0 : (float)value / clip.frequency; }
         public bool isPlaying => startedAt >= 0 && clip != null && (loop || Time.time - startedAt < clip.length);
         public void Play() { if (clip != null) startedAt = Time.time; }
         public void Play(ulong delay) => Play();
@@ -84,15 +78,12 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip c, float volumeScale) { }
         public void Stop() => startedAt = -1;
         public void Pause() => startedAt = -1;
-        public void UnPause() { }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
     }
 
     public static class AudioSettings
     {
         /// <summary>The audio clock in seconds: game time here, as nothing is heard.</summary>
         public static double dspTime => Time.time;
-        public static int outputSampleRate => 48000;
     }
 
     public class AudioListener : Behaviour
@@ -113,6 +104,5 @@ namespace UnityEngine
         public static void End(string deviceName) { }
         public static bool IsRecording(string deviceName) => false;
         public static int GetPosition(string deviceName) => 0;
-        public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq) { minFreq = 0; maxFreq = 0; }
     }
 }

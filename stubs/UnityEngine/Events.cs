@@ -12,15 +12,10 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
     public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-    public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
-
     [Serializable]
     public abstract class UnityEventBase
     {
         protected readonly List<Delegate> listeners = new List<Delegate>();
-        public int GetPersistentEventCount() => 0;
-        public string GetPersistentMethodName(int index) => "";
-        public void SetPersistentListenerState(int index, UnityEventCallState state) { }
         public void RemoveAllListeners() => listeners.Clear();
         /// <summary>An instantiated copy keeps no listeners added at run time, as in Unity.</summary>
         internal UnityEventBase CopyPersistent(Dictionary<Object, Object> map) => (UnityEventBase)Activator.CreateInstance(GetType());
@@ -77,62 +72,28 @@ namespace UnityEngine.EventSystems
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
     public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
-    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
-    public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
-    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
 
-    public enum MoveDirection { Left, Up, Right, Down, None }
-
-    public class AbstractEventData { public bool used { get; private set; } public void Use() => used = true; public void Reset() => used = false; }
-    public class BaseEventData : AbstractEventData
+    public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem?.currentInputModule; }
-        public BaseInputModule currentInputModule { get; }
-        public GameObject selectedObject { get; set; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
-    public class AxisEventData : BaseEventData { public AxisEventData(EventSystem es) : base(es) { } public MoveDirection moveDir { get; set; } public Vector2 moveVector { get; set; } }
 
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-        public BaseRaycaster module;
-        public float distance, index;
-        public int depth, sortingLayer, sortingOrder;
-        public Vector3 worldPosition, worldNormal;
-        public Vector2 screenPosition;
-        public bool isValid => gameObject != null;
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
-        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 scrollDelta { get; set; }
-        public int clickCount { get; set; }
-        public float clickTime { get; set; }
-        public bool eligibleForClick { get; set; }
         public bool dragging { get; set; }
-        public bool useDragThreshold { get; set; }
-        public InputButton button { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public GameObject pointerClick { get; set; }
-        public GameObject lastPress { get; }
         public Camera enterEventCamera { get; }
         public Camera pressEventCamera { get; }
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
         public List<GameObject> hovered = new List<GameObject>();
     }
 
@@ -147,18 +108,12 @@ namespace UnityEngine.EventSystems
         protected virtual void OnRectTransformDimensionsChange() { }
         protected virtual void OnValidate() { }
         protected virtual void Reset() { }
-        public bool IsDestroyed() => this == null;
     }
 
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
         public GameObject currentSelectedGameObject { get; private set; }
-        public GameObject firstSelectedGameObject { get; set; }
-        public BaseInputModule currentInputModule { get; }
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
-        public bool alreadySelecting => false;
         protected override void OnEnable() { current ??= this; }
         protected override void OnDisable() { if (current == this) current = null; }
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
@@ -166,13 +121,10 @@ namespace UnityEngine.EventSystems
         /// <summary>No pointer here: it is over nothing.</summary>
         public bool IsPointerOverGameObject() => false;
         public bool IsPointerOverGameObject(int pointerId) => false;
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
     }
 
     public abstract class BaseInputModule : UIBehaviour { }
     public class StandaloneInputModule : BaseInputModule { }
-    public abstract class BaseRaycaster : UIBehaviour { }
-    public class PhysicsRaycaster : BaseRaycaster { }
 
     public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
 
@@ -191,35 +143,5 @@ namespace UnityEngine.EventSystems
         public virtual void OnDrag(PointerEventData d) => Raise(EventTriggerType.Drag, d);
         public virtual void OnEndDrag(PointerEventData d) => Raise(EventTriggerType.EndDrag, d);
         public virtual void OnDrop(PointerEventData d) => Raise(EventTriggerType.Drop, d);
-    }
-
-    public static class ExecuteEvents
-    {
-        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
-        public static EventFunction<IPointerClickHandler> pointerClickHandler => (h, d) => h.OnPointerClick((PointerEventData)d);
-        public static EventFunction<IPointerDownHandler> pointerDownHandler => (h, d) => h.OnPointerDown((PointerEventData)d);
-        public static EventFunction<IPointerUpHandler> pointerUpHandler => (h, d) => h.OnPointerUp((PointerEventData)d);
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler => (h, d) => h.OnPointerEnter((PointerEventData)d);
-        public static EventFunction<IPointerExitHandler> pointerExitHandler => (h, d) => h.OnPointerExit((PointerEventData)d);
-        public static EventFunction<IBeginDragHandler> beginDragHandler => (h, d) => h.OnBeginDrag((PointerEventData)d);
-        public static EventFunction<IDragHandler> dragHandler => (h, d) => h.OnDrag((PointerEventData)d);
-        public static EventFunction<IEndDragHandler> endDragHandler => (h, d) => h.OnEndDrag((PointerEventData)d);
-        public static EventFunction<ISubmitHandler> submitHandler => (h, d) => h.OnSubmit(d);
-        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
-        {
-            var handlers = target.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
-            foreach (var h in handlers) functor(h, eventData);
-            return handlers.Count > 0;
-        }
-        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-        {
-            for (var t = root.transform; t != null; t = t.parent) if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
-            return null;
-        }
-        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-        {
-            for (var t = root?.transform; t != null; t = t.parent) if (t.GetComponents<T>().Length > 0) return t.gameObject;
-            return null;
-        }
     }
 }

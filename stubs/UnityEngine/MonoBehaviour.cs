@@ -14,7 +14,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         readonly List<(string name, float time, float repeat)> invokes = new List<(string, float, float)>();
 
-        public bool useGUILayout { get; set; }
         public static void print(object message) => Debug.Log(message);
 
         internal void ResetLifecycle() { awoken = false; started = false; coroutines.Clear(); invokes.Clear(); }
@@ -94,7 +93,6 @@ namespace UnityEngine
     public class YieldInstruction { }
     public class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -269,13 +267,6 @@ namespace UnityEngine
             foreach (var mb in snapshot) if (!mb.destroyed) foreach (var co in mb.coroutines.ToList()) if (co.endOfFrame) co.Step();
             foreach (var d in toDestroy.Where(d => d.time <= Time.time).ToList()) { toDestroy.Remove(d); Object.DestroyNow(d.obj); }
             SceneManagement.SceneManager.RunPendingLoad();
-        }
-
-        /// <summary>Runs frames until the condition holds or the frame budget is spent; returns whether it holds.</summary>
-        public static bool RunUntil(Func<bool> condition, int maxFrames = 100000, float deltaTime = 1f / 60f)
-        {
-            for (int i = 0; i < maxFrames; i++) { if (condition()) return true; Frame(deltaTime); System.Threading.Thread.Yield(); }
-            return condition();
         }
 
         /// <summary>Sends OnApplicationQuit to every live behaviour, as Unity does when the player closes.</summary>

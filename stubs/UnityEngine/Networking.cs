@@ -20,7 +20,6 @@ namespace UnityEngine.Networking
         public string error { get; internal set; }
         public byte[] data => GetData();
         public string text => GetText();
-        public byte[] nativeData => GetData();
         protected virtual byte[] GetData() => null;
         protected virtual string GetText() { var d = GetData(); return d == null ? null : Encoding.UTF8.GetString(d); }
         protected virtual bool ReceiveData(byte[] data, int dataLength) => true;
@@ -39,50 +38,12 @@ namespace UnityEngine.Networking
         readonly MemoryStream buffer = new MemoryStream();
         protected override bool ReceiveData(byte[] data, int dataLength) { buffer.Write(data, 0, dataLength); return true; }
         protected override byte[] GetData() => buffer.ToArray();
-        public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
     }
 
     public abstract class DownloadHandlerScript : DownloadHandler
     {
         protected DownloadHandlerScript() { }
         protected DownloadHandlerScript(byte[] preallocatedBuffer) { }
-    }
-
-    public sealed class DownloadHandlerFile : DownloadHandler
-    {
-        readonly string path; FileStream stream;
-        public DownloadHandlerFile(string path) { this.path = path; }
-        public DownloadHandlerFile(string path, bool append) { this.path = path; if (append) stream = new FileStream(path, FileMode.Append); }
-        public bool removeFileOnAbort { get; set; }
-        protected override bool ReceiveData(byte[] data, int n)
-        {
-            stream ??= new FileStream(path, FileMode.Create);
-            stream.Write(data, 0, n); return true;
-        }
-        protected override void CompleteContent() { stream ??= new FileStream(path, FileMode.Create); stream.Dispose(); }
-        public override void Dispose() => stream?.Dispose();
-    }
-
-    public sealed class DownloadHandlerTexture : DownloadHandlerBuffer
-    {
-        public DownloadHandlerTexture() { }
-        public DownloadHandlerTexture(bool readable) { }
-        public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(data); return t; } }
-        public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
-    }
-
-    public sealed class DownloadHandlerAudioClip : DownloadHandlerBuffer
-    {
-        public DownloadHandlerAudioClip(string url, AudioType audioType) { }
-        public AudioClip audioClip => AudioClip.FromWav(data) ?? AudioClip.Create("clip", 0, 1, 16000, false);
-        public static AudioClip GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAudioClip)?.audioClip;
-    }
-
-    public sealed class DownloadHandlerAssetBundle : DownloadHandlerBuffer
-    {
-        public DownloadHandlerAssetBundle(string url, uint crc) { }
-        public AssetBundle assetBundle => AssetBundle.LoadFromMemory(data);
-        public static AssetBundle GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAssetBundle)?.assetBundle;
     }
 
     public abstract class UploadHandler : IDisposable
@@ -93,12 +54,6 @@ namespace UnityEngine.Networking
         public virtual void Dispose() { }
     }
     public sealed class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] data) { this.data = data; } }
-
-    public abstract class CertificateHandler : IDisposable
-    {
-        protected virtual bool ValidateCertificate(byte[] certificateData) => true;
-        public void Dispose() { }
-    }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
@@ -129,14 +84,9 @@ namespace UnityEngine.Networking
         public string method { get; set; } = kHttpVerbGET;
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
-        public CertificateHandler certificateHandler { get; set; }
         public int timeout { get; set; }
-        public bool chunkedTransfer { get; set; }
-        public bool useHttpContinue { get; set; }
-        public int redirectLimit { get; set; } = 32;
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
-        public bool disposeCertificateHandlerOnDispose { get; set; } = true;
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; }
@@ -144,7 +94,6 @@ namespace UnityEngine.Networking
         public bool isDone { get => done; private set => done = value; }
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
-        public bool isModifiable => operation == null;
         public ulong downloadedBytes { get; private set; }
         public ulong uploadedBytes { get; private set; }
         public float downloadProgress => isDone ? 1f : contentLength > 0 ? (float)downloadedBytes / contentLength : (downloadHandler?.Progress() ?? 0);
@@ -152,7 +101,6 @@ namespace UnityEngine.Networking
 
         public void SetRequestHeader(string name, string value) => requestHeaders[name] = value;
         public string GetRequestHeader(string name) => requestHeaders.TryGetValue(name, out var v) ? v : null;
-        public string GetResponseHeader(string name) => responseHeaders != null && responseHeaders.TryGetValue(name, out var v) ? v : null;
         public Dictionary<string, string> GetResponseHeaders() => responseHeaders;
 
         public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
@@ -282,25 +230,11 @@ namespace UnityEngine.Networking
             else EngineLoop.Post(operation.Finish);
         }
 
-        public void Abort() => cancel?.Cancel();
         public void Dispose()
         {
             if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
             if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
         }
-    }
-
-    public static class UnityWebRequestTexture
-    {
-        public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(), null);
-    }
-    public static class UnityWebRequestMultimedia
-    {
-        public static UnityWebRequest GetAudioClip(string uri, AudioType audioType) => new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAudioClip(uri, audioType), null);
-    }
-    public static class UnityWebRequestAssetBundle
-    {
-        public static UnityWebRequest GetAssetBundle(string uri) => new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, 0), null);
     }
 }
 
@@ -368,7 +302,6 @@ namespace UnityEngine
         public bool isDone => request.isDone;
         public float progress => request.downloadProgress;
         public float uploadProgress => request.uploadProgress;
-        public int bytesDownloaded => (int)request.downloadedBytes;
         public override bool keepWaiting => !request.isDone;
         /// <summary>Null on success; "404 Not Found" and the like for an HTTP error; the connection error otherwise.</summary>
         public string error => !request.isDone ? null : request.result == UnityWebRequest.Result.ProtocolError ? request.error.Replace("HTTP/1.1 ", "") : request.error;
@@ -376,13 +309,11 @@ namespace UnityEngine
         public string text => request.isDone ? request.downloadHandler.text ?? "" : "";
         public Dictionary<string, string> responseHeaders => request.GetResponseHeaders() ?? new Dictionary<string, string>();
         public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
-        public Texture2D textureNonReadable => texture;
         public AssetBundle assetBundle => AssetBundle.LoadFromMemory(bytes);
         public AudioClip GetAudioClip() => AudioClip.FromWav(bytes) ?? AudioClip.Create("clip", 0, 1, 16000, false);
         public AudioClip GetAudioClip(bool threeD) => GetAudioClip();
         public AudioClip GetAudioClip(bool threeD, bool stream) => GetAudioClip();
         public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) => GetAudioClip();
-        public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(bytes);
         public void Dispose() => request.Dispose();
     }
 }

@@ -13,11 +13,7 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => true;
-        public bool IsValid() => name != null;
         public string path => "Assets/Scenes/" + name + ".unity";
-        public int rootCount => GetRootGameObjects().Length;
-        public GameObject[] GetRootGameObjects() => GameObject.all.Where(g => !g.destroyed && g.transform.parent == null && !g.dontDestroyOnLoad).ToArray();
         public override bool Equals(object o) => o is Scene s && s.name == name;
         public override int GetHashCode() => name?.GetHashCode() ?? 0;
         public static bool operator ==(Scene a, Scene b) => a.name == b.name;
@@ -37,12 +33,8 @@ namespace UnityEngine.SceneManagement
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
         public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => BuildScenes.Count;
 
         public static Scene GetActiveScene() => active;
-        public static Scene GetSceneByName(string name) => active.name == name ? active : default;
-        public static bool SetActiveScene(Scene scene) => scene == active;
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex));

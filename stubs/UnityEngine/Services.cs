@@ -16,8 +16,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount => EngineLoop.FrameCount;
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
         internal static void Advance(float dt)
@@ -33,7 +31,6 @@ namespace UnityEngine
     {
         /// <summary>Where the log lines go; the console by default.</summary>
         public static TextWriter Output { get; set; } = Console.Out;
-        public static bool isDebugBuild => true;
         static void Write(LogType type, object message)
         {
             var text = message?.ToString() ?? "Null";
@@ -49,17 +46,12 @@ namespace UnityEngine
         public static void LogException(Exception e) => Write(LogType.Exception, e);
         public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
     public enum UserAuthorization { WebCam = 1, Microphone = 2 }
-    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, Unknown = 42 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -77,17 +69,10 @@ namespace UnityEngine
         public static string dataPath => Folder("Data");
         public static string temporaryCachePath => Folder("cache");
         public static string version { get; set; } = "1.0.0";
-        public static string productName { get; set; } = "Program";
-        public static string identifier { get; set; } = "com.program";
         public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
-        public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
         public static bool isFocused => true;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage => SystemLanguage.ChineseSimplified;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
@@ -135,8 +120,6 @@ namespace UnityEngine
         internal static void Reload() => values = null;
         static void Set(string key, object v) { Values[key] = v; Save(); }
         public static void SetString(string key, string value) => Set(key, value);
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static int GetInt(string key) => GetInt(key, 0);
@@ -145,7 +128,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out var v) && (v is double || v is float || v is long) ? Convert.ToSingle(v) : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
             if (values == null) return;
@@ -155,21 +137,14 @@ namespace UnityEngine
     }
 
     public struct Resolution { public int width, height, refreshRate; public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz"; }
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; }
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
-        public static float dpi => 96;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout { get; set; }
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
     }
 
     public enum KeyCode
@@ -182,8 +157,6 @@ namespace UnityEngine
         RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
         Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
     }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch { public Vector2 position; public TouchPhase phase; public int fingerId; public Vector2 deltaPosition; }
 
     /// <summary>No keyboard, mouse or touch here: nothing is ever pressed.</summary>
     public static class Input
@@ -193,20 +166,9 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKey(string name) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetButtonDown(string name) => false;
         public static float GetAxis(string name) => 0;
-        public static float GetAxisRaw(string name) => 0;
         public static Vector3 mousePosition => Vector3.zero;
-        public static Vector2 mouseScrollDelta => Vector2.zero;
         public static bool anyKey => false;
-        public static bool anyKeyDown => false;
-        public static int touchCount => 0;
-        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-        public static bool multiTouchEnabled { get; set; }
-        public static string inputString => "";
     }
 
     public static class SystemInfo
@@ -220,70 +182,35 @@ namespace UnityEngine
                 return BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).Replace("-", "").ToLowerInvariant();
             }
         }
-        public static string deviceModel => "PC";
         public static string deviceName => Environment.MachineName;
-        public static string operatingSystem => Environment.OSVersion.ToString();
     }
 
     public enum CursorMode { Auto, ForceSoftware }
-    public enum CursorLockMode { None, Locked, Confined }
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode mode) { }
     }
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { hit = default; return false; }
         /// <summary>There are no colliders in this stand-in's world: a ray hits nothing.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => false;
     }
-    public struct Ray { public Vector3 origin, direction; public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; } }
-    public struct RaycastHit { public Transform transform; public Vector3 point; public Collider collider; }
-    public class Collider : Component { }
     public class Collider2D : Behaviour { public bool isTrigger { get; set; } }
     public class Rigidbody2D : Component { public Vector2 velocity { get; set; } public float gravityScale { get; set; } = 1; }
     public class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; public Vector2 offset { get; set; } }
-    public class Renderer : Component { public bool enabled { get; set; } = true; public Material material { get; set; } }
-    public class SpriteRenderer : Renderer { public Sprite sprite { get; set; } public Color color { get; set; } = Color.white; }
-    public class Material : Object
-    {
-        public Color color { get; set; } = Color.white;
-        public Material(Shader shader) { }
-        public Material(Material source) { color = source.color; }
-        public void SetFloat(string n, float v) { }
-        public void SetColor(string n, Color v) { }
-    }
     /// <summary>Nothing is rendered: a blit leaves the target as it is.</summary>
     public static class Graphics { public static void Blit(Texture source, RenderTexture dest) { } }
-    public class Shader : Object { public static Shader Find(string n) => new Shader { name = n }; }
-    public class Animator : Behaviour
-    {
-        public float speed { get; set; } = 1;
-        public void Play(string state) { }
-        public void SetTrigger(string n) { }
-        public void SetBool(string n, bool v) { }
-        public void SetInteger(string n, int v) { }
-        public void SetFloat(string n, float v) { }
-    }
-    public class Animation : Behaviour { public bool Play() => true; public bool Play(string n) => true; public void Stop() { } public bool isPlaying => false; }
-    public class LineRenderer : Renderer { public int positionCount { get; set; } public void SetPosition(int i, Vector3 p) { } }
-    public class ParticleSystem : Component { public void Play() { } public void Stop() { } public bool isPlaying => false; }
 
     // Attributes that src/ puts on its classes and fields.
     public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class NonReorderable : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class PropertyAttribute : Attribute { }
     public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
     public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
     public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
@@ -291,13 +218,8 @@ namespace UnityEngine
         public RequireComponent(Type t) { m_Type0 = t; }
         public RequireComponent(Type t, Type t2) { m_Type0 = t; m_Type1 = t2; }
     }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } public AddComponentMenu(string menu, int order) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string item) { } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
     /// <summary>Java objects exist only on an Android build; on this desktop player they can't be made.</summary>
     public class AndroidJavaObject : IDisposable
     {
@@ -306,7 +228,6 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) { }
         public void Dispose() { }
     }
-    public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
 
     public class ScriptableObject : Object
     {

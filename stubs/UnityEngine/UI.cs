@@ -12,37 +12,21 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public virtual Material material { get; set; }
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetLayoutDirty() { }
         public virtual void SetNativeSize() { }
-        /// <summary>Fades at once: the end value is what callers read back.</summary>
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
-        public void CrossFadeColor(Color target, float duration, bool ignoreTimeScale, bool useAlpha) => color = target;
         protected virtual void OnPopulateMesh(VertexHelper vh) { }
     }
-    public abstract class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum OriginHorizontal { Left, Right }
-        public enum OriginVertical { Bottom, Top }
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get => overrideValue ?? sprite; set => overrideValue = value; }
-        Sprite overrideValue;
         public Type type { get; set; }
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
-        public int fillOrigin { get; set; }
-        public bool fillClockwise { get; set; } = true;
         float fill = 1;
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
-        public bool preserveAspect { get; set; }
         public float alphaHitTestMinimumThreshold { get; set; }
         public override void SetNativeSize() { if (sprite != null && rectTransform != null) rectTransform.sizeDelta = sprite.rect.size; }
     }
@@ -50,34 +34,22 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
         public override void SetNativeSize() { if (texture != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height); }
     }
-
-    public class Font : Object { public static Font CreateDynamicFontFromOSFont(string name, int size) => new Font { name = name }; }
 
     public class Text : MaskableGraphic
     {
         string value = "";
         public virtual string text { get => value; set => this.value = value ?? ""; }
-        public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
         public bool resizeTextForBestFit { get; set; }
-        public int resizeTextMinSize { get; set; } = 10;
         public int resizeTextMaxSize { get; set; } = 40;
         public float lineSpacing { get; set; } = 1;
-        public HorizontalWrapMode horizontalOverflow { get; set; }
-        public VerticalWrapMode verticalOverflow { get; set; }
         /// <summary>An estimate: half the font size per character, one line.</summary>
         public float preferredWidth => value.Length * fontSize * 0.5f;
         public float preferredHeight => fontSize * lineSpacing * (1 + value.Count(c => c == '\n'));
     }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
 
     public struct ColorBlock
     {
@@ -85,7 +57,6 @@ namespace UnityEngine.UI
         public float colorMultiplier, fadeDuration;
         public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.gray, selectedColor = Color.white, disabledColor = Color.gray, colorMultiplier = 1, fadeDuration = 0.1f };
     }
-    public struct SpriteState { public Sprite highlightedSprite, pressedSprite, selectedSprite, disabledSprite; }
     public struct Navigation { public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 } public Mode mode; public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic }; }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
@@ -97,7 +68,6 @@ namespace UnityEngine.UI
         public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
         public Transition transition { get; set; } = Transition.ColorTint;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-        public SpriteState spriteState { get; set; }
         public Navigation navigation { get; set; } = Navigation.defaultNavigation;
         public virtual bool IsInteractable()
         {
@@ -126,11 +96,9 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition { None, Fade }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public Graphic graphic { get; set; }
-        public ToggleTransition toggleTransition { get; set; } = ToggleTransition.Fade;
         ToggleGroup groupValue;
         bool on;
         public ToggleGroup group
@@ -161,8 +129,6 @@ namespace UnityEngine.UI
         public bool allowSwitchOff { get; set; }
         internal void Register(Toggle t) { if (!toggles.Contains(t)) toggles.Add(t); }
         internal void Unregister(Toggle t) => toggles.Remove(t);
-        public void RegisterToggle(Toggle t) => Register(t);
-        public void UnregisterToggle(Toggle t) => Unregister(t);
         internal bool IsOnlyOn(Toggle t) => toggles.Count(x => x.isOn) == 1 && t.isOn;
         public void NotifyToggleOn(Toggle toggle) => NotifyToggleOn(toggle, true);
         public void NotifyToggleOn(Toggle toggle, bool sendCallback)
@@ -174,9 +140,7 @@ namespace UnityEngine.UI
                 else t.SetIsOnWithoutNotify(false);
             }
         }
-        public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
         public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t.isOn);
-        public Toggle GetFirstActiveToggle() => ActiveToggles().FirstOrDefault();
         public void SetAllTogglesOff() => SetAllTogglesOff(true);
         public void SetAllTogglesOff(bool sendCallback)
         {
@@ -191,23 +155,16 @@ namespace UnityEngine.UI
     {
         string value = "";
         public int characterLimit { get; set; }
-        public bool readOnly { get; set; }
         public bool isFocused { get; private set; }
         public int caretPosition { get; set; }
-        public int selectionAnchorPosition { get; set; }
-        public int selectionFocusPosition { get; set; }
-        public bool shouldHideMobileInput { get; set; }
-        public Color caretColor { get; set; }
-        public string text { get => value; set => Set(value, true); }
-        public void SetTextWithoutNotify(string v) => Set(v, false);
+        public string text { get => value; set => Set(value); }
         protected abstract bool IsPassword { get; }
         /// <summary>Puts the text (masked for a password) on the text component.</summary>
         protected abstract void ShowText(string shown);
         protected abstract void Changed(string v);
         protected abstract void EndEdit(string v);
         protected abstract void Submitted(string v);
-        protected virtual void Focused(bool focused, string v) { }
-        void Set(string v, bool notify)
+        void Set(string v)
         {
             v ??= "";
             if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
@@ -215,14 +172,11 @@ namespace UnityEngine.UI
             value = v;
             ShowText(IsPassword ? new string('*', v.Length) : v);
             caretPosition = v.Length;
-            if (notify) Changed(v);
+            Changed(v);
         }
-        public void ActivateInputField() { if (!isFocused) { isFocused = true; Focused(true, value); } }
+        public void ActivateInputField() => isFocused = true;
         public void DeactivateInputField() => DeactivateInputField(false);
-        public void DeactivateInputField(bool clearSelection) { if (isFocused) { isFocused = false; EndEdit(value); Focused(false, value); } }
-        public void MoveTextEnd(bool shift) => caretPosition = value.Length;
-        public void MoveTextStart(bool shift) => caretPosition = 0;
-        public void ForceLabelUpdate() { }
+        public void DeactivateInputField(bool clearSelection) { if (isFocused) { isFocused = false; EndEdit(value); } }
         public virtual void OnSubmit(BaseEventData eventData) { Submitted(value); DeactivateInputField(); }
         public override void OnSelect(BaseEventData eventData) => ActivateInputField();
         public override void OnDeselect(BaseEventData eventData) => DeactivateInputField();
@@ -238,7 +192,6 @@ namespace UnityEngine.UI
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public OnChangeEvent onValueChange { get => onValueChanged; set => onValueChanged = value; }
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
         public OnValidateInput onValidateInput { get; set; }
@@ -248,7 +201,6 @@ namespace UnityEngine.UI
         public InputType inputType { get; set; }
         public LineType lineType { get; set; }
         public CharacterValidation characterValidation { get; set; }
-        public TouchScreenKeyboardType keyboardType { get; set; }
         public bool multiLine => lineType != LineType.SingleLine;
         protected override bool IsPassword => contentType == ContentType.Password || inputType == InputType.Password;
         protected override void ShowText(string shown) { if (textComponent != null) textComponent.text = shown; }
@@ -256,7 +208,6 @@ namespace UnityEngine.UI
         protected override void EndEdit(string v) => onEndEdit.Invoke(v);
         protected override void Submitted(string v) => onSubmit.Invoke(v);
     }
-    public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
 
     public class Slider : Selectable
     {
@@ -267,17 +218,13 @@ namespace UnityEngine.UI
         public RectTransform handleRect { get; set; }
         public Direction direction { get; set; }
         float min, max = 1, current;
-        bool whole;
         public float minValue { get => min; set { min = value; Set(current, true); } }
         public float maxValue { get => max; set { max = value; Set(current, true); } }
-        public bool wholeNumbers { get => whole; set { whole = value; Set(current, true); } }
-        public virtual float value { get => whole ? Mathf.Round(current) : current; set => Set(value, true); }
-        public float normalizedValue { get => Mathf.Approximately(min, max) ? 0 : Mathf.InverseLerp(min, max, value); set => this.value = Mathf.Lerp(min, max, value); }
+        public virtual float value { get => current; set => Set(value, true); }
         public void SetValueWithoutNotify(float v) => Set(v, false);
         void Set(float v, bool notify)
         {
             v = Mathf.Clamp(v, Math.Min(min, max), Math.Max(min, max));
-            if (whole) v = Mathf.Round(v);
             if (current == v) return;
             current = v;
             if (notify) onValueChanged.Invoke(v);
@@ -295,24 +242,16 @@ namespace UnityEngine.UI
         public float value { get => current; set { var v = Mathf.Clamp01(value); if (v == current) return; current = v; onValueChanged.Invoke(v); } }
         public void SetValueWithoutNotify(float v) => current = Mathf.Clamp01(v);
         public float size { get => sizeValue; set => sizeValue = Mathf.Clamp01(value); }
-        public int numberOfSteps { get; set; }
     }
 
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
-        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
-        public MovementType movementType { get; set; } = MovementType.Elastic;
-        public bool inertia { get; set; } = true;
-        public float decelerationRate { get; set; } = 0.135f;
-        public float scrollSensitivity { get; set; } = 1;
-        public float elasticity { get; set; } = 0.1f;
         public Scrollbar horizontalScrollbar { get; set; }
         public Scrollbar verticalScrollbar { get; set; }
         public Vector2 velocity { get; set; }
@@ -330,9 +269,7 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-        public float horizontalNormalizedPosition { get => normalized.x; set => normalizedPosition = new Vector2(value, normalized.y); }
         public float verticalNormalizedPosition { get => normalized.y; set => normalizedPosition = new Vector2(normalized.x, value); }
-        public void StopMovement() => velocity = Vector2.zero;
         public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnDrag(PointerEventData eventData) { }
         public virtual void OnEndDrag(PointerEventData eventData) { }
@@ -383,81 +320,34 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour
     {
         public RectOffset padding { get; set; } = new RectOffset();
-        public TextAnchor childAlignment { get; set; }
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
         public virtual void SetLayoutHorizontal() { }
         public virtual void SetLayoutVertical() { }
     }
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing { get; set; }
-        public bool childForceExpandWidth { get; set; } = true;
-        public bool childForceExpandHeight { get; set; } = true;
-        public bool childControlWidth { get; set; } = true;
-        public bool childControlHeight { get; set; } = true;
-        public bool reverseArrangement { get; set; }
     }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
-        public enum Axis { Horizontal, Vertical }
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
-        public Vector2 cellSize { get; set; } = new Vector2(100, 100);
         public Vector2 spacing { get; set; }
-        public Corner startCorner { get; set; }
-        public Axis startAxis { get; set; }
-        public Constraint constraint { get; set; }
         public int constraintCount { get; set; } = 2;
-    }
-    public class LayoutElement : UIBehaviour
-    {
-        public bool ignoreLayout { get; set; }
-        public float minWidth { get; set; } = -1;
-        public float minHeight { get; set; } = -1;
-        public float preferredWidth { get; set; } = -1;
-        public float preferredHeight { get; set; } = -1;
-        public float flexibleWidth { get; set; } = -1;
-        public float flexibleHeight { get; set; } = -1;
     }
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        public FitMode horizontalFit { get; set; }
-        public FitMode verticalFit { get; set; }
         public void SetLayoutHorizontal() { }
         public void SetLayoutVertical() { }
     }
-    public class AspectRatioFitter : UIBehaviour
-    {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
-        public AspectMode aspectMode { get; set; }
-        public float aspectRatio { get; set; } = 1;
-    }
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
-        public ScaleMode uiScaleMode { get; set; }
-        public ScreenMatchMode screenMatchMode { get; set; }
         public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
-        public float matchWidthOrHeight { get; set; }
         public float scaleFactor { get; set; } = 1;
     }
-    public class GraphicRaycaster : BaseRaycaster { public bool ignoreReversedGraphics { get; set; } = true; public void Raycast(PointerEventData e, List<RaycastResult> results) => results.Clear(); }
     public class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
-    public class RectMask2D : UIBehaviour { }
     public static class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
-    }
-    public static class LayoutUtility
-    {
-        public static float GetPreferredWidth(RectTransform rect) => rect.sizeDelta.x;
-        public static float GetPreferredHeight(RectTransform rect) => rect.sizeDelta.y;
     }
     public class VertexHelper : IDisposable
     {
@@ -465,25 +355,21 @@ namespace UnityEngine.UI
         public int currentVertCount => vertices.Count;
         public void Clear() => vertices.Clear();
         public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = vertices[i];
-        public void SetUIVertex(UIVertex vertex, int i) => vertices[i] = vertex;
         public void AddVert(UIVertex v) => vertices.Add(v);
         public void AddVert(Vector3 position, Color32 color, Vector2 uv0) => vertices.Add(new UIVertex { position = position, color = color, uv0 = new Vector4(uv0.x, uv0.y, 0, 0) });
-        public void AddTriangle(int a, int b, int c) { }
         public void GetUIVertexStream(List<UIVertex> stream) { stream.Clear(); stream.AddRange(vertices); }
         public void AddUIVertexTriangleStream(List<UIVertex> stream) => vertices.AddRange(stream);
         public void AddUIVertexStream(List<UIVertex> verts, List<int> indices) => vertices.AddRange(verts);
         public void Dispose() { }
     }
-    public struct UIVertex { public Vector3 position, normal; public Vector4 tangent; public Color32 color; public Vector4 uv0, uv1; public static UIVertex simpleVert => new UIVertex { color = new Color32(255, 255, 255, 255) }; }
+    public struct UIVertex { public Vector3 position, normal; public Vector4 tangent; public Color32 color; public Vector4 uv0, uv1; }
     public abstract class BaseMeshEffect : UIBehaviour
     {
         protected Graphic graphic => GetComponent<Graphic>();
         public abstract void ModifyMesh(VertexHelper vh);
     }
-    public class Shadow : BaseMeshEffect { public Color effectColor { get; set; } = new Color(0, 0, 0, 0.5f); public Vector2 effectDistance { get; set; } = new Vector2(1, -1); public override void ModifyMesh(VertexHelper vh) { } }
-    public class Outline : Shadow { }
+    public class Shadow : BaseMeshEffect { public override void ModifyMesh(VertexHelper vh) { } }
     public interface ICanvasRaycastFilter { bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera); }
-    public interface ILayoutElement { }
 }
 
 namespace UnityEngine

@@ -4,8 +4,6 @@ using UnityEngine;
 
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip, Url }
-    public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture, MaterialOverride, APIOnly }
     public enum VideoAudioOutputMode { None, AudioSource, Direct, APIOnly }
 
     public sealed class VideoClip : Object
@@ -20,22 +18,17 @@ namespace UnityEngine.Video
     public sealed class VideoPlayer : Behaviour
     {
         public delegate void EventHandler(VideoPlayer source);
-        public delegate void ErrorEventHandler(VideoPlayer source, string message);
         public event EventHandler loopPointReached;
         public event EventHandler prepareCompleted;
         public event EventHandler started;
-        public event ErrorEventHandler errorReceived;
         double startedAt = -1, pausedAt = -1;
         public VideoClip clip { get; set; }
         public string url { get; set; }
-        public VideoSource source { get; set; }
-        public VideoRenderMode renderMode { get; set; }
         public VideoAudioOutputMode audioOutputMode { get; set; }
         public RenderTexture targetTexture { get; set; }
         public Texture texture => targetTexture;
         public bool playOnAwake { get; set; } = true;
         public bool isLooping { get; set; }
-        public float playbackSpeed { get; set; } = 1;
         public bool isPrepared { get; private set; }
         public bool isPaused => pausedAt >= 0;
         public double length => clip?.length ?? 0;
@@ -55,13 +48,11 @@ namespace UnityEngine.Video
         }
         public void Pause() { if (startedAt >= 0 && pausedAt < 0) pausedAt = Time.time; }
         public void Stop() { startedAt = -1; pausedAt = -1; }
-        public void SetDirectAudioVolume(ushort track, float volume) { }
         public void SetTargetAudioSource(ushort track, AudioSource source) { }
         public float frameRate => (float)(clip?.frameRate ?? 30);
         public long frame { get => (long)(time * frameRate); set => time = value / (double)frameRate; }
         public ulong frameCount => clip?.frameCount ?? 0;
         public bool IsAudioTrackEnabled(ushort trackIndex) => audioOutputMode != VideoAudioOutputMode.None;
-        public void EnableAudioTrack(ushort trackIndex, bool enabled) { }
         void Update()
         {
             if (startedAt >= 0 && pausedAt < 0 && clip != null && Time.time - startedAt >= length)
@@ -80,7 +71,6 @@ namespace UnityEngine.Android
     {
         public const string Camera = "android.permission.CAMERA";
         public const string Microphone = "android.permission.RECORD_AUDIO";
-        public const string ExternalStorageRead = "android.permission.READ_EXTERNAL_STORAGE";
         public const string ExternalStorageWrite = "android.permission.WRITE_EXTERNAL_STORAGE";
         public static bool HasUserAuthorizedPermission(string permission) => true;
         public static void RequestUserPermission(string permission) { }
