@@ -9,73 +9,13 @@ using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static Player.SceneParts;
 
 namespace Player
 {
     public static class AppMainScene
     {
         public const string Name = "AppMain";
-
-        static GameObject Go(string name, Transform parent, bool active = true)
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.SetActive(active);
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
-        static T Add<T>(string name, Transform parent, bool active = true) where T : Component => Go(name, parent, active).AddComponent<T>();
-
-        static void Set(object target, string field, object value)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
-        /// <summary>
-        /// Gives every unset serialized field of a UI type (or GameObject) a child object of that type named after
-        /// the field; arrays get the given number of children.
-        /// </summary>
-        static void Wire(Component c, Dictionary<string, int> sizes = null)
-        {
-            for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
-                    if (f.GetValue(c) != null) continue;
-                    var type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-                    if (!Makeable(type)) continue;
-                    if (f.FieldType.IsArray)
-                    {
-                        int n = sizes != null && sizes.TryGetValue(f.Name, out var size) ? size : 0;
-                        var array = Array.CreateInstance(type, n);
-                        for (int i = 0; i < n; i++) array.SetValue(Make(type, f.Name + i, c.transform), i);
-                        f.SetValue(c, array);
-                    }
-                    else f.SetValue(c, Make(type, f.Name, c.transform));
-                }
-        }
-
-        static bool Makeable(Type type) => type == typeof(GameObject) ||
-            typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && (type.Assembly == typeof(GameObject).Assembly);
-
-        static object Make(Type type, string name, Transform parent)
-        {
-            var go = Go(name, parent);
-            if (type == typeof(GameObject)) return go;
-            if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
-            var c = go.AddComponent(type);
-            if (c is Button || c is Toggle || c is TMP_Dropdown) Add<TextMeshProUGUI>("Label", go.transform);
-            if (c is Button || c is Toggle) go.AddComponent<Image>();
-            if (c is InputField input) input.textComponent = Add<Text>("Text", go.transform);
-            if (c is TMP_InputField tmpInput) tmpInput.textComponent = Add<TextMeshProUGUI>("Text", go.transform);
-            if (c is Slider slider) slider.fillRect = Go("Fill", go.transform).GetComponent<RectTransform>();
-            return c;
-        }
 
         /// <summary>Prefabs the start path loads from Resources, in their plainest working form.</summary>
         public static void RegisterPrefabs()
@@ -217,6 +157,9 @@ namespace Player
             Wire(updateCtrl);
             Add<CoreEngine>("CoreEngine", at);
 
+            // The pages that have grown into classes of their own (each with a static BuildPages(PageManager)).
+            foreach (var builder in typeof(AppMainScene).Assembly.GetTypes())
+                builder.GetMethod("BuildPages", BindingFlags.Static | BindingFlags.Public, new[] { typeof(PageManager) })?.Invoke(null, new object[] { pages });
             scene.SetActive(true);
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for the app's own web server, which can't be had: a small HTTP server on 127.0.0.1 that answers each
-// request with the file under its data folder that the request's path names (404 where there is none), and logs
-// each request with its method, path and form fields. It keeps nothing in code but that.
+// request with the file under its data folder that the request's path names (404 where there is none), or, for the
+// paths of Routes, with what it computes from the request; it logs each request with its method, path and form
+// fields.
 using System;
 using System.IO;
 using System.Linq;
@@ -45,18 +46,25 @@ namespace Server
         void Answer(HttpListenerContext context)
         {
             var request = context.Request;
-            string body = "";
-            if (request.HasEntityBody)
-                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
+            byte[] body;
+            using (var buffer = new MemoryStream()) { request.InputStream.CopyTo(buffer); body = buffer.ToArray(); }
             string path = Uri.UnescapeDataString(request.Url.AbsolutePath);
             string file = Path.GetFullPath(Path.Combine(dataFolder, path.TrimStart('/')));
-            bool found = file.StartsWith(dataFolder) && File.Exists(file);
-            lock (log) log.WriteLine(request.HttpMethod + " " + path + Fields(request.ContentType, body) + " -> " + (found ? "200" : "404"));
+            byte[] answer = null;
+            if (Routes.Has(path))
+            {
+                object computed;
+                lock (dataFolder) computed = Routes.Answer(new Request(request.HttpMethod, path, request.Url.Query, request.ContentType, body, dataFolder));
+                answer = computed is string text ? Encoding.UTF8.GetBytes(text) : (byte[])computed;
+            }
+            else if (file.StartsWith(dataFolder) && File.Exists(file)) answer = File.ReadAllBytes(file);
+            bool found = answer != null;
+            lock (log) log.WriteLine(request.HttpMethod + " " + path + Fields(request.ContentType, Encoding.UTF8.GetString(body)) + " -> " + (found ? "200" : "404"));
 
             var response = context.Response;
             if (found)
             {
-                var bytes = File.ReadAllBytes(file);
+                var bytes = answer;
                 long start = 0;
                 string range = request.Headers["Range"];
                 if (range != null && range.StartsWith("bytes=") && long.TryParse(range.Substring(6).TrimEnd('-'), out start))

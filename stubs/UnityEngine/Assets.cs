@@ -105,19 +105,26 @@ namespace UnityEngine
         public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
+    /// <summary>One camera, whose frame is the image named by the setting UNITY_WEBCAM (a plain frame where unset).</summary>
     public class WebCamTexture : Texture
     {
-        public WebCamTexture() { }
+        Texture2D frame;
+        public WebCamTexture() : this("Camera", 640, 480) { }
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight) { this.deviceName = deviceName; width = requestedWidth; height = requestedHeight; }
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS) : this(deviceName, requestedWidth, requestedHeight) { }
         public string deviceName { get; set; }
-        /// <summary>No camera here.</summary>
-        public static WebCamDevice[] devices => new WebCamDevice[0];
+        public static WebCamDevice[] devices => new[] { new WebCamDevice { name = "Camera" } };
         public bool isPlaying { get; private set; }
-        public void Play() { }
+        public void Play()
+        {
+            var path = Environment.GetEnvironmentVariable("UNITY_WEBCAM");
+            frame = new Texture2D(width, height);
+            if (!string.IsNullOrEmpty(path) && File.Exists(path) && frame.LoadImage(File.ReadAllBytes(path))) { width = frame.width; height = frame.height; }
+            isPlaying = true;
+        }
         public void Stop() { isPlaying = false; }
-        public void Pause() { }
-        public Color[] GetPixels() => new Color[width * height];
+        public void Pause() { isPlaying = false; }
+        public Color[] GetPixels() => frame?.GetPixels() ?? new Color[width * height];
     }
     public struct WebCamDevice { public string name; }
 

@@ -92,17 +92,45 @@ namespace UnityEngine
         public static bool pause { get; set; }
     }
 
-    /// <summary>No microphone on this machine: there are no devices and nothing records.</summary>
+    /// <summary>
+    /// One microphone, which "records" the WAV file named by the setting UNITY_MICROPHONE (silence where unset): the
+    /// clip holds the file's sound from the start, and the recording position follows game time.
+    /// </summary>
     public static class Microphone
     {
-        public static string[] devices => new string[0];
+        const string Device = "Microphone";
+        static AudioClip recording;
+        static float startedAt;
+        static bool loops;
+
+        public static string[] devices => new[] { Device };
+
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
-            Debug.LogError("Microphone: no device to record from");
-            return null;
+            var clip = AudioClip.Create(Device, lengthSec * frequency, 1, frequency, false);
+            var path = Environment.GetEnvironmentVariable("UNITY_MICROPHONE");
+            var sound = string.IsNullOrEmpty(path) || !File.Exists(path) ? null : AudioClip.FromWav(File.ReadAllBytes(path));
+            if (sound != null)
+            {
+                var from = new float[sound.samples * sound.channels];
+                sound.GetData(from, 0);
+                var to = new float[Math.Min(clip.samples, (int)((long)sound.samples * frequency / sound.frequency))];
+                for (int i = 0; i < to.Length; i++) to[i] = from[(int)((long)i * sound.frequency / frequency) * sound.channels];
+                clip.SetData(to, 0);
+            }
+            recording = clip; startedAt = Time.time; loops = loop;
+            return clip;
         }
-        public static void End(string deviceName) { }
-        public static bool IsRecording(string deviceName) => false;
-        public static int GetPosition(string deviceName) => 0;
+
+        public static void End(string deviceName) => recording = null;
+
+        public static bool IsRecording(string deviceName) => recording != null && (loops || Time.time - startedAt < recording.length);
+
+        public static int GetPosition(string deviceName)
+        {
+            if (recording == null) return 0;
+            int position = (int)((Time.time - startedAt) * recording.frequency);
+            return loops ? position % Math.Max(1, recording.samples) : Math.Min(position, recording.samples);
+        }
     }
 }

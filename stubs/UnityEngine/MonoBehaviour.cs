@@ -252,6 +252,7 @@ namespace UnityEngine
         {
             Time.Advance(deltaTime);
             FrameCount++;
+            Input.NextFrame();
             for (;;) { Action a; lock (mainThread) { if (mainThread.Count == 0) break; a = mainThread.Dequeue(); } a(); }
             behaviours.RemoveAll(b => b.destroyed);
             var snapshot = behaviours.ToList();
@@ -281,6 +282,7 @@ namespace UnityEngine
             foreach (var g in GameObject.all.ToList()) if (g.transform.parent == null) g.DestroyTree();
             behaviours.Clear(); toDestroy.Clear(); lock (mainThread) mainThread.Clear();
             QuitRequested = false;
+            Input.Reset();
             Application.ResetQuit();
             SceneManagement.SceneManager.Reset();
         }

@@ -159,16 +159,34 @@ namespace UnityEngine
     }
 
     /// <summary>No keyboard, mouse or touch here: nothing is ever pressed.</summary>
+    /// <summary>
+    /// Keys and the pointer of the host: the player presses a key (Press), which is down and held in the next frame
+    /// and up in the one after; the pointer's position is set by the host.
+    /// </summary>
     public static class Input
     {
-        public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKeyDown(string name) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKey(KeyCode key) => false;
-        public static bool GetKey(string name) => false;
+        static HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+
+        public static void Press(KeyCode key) { lock (pending) pending.Add(key); }
+
+        internal static void NextFrame()
+        {
+            up = down;
+            lock (pending) { down = pending; pending = new HashSet<KeyCode>(); }
+        }
+
+        internal static void Reset() { lock (pending) pending.Clear(); down.Clear(); up.Clear(); }
+
+        static KeyCode Named(string name) => Enum.TryParse(name.Replace(" ", ""), true, out KeyCode key) ? key : name == "enter" ? KeyCode.KeypadEnter : KeyCode.None;
+
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        public static bool GetKeyDown(string name) => GetKeyDown(Named(name));
+        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
+        public static bool GetKey(KeyCode key) => down.Contains(key);
+        public static bool GetKey(string name) => GetKey(Named(name));
         public static float GetAxis(string name) => 0;
-        public static Vector3 mousePosition => Vector3.zero;
-        public static bool anyKey => false;
+        public static Vector3 mousePosition { get; set; }
+        public static bool anyKey => down.Count > 0;
     }
 
     public static class SystemInfo

@@ -34,7 +34,7 @@ namespace Program.Tests
             Environment.SetEnvironmentVariable("UNITY_RESOURCES_DIR", Path.Combine(AppContext.BaseDirectory, "Resources"));
             typeof(Director).GetField("isLogin", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
             Data.loginData = null;
-            SceneManager.SceneBuilder = name => { if (name == AppMainScene.Name) AppMainScene.Build(); };
+            SceneManager.SceneBuilder = SceneParts.BuildScene;
         }
 
         static void Copy(string from, string to)
@@ -57,13 +57,19 @@ namespace Program.Tests
         }
 
         /// <summary>
-        /// Starts the app and goes on behind the login's card check, which the shipped account does not pass: the
-        /// server's login answer is taken as the login page takes it, and the app goes on from there to the main menu.
+        /// Starts the app, logs in with the shipped account and goes on behind the login's card check, which that
+        /// account does not pass: after the refusal, the test's own call goes on as the login does on success, as a
+        /// player session does with `call LoginTools.LoginSuccess False`.
         /// </summary>
         protected void StartBehindTheCardCheck()
         {
             Start();
-            Data.LoadLoginData(File.ReadAllText(Path.Combine(DataFolder, "LoginURL")));
+            var login = Get<LoginPanel>();
+            ((UnityEngine.UI.InputField)Field(login, "_accountInputText")).text = "student1";
+            ((UnityEngine.UI.InputField)Field(login, "_passwordInputText")).text = "secret";
+            login.agreementToggle.isOn = true;
+            login.onLogin();
+            Xunit.Assert.True(RunFrames(() => login.errorPopup.activeSelf, 5));
             Data.InitCardDic();
             typeof(LoginTools).GetMethod("LoginSuccess", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(Get<LoginTools>(), new object[] { false });

@@ -76,7 +76,6 @@ namespace Program.Tests
         [Fact]
         public void AWrongPasswordShowsTheServersErrorAndTheThirdLocksTheLogin()
         {
-            Answer("LoginURL", "{\"errorinfo\":{\"errorid\":21,\"errordesc\":\"wrong password\"}}");
             Start();
             var login = Get<LoginPanel>();
             var lockText = login.loadingImage.transform.GetChild(1).GetComponent<TMPro.TextMeshProUGUI>();
