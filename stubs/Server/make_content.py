@@ -24,3 +24,31 @@ for name in ("books", "word"):
                 path = os.path.join(root, f)
                 z.write(path, os.path.relpath(path, folder))
         z.writestr("null.png", blank_png())
+
+def tone_wav(seconds, rate=16000):
+    # A short 440 Hz tone as 16-bit mono WAV: the placeholder of a recorded sentence.
+    import math
+    n = int(rate * seconds)
+    data = b"".join(struct.pack("<h", int(8000 * math.sin(2 * math.pi * 440 * i / rate))) for i in range(n))
+    return b"RIFF" + struct.pack("<I", 36 + len(data)) + b"WAVEfmt " + struct.pack("<IHHIIHH", 16, 1, 1, rate, rate * 2, 2, 16) + \
+        b"data" + struct.pack("<I", len(data)) + data
+
+# Book packages (<courseid_version_grade>.ab, lowercase): each folder of packages/ with its files, a tone for each
+# clip that its audio.txt names (name and seconds a line) and a blank picture for each name of its pictures.txt.
+packages = os.path.join(content, "packages")
+for name in sorted(os.listdir(packages)) if os.path.isdir(packages) else []:
+    folder = os.path.join(packages, name)
+    with zipfile.ZipFile(os.path.join(out, name + ".ab"), "w") as z:
+        for f in sorted(os.listdir(folder)):
+            path = os.path.join(folder, f)
+            if f == "audio.txt":
+                for line in open(path, encoding="utf-8").read().split("\n"):
+                    if line.strip():
+                        clip, seconds = line.split()
+                        z.writestr(clip + ".wav", tone_wav(float(seconds)))
+            elif f == "pictures.txt":
+                for line in open(path, encoding="utf-8").read().split("\n"):
+                    if line.strip():
+                        z.writestr(line.strip() + ".png", blank_png())
+            else:
+                z.write(path, f)

@@ -1,0 +1,138 @@
+// Part of the player, the stand-in for Unity's part of running the app: builds the scenes of the passage games
+// (issue 12) from the project's classes, with the children and templates their code looks for, and the frame that
+// every game scene of a practice session shares: the Canvas, the GameController object that holds the game's class and
+// its AudioController, and the prefabs GameModule loads (GameTopBar, ConfirmGroup).
+using System;
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using static Player.SceneParts;
+
+namespace Player
+{
+    /// <summary>The frame of a game scene of a practice session (what GameModule.Start looks for).</summary>
+    public static class PassageGameFrame
+    {
+        /// <summary>The prefabs that GameModule loads from Resources, in their plainest working form.</summary>
+        public static void RegisterPrefabs()
+        {
+            Resources.RegisterPrefab(Constants.pathPrefabRes + "GameTopBar", () =>
+            {
+                var go = new GameObject("GameTopBar", typeof(RectTransform));
+                var bar = go.AddComponent<GameTopBarCtrl>();
+                Wire(bar, new Dictionary<string, int> { ["cardButtonSpriteList"] = 0 });
+                bar.pauseMenu.SetActive(false);
+                bar.wordPauseMenu.SetActive(false);
+                bar.card.AddComponent<Image>();
+                Add<TextMeshProUGUI>("Text", bar.card.transform);
+                bar.card.SetActive(false);
+                Add<TextMeshProUGUI>("Text", bar.cardButton.transform);
+                bar.cardButton.SetActive(false);
+                bar.cardButtonSpriteList = new Sprite[3];
+                return go;
+            });
+            if (Resources.Load<GameObject>(Constants.pathPrefabRes + "ConfirmGroup") == null) AppMainScene.RegisterPrefabs();
+        }
+
+        /// <summary>
+        /// Makes the scene's camera, Canvas and the GameController object holding the game's class (with its serialized
+        /// UI fields given) and its AudioController; the game's object stays inactive until the builder calls Wake.
+        /// </summary>
+        public static T Frame<T>(Dictionary<string, int> sizes = null) where T : Component
+        {
+            RegisterPrefabs();
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            var canvas = new GameObject("Canvas", typeof(RectTransform));
+            canvas.AddComponent<Canvas>();
+            var controller = Go(Constants.objGameController, canvas.transform, false);
+            controller.AddComponent<AudioController>();
+            var game = controller.AddComponent<T>();
+            return game;
+        }
+
+        public static void Wake(Component game) => game.gameObject.SetActive(true);
+
+        /// <summary>An inactive template of a UI type, cloned by the code.</summary>
+        public static T Template<T>(string name, Transform parent) where T : Component
+        {
+            var c = (T)Make(typeof(T), name, parent);
+            c.gameObject.SetActive(false);
+            return c;
+        }
+
+        /// <summary>A SentenceItem template: number image and text, the sentence's text.</summary>
+        public static SentenceItem SentenceItem(Transform parent)
+        {
+            var item = Add<SentenceItem>("SentenceItem", Go("SentenceList", parent).transform, false);
+            item.numImage = Go("NumImage", item.transform);
+            item.numText = Add<Text>("NumText", item.transform);
+            item.sentenceText = Add<Text>("SentenceText", item.transform);
+            item.rectTransforms = new RectTransform[0];
+            return item;
+        }
+
+        /// <summary>The SetInputFields of a sentence: the templates of a row, a text, a field and a word group.</summary>
+        public static SetInputFields InputFields(Transform parent)
+        {
+            var fields = Add<SetInputFields>("SetInputFields", parent);
+            var templates = Go("Templates", parent, false).transform;
+            fields.inputs = Go("Inputs", templates).transform;
+            fields.text = Add<Text>("Text", templates);
+            fields.tra = Go("Tra", templates).transform;
+            fields.inputField = (InputField)Make(typeof(InputField), "InputField", templates);
+            fields.rectInputFields = fields.GetComponent<RectTransform>();
+            return fields;
+        }
+    }
+
+    /// <summary>TestListening: hear each sentence and fill its blanks.</summary>
+    public static class TestListeningScene
+    {
+        public const string Name = "TestListening";
+
+        public static void Build()
+        {
+            var game = PassageGameFrame.Frame<TestListening>();
+            Wire(game);
+            game.setInputFields = PassageGameFrame.InputFields(game.transform);
+            game.sentenceItem = PassageGameFrame.SentenceItem(game.transform);
+            game.hintObj.SetActive(false);
+            game.okButton.AddComponent<Button>().onClick.AddListener(game.onOkButtonClicked);
+            game.nextButton.AddComponent<Button>().onClick.AddListener(game.onNextButtonClicked);
+            PassageGameFrame.Wake(game);
+        }
+    }
+}
+
+namespace Player
+{
+    /// <summary>ParagraphListening: after each group's playback, order its shuffled sentences.</summary>
+    public static class ParagraphListeningScene
+    {
+        public const string Name = "ParagraphListening";
+
+        public static void Build()
+        {
+            var game = PassageGameFrame.Frame<ParagraphListening>();
+            var operation = Add<ParagraphListening_OperationCtrl>("OperationCtrl", game.transform);
+            operation.indexCtrl = Add<ParagraphListeningIndexCtrl>("IndexCtrl", operation.transform);
+            Wire(operation.indexCtrl);
+            operation.sentenceListCtrl = Add<ParagraphListening_SentenceListCtrl>("SentenceListCtrl", operation.transform);
+            var mark = Add<Image>("Sentence", operation.sentenceListCtrl.transform, false);
+            Add<Text>("Text", mark.transform);
+            operation.sentenceListCtrl.sentencePrefab = mark.transform;
+            var item = Add<ParagraphListening_OperationItemCtrl>("SentenceItem", Go("Sentences", operation.transform).transform, false);
+            Wire(item);
+            operation.prefabTf = item.transform;
+            Wire(operation);
+            Add<Button>("SubmitButton", operation.submitButtonObj.transform, false).onClick.AddListener(operation.OnSubmitButtonClicked);
+            operation.clearBlocker.SetActive(false);
+            game.operationCtrl = operation;
+            Wire(game);
+            game.inButtonObj.SetActive(false);
+            PassageGameFrame.Wake(game);
+        }
+    }
+}
