@@ -136,3 +136,38 @@ namespace Player
         }
     }
 }
+
+namespace Player
+{
+    /// <summary>ParagraphReadSort: the word buttons go into the passage's gaps; the gaps are TMP links.</summary>
+    public static class ParagraphReadSortScene
+    {
+        public const string Name = "ParagraphReadSort";
+
+        public static void Build() => Build(false);
+
+        /// <summary>The game's objects; with surplus, two of the book's other words are among the buttons.</summary>
+        public static void Build(bool surplus)
+        {
+            var game = PassageGameFrame.Frame<ParagraphReadSort>();
+            game.isSurplus = surplus;
+            game.m_TextMeshPro = Add<TextMeshProUGUI>("Paragraph", game.transform);
+            game.m_TextMeshPro.gameObject.AddComponent<TMPro.Examples.TMP_TextSelector_B>();
+            // The template stays active: the code reads its clone's label (GetComponentInChildren) before showing it.
+            game.wordButton = (Button)Make(typeof(Button), "WordButton", Go("WordButtons", game.transform).transform);
+            Add<Mask>("Mask", game.wordButton.transform).showMaskGraphic = false;
+            Wire(game);
+            game.okButton.AddComponent<Button>().onClick.AddListener(game.onOkButtonClicked);
+            game.nextButton.AddComponent<Button>().onClick.AddListener(game.onNextButtonClicked);
+            PassageGameFrame.Wake(game);
+        }
+    }
+
+    /// <summary>The scene ParagraphReadSort1 holds ParagraphReadSort with surplus words (isSurplus).</summary>
+    public static class ParagraphReadSort1Scene
+    {
+        public const string Name = "ParagraphReadSort1";
+
+        public static void Build() => ParagraphReadSortScene.Build(true);
+    }
+}

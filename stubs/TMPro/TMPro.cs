@@ -19,7 +19,8 @@ namespace TMPro
         public string GetLinkText() => linkText;
     }
     public struct TMP_WordInfo { public int firstCharacterIndex, lastCharacterIndex, characterCount; internal string word; public string GetWord() => word; }
-    public struct TMP_CharacterInfo { public char character; public int index; public bool isVisible; }
+    /// <summary>A character and its box in the text's local space (the layout estimate of preferredWidth: half the font size wide, one font size a line).</summary>
+    public struct TMP_CharacterInfo { public char character; public int index; public bool isVisible; public Vector3 bottomLeft, topRight; }
     public class TMP_TextInfo
     {
         public int characterCount, wordCount, linkCount, lineCount = 1;
@@ -57,7 +58,14 @@ namespace TMPro
                 }
                 var s = plain.ToString();
                 info.characterCount = s.Length;
-                info.characterInfo = s.Select((c, i) => new TMP_CharacterInfo { character = c, index = i, isVisible = !char.IsWhiteSpace(c) }).ToArray();
+                int line = 0, column = 0;
+                info.characterInfo = s.Select((c, i) =>
+                {
+                    var ci = new TMP_CharacterInfo { character = c, index = i, isVisible = !char.IsWhiteSpace(c),
+                        bottomLeft = new Vector3(column * fontSize * 0.5f, -(line + 1) * fontSize), topRight = new Vector3((column + 1) * fontSize * 0.5f, -line * fontSize) };
+                    if (c == '\n') { line++; column = 0; } else column++;
+                    return ci;
+                }).ToArray();
                 info.wordInfo = Regex.Matches(s, @"[\w']+").Cast<Match>().Select(m => new TMP_WordInfo { firstCharacterIndex = m.Index, lastCharacterIndex = m.Index + m.Length - 1, characterCount = m.Length, word = m.Value }).ToArray();
                 info.wordCount = info.wordInfo.Length;
                 info.linkInfo = links.ToArray(); info.linkCount = links.Count;
@@ -84,8 +92,19 @@ namespace TMPro
 
     public static class TMP_TextUtilities
     {
-        /// <summary>No pointer here, so no link is under it.</summary>
-        public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera) => -1;
+        /// <summary>The link whose characters' boxes hold the position, or -1.</summary>
+        public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera)
+        {
+            var info = text.textInfo;
+            var local = position - text.transform.position;
+            for (int l = 0; l < info.linkCount; l++)
+                for (int i = info.linkInfo[l].linkTextfirstCharacterIndex; i < info.linkInfo[l].linkTextfirstCharacterIndex + info.linkInfo[l].linkTextLength; i++)
+                {
+                    var c = info.characterInfo[i];
+                    if (local.x >= c.bottomLeft.x && local.x < c.topRight.x && local.y >= c.bottomLeft.y && local.y < c.topRight.y) return l;
+                }
+            return -1;
+        }
     }
 
     public class TMP_InputField : InputFieldBase
