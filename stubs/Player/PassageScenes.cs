@@ -171,3 +171,30 @@ namespace Player
         public static void Build() => ParagraphReadSortScene.Build(true);
     }
 }
+
+namespace Player
+{
+    /// <summary>
+    /// The scene EssayMisspell holds PWGameManager (paragraph dictation) with its PWTool: the show button fades the
+    /// sentence out (PWTool.QueShow), then the learner types it and OK scores it.
+    /// </summary>
+    public static class EssayMisspellScene
+    {
+        public const string Name = "EssayMisspell";
+
+        public static void Build()
+        {
+            var game = PassageGameFrame.Frame<PWGameManager>();
+            var tool = Add<PWTool>("PWTool", game.transform, false);
+            Wire(tool);
+            tool.Que.gameObject.SetActive(false);
+            tool.Stopper.SetActive(false);
+            game.inputField = tool.Input;
+            Add<Button>("ShowButton", tool.transform).onClick.AddListener(tool.QueShow);
+            Add<Button>("OkButton", tool.transform).onClick.AddListener(game.OkBtnClick);
+            Wire(game);
+            tool.gameObject.SetActive(true);
+            PassageGameFrame.Wake(game);
+        }
+    }
+}
