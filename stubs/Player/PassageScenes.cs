@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using AILayer;
 using static Player.SceneParts;
 
 namespace Player
@@ -53,6 +54,28 @@ namespace Player
         }
 
         public static void Wake(Component game) => game.gameObject.SetActive(true);
+
+        /// <summary>
+        /// The speech path of a spoken game: the CoreEngine on the game's object (it calls back the GameModule beside
+        /// it), its VoiceModule with the record, model and replay buttons each under its pie timer, the WaitCover
+        /// prefab, and the SingsoundEngine that records and sends to the speech cloud.
+        /// </summary>
+        public static VoiceModule Speech(Component game)
+        {
+            Resources.RegisterPrefab(Constants.pathPrefabRes + "WaitCover", () => new GameObject("WaitCover", typeof(RectTransform)));
+            var voice = Add<VoiceModule>("VoiceModule", game.transform);
+            foreach (var (pie, button, stop) in new[] { ("RecordPie", "recordButton", "stopButton"), ("ModelPie", "modelButton", "modelStopButton"), ("ReplayPie", "replayButton", "replayStopButton") })
+            {
+                var chart = Add<CP.ProChart.PieChart>(pie, voice.transform);
+                Set(voice, button, Add<Button>(button, chart.transform).gameObject);
+                Set(voice, stop, Add<Button>(stop, chart.transform, false).gameObject);
+            }
+            Wire(voice);
+            voice.iPAPanel.SetActive(false);
+            game.gameObject.AddComponent<CoreEngine>().voiceModule = voice;
+            Add<SingsoundEngine>("SingsoundEngine", game.transform.parent);
+            return voice;
+        }
 
         /// <summary>An inactive template of a UI type, cloned by the code.</summary>
         public static T Template<T>(string name, Transform parent) where T : Component
@@ -195,6 +218,65 @@ namespace Player
             Wire(game);
             tool.gameObject.SetActive(true);
             PassageGameFrame.Wake(game);
+        }
+    }
+}
+
+namespace Player
+{
+    /// <summary>ParagraphSpeaking: read each group of the passage aloud; its score, stars and coloured words.</summary>
+    public static class ParagraphSpeakingScene
+    {
+        public const string Name = "ParagraphSpeaking";
+
+        public static void Build()
+        {
+            var game = PassageGameFrame.Frame<ParagraphSpeaking>();
+            var index = Add<ParagraphSpeakingIndexCtrl>("IndexCtrl", game.transform);
+            Wire(index);
+            index.lastButton.onClick.AddListener(game.LastParagraph);
+            index.nextButton.onClick.AddListener(game.NextParagraph);
+            game.paragraphIndexCtrl = index;
+            game.paragraphScoreCtrl = Stars.ScoreCtrl(game.transform);
+            Wire(game);
+            game.endBuggonObj.AddComponent<Button>().onClick.AddListener(game.EndGame);
+            var voice = PassageGameFrame.Speech(game);
+            voice.recordButton.GetComponent<Button>().onClick.AddListener(game.OnRecordButtonClicked);
+            voice.stopButton.GetComponent<Button>().onClick.AddListener(voice.onStopButtonClicked);
+            voice.modelButton.GetComponent<Button>().onClick.AddListener(game.OnModelButtonClicked);
+            voice.modelStopButton.GetComponent<Button>().onClick.AddListener(game.OnModelButtonClicked);
+            voice.replayButton.GetComponent<Button>().onClick.AddListener(game.OnReplayButtonClicked);
+            PassageGameFrame.Wake(game);
+        }
+    }
+
+    /// <summary>The scene BasicSent holds ParagraphSpeaking (the passage's speaking game of the TKP courses).</summary>
+    public static class BasicSentScene
+    {
+        public const string Name = "BasicSent";
+
+        public static void Build() => ParagraphSpeakingScene.Build();
+    }
+
+    /// <summary>The score panels with stars that the speaking games share.</summary>
+    public static class Stars
+    {
+        public static SpeakingScore_StarsCtrl Row(string name, Transform parent)
+        {
+            var row = Add<SpeakingScore_StarsCtrl>(name, parent);
+            for (int i = 0; i < 5; i++) row.starObjs.Add(Go("Star" + i, row.transform));
+            return row;
+        }
+
+        public static ParagraphScoreCtrl ScoreCtrl(Transform parent)
+        {
+            var score = Add<ParagraphScoreCtrl>("ParagraphScoreCtrl", parent, false);
+            score.scoreImage = Add<Image>("ScoreImage", score.transform);
+            Add<Text>("ScoreLevel", score.scoreImage.transform);
+            score.fluencyStarsCtrl = Row("FluencyStars", score.transform);
+            score.accuracyStarsCtrl = Row("AccuracyStars", score.transform);
+            score.integrityStarsCtrl = Row("IntegrityStars", score.transform);
+            return score;
         }
     }
 }
