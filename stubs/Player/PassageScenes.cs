@@ -92,6 +92,7 @@ namespace Player
             item.numImage = Go("NumImage", item.transform);
             item.numText = Add<Text>("NumText", item.transform);
             item.sentenceText = Add<Text>("SentenceText", item.transform);
+            item.image = item.gameObject.AddComponent<Image>();
             item.rectTransforms = new RectTransform[0];
             return item;
         }
