@@ -47,3 +47,38 @@ namespace Player
         }
     }
 }
+
+namespace Player
+{
+    /// <summary>
+    /// DialougeSort_Reading: the lines of a chunk (up to four) are tapped from the shuffled list (pObj items) into the
+    /// speakers' slots (sentenceItem items); a tapped slot gives its line back.
+    /// </summary>
+    public static class DialougeSort_ReadingScene
+    {
+        public const string Name = "DialougeSort_Reading";
+
+        public static void Build()
+        {
+            var game = PassageGameFrame.Frame<DialougeSort_Reading>();
+            game.sentenceItem = Item("SentenceItem", Go("Slots", game.transform).transform, true);
+            game.sentenceItem.GetComponent<Button>().onClick.AddPersistentListener(game.sentenceItem, nameof(SentenceItem_Sort.onButtonClicked));
+            game.pObj = Item("LineItem", Go("Lines", game.transform).transform, false);
+            game.pObj.GetComponent<Button>().onClick.AddPersistentListener(game, nameof(DialougeSort_Reading.onRightButtonClick), game.pObj);
+            Wire(game);
+            Add<Button>("OkButton", game.transform).onClick.AddListener(game.onOkButtonClicked);
+            game.nextButton.AddComponent<Button>().onClick.AddListener(game.onNextButtonClicked);
+            PassageGameFrame.Wake(game);
+        }
+
+        static SentenceItem_Sort Item(string name, Transform parent, bool withName)
+        {
+            var item = Add<SentenceItem_Sort>(name, parent, false);
+            item.gameObject.AddComponent<Image>();
+            item.gameObject.AddComponent<Button>();
+            if (withName) item.nameText = Add<TextMeshProUGUI>("NameText", item.transform);
+            item.sentenceText = Add<TextMeshProUGUI>("SentenceText", item.transform);
+            return item;
+        }
+    }
+}

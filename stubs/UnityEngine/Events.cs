@@ -16,11 +16,29 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected readonly List<Delegate> listeners = new List<Delegate>();
+        readonly List<(Object target, string method, Object argument)> persistent = new List<(Object, string, Object)>();
         public void RemoveAllListeners() => listeners.Clear();
-        /// <summary>An instantiated copy keeps no listeners added at run time, as in Unity.</summary>
-        internal UnityEventBase CopyPersistent(Dictionary<Object, Object> map) => (UnityEventBase)Activator.CreateInstance(GetType());
+        /// <summary>
+        /// For the host: a call that the scene sets (as Unity's Inspector does): a method of a target object, with no
+        /// argument or an object argument. Run-time listeners don't remove it; an instantiated copy keeps it.
+        /// </summary>
+        public void AddPersistentListener(Object target, string method, Object argument = null) => persistent.Add((target, method, argument));
+        /// <summary>An instantiated copy keeps no listeners added at run time, as in Unity; its persistent calls point at the copy's objects.</summary>
+        internal UnityEventBase CopyPersistent(Dictionary<Object, Object> map)
+        {
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType());
+            Object Mapped(Object o) => o != null && map.TryGetValue(o, out var m) ? m : o;
+            foreach (var p in persistent) copy.persistent.Add((Mapped(p.target), p.method, Mapped(p.argument)));
+            return copy;
+        }
         protected void Call(params object[] args)
         {
+            foreach (var (target, method, argument) in persistent.ToList())
+            {
+                var m = target.GetType().GetMethod(method, argument == null ? Type.EmptyTypes : new[] { argument.GetType() });
+                try { m.Invoke(target, argument == null ? null : new object[] { argument }); }
+                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            }
             foreach (var l in listeners.ToList())
             {
                 try { l.DynamicInvoke(args); }

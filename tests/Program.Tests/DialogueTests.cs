@@ -82,5 +82,44 @@ namespace Program.Tests
             Assert.Equal(0, game.element.listListeningScore[1]);
             Assert.Equal("3/4", game.Te.text);
         }
+
+        [Fact]
+        public void DialogueReadingRebuildsAChunkOfLinesByTapping()
+        {
+            OpenBook();
+            var game = Play<DialougeSort_Reading>("DialougeSort_Reading", GameType.Reading, UnitType.DIALOGUEREADING, dialogue: true);
+            var bar = (GameTopBarCtrl)Field(game, "gameTopBar");
+            Assert.Equal("1/1", bar.teText.text);
+            var lines = (List<SentenceItem_Sort>)Field(game, "rightsentenceItemList");
+            Assert.Equal(new[] { "Amy", "Tom", "Amy", "Tom" }, game.sentenceItemList.Select(i => i.nameText.text));
+            SentenceItem_Sort Line(string text) => lines.First(l => l.sentence == text);
+            void Tap(SentenceItem_Sort item) => item.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
+            // Tapped lines fill the slots in order; a tapped slot gives its line back.
+            Tap(Line("Hello Tom, how are you?"));
+            Tap(Line("Let us go to school."));
+            Assert.Equal("Let us go to school.", game.sentenceItemList[1].sentenceText.text);
+            Assert.False(Line("Let us go to school.").isClick);
+            Tap(game.sentenceItemList[1]);
+            Assert.Equal(" ", game.sentenceItemList[1].sentenceText.text);
+            Assert.True(Line("Let us go to school.").isClick);
+            Tap(Line("I am fine, thank you."));
+            // Two lines swapped: the chunk is wrong and all its lines score 0.
+            Tap(Line("OK, let us go."));
+            Tap(Line("Let us go to school."));
+            int gold = Data.mastery.gold;
+            game.onOkButtonClicked();
+            Assert.Equal(new List<float> { 0, 0, 0, 0 }, game.element.listReadingScore);
+            Assert.Equal(gold, Data.mastery.gold);
+
+            // Played again, in the right order: every line scores 100 and 5 gold are given.
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "BasicEnding", 5));
+            game = Play<DialougeSort_Reading>("DialougeSort_Reading", GameType.Reading, UnitType.DIALOGUEREADING, dialogue: true);
+            lines = (List<SentenceItem_Sort>)Field(game, "rightsentenceItemList");
+            foreach (var text in new[] { "Hello Tom, how are you?", "I am fine, thank you.", "Let us go to school.", "OK, let us go." }) Tap(Line(text));
+            game.onOkButtonClicked();
+            Assert.Equal(new List<float> { 100, 100, 100, 100 }, game.element.listReadingScore);
+            Assert.Equal(gold + 5, Data.mastery.gold);
+        }
     }
 }
