@@ -144,13 +144,15 @@ namespace DG.Tweening
         internal static void Add(Tween t)
         {
             t.ease = t is Sequence ? Ease.Linear : defaultEaseType;
-            active.Add(t);
             if (runner == null)
             {
+                // The runner is gone only when the engine was reset: the tweens of that run go with it.
+                active.Clear();
                 var go = new GameObject("[DOTween]");
                 UnityEngine.Object.DontDestroyOnLoad(go);
                 runner = go.AddComponent<DOTweenComponent>();
             }
+            active.Add(t);
         }
         internal static void Remove(Tween t) => active.Remove(t);
         internal static void Step(float dt) { foreach (var t in active.ToList()) if (!t.ownedBySequence) t.Advance(dt); }
