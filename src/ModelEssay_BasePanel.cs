@@ -207,7 +207,7 @@ public class ModelEssay_BasePanel : MonoBehaviour
             recordSentTime = Chivox.GetRecordTypeMaxTime(recordSentTime, AILayer.AiEngine.RecordType.PARAGRAPH);
             if (nextButton)
             {
-                nextButton.GetComponentInChildren<Mask>().showMaskGraphic = true;
+                nextButton.GetComponentInChildren<Mask>(true).showMaskGraphic = true;
             }
             // When the timer runs out it calls onStopButtonClicked, so recording stops on its own.
             RecordTools.SetTime(recordSentTime, stopButton.transform.parent.GetComponent<PieChart>(), onStopButtonClicked);
@@ -225,7 +225,7 @@ public class ModelEssay_BasePanel : MonoBehaviour
         isClick = false;
         if (nextButton)
         {
-            nextButton.GetComponentInChildren<Mask>().showMaskGraphic = false;
+            nextButton.GetComponentInChildren<Mask>(true).showMaskGraphic = false;
         }
         RecordTools.StopTime(false);
         Chivox.StopRecord((AudioClip)null);
