@@ -82,3 +82,77 @@ namespace Player
         }
     }
 }
+
+namespace Player
+{
+    /// <summary>
+    /// The Dialogue scene: DialogueGame with the practice module (the dialogue's lines, DialogueContent items in a
+    /// scroll view, each with its score panel), the speech path, the wave animation, the go button to the role swap
+    /// (SelectRoleCtrl, then the interchange module), and DialogueControl's pause menu and score panel.
+    /// </summary>
+    public static class DialogueScene
+    {
+        public const string Name = "Dialogue";
+
+        public static void Build()
+        {
+            var game = PassageGameFrame.Frame<DialogueGame>();
+            var voice = PassageGameFrame.Speech(game);
+            voice.recordButton.GetComponent<Button>().onClick.AddListener(game.OnRecordButtonClicked);
+            voice.stopButton.GetComponent<Button>().onClick.AddListener(voice.onStopButtonClicked);
+            voice.modelButton.GetComponent<Button>().onClick.AddListener(game.OnModelButtonClicked);
+            voice.replayButton.GetComponent<Button>().onClick.AddListener(game.OnReplayButtonClicked);
+
+            game.practiceModuleObj = Go("PracticeModule", game.transform);
+            var scroll = Add<ScrollRect>("ScrollView", game.practiceModuleObj.transform);
+            scroll.verticalScrollbar = Add<Scrollbar>("Scrollbar", scroll.transform);
+            var dialogue = Add<Dialogue>("Content", Go("Viewport", scroll.transform).transform, false);
+            dialogue.dialoguePrefab = Line(dialogue.transform).transform;
+            game.dialogueCtrl = dialogue;
+            game.audioVisualization = Add<AudioVisualization2D>("AudioVisualization", game.transform);
+            for (int i = 0; i < 5; i++) Go("Bar" + i, game.audioVisualization.transform);
+            game.interChangeModuleObj = Go("InterChangeModule", game.transform, false);
+            game.goButtonObj = Add<Button>("GoButton", game.transform).gameObject;
+            game.goButtonObj.GetComponent<Button>().onClick.AddListener(game.OnClickGoBtn);
+            RoleSwap.Build(game);
+            Wire(game);
+
+            var control = Add<DialogueControl>("DialogueControl", game.transform.parent, false);
+            Wire(control);
+            control.pauseMenu.SetActive(false);
+            foreach (var (name, call) in new (string, UnityEngine.Events.UnityAction)[] { ("PauseButton", control.OnClickPauseBtn), ("ContinueButton", control.OnContinueBtn), ("QuitButton", control.OnQuitBtn), ("AchieveButton", control.OnAchieveBtn) })
+                Add<Button>(name, control.transform).onClick.AddListener(call);
+            control.gameObject.SetActive(true);
+            PassageGameFrame.Wake(game);
+            dialogue.gameObject.SetActive(true);
+        }
+
+        /// <summary>A line of the dialogue (a DialogueContent template): number, name, sentence in its bubble, portrait, score panel.</summary>
+        public static DialogueContent Line(Transform parent)
+        {
+            var line = Add<DialogueContent>("DialogueContent", parent, false);
+            line.gameObject.AddComponent<Button>();
+            line.selectObj = Go("Select", line.transform, false);
+            line.indexText = Add<Text>("IndexText", line.transform);
+            line.nameText = Add<Text>("NameText", line.transform);
+            line.sentenceText = Add<Text>("SentenceText", Add<Image>("Bubble", line.transform).transform);
+            line.meImage = Add<Image>("MeImage", line.transform);
+            var score = Add<DialogueSpeakingScoreCtrl_0>("ScoreCtrl", line.transform);
+            score.scoreImage = Add<Image>("ScoreImage", score.transform);
+            Add<Text>("ScoreLevel", score.scoreImage.transform);
+            score.fluencyStarsCtrl = Stars.Row("FluencyStars", score.transform);
+            score.accuracyStarsCtrl = Stars.Row("AccuracyStars", score.transform);
+            score.integrityStarsCtrl = Stars.Row("IntegrityStars", score.transform);
+            line.scoreCtrl = score;
+            return line;
+        }
+    }
+
+    /// <summary>The role swap's objects of the Dialogue scene (issue 12, job 8); filled in by that job.</summary>
+    public static class RoleSwap
+    {
+        public static void Build(DialogueGame game)
+        {
+        }
+    }
+}

@@ -121,5 +121,56 @@ namespace Program.Tests
             Assert.Equal(new List<float> { 100, 100, 100, 100 }, game.element.listReadingScore);
             Assert.Equal(gold + 5, Data.mastery.gold);
         }
+
+        [Fact]
+        public void DialogueSpeakingScoresTheLinesPickedAndReadAloud()
+        {
+            OpenBook();
+            BehindTheSpeechChecks();
+            var game = Play<DialogueGame>("Dialogue", GameType.Speaking, UnitType.DIALOGUESPEAKING, dialogue: true);
+            var voice = CoreEngine.Get.voiceModule;
+            var lines = game.dialogueCtrl.GetComponentsInChildren<DialogueContent>().ToList();
+            Assert.Equal(4, lines.Count);
+            Assert.Equal("Hello Tom, how are you?", lines[0].sentenceText.text);
+            Assert.Equal("<color=#4A78FF>Amy</color>", lines[0].nameText.text);
+            // The first line is picked and its model plays.
+            Assert.Same(lines[0], game.DialogueContent);
+            Assert.Equal("PEP5U1D01", AudioController.Instance.AudioSource.clip.name);
+            RunFrames(() => false, 1.5f);
+
+            // Another line picked: its model plays; read aloud it scores 100 with green words and its stars.
+            lines[1].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Same(lines[1], game.DialogueContent);
+            Assert.Equal("PEP5U1D02", AudioController.Instance.AudioSource.clip.name);
+            RunFrames(() => false, 1.2f);
+            Speak(20);
+            Record(voice);
+            Assert.Equal(100, game.element.listSpeakingScore[1]);
+            Assert.Contains("<color=", lines[1].sentenceText.text);
+            Assert.True(lines[1].scoreCtrl.gameObject.activeSelf);
+            Assert.Equal(100, DialogueScoreCtrl.wordGrade[1]);
+            voice.replayButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Same(lines[1].GetSelfAudioClip(), AudioController.Instance.AudioSource.clip);
+            RunFrames(() => false, 2f);
+
+            // A line read in silence scores 0.
+            lines[2].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            RunFrames(() => false, 1f);
+            Speak(0, 20);
+            Record(voice);
+            Assert.Equal(0, game.element.listSpeakingScore[2]);
+            Assert.Equal(-1, game.element.listSpeakingScore[3]);
+
+            // Pause stops time, continue starts it again; finish moves the run on.
+            var control = Get<DialogueControl>();
+            control.OnClickPauseBtn();
+            Assert.True(control.pauseMenu.activeSelf);
+            Assert.Equal(0, Time.timeScale);
+            control.OnContinueBtn();
+            Assert.Equal(1, Time.timeScale);
+            Assert.False(control.pauseMenu.activeSelf);
+            control.OnAchieveBtn();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "BasicEnding", 3));
+        }
     }
 }
