@@ -111,7 +111,6 @@ namespace Player
             game.dialogueCtrl = dialogue;
             game.audioVisualization = Add<AudioVisualization2D>("AudioVisualization", game.transform);
             for (int i = 0; i < 5; i++) Go("Bar" + i, game.audioVisualization.transform);
-            game.interChangeModuleObj = Go("InterChangeModule", game.transform, false);
             game.goButtonObj = Add<Button>("GoButton", game.transform).gameObject;
             game.goButtonObj.GetComponent<Button>().onClick.AddListener(game.OnClickGoBtn);
             RoleSwap.Build(game);
@@ -148,11 +147,54 @@ namespace Player
         }
     }
 
-    /// <summary>The role swap's objects of the Dialogue scene (issue 12, job 8); filled in by that job.</summary>
+    /// <summary>
+    /// The role swap of the Dialogue scene: SelectRoleCtrl (a role item per speaker, each with its select button, and
+    /// the preview panel of a role's lines), and InterChangeModuleCtrl with its moving list of the dialogue's lines,
+    /// where the others' lines play and the learner's are recorded.
+    /// </summary>
     public static class RoleSwap
     {
         public static void Build(DialogueGame game)
         {
+            var roles = Add<SelectRoleCtrl>("SelectRole", game.transform, false);
+            var item = Add<SelectRole_RoleCtrl>("RoleItem", Go("Roles", roles.transform).transform, false);
+            Wire(item);
+            var select = Add<Button>("SelectButton", item.transform).onClick;
+            select.AddPersistentListener(item, nameof(SelectRole_RoleCtrl.OnSelectButtonClicked));
+            select.AddPersistentListener(roles, nameof(SelectRoleCtrl.OnSelectButtonClicked));
+            Add<Button>("ShowButton", item.transform).onClick.AddPersistentListener(item, nameof(SelectRole_RoleCtrl.OnShowContent));
+            roles.roleItemPrefab = item.transform;
+            roles.rect = roles.GetComponent<RectTransform>();
+            var preview = Add<SelectRole_RoleDialoguePanelCtrl>("RoleDialoguePanel", roles.transform, false);
+            Wire(preview);
+            Go("_SelectButton", preview.selectButtonImg_2.transform);
+            Go("_LastButton", preview.lastButtonTf);
+            Go("_NextButton", preview.nextButtonTf);
+            item.roleDialoguePanelCtrl = preview;
+            roles.roleDialoguePanelCtrl = preview;
+            roles.okButton = (Button)Make(typeof(Button), "OkButton", roles.transform);
+            roles.okButton.targetGraphic = roles.okButton.GetComponent<Image>();
+            Add<TextMeshProUGUI>("Text", roles.okButton.transform);
+            roles.okButton.onClick.AddListener(roles.OnOkButtonClicked);
+            Add<Button>("AllSelectButton", roles.transform).onClick.AddListener(roles.OnAllSelectButtonClicked);
+
+            var module = Add<InterChangeModuleCtrl>("InterChangeModule", game.transform, false);
+            module.dialogueGame = game;
+            module.selectRoleCtrl = roles;
+            var lines = Add<InterChangeModule_DialogueCtrl>("Lines", module.transform);
+            lines.gameObject.AddComponent<VerticalLayoutGroup>();
+            lines.dialogueItemPrefab = DialogueScene.Line(lines.transform).transform;
+            module.interChangeModule_DialogueCtrl = lines;
+            module.dialogueContent = lines.dialogueItemPrefab.GetComponent<DialogueContent>();
+            Wire(module);
+            module.changeTip.SetActive(false);
+            roles.interChangePanel = module.gameObject;
+            Wire(roles);
+
+            game.roleCtrl = roles;
+            game.interChangeModuleCtrl = module;
+            game.interChangeModuleObj = module.gameObject;
+            game.maskImageObj = Go("MaskImage", game.transform, false);
         }
     }
 }

@@ -172,5 +172,52 @@ namespace Program.Tests
             control.OnAchieveBtn();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "BasicEnding", 3));
         }
+
+        [Fact]
+        public void RoleSwapPlaysTheOthersLinesRecordsTheLearnersAndAveragesTheScores()
+        {
+            OpenBook();
+            BehindTheSpeechChecks();
+            // The learner's own lines show the portrait the login loads (the shipped account names none).
+            WebTools.UserPortrait = new Texture2D(1, 1);
+            var game = Play<DialogueGame>("Dialogue", GameType.Speaking, UnitType.DIALOGUESPEAKING, dialogue: true);
+            RunFrames(() => false, 1.5f);
+            game.goButtonObj.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var roles = game.roleCtrl;
+            Assert.True(roles.gameObject.activeSelf);
+            Assert.False(game.practiceModuleObj.activeSelf);
+            var items = roles.roleObjs.Select(o => o.GetComponent<SelectRole_RoleCtrl>()).ToList();
+            Assert.Equal(new[] { "Amy", "Tom" }, items.Select(r => r.roleName.text));
+            Assert.Equal("2/4", items[0].countText.text);
+
+            // Amy is the learner's: her lines are recorded (read aloud), Tom's play from the book package.
+            Speak(20);
+            items[0].transform.Find("SelectButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal("开始(已选中1/2)", roles.selectCountText.text);
+            roles.OnOkButtonClicked();
+            var module = game.interChangeModuleCtrl;
+            Assert.True(module.gameObject.activeSelf);
+            Assert.True(game.isInterChangeModule);
+            Assert.True(RunFrames(() => game.element.listSpeakingScore[0] == 100, 15));
+            Assert.True(RunFrames(() => game.element.listSpeakingScore[2] == 100, 30));
+            Assert.Equal(-1, game.element.listSpeakingScore[1]);
+            // After the last line, the roles come back, Amy's done.
+            Assert.True(RunFrames(() => roles.gameObject.activeSelf, 15));
+            Assert.Equal("<color=#F19320>已完成</color>", items[0].countText.text);
+
+            // Tom's lines now, read in silence: the dialogue's score is the average of its lines, and the run moves on.
+            Speak(0, 20);
+            items[1].transform.Find("SelectButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            roles.OnOkButtonClicked();
+            // The learner stops each recording with the stop button.
+            var voice = CoreEngine.Get.voiceModule;
+            Assert.True(RunFrames(() =>
+            {
+                if (voice.IsRecording && voice.recordTime > 0.5f) voice.stopButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                return SceneManager.GetActiveScene().name == "BasicEnding";
+            }, 60));
+            Assert.Equal(new List<float> { 100, 0, 100, 0 }, game.element.listSpeakingScore);
+            Assert.Equal(50, game.element.speakingScore);
+        }
     }
 }
