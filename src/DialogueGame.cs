@@ -302,6 +302,7 @@ public class DialogueGame : GameModule
                 // by index.
                 element.listSpeakingScore[DialogueContent.GetDialogueLineIndex()] = Chivox.WordGrade;
                 DialogueScoreCtrl.AddScore(Chivox.WordGrade, Chivox.FluencyOverall, Chivox.Accuracy, Chivox.Integrity, DialogueContent.GetDialogueLineIndex());
+                DialogueScoreCtrl.AddSentenceScoreInfo(str, Chivox.WordGrade, DialogueContent.GetDialogueLineIndex());
 
                 if (!Director.parAndDiaScoreDic.ContainsKey(DialogueContent.GetDialogueLineIndex()))
                 {

@@ -190,11 +190,60 @@ namespace Player
             module.changeTip.SetActive(false);
             roles.interChangePanel = module.gameObject;
             Wire(roles);
+            module.scorePageCtrl = ScorePage.Build(game.transform.parent);
 
             game.roleCtrl = roles;
             game.interChangeModuleCtrl = module;
             game.interChangeModuleObj = module.gameObject;
             game.maskImageObj = Go("MaskImage", game.transform, false);
+        }
+    }
+
+    /// <summary>
+    /// The dialogue's score page (BBC courses): ScorePageCtrl with the averaged stars, the weak sentences and words,
+    /// the replay and report buttons, and GradeReportCtrl's list of the sentence scores with playback.
+    /// </summary>
+    public static class ScorePage
+    {
+        public static ScorePageCtrl Build(Transform canvas)
+        {
+            var page = Add<ScorePageCtrl>("ScorePage", canvas, false);
+            var stars = Add<DialogueScoreControl>("Stars", page.transform);
+            stars.wordGradeStars = Stars.Row("GradeStars", stars.transform);
+            stars.accuracyStars = Stars.Row("AccuracyStars", stars.transform);
+            stars.fluencyOverallStars = Stars.Row("FluencyStars", stars.transform);
+            stars.integrityStars = Stars.Row("IntegrityStars", stars.transform);
+            Wire(stars);
+            page.dialogueScoreControl = stars;
+
+            page.sentenceCtrl = Add<ScorePage_SentenceCtrl>("Sentences", page.transform);
+            var sentence = Add<SentenceItemCtrl>("SentenceItem", page.sentenceCtrl.transform, false);
+            Wire(sentence);
+            sentence.playSche.gameObject.AddComponent<Image>();
+            sentence.playButtonObj.AddComponent<Button>().onClick.AddPersistentListener(sentence, nameof(SentenceItemCtrl.OnPlayButtonClicked));
+            sentence.stopButtonObj.SetActive(false);
+            page.sentenceCtrl.sentenceItemPrefab = sentence.transform;
+
+            page.wordCtrl = Add<ScorePage_WordCtrl>("Words", page.transform);
+            var word = Add<WordItemCtrl>("WordItem", page.wordCtrl.transform, false);
+            Wire(word);
+            page.wordCtrl.wordItemPrefab = word.transform;
+
+            var report = Add<GradeReportCtrl>("GradeReport", page.transform, false);
+            var item = Add<GradeReportItemCtrl>("ReportItem", Go("Items", report.transform).transform, false);
+            item.starsCtrl = Stars.Row("Stars", item.transform);
+            Wire(item);
+            item.playButton.onClick.AddPersistentListener(item, nameof(GradeReportItemCtrl.OnPlayButtonClicked));
+            item.stopBtnObj.AddComponent<Button>().onClick.AddPersistentListener(item, nameof(GradeReportItemCtrl.OnStopButtonClicked));
+            item.stopBtnObj.SetActive(false);
+            report.itemPrefab = item.transform;
+            report.rectTransform = report.GetComponent<RectTransform>();
+            page.reportCtrl = report;
+
+            Wire(page);
+            foreach (var (name, call) in new (string, UnityEngine.Events.UnityAction)[] { ("ReplayButton", page.OnRePlayButtonClicked), ("ReportButton", page.OnReportButtonClicked) })
+                Add<Button>(name, page.transform).onClick.AddListener(call);
+            return page;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -218,6 +219,78 @@ namespace Program.Tests
             }, 60));
             Assert.Equal(new List<float> { 100, 0, 100, 0 }, game.element.listSpeakingScore);
             Assert.Equal(50, game.element.speakingScore);
+        }
+
+        [Fact]
+        public void ABbcDialogueEndsOnTheScorePageWhichPostsTheGoldAndScoresAndReportsEachLine()
+        {
+            StartBehindTheCardCheck();
+            BehindTheSpeechChecks();
+            WebTools.UserPortrait = new Texture2D(1, 1);
+            // The BBC course's book, as the course page opens it (its package downloaded into the books folder).
+            Data.LoadCourse("BBC");
+            Data.courseObj.Versions("BBC").chosengrade = 1;
+            Data.LoadBookData("BBC", "BBC", 1);
+            Data.currentUnit = 0;
+            Directory.CreateDirectory(Data.filePath);
+            using (var http = new System.Net.Http.HttpClient())
+                File.WriteAllBytes(Path.Combine(Data.filePath, "bbc_bbc_1.ab"), http.GetByteArrayAsync(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER_URL") + "/DownloadURL/bbc_bbc_1.ab").Result);
+            Data.gameScoreDataList = new List<GameScoreDataStruct> { new GameScoreDataStruct { gameName = "Dialogue", gameLevel = Data.gameLevel, gameMaxTime = 60, spendTime = 1, gameScore = 0 } };
+            AssetbundleManager.LoadBookBundle("BBC_BBC_1");
+            Director.gameType = GameType.Speaking;
+            // The unit tile of a BBC dialogue.
+            Data.InitTaskScoreData(1, UnitType.DIALOGUESPEAKING, 1);
+            Director.StartBBCRun("BBC1U1D0001");
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Dialogue" && Get<DialogueGame>() != null, 5));
+            RunFrames(() => false, 0.5f);
+            var game = Get<DialogueGame>();
+            Assert.Equal("BBC1U1D0001", AudioController.Instance.AudioSource.clip.name);
+            int gold = Data.mastery.gold;
+
+            // Both roles the learner's: the first line read in silence, the second aloud.
+            game.goButtonObj.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var voice = CoreEngine.Get.voiceModule;
+            Speak(0, 20);
+            game.roleCtrl.OnAllSelectButtonClicked();
+            Assert.True(RunFrames(() =>
+            {
+                if (voice.IsRecording && voice.recordTime > 0.5f) voice.stopButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                return game.element.listSpeakingScore[0] == 0;
+            }, 15));
+            Speak(20);
+            var page = game.interChangeModuleCtrl.scorePageCtrl;
+            Assert.True(RunFrames(() =>
+            {
+                if (voice.IsRecording && voice.recordTime > 0.5f) voice.stopButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                return page.gameObject.activeSelf;
+            }, 30));
+
+            // The score page: the course, the averaged stars, the weak line listed; gold and scores posted.
+            Assert.Equal("BBC英语", page.titleText.text);
+            Assert.Equal("50分", page.dialogueScoreControl.gradeText.text);
+            Assert.Equal(50, game.element.speakingScore);
+            var weak = page.sentenceCtrl.GetComponentsInChildren<SentenceItemCtrl>().ToList();
+            Assert.Single(weak);
+            Assert.Contains("Ben</color>.", weak[0].text.text);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /UpdateBookPlanURl"), 3));
+            var log = ServerLog.ToString();
+            Assert.Contains("POST /UpdateElementURl", log);
+            Assert.Equal(gold + 4, Data.mastery.gold);
+            Assert.Contains("POST /UpdateGoldUrl", log);
+
+            // The report lists each line's score with its recording to play.
+            page.OnReportButtonClicked();
+            var items = page.reportCtrl.GetComponentsInChildren<GradeReportItemCtrl>().ToList();
+            Assert.Equal(2, items.Count);
+            Assert.Contains("(0分）", items[0].sentenceText.text);
+            Assert.Contains("(100分）", items[1].sentenceText.text);
+            items[1].playButton.onClick.Invoke();
+            Assert.True(items[1].stopBtnObj.activeSelf);
+            Assert.Equal("1", AudioController.Instance.AudioSource.clip.name);
+
+            // Replay: the Dialogue scene again.
+            page.OnRePlayButtonClicked();
+            Assert.True(RunFrames(() => Get<DialogueGame>() != null && Get<DialogueGame>() != game, 3));
         }
     }
 }
