@@ -246,4 +246,37 @@ namespace Player
             return page;
         }
     }
+
+    /// <summary>DialougeSpeaking: speak the dialogue line by line (record, model, replay, next and last line).</summary>
+    public static class DialougeSpeakingScene
+    {
+        public const string Name = "DialougeSpeaking";
+
+        public static void Build()
+        {
+            var game = PassageGameFrame.Frame<DialougeSpeaking>();
+            var index = Add<DialogueIndexCtrl>("IndexCtrl", game.transform);
+            Wire(index);
+            index.lastButton.onClick.AddListener(game.LastDialogueLine);
+            index.nextButton.onClick.AddListener(game.NextDialogueLine);
+            game.dialogueIndexCtrl = index;
+            var score = Add<DialogueSpeakingScoreCtrl>("ScoreCtrl", game.transform, false);
+            score.scoreImage = Add<Image>("ScoreImage", score.transform);
+            Add<Text>("ScoreLevel", score.scoreImage.transform);
+            score.fluencyStarsCtrl = Stars.Row("FluencyStars", score.transform);
+            score.accuracyStarsCtrl = Stars.Row("AccuracyStars", score.transform);
+            score.integrityStarsCtrl = Stars.Row("IntegrityStars", score.transform);
+            game.dialogueSpeakingScoreCtrl = score;
+            game.audioVisualization2D = Add<AudioVisualization2D>("AudioVisualization", game.transform);
+            Wire(game);
+            game.endBuggonObj.AddComponent<Button>().onClick.AddListener(game.EndGame);
+            var voice = PassageGameFrame.Speech(game);
+            voice.recordButton.GetComponent<Button>().onClick.AddListener(game.OnRecordButton);
+            voice.stopButton.GetComponent<Button>().onClick.AddListener(voice.onStopButtonClicked);
+            voice.modelButton.GetComponent<Button>().onClick.AddListener(game.OnModuleButton);
+            voice.modelStopButton.GetComponent<Button>().onClick.AddListener(game.OnModuleButton);
+            voice.replayButton.GetComponent<Button>().onClick.AddListener(game.OnReplayButton);
+            PassageGameFrame.Wake(game);
+        }
+    }
 }

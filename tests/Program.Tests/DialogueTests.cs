@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -291,6 +292,50 @@ namespace Program.Tests
             // Replay: the Dialogue scene again.
             page.OnRePlayButtonClicked();
             Assert.True(RunFrames(() => Get<DialogueGame>() != null && Get<DialogueGame>() != game, 3));
+        }
+
+        [Fact]
+        public void DialogueSpeakingLineByLineScoresEachLineAndEndsAfterTheLast()
+        {
+            OpenBook();
+            BehindTheSpeechChecks();
+            var game = Play<DialougeSpeaking>("DialougeSpeaking", GameType.Speaking, UnitType.DIALOGUESPEAKING, dialogue: true);
+            var voice = CoreEngine.Get.voiceModule;
+            var index = game.dialogueIndexCtrl;
+            Assert.Equal("Hello Tom, how are you?", game.dialogueText.text);
+            Assert.Equal("Amy", game.roleName.text);
+            Assert.Equal("<color=#4BC553>1</color>/4", index.indexText.text);
+            game.OnModuleButton();
+            Assert.Equal("PEP5U1D01", AudioController.Instance.AudioSource.clip.name);
+            game.OnModuleButton();
+
+            // Silence: 0, and next stays shut.
+            Speak(0, 20);
+            Record(voice);
+            Assert.Equal(0, game.element.listSpeakingScore[0]);
+            Assert.Equal("0分", game.scoreText.text);
+            Assert.False(index.nextButton.interactable);
+            // Read aloud: 100, next opens.
+            Speak(20);
+            Record(voice);
+            Assert.Equal(100, game.element.listSpeakingScore[0]);
+            Assert.True(index.nextButton.interactable);
+            game.OnReplayButton();
+            Assert.Equal(Chivox.GetAudioClip(), AudioController.Instance.AudioSource.clip);
+
+            for (int line = 1; line < 4; line++)
+            {
+                index.nextButton.onClick.Invoke();
+                Assert.Equal(line, index.GetLineIndex());
+                Record(voice);
+            }
+            Assert.Equal("OK, let us go.", Regex.Replace(game.dialogueText.text, "<[^>]+>", ""));
+            index.lastButton.onClick.Invoke();
+            Assert.Equal(2, index.GetLineIndex());
+            Assert.True(game.endBuggonObj.activeSelf);
+            game.endBuggonObj.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(100, game.element.speakingScore);
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "BasicEnding", 3));
         }
     }
 }
