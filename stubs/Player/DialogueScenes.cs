@@ -279,4 +279,42 @@ namespace Player
             PassageGameFrame.Wake(game);
         }
     }
+
+    /// <summary>
+    /// ClozeRandom: a line's shuffled words (the right panel's items, DragUI) are dragged into the numbered slots (the
+    /// left panel's boxes, ItemBoxCtrl with their SentenceCtrl). Each item template: Box (SentenceCtrl, ItemBoxCtrl,
+    /// image) holding item (DragUI) with its Text, and NumText.
+    /// </summary>
+    public static class ClozeRandomScene
+    {
+        public const string Name = "ClozeRandom";
+
+        public static void Build()
+        {
+            var game = PassageGameFrame.Frame<ClozeRandom>();
+            var templates = Go("Templates", game.transform, false).transform;
+            game.itemPrefab = Slot("Slot", templates);
+            game.itemPrefab1 = Slot("Word", templates);
+            game.sentenceItem = PassageGameFrame.SentenceItem(game.transform);
+            Wire(game, new Dictionary<string, int> { ["rectTransforms"] = 0 });
+            game.hintObj.SetActive(false);
+            game.playImage.SetActive(false);
+            game.okButton.AddComponent<Button>().onClick.AddListener(game.onOkButtonClicked);
+            game.nextButton.AddComponent<Button>().onClick.AddListener(game.onNextButtonClicked);
+            PassageGameFrame.Wake(game);
+        }
+
+        static Transform Slot(string name, Transform parent)
+        {
+            var slot = Go(name, parent).transform;
+            var box = Add<SentenceCtrl>("Box", slot);
+            box.gameObject.AddComponent<Image>();
+            box.gameObject.AddComponent<ItemBoxCtrl>();
+            var item = Add<DragUI>("item", box.transform);
+            item.gameObject.AddComponent<Image>();
+            box.itemText = Add<Text>("Text", item.transform);
+            Add<Text>("NumText", slot);
+            return slot;
+        }
+    }
 }

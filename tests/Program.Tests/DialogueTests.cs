@@ -337,5 +337,43 @@ namespace Program.Tests
             Assert.Equal(100, game.element.speakingScore);
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "BasicEnding", 3));
         }
+
+        [Fact]
+        public void ClozeDragsALinesWordsIntoTheNumberedSlots()
+        {
+            OpenBook();
+            Play<DialougeSort_Reading>("DialougeSort_Reading", GameType.Reading, UnitType.DIALOGUEREADING, dialogue: true);
+            // ClozeRandom is in none of Director's lists: the player loads it by name in the dialogue's run.
+            SceneManager.LoadScene("ClozeRandom");
+            Assert.True(RunFrames(() => Get<ClozeRandom>() != null && Get<ClozeRandom>().sentenceCtrls?.Count == 5, 3));
+            var game = Get<ClozeRandom>();
+            RunFrames(() => false, 0.1f);
+            var words = game.contentRightPanel.GetComponentsInChildren<DragUI>().ToList();
+            Assert.Equal(new[] { "Are", "Hello", "How", "Tom", "You" }.OrderBy(w => w), words.Select(w => w.GetComponentInChildren<UnityEngine.UI.Text>().text).Select(w => char.ToUpper(w[0]) + w.Substring(1)).OrderBy(w => w));
+
+            // Each word dragged onto its slot, but the first two swapped.
+            void Drag(DragUI word, SentenceCtrl slot)
+            {
+                var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = slot.gameObject } };
+                word.OnPointerDown(data);
+                word.OnPointerUp(data);
+            }
+            var order = words.OrderBy(w => w.id).ToList();
+            Drag(order[1], game.sentenceCtrls[0]);
+            Drag(order[0], game.sentenceCtrls[1]);
+            for (int k = 2; k < 5; k++) Drag(order[k], game.sentenceCtrls[k]);
+            game.onOkButtonClicked();
+            Assert.Equal(0, game.element.listReadingScore[0]);
+            Assert.Equal("Amy : Hello Tom, how are you?", game.sentenceItemList[0].sentenceText.text);
+
+            // The next line, each word on its slot: right.
+            Assert.True(RunFrames(() => { if (game.nextButton.activeSelf) return true; game.onOkButtonClicked(); return false; }, 5));
+            game.onNextButtonClicked();
+            RunFrames(() => false, 0.1f);
+            order = game.contentRightPanel.GetComponentsInChildren<DragUI>().OrderBy(w => w.id).ToList();
+            for (int k = 0; k < order.Count; k++) Drag(order[k], game.sentenceCtrls[k]);
+            game.onOkButtonClicked();
+            Assert.Equal(100, game.element.listReadingScore[1]);
+        }
     }
 }
