@@ -317,4 +317,46 @@ namespace Player
             return slot;
         }
     }
+
+    /// <summary>
+    /// DialogueListen: hear each line and fill its gaps (links of the line's text) with the
+    /// word buttons; the lines listed in a scroll view (ScrollViewNevigation).
+    /// </summary>
+    public static class DialogueListenScenes
+    {
+        public static void Build<T>() where T : GameModule
+        {
+            var game = PassageGameFrame.Frame<T>();
+            var scroll = Add<ScrollRect>("ScrollView", game.transform);
+            var content = Go("Content", Go("Viewport", scroll.transform).transform);
+            scroll.content = content.GetComponent<RectTransform>();
+            scroll.viewport = content.transform.parent.GetComponent<RectTransform>();
+            scroll.gameObject.AddComponent<ScrollViewNevigation>();
+            var item = Add<SentenceItem>("SentenceItem", content.transform, false);
+            item.numImage = Go("NumImage", item.transform);
+            item.numText = Add<Text>("NumText", item.transform);
+            item.sentenceText_Pro = Add<TextMeshProUGUI>("SentenceText", item.transform);
+            item.image = item.gameObject.AddComponent<Image>();
+            item.rectTransforms = new RectTransform[0];
+            SceneParts.Set(game, "sentenceItem", item);
+            var text = Add<TextMeshProUGUI>("Line", game.transform);
+            text.gameObject.AddComponent<TMPro.Examples.TMP_TextSelector_B>();
+            SceneParts.Set(game, "m_TextMeshPro", text);
+            // The template stays active: the code reads its clone's label (GetComponentInChildren) before showing it.
+            var button = (Button)Make(typeof(Button), "WordButton", Go("WordButtons", game.transform).transform);
+            Add<Mask>("Mask", button.transform).showMaskGraphic = false;
+            SceneParts.Set(game, "wordButton", button);
+            Wire(game);
+            ((GameObject)typeof(T).GetField("hintObj").GetValue(game)).SetActive(false);
+            ((GameObject)typeof(T).GetField("okButton").GetValue(game)).AddComponent<Button>().onClick.AddListener(game.onOkButtonClicked);
+            game.nextButton.AddComponent<Button>().onClick.AddListener(game.onNextButtonClicked);
+            PassageGameFrame.Wake(game);
+        }
+    }
+
+    public static class DialogueListenScene
+    {
+        public const string Name = "DialogueListen";
+        public static void Build() => DialogueListenScenes.Build<DialogueListen>();
+    }
 }

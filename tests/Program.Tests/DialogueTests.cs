@@ -375,5 +375,38 @@ namespace Program.Tests
             game.onOkButtonClicked();
             Assert.Equal(100, game.element.listReadingScore[1]);
         }
+
+        [Fact]
+        public void DialogueListeningFillsTheLinesGapsWithWordButtons()
+        {
+            const string scene = "DialogueListen";
+            OpenBook();
+            Play<DialougeSort_Reading>("DialougeSort_Reading", GameType.Reading, UnitType.DIALOGUEREADING, dialogue: true);
+            // Neither is in Director's lists: the player loads them by name in the dialogue's run.
+            SceneManager.LoadScene(scene);
+            Assert.True(RunFrames(() => Get<GameModule>() != null && Get<GameModule>().GetType().Name == scene && Field(Get<GameModule>(), "rightWordList") != null, 3));
+            var game = Get<GameModule>();
+            RunFrames(() => false, 0.1f);
+            var right = (List<string>)Field(game, "rightWordList");
+            var buttons = (List<UnityEngine.UI.Button>)Field(game, "wordButtonList");
+            // Two of the book's other words are among the buttons.
+            Assert.Equal(right.Count + 2, buttons.Count);
+            Assert.Equal("PEP5U1D01", AudioController.Instance.AudioSource.clip.name);
+            int gold = Data.mastery.gold;
+            foreach (var word in right) buttons.First(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == word && !b.GetComponentInChildren<UnityEngine.UI.Mask>().showMaskGraphic).onClick.Invoke();
+            game.onOkButtonClicked();
+            Assert.Equal(100, game.element.listListeningScore[0]);
+            Assert.Equal(gold + 5, Data.mastery.gold);
+
+            // The next line: a word that is not the line's goes in; the line scores 0.
+            var listen = (DialogueListen)game;
+            Assert.True(RunFrames(() => listen.inputNum == 1, 5));
+            right = (List<string>)Field(game, "rightWordList");
+            buttons = (List<UnityEngine.UI.Button>)Field(game, "wordButtonList");
+            foreach (var word in right) buttons.First(b => !right.Contains(b.name) && !b.GetComponentInChildren<UnityEngine.UI.Mask>().showMaskGraphic).onClick.Invoke();
+            game.onOkButtonClicked();
+            Assert.Equal(0, game.element.listListeningScore[1]);
+            Assert.Equal(gold + 5, Data.mastery.gold);
+        }
     }
 }
