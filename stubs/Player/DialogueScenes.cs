@@ -319,8 +319,8 @@ namespace Player
     }
 
     /// <summary>
-    /// DialogueListen: hear each line and fill its gaps (links of the line's text) with the
-    /// word buttons; the lines listed in a scroll view (ScrollViewNevigation).
+    /// DialogueListen and DialogueListenSort: hear each line and fill its gaps (links of the line's text) with the
+    /// word buttons, or tap the line's word tiles in order; the lines listed in a scroll view (ScrollViewNevigation).
     /// </summary>
     public static class DialogueListenScenes
     {
@@ -352,6 +352,12 @@ namespace Player
             game.nextButton.AddComponent<Button>().onClick.AddListener(game.onNextButtonClicked);
             PassageGameFrame.Wake(game);
         }
+    }
+
+    public static class DialogueListenSortScene
+    {
+        public const string Name = "DialogueListenSort";
+        public static void Build() => DialogueListenScenes.Build<DialogueListenSort>();
     }
 
     public static class DialogueListenScene

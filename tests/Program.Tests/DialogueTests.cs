@@ -408,5 +408,34 @@ namespace Program.Tests
             Assert.Equal(0, game.element.listListeningScore[1]);
             Assert.Equal(gold + 5, Data.mastery.gold);
         }
+
+        [Fact]
+        public void DialogueListeningSortRebuildsEachLineHeardFromItsWordsAndTwoMore()
+        {
+            OpenBook();
+            Play<DialougeSort_Reading>("DialougeSort_Reading", GameType.Reading, UnitType.DIALOGUEREADING, dialogue: true);
+            // DialogueListenSort is in none of Director's lists: the player loads it by name in the dialogue's run.
+            SceneManager.LoadScene("DialogueListenSort");
+            Assert.True(RunFrames(() => Get<DialogueListenSort>() != null && Field(Get<DialogueListenSort>(), "wordButtonList") != null, 3));
+            var game = Get<DialogueListenSort>();
+            RunFrames(() => false, 0.1f);
+            var buttons = (List<UnityEngine.UI.Button>)Field(game, "wordButtonList");
+            Assert.Equal(5 + 2, buttons.Count);
+            Assert.Equal("PEP5U1D01", AudioController.Instance.AudioSource.clip.name);
+            int gold = Data.mastery.gold;
+            UnityEngine.UI.Button Tile(string word) => buttons.First(b => b.name == word && !b.GetComponentInChildren<UnityEngine.UI.Mask>().showMaskGraphic);
+            foreach (var word in "Hello Tom, how are you?".Split(' ')) Tile(word).onClick.Invoke();
+            game.onOkButtonClicked();
+            Assert.Equal(100, game.element.listListeningScore[0]);
+            Assert.Equal(gold + 5, Data.mastery.gold);
+
+            // The next line in a wrong order scores 0.
+            Assert.True(RunFrames(() => game.inputNum == 1, 5));
+            buttons = (List<UnityEngine.UI.Button>)Field(game, "wordButtonList");
+            foreach (var word in "I am thank you. fine,".Split(' ')) Tile(word).onClick.Invoke();
+            game.onOkButtonClicked();
+            Assert.Equal(0, game.element.listListeningScore[1]);
+            Assert.Equal(gold + 5, Data.mastery.gold);
+        }
     }
 }
