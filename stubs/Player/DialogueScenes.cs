@@ -365,4 +365,51 @@ namespace Player
         public const string Name = "DialogueListen";
         public static void Build() => DialogueListenScenes.Build<DialogueListen>();
     }
+
+    /// <summary>
+    /// DialogueReading: each line's shuffled word tiles (VerticalPanel) are tapped up into the line (TopVerticalPanel);
+    /// the lines done so far are listed (SentencePrefab_RedingGame) in a scroll view (ScrollViewNevigation).
+    /// </summary>
+    public static class DialogueReadingScene
+    {
+        public const string Name = "DialogueReading";
+
+        public static void Build()
+        {
+            var game = PassageGameFrame.Frame<DialogueReading>();
+            var scroll = Add<ScrollRect>("ScrollView", game.transform);
+            var content = Go("Content", Go("Viewport", scroll.transform).transform);
+            scroll.content = content.GetComponent<RectTransform>();
+            scroll.viewport = content.transform.parent.GetComponent<RectTransform>();
+            scroll.gameObject.AddComponent<ScrollViewNevigation>();
+            var sentence = Add<SentencePrefab_RedingGame>("Sentence", content.transform, false);
+            sentence.sentenceText = Add<TextMeshProUGUI>("SentenceText", sentence.transform);
+            sentence.nameText = Add<TextMeshProUGUI>("NameText", sentence.transform);
+            sentence.bgImage = sentence.gameObject.AddComponent<Image>();
+            game.sentencePrefab = sentence;
+
+            var words = Add<VerticalPanel>("WordPanel", game.transform);
+            words.HorizontalLayout = Go("Row", words.transform, false).transform;
+            var word = Add<WordItem_ReadingGame>("WordItem", words.transform, false);
+            word.button = word.gameObject.AddComponent<Button>();
+            word.image = word.gameObject.AddComponent<Image>();
+            word.contentSize = word.gameObject.AddComponent<ContentSizeFitter>();
+            word.wordItemObj = Add<WordItemObj_RedingGame>("WordItemObj", word.transform);
+            word.wordItemObj.text = Add<TextMeshProUGUI>("Text", word.wordItemObj.transform);
+            words.wordItem = word;
+            game.verticalPanel = words;
+            game.parent = Go("Words", game.transform).transform;
+
+            var top = Add<TopVerticalPanel>("LinePanel", game.transform);
+            top.HorizontalLayout = Go("Row", top.transform, false).transform;
+            top.parent = top.transform;
+            top.verticalPanel = words;
+            game.topVertical = top;
+            game.gameObjects = new List<GameObject>();
+            Wire(game);
+            game.playImage.SetActive(false);
+            game.nextButton.AddComponent<Button>().onClick.AddListener(game.onNextButtonClicked);
+            PassageGameFrame.Wake(game);
+        }
+    }
 }

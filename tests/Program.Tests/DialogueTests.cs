@@ -437,5 +437,29 @@ namespace Program.Tests
             Assert.Equal(0, game.element.listListeningScore[1]);
             Assert.Equal(gold + 5, Data.mastery.gold);
         }
+
+        [Fact]
+        public void PrimaryDialogueReadingRebuildsEachLineFromItsWordTiles()
+        {
+            OpenBook();
+            // For the primary grades (this account's), DialogueReading is among the reading games.
+            var game = Play<DialogueReading>("DialogueReading", GameType.Reading, UnitType.DIALOGUEREADING, dialogue: true);
+            RunFrames(() => false, 0.2f);
+            var tiles = game.parent.GetComponentsInChildren<WordItem_ReadingGame>(true).Concat(game.verticalPanel.wordItemList).Distinct().Where(t => t.gameObject.activeSelf).ToList();
+            Assert.Equal(5, tiles.Count);
+            int gold = Data.mastery.gold;
+            void Tap(string w) => tiles.First(t => t.word == w && !t.wordItemObj.isTop).button.onClick.Invoke();
+            // The line's words in order: the last tap checks it.
+            foreach (var w in "Hello Tom, how are you?".Split(' ')) Tap(w);
+            Assert.Equal(100, game.element.listReadingScore[0]);
+            Assert.Equal(gold + 5, Data.mastery.gold);
+
+            Assert.True(RunFrames(() => game.wordList.Count == 5 && game.wordList[0] == "I", 5));
+            RunFrames(() => false, 0.2f);
+            tiles = game.verticalPanel.wordItemList.Where(t => t != null && t.gameObject.activeSelf).ToList();
+            foreach (var w in "I am thank you. fine,".Split(' ')) Tap(w);
+            Assert.Equal(0, game.element.listReadingScore[1]);
+            Assert.Equal(gold + 5, Data.mastery.gold);
+        }
     }
 }
