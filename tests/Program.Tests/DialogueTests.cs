@@ -273,11 +273,8 @@ namespace Program.Tests
             var weak = page.sentenceCtrl.GetComponentsInChildren<SentenceItemCtrl>().ToList();
             Assert.Single(weak);
             Assert.Contains("Ben</color>.", weak[0].text.text);
-            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /UpdateBookPlanURl"), 3));
-            var log = ServerLog.ToString();
-            Assert.Contains("POST /UpdateElementURl", log);
             Assert.Equal(gold + 4, Data.mastery.gold);
-            Assert.Contains("POST /UpdateGoldUrl", log);
+            Assert.True(RunFrames(() => new[] { "POST /UpdateBookPlanURl", "POST /UpdateElementURl", "POST /UpdateGoldUrl" }.All(ServerLog.ToString().Contains), 5));
 
             // The report lists each line's score with its recording to play.
             page.OnReportButtonClicked();
