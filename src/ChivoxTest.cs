@@ -39,6 +39,7 @@ public class ChivoxTest : MonoBehaviour
         // The book bundle name is built as courseid_version_grade from the course's current
         // selection.
         AssetbundleManager.LoadBookBundle(Data.courseObj.courseid + "_" + Data.courseObj.chosenversion + "_" + Data.courseObj.Versions(Data.courseObj.chosenversion).chosengrade);
+        Data.LoadBookData(Data.courseObj.courseid, Data.courseObj.chosenversion, Data.courseObj.Versions(Data.courseObj.chosenversion).chosengrade);
 
         FindMissingWordsInMasterlist();
         FindMissingAudioAndImage();

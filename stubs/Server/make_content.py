@@ -1,5 +1,6 @@
 # Makes the server stand-in's downloads from stubs/Server/content: AI.db from AI.sql, and each folder as a bundle
-# (a zip file, the plain form that the AssetBundle stand-in reads). Run by the build: make_content.py <content> <out>.
+# of its name (books.ab, word.ab, a book's school_pep_3.ab: a zip file, the plain form that the AssetBundle stand-in
+# reads). Run by the build: make_content.py <content> <out>.
 import os, sqlite3, sys, zipfile, zlib, struct
 
 content, out = sys.argv[1], sys.argv[2]
@@ -16,7 +17,7 @@ def blank_png():
     return b"\x89PNG\r\n\x1a\n" + chunk(b"IHDR", struct.pack(">IIBBBBB", 1, 1, 8, 6, 0, 0, 0)) + \
         chunk(b"IDAT", zlib.compress(b"\x00\xff\xff\xff\xff")) + chunk(b"IEND", b"")
 
-for name in ("books", "word"):
+for name in sorted(d for d in os.listdir(content) if os.path.isdir(os.path.join(content, d))):
     with zipfile.ZipFile(os.path.join(out, name + ".ab"), "w") as z:
         folder = os.path.join(content, name)
         for root, _, files in os.walk(folder):

@@ -1,0 +1,68 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The developer tools, each put on a new object as the player's `add CLASS` does, behind the login's card check
+    /// (which the shipped account does not pass; the test goes on by its own call, see StartScene).
+    /// </summary>
+    public class DeveloperToolsTests : StartScene
+    {
+        static T AddTool<T>() where T : MonoBehaviour
+        {
+            var tool = new GameObject(typeof(T).Name).AddComponent<T>();
+            SceneParts.Wire(tool);
+            return tool;
+        }
+
+        static string Streamed(string name) => Path.Combine(Application.streamingAssetsPath, name);
+
+        /// <summary>The chosen book's bundle in the run's AI folder, as the books page downloads it.</summary>
+        void HaveTheBook(string bundle) =>
+            File.Copy(Path.Combine(DataFolder, "DownloadURL", bundle), Path.Combine(Application.persistentDataPath, "AI", bundle));
+
+        [Fact]
+        public void ChivoxTestFindsWhatTheContentMissesBuildsABookAndComputesBookTimes()
+        {
+            StartBehindTheCardCheck();
+            HaveTheBook("school_pep_3.ab");
+            var tool = AddTool<ChivoxTest>();
+            // Start: the IPA words without audio in the word bundle are fetched from the audio host (the server).
+            RunFrames(() => false, 0.2f);
+            Assert.Contains("GET /media/Audio/cat.mp3 -> 404", ServerLog.ToString());
+            Assert.Contains("GET /media/Audio/book.mp3 -> 200", ServerLog.ToString());
+            Assert.DoesNotContain("/media/Audio/apple.mp3", ServerLog.ToString());
+            Assert.Equal(File.ReadAllBytes(Path.Combine(DataFolder, "media", "Audio", "book.mp3")), File.ReadAllBytes(Streamed("book.mp3")));
+            Assert.False(File.Exists(Streamed("cat.mp3")));
+
+            var log = new StringWriter();
+            Application.LogCallback keep = (text, stack, type) => log.WriteLine(text);
+            Application.logMessageReceived += keep;
+            tool.onTestClicked();
+            Application.logMessageReceived -= keep;
+            Assert.Contains("Wdog_", log.ToString());                 // not in the master word list
+            Assert.Contains("MI: book", log.ToString());              // no picture in the book bundle
+            Assert.Equal(new[] { "book", "dog", "" }, File.ReadAllLines(Streamed("wordAudio.txt")));
+            Assert.Contains("[MSoundID]PEP3U1D02", log.ToString());   // the dialogue's second line has no audio
+            Assert.DoesNotContain("[MSoundID]PEP3U1P0", log.ToString());
+
+            tool.versionInputField.text = "PEP3";
+            tool.onGetBookButtonClicked();
+            var book = JObject.Parse(File.ReadAllText(Streamed("SCHOOL_PEP3.json")));
+            Assert.Equal(new[] { "上Unit1", "上Unit2" }, book["units"].Select(u => (string)u["unitname"]));
+            Assert.Equal(new[] { "apple", "book" }, book["units"][0]["words"].Select(w => (string)w));
+            Assert.Equal(new[] { "cat" }, book["units"][1]["words"].Select(w => (string)w));
+
+            tool.GetALLBookTime();
+            var times = JObject.Parse(File.ReadAllText(Streamed("time.json")))["bookTimeList"];
+            // PEP 3: lines of 1.2, 2, 3.6 and 2.8 seconds to record, 2.4 on average, cut to 2.
+            Assert.Equal(new[] { "SCHOOL_PEP_3:2", "SCHOOL_GER_3_0:0", "SCHOOL_GER_7_0:0" },
+                times.Select(t => (string)t["book"] + ":" + (float)t["time"]));
+        }
+    }
+}
