@@ -64,5 +64,28 @@ namespace Program.Tests
             Assert.Equal(new[] { "SCHOOL_PEP_3:2", "SCHOOL_GER_3_0:0", "SCHOOL_GER_7_0:0" },
                 times.Select(t => (string)t["book"] + ":" + (float)t["time"]));
         }
+        [Fact]
+        public void DebugPanelDumpsPassagesAndDialoguesSlimsTheGrammarTableAndAsksForItsPaper()
+        {
+            StartBehindTheCardCheck();
+            var tool = AddTool<DebugPanel>();
+            RunFrames(() => false, 0.1f);   // Start: the word books of a folder of the developer's machine (none here)
+
+            typeof(DebugPanel).GetMethod("GetPar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(tool, null);
+            typeof(DebugPanel).GetMethod("GetDia", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(tool, null);
+            // The PEP9A passages and dialogues of AI.db, a line each, by the audio id of each sentence.
+            Assert.Equal(new[] { "PEP9A01\tWe went to the park.", "PEP9A02\tIt was fun." }, File.ReadAllLines(Streamed("par.txt")));
+            Assert.Equal(new[] { "PEP9A02\tTom\tWhere is it?", "PEP9A03\tLily\tOn the desk." }, File.ReadAllLines(Streamed("dia.txt")));
+
+            tool.AllGrammar("MsarerGrammarList");
+            var grammar = JObject.Parse(File.ReadAllText(Streamed("MsarerGrammarList.json")))["grammar"];
+            Assert.Equal(new[] { "名词:可数名词,不可数名词", "动词:时态" },
+                grammar.Select(m => (string)m["name"] + ":" + string.Join(",", m["sub"].Select(s => (string)s["name"]))));
+            Assert.Equal(new[] { "一般现在时", "一般过去时" }, grammar[1]["sub"][0]["sub2"].Select(s => (string)s));
+
+            tool.OnExamButtonClicked();
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("/GetNormalPaperURL"), 5));
+            Assert.Contains("POST /GetNormalPaperURL {account=student1, paper_id=moniyi-2020-yinianji-written, pattern=1}", ServerLog.ToString());
+        }
     }
 }
