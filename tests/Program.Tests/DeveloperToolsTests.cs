@@ -87,5 +87,35 @@ namespace Program.Tests
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("/GetNormalPaperURL"), 5));
             Assert.Contains("POST /GetNormalPaperURL {account=student1, paper_id=moniyi-2020-yinianji-written, pattern=1}", ServerLog.ToString());
         }
+        [Fact]
+        public void CreatSQLBuildsTheTablesTheAppReadsFromTheResourcesJson()
+        {
+            StartBehindTheCardCheck();
+            var tool = AddTool<CreatSQL>();
+            RunFrames(() => false, 0.1f);
+            tool.CreatChoiseProblem();
+            tool.CreatGrammarChoiseProblem();
+            tool.CreatGrammarExplainList();
+            tool.CreatExplainList();
+            tool.CreatDialogue();
+            tool.CreatBookTimeList();
+
+            var exercise = Data.GetExerciseChoiseProblems("7", "名词").Single();
+            Assert.Equal(new[] { "There are two ___ on the desk.", "B", "book", "books" }, new[] { exercise.question, exercise.answer, exercise.A, exercise.B });
+            // Grammar questions: the id is the trimmed tag and the id; an inactive one is left out; each option keeps its text.
+            var grammar = Data.GetGrammarChoiseProblemDatams("一般现在时", "1").Single();
+            Assert.Equal(new[] { "一般现在时_1", "B", "go", "goes" }, new[] { grammar.ID, grammar.ANSWER, grammar.A, grammar.B });
+            var primary = Data.GetGrammarChoiseProblemDatams("可数名词", "0").Single();
+            Assert.Equal(new[] { "cats", "two 后用复数。" }, new[] { primary.A, primary.analysis });
+
+            var explain = Data.GetGrammarExplainList("一般现在时", "0").Single();
+            Assert.Equal(new[] { "1", "一般现在时表示经常发生的动作。", "Amy" }, new[] { explain.page, explain.content, explain.teacher });
+            Assert.Equal("Let's learn the words.", Data.GetExercise("GER7Unit1", "GER_7").Single().content);
+
+            var dialogue = Data.FindDialogue("PEP4U1D01");
+            Assert.Equal(new[] { "Mike", "Sarah" }, dialogue.speakers);
+            Assert.Equal(new[] { "0:Good morning.:早上好。", "1:Good morning, Mike.:早上好，迈克。" }, dialogue.lines.Select(l => l.s + ":" + l.line + ":" + l.chinese));
+            Assert.Equal(2f, Data.FingBookTime("SCHOOL_PEP_3"));
+        }
     }
 }

@@ -1,5 +1,5 @@
--- The app's content database, AI.db, as its queries read it (Data.cs and the book pages). The build makes the file
--- from this text; the rows are a plain sample.
+-- The app's content database, AI.db, as its queries read it (Data.cs and the book pages), its columns in the order
+-- that CreatSQL writes them. The build makes the file from this text; the rows are a plain sample.
 CREATE TABLE MasterWordList (word TEXT, ipa TEXT, sense TEXT, sensetwo TEXT, sensethree TEXT, theme TEXT);
 CREATE TABLE MasterParagraphList (id TEXT, gradeType TEXT, sentences TEXT, chinese TEXT);
 CREATE TABLE MasterDialogueList (id TEXT, speakers TEXT, lines TEXT);
@@ -7,8 +7,8 @@ CREATE TABLE CourseData (gradeType TEXT, version TEXT, grades TEXT, name TEXT, t
 CREATE TABLE BookTimeData (bookname TEXT, time TEXT);
 CREATE TABLE MsarerChoiseProblemList (id TEXT, type TEXT, grade TEXT, question TEXT, answer TEXT, A TEXT, B TEXT, C TEXT, D TEXT, types TEXT);
 CREATE TABLE MsarerGrammarChoiseProblemList (ID TEXT, TYPE TEXT, QUESTION TEXT, ANSWER TEXT, A TEXT, B TEXT, C TEXT, D TEXT, TAG TEXT, gradetype TEXT, analysis TEXT);
-CREATE TABLE MsarerExplainList (page TEXT, unitname TEXT, bookname TEXT, type TEXT, content TEXT, P TEXT, A TEXT, AP TEXT, B TEXT, BP TEXT, C TEXT, CP TEXT, D TEXT, DP TEXT);
-CREATE TABLE MasterGrammarExplainList (page TEXT, tag TEXT, gradetype TEXT, type TEXT, content TEXT, teacher TEXT, answer TEXT, analysis TEXT, P TEXT, A TEXT, AP TEXT, B TEXT, BP TEXT, C TEXT, CP TEXT, D TEXT, DP TEXT);
+CREATE TABLE MsarerExplainList (page TEXT, type TEXT, content TEXT, P TEXT, A TEXT, AP TEXT, B TEXT, BP TEXT, C TEXT, CP TEXT, D TEXT, DP TEXT, unitname TEXT, bookname TEXT);
+CREATE TABLE MasterGrammarExplainList (page TEXT, type TEXT, content TEXT, P TEXT, A TEXT, AP TEXT, B TEXT, BP TEXT, C TEXT, CP TEXT, D TEXT, DP TEXT, tag TEXT, answer TEXT, analysis TEXT, teacher TEXT, gradetype TEXT);
 INSERT INTO MasterWordList VALUES ('apple', 'ˈæpl', 'n. 苹果', '', '', 'food');
 INSERT INTO MasterWordList VALUES ('book', 'bʊk', 'n. 书', '', '', 'school');
 INSERT INTO MasterWordList VALUES ('cat', 'kæt', 'n. 猫', '', '', 'animals');
