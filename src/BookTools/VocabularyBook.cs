@@ -9,7 +9,8 @@ namespace BookTools
 {
     /// <summary>
     /// At start, reads StreamingAssets/book/&lt;name&gt;.json for each bookList entry and writes a
-    /// per-unit word list to StreamingAssets/AiBook/&lt;name&gt;.json.
+    /// per-unit word list to StreamingAssets/AiBook/&lt;name&gt;.json; words missing from MasterWordList
+    /// are added to it, and their audio is copied from StreamingAssets/Audio to AiAudio.
     /// </summary>
     public class VocabularyBook : MonoBehaviour
     {
@@ -53,6 +54,8 @@ namespace BookTools
                     // Only trimmed words are kept: sense is dropped, and paragraphids and
                     // dialogueids stay null.
                     aiUnitData.words.Add(item1.word.Trim());
+                    InitTelraDex(item1);
+                    InitTelraDexAudio(item1.word);
                 }
                 aiBookData.units.Add(aiUnitData);
             }

@@ -13,10 +13,15 @@ namespace Program.Tests
     /// </summary>
     public class DeveloperToolsTests : StartScene
     {
-        static T AddTool<T>() where T : MonoBehaviour
+        /// <summary>The tool on a new object, its UI fields wired and the inspector's values set before it wakes.</summary>
+        static T AddTool<T>(System.Action<T> inspector = null) where T : MonoBehaviour
         {
-            var tool = new GameObject(typeof(T).Name).AddComponent<T>();
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            var tool = go.AddComponent<T>();
             SceneParts.Wire(tool);
+            inspector?.Invoke(tool);
+            go.SetActive(true);
             return tool;
         }
 
@@ -116,6 +121,24 @@ namespace Program.Tests
             Assert.Equal(new[] { "Mike", "Sarah" }, dialogue.speakers);
             Assert.Equal(new[] { "0:Good morning.:早上好。", "1:Good morning, Mike.:早上好，迈克。" }, dialogue.lines.Select(l => l.s + ":" + l.line + ":" + l.chinese));
             Assert.Equal(2f, Data.FingBookTime("SCHOOL_PEP_3"));
+        }
+        [Fact]
+        public void VocabularyBookConvertsABookAndAddsItsNewWordsToTheMasterList()
+        {
+            StartBehindTheCardCheck();
+            AddTool<BookTools.VocabularyBook>(tool => tool.bookList = new[] { "PEP3" });
+            RunFrames(() => false, 0.1f);
+
+            var book = JObject.Parse(File.ReadAllText(Streamed("AiBook/PEP3.json")))["units"];
+            Assert.Equal(new[] { "上Unit1:apple,pencil", "上Unit2:don't" },
+                book.Select(u => (string)u["unitname"] + ":" + string.Join(",", u["words"].Select(w => (string)w))));
+            // The words the master list lacks are added with their sense; the one it has keeps its row.
+            Assert.Equal("n. 铅笔", Data.FindMasterWord("pencil").c1);
+            Assert.Equal("不要", Data.FindMasterWord("don't").c1);
+            Assert.Equal("food", Data.FindMasterWord("apple").theme);
+            // Their audio, where StreamingAssets/Audio has it, is copied to AiAudio.
+            Assert.Equal(File.ReadAllBytes(Streamed("Audio/pencil.mp3")), File.ReadAllBytes(Streamed("AiAudio/pencil.mp3")));
+            Assert.Equal(new[] { ".gitkeep", "pencil.mp3" }, Directory.GetFiles(Streamed("AiAudio")).Select(Path.GetFileName).OrderBy(n => n, System.StringComparer.Ordinal));
         }
     }
 }
