@@ -59,7 +59,8 @@ namespace Program.Tests
             tool.versionInputField.text = "PEP3";
             tool.onGetBookButtonClicked();
             var book = JObject.Parse(File.ReadAllText(Streamed("SCHOOL_PEP3.json")));
-            Assert.Equal(new[] { "上Unit1", "上Unit2" }, book["units"].Select(u => (string)u["unitname"]));
+            // The units by their number (Unit10 after Unit2), each word once.
+            Assert.Equal(new[] { "上Unit1", "上Unit2", "上Unit10" }, book["units"].Select(u => (string)u["unitname"]));
             Assert.Equal(new[] { "apple", "book" }, book["units"][0]["words"].Select(w => (string)w));
             Assert.Equal(new[] { "cat" }, book["units"][1]["words"].Select(w => (string)w));
 

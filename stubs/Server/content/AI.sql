@@ -18,6 +18,7 @@ INSERT INTO MasterDialogueList VALUES ('PEP3U1D01', 'Amy|John', '0_Hello!_你好
 INSERT INTO MasterParagraphList VALUES ('PEP9A01', '1', 'We went to the park.|It was fun.', '我们去了公园。|很好玩。');
 INSERT INTO MasterDialogueList VALUES ('PEP9A02', 'Tom|Lily', '0_Where is it?_它在哪儿？|1_On the desk._在书桌上。');
 CREATE TABLE basicModule_book_word_version (version TEXT, word_id TEXT, unit INTEGER);
+INSERT INTO basicModule_book_word_version VALUES ('PEP3', 'desk', 10);
 INSERT INTO basicModule_book_word_version VALUES ('PEP3', 'cat', 2);
 INSERT INTO basicModule_book_word_version VALUES ('PEP3', 'apple', 1);
 INSERT INTO basicModule_book_word_version VALUES ('PEP3', 'book', 1);
