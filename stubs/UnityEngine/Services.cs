@@ -98,9 +98,9 @@ namespace UnityEngine
         internal static void ResetQuit() { QuitRequested = false; cancelQuit = false; }
         /// <summary>No browser here: the URL is logged.</summary>
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-        /// <summary>No device asks the user here: nothing is granted.</summary>
+        /// <summary>The desktop player asks no one: as Unity does outside WebGL, iOS and Android, every device is granted.</summary>
         public static AsyncOperation RequestUserAuthorization(UserAuthorization mode) { var op = new AsyncOperation(); op.Finish(); return op; }
-        public static bool HasUserAuthorization(UserAuthorization mode) => false;
+        public static bool HasUserAuthorization(UserAuthorization mode) => true;
     }
 
     /// <summary>Kept in PlayerPrefs.json in the run's folder.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Video, UnityEngine.Android): Unity is the host and is not rebuilt here.
-// A video player keeps its clip and plays for the clip's length in game time; nothing is shown. On the desktop no Android permission is asked.
+// A video player keeps its clip and plays for the clip's length in game time; nothing is shown; it runs on the frame loop as a behaviour does, reaching the clip's end in its Update. On the desktop no Android permission is asked.
 using UnityEngine;
 
 namespace UnityEngine.Video
@@ -15,7 +15,7 @@ namespace UnityEngine.Video
         public uint height { get; set; }
     }
 
-    public sealed class VideoPlayer : Behaviour
+    public sealed class VideoPlayer : MonoBehaviour
     {
         public delegate void EventHandler(VideoPlayer source);
         public event EventHandler loopPointReached;

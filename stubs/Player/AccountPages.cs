@@ -1,0 +1,118 @@
+// Part of the player, the stand-in for Unity's part of running the app: the AppMain pages of the account and the
+// app's shell (intro video, privacy, student profile, Me page with its phone pane, portrait, settings, grade band and
+// the tools that report in the background), with the children, arrays and events their code looks up.
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
+using static Player.SceneParts;
+
+namespace Player
+{
+    public static class AccountPages
+    {
+        public static void BuildPages(PageManager pages)
+        {
+            BuildVideo(pages.videoPanel);
+            BuildPrivacy(pages.privacyPanel.GetComponent<PrivacyPanel>());
+            BuildSignUp(pages.signUpPanel);
+            BuildMe(pages.mePanel.GetComponent<MePanel>());
+            BuildPortrait(pages.HeadportraitPanel.GetComponent<HeadportraitPanelCtrl>());
+            BuildSetting(pages.settingPanel.GetComponent<SettingPanel>());
+            Wire(Add<GradeBooksPanel>("GradeBooksPanel", pages.mainPanel.transform));
+            Add<GlobalSetTools>("GlobalSetTools", pages.transform.parent);
+        }
+
+        /// <summary>The intro video: its player, picture and sound, with its clip; the page shows at the start.</summary>
+        static void BuildVideo(GameObject page)
+        {
+            var video = page.GetComponent<VideoPanel>();
+            video.videoClip = new VideoClip { name = "Intro", length = 5 };
+            page.AddComponent<VideoPlayer>().clip = video.videoClip;
+            page.AddComponent<RawImage>();
+            page.AddComponent<AudioSource>();
+            video.Init();
+            page.SetActive(true);
+        }
+
+        static void BuildPrivacy(PrivacyPanel privacy)
+        {
+            Arrays(privacy, new Dictionary<string, int> { ["panes"] = 1, ["buttonTexts"] = 3 });
+            // The account-deletion pane: its hint and its confirm content (which the code hides while the request runs).
+            Add<TextMeshProUGUI>("Text", privacy.panes[0].transform);
+            Go("Content", privacy.panes[0].transform);
+        }
+
+        /// <summary>Gives the page's arrays (left empty when the page was made) as many items as its jobs show.</summary>
+        static void Arrays(Component page, Dictionary<string, int> sizes)
+        {
+            foreach (var field in sizes.Keys) Set(page, field, null);
+            Wire(page, sizes);
+        }
+
+        /// <summary>A dropdown shows its choice in its label.</summary>
+        static void Caption(TMP_Dropdown dropdown)
+        {
+            dropdown.captionText = dropdown.transform.Find("Label").GetComponent<TextMeshProUGUI>();
+            dropdown.gameObject.AddComponent<Image>();
+        }
+
+        static void BuildSignUp(SignUpPanelCtrl signUp)
+        {
+            signUp.Bar_Hint.AddComponent<TextMeshProUGUI>();
+            foreach (var dropdown in new[] { signUp.gradeDrop, signUp.dropList1, signUp.dropList2, signUp.dropList3, signUp.dropList4 }) Caption(dropdown);
+            foreach (var input in new[] { signUp.age, signUp.phone, signUp.weChat, signUp.accountName }) input.gameObject.AddComponent<Image>();
+        }
+
+        static void BuildMe(MePanel me)
+        {
+            Arrays(me, new Dictionary<string, int> { ["changeButtons"] = 2, ["panes"] = 2 });
+            me.cardObj.SetActive(false);
+            Add<TextMeshProUGUI>("NameText", me.cardObj.transform);
+            Add<TextMeshProUGUI>("TimeText", me.cardObj.transform);
+            Caption(me.dropdown);
+            me.dropdown.onValueChanged.AddListener(_ => me.OnDropdownValueChanged());
+            // The second tab is the pane that changes the bound phone.
+            var phone = me.panes[1].AddComponent<PhonePane_MePanel>();
+            Wire(phone);
+            phone.Bar_Hint.AddComponent<TextMeshProUGUI>();
+        }
+
+        static void BuildPortrait(HeadportraitPanelCtrl portrait)
+        {
+            Wire(portrait);
+            // The picture is cut from the screen by the canvas's scale (the scaler that a canvas of the editor has).
+            var canvas = portrait.transform.root.gameObject;
+            if (canvas.GetComponent<CanvasScaler>() == null) canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1920, 1080);
+            // The camera's picture sits in a frame with its mask.
+            var frame = Go("CameraFrame", portrait.transform);
+            portrait.image_userIcon.transform.SetParent(frame.transform, false);
+            Go("mask", frame.transform);
+        }
+
+        static void BuildSetting(SettingPanel setting)
+        {
+            Arrays(setting, new Dictionary<string, int> { ["images"] = 4, ["buttons"] = 4 });
+            // Tabs 1 (feedback with the log file) and 2 (feedback text) have the upload's parts.
+            foreach (var tab in new[] { setting.images[1], setting.images[2] })
+            {
+                Add<TextMeshProUGUI>("Text", tab.transform);
+                Add<TextMeshProUGUI>("SliderText", tab.transform);
+                Make(typeof(Slider), "Slider", tab.transform);
+                Make(typeof(TMP_InputField), "InputField", tab.transform);
+                Make(typeof(Button), "Button", tab.transform);
+            }
+            foreach (var button in setting.buttons)
+            {
+                button.AddComponent<Image>();
+                Add<TextMeshProUGUI>("Label", button.transform);
+            }
+            foreach (var button in new[] { setting.screenButton, setting.keyboardButton })
+            {
+                Go("NoImage", button.transform);
+                Go("YesImage", button.transform);
+            }
+        }
+    }
+}
