@@ -22,6 +22,16 @@ namespace Player
             BuildSetting(pages.settingPanel.GetComponent<SettingPanel>());
             Wire(Add<GradeBooksPanel>("GradeBooksPanel", pages.mainPanel.transform));
             Add<GlobalSetTools>("GlobalSetTools", pages.transform.parent);
+            // GlobalSet's prefab holds its icons only: UnityUISingletonDontDes adds the GlobalSet itself, and a second
+            // copy from the prefab would destroy the object as it wakes.
+            Resources.RegisterPrefab("SingletonPrefabs/GlobalSet", () =>
+            {
+                var go = new GameObject("GlobalSet", typeof(RectTransform));
+                var icons = Go("GlobalIcons", go.transform);
+                icons.AddComponent<MyUIEvent>();
+                foreach (var n in new[] { "FullScreen", "_FullScreen", "Quit" }) Add<Button>(n, icons.transform).gameObject.AddComponent<Image>();
+                return go;
+            });
         }
 
         /// <summary>The intro video: its player, picture and sound, with its clip; the page shows at the start.</summary>
