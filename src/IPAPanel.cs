@@ -35,6 +35,7 @@ public class IPAPanel : MonoBehaviour
 
     void OnEnable()
     {
+        tutorialPanel.ShowTutorialPanel();
         // The sound code comes from Tools.loadedFilename, which IpaCtrl sets before enabling this
         // panel.
         ipaCode = Tools.loadedFilename;

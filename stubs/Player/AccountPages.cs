@@ -21,6 +21,7 @@ namespace Player
             BuildPortrait(pages.HeadportraitPanel.GetComponent<HeadportraitPanelCtrl>());
             BuildSetting(pages.settingPanel.GetComponent<SettingPanel>());
             Wire(Add<GradeBooksPanel>("GradeBooksPanel", pages.mainPanel.transform));
+            BuildTutorial(pages.ipaPanel.GetComponent<IPAPanel>());
             Add<GlobalSetTools>("GlobalSetTools", pages.transform.parent);
             // GlobalSet's prefab holds its icons only: UnityUISingletonDontDes adds the GlobalSet itself, and a second
             // copy from the prefab would destroy the object as it wakes.
@@ -99,6 +100,21 @@ namespace Player
             var frame = Go("CameraFrame", portrait.transform);
             portrait.image_userIcon.transform.SetParent(frame.transform, false);
             Go("mask", frame.transform);
+        }
+
+        /// <summary>
+        /// The IPA page's tutorial (its first picture, a button over it going on) and the page's video, which its
+        /// opening loads.
+        /// </summary>
+        static void BuildTutorial(IPAPanel ipa)
+        {
+            ipa.tutorialPanel = Add<TutorialPanel>("TutorialPanel", ipa.transform);
+            ipa.tutorialPanel.gameObject.AddComponent<Image>().sprite = Resources.Load<Sprite>("Games/App/TutorialShowns02");
+            var next = ipa.tutorialPanel.gameObject.AddComponent<Button>();
+            next.onClick.AddListener(ipa.tutorialPanel.onButtonClicked);
+            ipa.ipaVideo = Add<UnitVideo>("ipaVideo", ipa.transform);
+            ipa.ipaVideo.gameObject.AddComponent<RawImage>();
+            ipa.ipaVideo.player = ipa.ipaVideo.gameObject.AddComponent<VideoPlayer>();
         }
 
         static void BuildSetting(SettingPanel setting)

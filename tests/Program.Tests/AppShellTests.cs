@@ -11,8 +11,18 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>The app's shell in the AppMain scene: idle exit, fullscreen, Esc twice, background reports, the grade band.</summary>
-    public class AppShellTests : StartScene
+    public class AppShellTests : StartScene, IDisposable
     {
+        // GlobalSet's idle timer lives in static fields, as it does across the scenes of one run: each test here
+        // starts and leaves it stopped, so that the long runs of game time here do not reach into another test.
+        public AppShellTests() => GlobalSet.IsPauseTimer(true);
+
+        void IDisposable.Dispose()
+        {
+            GlobalSet.IsPauseTimer(true);
+            Dispose();
+        }
+
         static string Dialog() => CoreEngine.Get.confirmDialog != null && CoreEngine.Get.confirmDialog.activeSelf
             ? CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TextMeshProUGUI>().text : null;
 
@@ -31,9 +41,9 @@ namespace Program.Tests
             var global = Get<GlobalSet>();
             Assert.True(global.gameObject.activeInHierarchy);
             Assert.Equal(300, global.MaxTime);
-            Skip(299);
+            Skip(290);
             Assert.Null(Dialog());
-            Assert.True(RunFrames(() => Dialog() != null, 2));
+            Assert.True(RunFrames(() => Dialog() != null, 11));
             Assert.Equal("长时间未操作，将在 <color=red>10</color> 秒后退出", Dialog());
             Skip(5.5f);
             Assert.Equal("长时间未操作，将在 <color=red>5</color> 秒后退出", Dialog());
@@ -163,6 +173,35 @@ namespace Program.Tests
             Assert.Equal(Constants.AppPage.Books, PageManager.Get.CurrentPage);
             Assert.True(PageManager.Get.booksPanel.activeSelf);
             Assert.False(PageManager.Get.mainPanel.activeSelf);
+        }
+
+        [Fact]
+        public void ATutorialShowsTheFirstTimeItsPageOpensThenIsRemembered()
+        {
+            StartBehindTheCardCheck();
+            // The IPA page shows the symbol that the unit's IPA button leaves in Tools.loadedFilename.
+            Tools.loadedFilename = "iy";
+            if (!Data.masterWords.ipalist.Any(i => i.ipacode == "iy"))
+                Data.masterWords.ipalist.Add(new WordData.IPAStruct { ipacode = "iy", description = "long i" });
+            PageManager.Get.ChangePage(Constants.AppPage.IPA);
+            var tutorial = Get<TutorialPanel>();
+            Assert.True(tutorial.gameObject.activeInHierarchy);
+            var image = tutorial.GetComponent<Image>();
+            Assert.Equal("TutorialShowns02", image.sprite.name);
+
+            tutorial.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("TutorialShowns03", image.sprite.name);
+            Assert.True(tutorial.gameObject.activeSelf);
+            tutorial.GetComponent<Button>().onClick.Invoke();
+            Assert.False(tutorial.gameObject.activeSelf);
+            var saved = JObject.Parse(File.ReadAllText(Data.GetStudentDataPath() + Constants.fileStudentData + ".json"));
+            Assert.All(saved["tutorialShowns"].Where(t => (string)t["name"] == "TutorialShowns02" || (string)t["name"] == "TutorialShowns03"),
+                t => Assert.Equal(1, (int)t["tutorialShown"]));
+
+            PageManager.Get.ChangePage(Constants.AppPage.MainMenu);
+            PageManager.Get.ChangePage(Constants.AppPage.IPA);
+            Assert.True(PageManager.Get.ipaPanel.activeSelf);
+            Assert.False(tutorial.gameObject.activeSelf);
         }
     }
 }
