@@ -43,6 +43,7 @@ namespace Player
             page.AddComponent<VideoPlayer>().clip = video.videoClip;
             page.AddComponent<RawImage>();
             page.AddComponent<AudioSource>();
+            // Init must run before the panel's first frame (its Update reads what Init finds), as the scene's set-up does.
             video.Init();
             page.SetActive(true);
         }

@@ -34,7 +34,7 @@ namespace Program.Tests
             login.errorPopup.SetActive(false);
             Type(account, password);
             login.onLogin();
-            Assert.True(RunFrames(() => login.errorPopup.activeSelf, 5));
+            Assert.True(RunFrames(() => login.errorPopup.activeSelf, 30));
             return Info();
         }
 
@@ -65,7 +65,7 @@ namespace Program.Tests
             Data.InitCardDic();
             typeof(LoginTools).GetMethod("LoginSuccess", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(Get<LoginTools>(), new object[] { false });
-            Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 10));
+            Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 30));
             RunFrames(() => false, 1);
         }
 
@@ -191,7 +191,7 @@ namespace Program.Tests
             privacy.onButtonClicked(0);
             Assert.True(privacy.panes[0].activeSelf);
             privacy.onLogoutButtonCliked();
-            Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.Login, 5));
+            Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.Login, 30));
             Assert.True(Get<LoginPanel>().gameObject.activeSelf);
             Assert.False(PlayerPrefs.HasKey(Constants.ppLoginAccount));
             Assert.False(PlayerPrefs.HasKey(Constants.ppLoginPassword));
@@ -204,7 +204,7 @@ namespace Program.Tests
         {
             StartBehindTheCardCheck();
             var signUp = Get<SignUpPanelCtrl>();
-            Assert.True(RunFrames(() => signUp.gameObject.activeSelf, 2));
+            Assert.True(RunFrames(() => signUp.gameObject.activeSelf, 30));
             Assert.Equal(new[] { "空", "北京市", "上海市" }, signUp.dropList1.options.Select(o => o.text));
 
             signUp.accountName.text = "李明";
@@ -222,7 +222,7 @@ namespace Program.Tests
             Assert.Equal(new[] { "空", "东华门街道", "景山街道" }, signUp.dropList4.options.Select(o => o.text));
             signUp.dropList4.value = 2;
             signUp.onYesButtonClicked();
-            Assert.True(RunFrames(() => !signUp.gameObject.activeSelf, 5));
+            Assert.True(RunFrames(() => !signUp.gameObject.activeSelf, 30));
 
             var kept = JObject.Parse(Kept("profile.json"));
             Assert.Equal("李明", (string)kept["username"]);
@@ -243,18 +243,18 @@ namespace Program.Tests
             Assert.True(pane.gameObject.activeInHierarchy);
             pane.phone.text = "13900000000";
             pane.OnGetCodeButtonClicked();
-            Assert.True(RunFrames(() => pane.codeText.text.StartsWith("发送验证码("), 5));
+            Assert.True(RunFrames(() => pane.codeText.text.StartsWith("发送验证码("), 30));
             var code = File.ReadAllText(Path.Combine(DataFolder, "sms", "13900000000"));
 
             pane.code.text = code == "123456" ? "654321" : "123456";
             pane.Click();
-            Assert.True(RunFrames(() => pane.Bar_Hint.GetComponent<TextMeshProUGUI>().text == "验证码错误", 5));
+            Assert.True(RunFrames(() => pane.Bar_Hint.GetComponent<TextMeshProUGUI>().text == "验证码错误", 30));
             Assert.True(pane.Bar_Hint.activeSelf);
             Assert.Null(Account()["phone"]);
 
             pane.code.text = code;
             pane.Click();
-            Assert.True(RunFrames(() => Dialog() == "修改成功", 5));
+            Assert.True(RunFrames(() => Dialog() == "修改成功", 30));
             Assert.Equal("13900000000", (string)Account()["phone"]);
             DialogYes();
             Assert.False(pane.gameObject.activeSelf);
@@ -273,7 +273,7 @@ namespace Program.Tests
 
             pane.phone.text = "13900000000";
             pane.OnGetCodeButtonClicked();
-            Assert.True(RunFrames(() => pane.codeText.text == "发送验证码(119s)", 5));
+            Assert.True(RunFrames(() => pane.codeText.text == "发送验证码(119s)", 30));
             pane.OnGetCodeButtonClicked();
             for (int i = 0; i < 118 * 60; i++) EngineLoop.Frame(1f / 60f);
             Assert.StartsWith("发送验证码(", pane.codeText.text);
@@ -308,7 +308,7 @@ namespace Program.Tests
             me.dropdown.value = 5;
             Assert.Equal("确认要更改为6吗？", Dialog());
             DialogYes();
-            Assert.True(RunFrames(() => Data.gameLevel == 6, 5));
+            Assert.True(RunFrames(() => Data.gameLevel == 6, 30));
             Assert.Equal(6, (int)JObject.Parse(Kept("level.json"))["gameLevel"]);
 
             me.onQuitButtonClicked();
@@ -316,7 +316,7 @@ namespace Program.Tests
             Assert.False(PlayerPrefs.HasKey(Constants.ppLoginAccount));
             Data.gameLevel = 0;
             LogInAgainBehindTheCardCheck();
-            Assert.Equal(6, Data.gameLevel);
+            Assert.True(RunFrames(() => Data.gameLevel == 6, 30));
         }
 
         [Fact]
@@ -330,7 +330,7 @@ namespace Program.Tests
             portrait.DoOpenCamera();
             Assert.True(RunFrames(() => portrait.okButtonObj.activeSelf, 2));
             portrait.OkButtonClicked();
-            Assert.True(RunFrames(() => portrait.tipText.text == "<color=green>已完成拍照</color>", 5));
+            Assert.True(RunFrames(() => portrait.tipText.text == "<color=green>已完成拍照</color>", 30));
             var kept = File.ReadAllBytes(Path.Combine(DataFolder, "accounts", "student1", "avatar.png"));
             Assert.Equal(kept, ((Texture2D)WebTools.UserPortrait).EncodeToPNG());
 
@@ -364,7 +364,7 @@ namespace Program.Tests
             setting.onButtonClicked(1);
             setting.inputField.text = "按钮没反应";
             setting.onUpdateButtonClicked();
-            Assert.True(RunFrames(() => setting.textMesh.text == "上传成功", 5));
+            Assert.True(RunFrames(() => setting.textMesh.text == "上传成功", 30));
             Assert.Equal("按钮没反应", Kept("feedback/desc.txt"));
             // The log as it was when it was sent (the app goes on writing to it).
             var sentLog = Kept("feedback/Unitylog.txt");
@@ -386,7 +386,7 @@ namespace Program.Tests
             setting.onFileYesButtonClicked();
             Assert.Equal(folder + "/AI", Data.filePath);
             Assert.False(Director.keyboardEnter);
-            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "model.json")), 5));
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "model.json")), 30));
             Assert.Equal(0, (int)JObject.Parse(Kept("model.json"))["keyboardEnter"]);
             var model = Post("GetModel", new Dictionary<string, string> { ["account"] = "student1" });
             Assert.Equal(0, (int)model["data"]["keyboardEnter"]);

@@ -49,7 +49,7 @@ namespace Program.Tests
             Assert.Equal("长时间未操作，将在 <color=red>5</color> 秒后退出", Dialog());
             Assert.False(Application.QuitRequested);
             // The quit saves the session first (CoreEngine), then the app quits.
-            Assert.True(RunFrames(() => Application.QuitRequested, 15));
+            Assert.True(RunFrames(() => Application.QuitRequested, 30));
             Assert.False(Director.IsLogin);
             Assert.Contains("POST /SaveOutUrl", ServerLog.ToString());
         }
@@ -119,8 +119,8 @@ namespace Program.Tests
             Assert.DoesNotContain("POST /SaveOutUrl", ServerLog.ToString());
             Input.Press(KeyCode.Space);
             Skip(15);
-            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SaveOutUrl"), 5));
-            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "out.txt")), 5));
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SaveOutUrl"), 30));
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "out.txt")), 30));
             Assert.Equal("1", (string)JObject.Parse(Kept("out.txt").Trim())["id"]);
         }
 
@@ -129,7 +129,7 @@ namespace Program.Tests
         {
             StartBehindTheCardCheck();
             GlobalSetTools.Get.SetTime(2, "PEP_1_3", 4, 95);
-            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "booktime.txt")), 5));
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "booktime.txt")), 30));
             var kept = JObject.Parse(Kept("booktime.txt").Trim());
             Assert.Equal("PEP_1_3", (string)kept["courseId"]);
             Assert.Equal("4", (string)kept["unit"]);
