@@ -32,7 +32,7 @@ public class HeadRoot : MonoBehaviour
     {
         if (Icon_obj == null)
         {
-            Icon_obj = transform.GetChild(0).GetComponentInChildren<RawImage>();
+            Icon_obj = transform.GetChild(0).GetComponentInChildren<RawImage>(true);
         }
         if (icon == null)
         {

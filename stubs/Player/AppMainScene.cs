@@ -41,6 +41,8 @@ namespace Player
                 icons.AddComponent<MyUIEvent>();
                 foreach (var n in new[] { "FullScreen", "_FullScreen", "Quit" }) Add<Button>(n, icons.transform).gameObject.AddComponent<Image>();
                 go.AddComponent<GlobalSet>();
+                // The speech engine of every scene lives on this object, which stays from scene to scene.
+                go.AddComponent<SingsoundEngine>();
                 return go;
             });
             Resources.RegisterPrefab(Constants.pathPrefabRes + "ConfirmGroup", () =>

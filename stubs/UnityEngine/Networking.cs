@@ -156,10 +156,10 @@ namespace UnityEngine.Networking
         {
             try
             {
-                if (target.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
+                if (target.StartsWith("file:", StringComparison.OrdinalIgnoreCase) || System.IO.Path.IsPathRooted(target))
                 {
-                    // A local file, as Unity reads file:// addresses: 404 where it is missing.
-                    var path = new Uri(target).LocalPath;
+                    // A local file, as Unity reads file:// addresses and rooted paths: 404 where it is missing.
+                    var path = target.StartsWith("file:", StringComparison.OrdinalIgnoreCase) ? new Uri(target).LocalPath : target;
                     var bytes = System.IO.File.Exists(path) ? System.IO.File.ReadAllBytes(path) : null;
                     Deliver(() =>
                     {

@@ -65,7 +65,25 @@ namespace UnityEngine
         }
         static string Folder(string name) { var p = Path.Combine(RootFolder, name); Directory.CreateDirectory(p); return p; }
         public static string persistentDataPath => Folder("persistent");
-        public static string streamingAssetsPath => Folder("StreamingAssets");
+        /// <summary>The run's StreamingAssets: on first use, a copy of the app's shipped StreamingAssets folder (the
+        /// setting UNITY_STREAMING_ASSETS_DIR, else StreamingAssets beside the program), as a build ships it.</summary>
+        public static string streamingAssetsPath
+        {
+            get
+            {
+                var p = Path.Combine(RootFolder, "StreamingAssets");
+                if (Directory.Exists(p)) return p;
+                var shipped = Environment.GetEnvironmentVariable("UNITY_STREAMING_ASSETS_DIR") ?? Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+                if (Directory.Exists(shipped))
+                    foreach (var file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+                    {
+                        var to = Path.Combine(p, Path.GetRelativePath(shipped, file));
+                        Directory.CreateDirectory(Path.GetDirectoryName(to));
+                        File.Copy(file, to);
+                    }
+                return Folder("StreamingAssets");
+            }
+        }
         public static string dataPath => Folder("Data");
         public static string temporaryCachePath => Folder("cache");
         public static string version { get; set; } = "1.0.0";
