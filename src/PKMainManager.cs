@@ -117,7 +117,7 @@ public class RankBar : MonoBehaviour
                 continue;
             }
 
-            Rank_Par.GetChild(i).GetChild(0).GetComponentInChildren<TextMeshProUGUI>().text = (i + 1).ToString();
+            Rank_Par.GetChild(i).GetChild(0).GetComponentInChildren<TextMeshProUGUI>(true).text = (i + 1).ToString();
             Rank_Par.GetChild(i).GetChild(1).GetComponent<HeadRoot>().SetHead(data.ranking[i].avatar, data.ranking[i].nickname);
 
             Rank_Par.GetChild(i).gameObject.SetActive(true);
@@ -138,7 +138,7 @@ public class RankBar : MonoBehaviour
                 continue;
             }
 
-            Rank_Par.GetChild(i).GetChild(0).GetComponentInChildren<TextMeshProUGUI>().text = (i + 1).ToString();
+            Rank_Par.GetChild(i).GetChild(0).GetComponentInChildren<TextMeshProUGUI>(true).text = (i + 1).ToString();
             SetPresonData(Rank_Par.GetChild(i).GetChild(1), data.ranking[i].member);
 
 

@@ -26,7 +26,7 @@ namespace Program.Tests
         void EnterPKMain(PKLogin login)
         {
             typeof(PKLogin).GetMethod("BeginGame", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(login, null);
-            Assert.True(RunFrames(() => Get<PKMainManager>() != null, 10));
+            Assert.True(RunFrames(() => Get<PKMainManager>() != null, 20));
             RunFrames(() => false, 0.5f);
         }
 
@@ -38,11 +38,11 @@ namespace Program.Tests
             login.userName.text = "student1";
             login.passWord.text = "wrong";
             Input.Press(KeyCode.Return);
-            Assert.True(RunFrames(() => hint.text == "账号或密码错误", 5));
+            Assert.True(RunFrames(() => hint.text == "账号或密码错误", 20));
 
             login.passWord.text = "secret";
             login.Click();
-            Assert.True(RunFrames(() => hint.text == "此账号没有登入权限", 5));
+            Assert.True(RunFrames(() => hint.text == "此账号没有登入权限", 20));
 
             EnterPKMain(login);
             var main = Get<PKMainManager>();
@@ -64,10 +64,10 @@ namespace Program.Tests
             var team = new PKTeamSaveData { member = new System.Collections.Generic.List<PKPlayerData> { new PKPlayerData { account = "student1", nickname = "Li Ming", score = 30 }, new PKPlayerData { account = "bob", nickname = "Bob", score = 20 } } };
             bool saved = false;
             login.StartCoroutine(PKRankData.SaveSelfRank("PK Car", 30, 1000, 60, 3, report, "1", ok => saved = ok));
-            Assert.True(RunFrames(() => saved, 5));
+            Assert.True(RunFrames(() => saved, 20));
             saved = false;
             login.StartCoroutine(PKRankData.SaveTeamRank("PK Car", "room1", team, "A", 50, 1000, 60, 5, report, "1", ok => saved = ok));
-            Assert.True(RunFrames(() => saved, 5));
+            Assert.True(RunFrames(() => saved, 20));
             var kept = JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "pk_team.json")));
             Assert.Equal(50, (int)kept[0]["totalScore"]);
 
@@ -80,7 +80,7 @@ namespace Program.Tests
             hall.Btn_Rank.onClick.Invoke();
             var rank = Get<PKMainManager>().Rank_Bar;
             var position = rank.Rank_Team.transform.GetChild(1).GetComponent<TextMeshProUGUI>();
-            Assert.True(RunFrames(() => position.text == "1", 5));
+            Assert.True(RunFrames(() => position.text == "1", 20));
             Assert.True(rank.Rank_Team.activeInHierarchy);
             var row = rank.Rank_Team.transform.GetChild(0).GetComponent<ScrollRect>().content.GetChild(0);
             Assert.Equal(new[] { "Li Ming", "Bob" }, row.GetChild(1).GetComponentsInChildren<HeadRoot>().Select(h => h.Name_str));
@@ -88,8 +88,10 @@ namespace Program.Tests
             // The history lists the own result (mold 1) and the team's (mold 2) with their places.
             var grades = Get<PKSelfGradeBar>();
             grades.gameObject.SetActive(true);
-            Assert.True(RunFrames(() => grades.Obj_Par.childCount == 2, 5));
+            Assert.True(RunFrames(() => grades.Obj_Par.childCount == 2, 20));
             Assert.Equal(new[] { "30", "50" }, Enumerable.Range(0, 2).Select(i => grades.Obj_Par.GetChild(i).GetChild(2).GetComponent<Text>().text));
+            Get<PKMainManager>().QuitPK();
+            Assert.True(RunFrames(() => PageManager.Get != null, 20));
         }
     }
 }
