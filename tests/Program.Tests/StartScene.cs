@@ -32,7 +32,9 @@ namespace Program.Tests
             Environment.SetEnvironmentVariable("PROGRAM_SERVER_URL", server.BaseUrl);
             Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", server.BaseUrl);
             Environment.SetEnvironmentVariable("UNITY_RESOURCES_DIR", Path.Combine(AppContext.BaseDirectory, "Resources"));
-            typeof(Director).GetField("isLogin", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
+            // A fresh start: the flags a scene leaves for AppMain to route on are down, as in a new process.
+            foreach (var flag in typeof(Director).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                if (flag.FieldType == typeof(bool) && !flag.IsLiteral && !flag.IsInitOnly) flag.SetValue(null, flag.Name == "keyboardEnter");
             Data.loginData = null;
             SceneManager.SceneBuilder = SceneParts.BuildScene;
         }
