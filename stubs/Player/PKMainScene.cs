@@ -90,6 +90,8 @@ namespace Player
             var buttons = Go("Buttons", hint.transform);
             Add<Button>("Ok", buttons.transform);
             Add<Button>("Cancel", buttons.transform);
+            // The scene wires the begin button to the hint's handler, which opens the hall.
+            hall.Btn_Begin.onClick.AddListener(hint.OnPKButtonCliekd);
             scene.SetActive(true);
         }
     }

@@ -253,7 +253,8 @@ namespace UnityEngine
             Time.Advance(deltaTime);
             FrameCount++;
             Input.NextFrame();
-            for (;;) { Action a; lock (mainThread) { if (mainThread.Count == 0) break; a = mainThread.Dequeue(); } a(); }
+            // What arrives from other threads runs here; a handler that throws is logged, as Unity logs it.
+            for (;;) { Action a; lock (mainThread) { if (mainThread.Count == 0) break; a = mainThread.Dequeue(); } try { a(); } catch (Exception e) { Debug.LogException(e); } }
             behaviours.RemoveAll(b => b.destroyed);
             var snapshot = behaviours.ToList();
             foreach (var mb in snapshot) if (!mb.started && mb.awoken && Live(mb)) { mb.started = true; Send(mb, "Start"); }

@@ -13,3 +13,13 @@ INSERT INTO MasterWordList VALUES ('apple', 'ˈæpl', 'n. 苹果', '', '', 'food
 INSERT INTO MasterWordList VALUES ('book', 'bʊk', 'n. 书', '', '', 'school');
 INSERT INTO MasterWordList VALUES ('cat', 'kæt', 'n. 猫', '', '', 'animals');
 INSERT INTO CourseData VALUES ('0', 'PEP', '3', 'PEP3', '40');
+CREATE TABLE checker_versionname (gradeType TEXT, version TEXT, name TEXT, grade INTEGER, time INTEGER);
+CREATE TABLE checker_allcourse (course_grade TEXT, course_type TEXT, course_name TEXT, bookname TEXT, ima TEXT);
+CREATE TABLE checker_book_word_version (version TEXT, unit_id TEXT, word_id TEXT);
+CREATE TABLE checker_book_dialogue_version (version TEXT, unit_id TEXT, dialogue_id TEXT);
+CREATE TABLE checker_book_paragraph_version (version TEXT, unit_id TEXT, paragraph_id TEXT);
+INSERT INTO checker_versionname VALUES ('1', 'PEP', '人教版', 3, 40);
+INSERT INTO checker_allcourse VALUES ('PEP', '1', 'PEP-3-1', 'PEP 三年级上册', '');
+INSERT INTO checker_book_word_version VALUES ('PEP-3-1', '1', 'apple');
+INSERT INTO checker_book_word_version VALUES ('PEP-3-1', '1', 'book');
+INSERT INTO checker_book_word_version VALUES ('PEP-3-1', '2', 'cat');
