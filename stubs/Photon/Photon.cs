@@ -393,6 +393,24 @@ namespace Photon.Pun
             return p;
         }
 
+        /// <summary>For the host or a test: a room that a player of another machine made in a lobby, that player its master.</summary>
+        public static Player AddRemoteRoom(string roomName, RoomOptions roomOptions, TypedLobby lobby, string nickName, Hashtable properties = null)
+        {
+            var room = new Room
+            {
+                Name = roomName, MaxPlayers = roomOptions.MaxPlayers, IsOpen = roomOptions.IsOpen, IsVisible = roomOptions.IsVisible,
+                lobby = lobby ?? TypedLobby.Default, options = roomOptions,
+                CustomProperties = roomOptions.CustomRoomProperties == null ? new Hashtable() : (Hashtable)roomOptions.CustomRoomProperties.Clone()
+            };
+            var p = new Player { ActorNumber = room.nextActor++, UserId = "user" + nextUser++, NickName = nickName, room = room };
+            if (properties != null) Merge(p.CustomProperties, properties);
+            room.players[p.ActorNumber] = p;
+            room.masterClientId = p.ActorNumber;
+            rooms[roomName] = room;
+            RoomListChanged(room.lobby);
+            return p;
+        }
+
         /// <summary>For the host or a test: a player leaves the current room; the master client passes on if it was them.</summary>
         public static void RemoveRemotePlayer(Player player)
         {

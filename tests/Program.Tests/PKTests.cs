@@ -93,5 +93,108 @@ namespace Program.Tests
             Get<PKMainManager>().QuitPK();
             Assert.True(RunFrames(() => PageManager.Get != null, 20));
         }
+    
+
+        /// <summary>From the PK home to the hall, connected and in the school's lobby, with a game type picked.</summary>
+        PKGameHallCtrl OpenHall(string gameType)
+        {
+            EnterPKMain(OpenPKLogin());
+            Get<PKHallManager>().Btn_Begin.onClick.Invoke();
+            Assert.True(RunFrames(() => Get<PKGameHallCtrl>() != null, 5));
+            var hall = Get<PKGameHallCtrl>();
+            Assert.True(RunFrames(() => hall.lobbyText.text == "所在大厅：school1", 5));
+            hall.pKHall_GameItems.Single(i => i.name == gameType).OnButtonClicked();
+            hall.OnEnterGameLobby();
+            RunFrames(() => false, 0.2f);
+            return hall;
+        }
+
+        static ExitGames.Client.Photon.Hashtable Properties(params object[] pairs)
+        {
+            var table = new ExitGames.Client.Photon.Hashtable();
+            for (int i = 0; i < pairs.Length; i += 2) table[pairs[i]] = pairs[i + 1];
+            return table;
+        }
+
+        /// <summary>A player of another machine, with the properties its hall sets.</summary>
+        static ExitGames.Client.Photon.Hashtable Remote(string name, GameManager.PlayerStatus status, int group) => Properties(
+            Constants.PLAYER_ACCOUNT, name.ToLower(), Constants.PLAYER_USERNAME, name, Constants.PLAYER_AVATAR, "",
+            Constants.PLAYER_STATUS, (int)status, Constants.PLAYER_GROUP, group, Constants.PLAYER_SCORE, 0, Constants.PLAYER_IS_CHANGEGROUP, false);
+
+        [Fact]
+        public void ARoomIsCreatedWithTheChosenUnitsWordsAndStartsWhenEveryoneIsReady()
+        {
+            var hall = OpenHall("PK Car");
+            var form = hall.createRoomCtrl;
+            form.gameObject.SetActive(true);
+            RunFrames(() => false, 0.1f);
+            form.roomNameInputField.text = "r1";
+            form.roomNameInputField.onEndEdit.Invoke("r1");
+            form.roomPlayerCountInputField.text = "2";
+            form.roomPlayerCountInputField.onEndEdit.Invoke("2");
+            Assert.False(form.createBtn.interactable);
+            form.OnBookLimitButtonClicked(1);
+            var book = Object.FindObjectsOfType<PKBookItem>().Single();
+            Assert.Equal("PEP 三年级上册", book.nameText.text);
+            book.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("单元：2", form.unitsPanelCtrl.unitCountText.text);
+            Object.FindObjectsOfType<PKUnitItem>().Single(u => u.GetUnitID() == "1").GetComponent<Button>().onClick.Invoke();
+            form.unitsPanelCtrl.gameObject.SetActive(false);
+            Assert.Equal("已选择课本：1", form.selectBookCountText.text);
+            Assert.True(form.createBtn.interactable);
+
+            hall.CreateRoom();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PK_Match" && Get<PKMatchCtrl>() != null, 5));
+            var room = Photon.Pun.PhotonNetwork.CurrentRoom;
+            Assert.Equal(2, room.MaxPlayers);
+            // The question pool holds unit 1's words only.
+            Assert.Equal(new[] { "apple", "book" }, room.CustomProperties[Constants.GAME_CONSTANTS].ToString().Split('|').OrderBy(w => w));
+            RunFrames(() => false, 0.5f);
+            Assert.Equal((int)GameManager.PlayerStatus.READY, Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties[Constants.PLAYER_STATUS]);
+
+            var match = Get<PKMatchCtrl>();
+            var bob = Photon.Pun.PhotonNetwork.AddRemotePlayer("Bob", Remote("Bob", GameManager.PlayerStatus.NOREADY, -1));
+            RunFrames(() => false, 0.2f);
+            match.OnStartButton();
+            RunFrames(() => false, 0.2f);
+            Assert.Equal("PK_Match", SceneManager.GetActiveScene().name);
+
+            bob.SetCustomProperties(Properties(Constants.PLAYER_STATUS, (int)GameManager.PlayerStatus.READY));
+            RunFrames(() => false, 0.2f);
+            Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "Bob(已准备)");
+            match.OnStartButton();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PK Car", 5));
+            Assert.Equal((int)GameManager.PlayerStatus.LOADING, Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties[Constants.PLAYER_STATUS]);
+        }
+
+        [Fact]
+        public void AListedRoomOfAnotherPlayerIsJoinedAndItsTeamsChange()
+        {
+            var hall = OpenHall("PK Car");
+            Photon.Pun.PhotonNetwork.AddRemoteRoom("race_bob1", new Photon.Realtime.RoomOptions
+            {
+                MaxPlayers = 2,
+                CustomRoomProperties = Properties(PKGameHallCtrl.TYPE_KEY, "PK Car", PKGameHallCtrl.ROOM_STATUS, (int)GameManager.RoomStatus.CREATE_OK,
+                    "USERNAME", "Bob", Constants.GAME_ISSTART, false, Constants.GAME_ISEND, false, Constants.GAME_CONSTANTS, "apple|cat"),
+            }, Photon.Pun.PhotonNetwork.CurrentLobby, "Bob", Remote("Bob", GameManager.PlayerStatus.READY, 0));
+            Assert.True(RunFrames(() => Object.FindObjectsOfType<Button>().Any(b => b.name == "Room(Clone)"), 5));
+            var row = Object.FindObjectsOfType<Button>().Single(b => b.name == "Room(Clone)").transform;
+            Assert.Equal("race", row.Find("Data/roomName").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("1/2", row.Find("Data/PresonNum").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("等待中", row.Find("Data/StateText").GetComponent<TextMeshProUGUI>().text);
+
+            row.GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PK_Match" && Get<PKMatchCtrl>() != null, 5));
+            RunFrames(() => false, 0.5f);
+            Assert.False(Photon.Pun.PhotonNetwork.IsMasterClient);
+            Assert.Equal(1, Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties[Constants.PLAYER_GROUP]);
+            Assert.False(Get<PKMatchCtrl>().startButtonTf.gameObject.activeSelf);
+
+            // One a team: the change of team is refused while the other team is full, then the player leaves.
+            Get<PKMatchCtrl>().OnChangeGroup();
+            Assert.Equal(1, Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties[Constants.PLAYER_GROUP]);
+            Get<PKMatchCtrl>().OnQuitButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PKHall", 5));
+        }
     }
 }
