@@ -35,6 +35,7 @@ namespace Program.Tests
             // A fresh start: the flags a scene leaves for AppMain to route on are down, as in a new process.
             foreach (var flag in typeof(Director).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
                 if (flag.FieldType == typeof(bool) && !flag.IsLiteral && !flag.IsInitOnly) flag.SetValue(null, flag.Name == "keyboardEnter");
+            Photon.Pun.PhotonNetwork.Reset();
             Data.loginData = null;
             SceneManager.SceneBuilder = SceneParts.BuildScene;
         }
