@@ -34,13 +34,16 @@ namespace Player
                 go.AddComponent<Canvas>();
                 return go;
             });
+            // GlobalSet's prefab holds its icons: UnityUISingletonDontDes adds the GlobalSet itself, and a second copy from
+            // the prefab would destroy the object as it wakes.
             Resources.RegisterPrefab("SingletonPrefabs/GlobalSet", () =>
             {
                 var go = new GameObject("GlobalSet", typeof(RectTransform));
                 var icons = Go("GlobalIcons", go.transform);
                 icons.AddComponent<MyUIEvent>();
                 foreach (var n in new[] { "FullScreen", "_FullScreen", "Quit" }) Add<Button>(n, icons.transform).gameObject.AddComponent<Image>();
-                go.AddComponent<GlobalSet>();
+                // The speech engine of every scene lives on this object, which stays from scene to scene.
+                go.AddComponent<SingsoundEngine>();
                 return go;
             });
             Resources.RegisterPrefab(Constants.pathPrefabRes + "ConfirmGroup", () =>

@@ -129,8 +129,8 @@ namespace Program.Tests
         {
             StartBehindTheCardCheck();
             GlobalSetTools.Get.SetTime(2, "PEP_1_3", 4, 95);
-            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "booktime.txt")), 30));
-            var kept = JObject.Parse(Kept("booktime.txt").Trim());
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "booktime.txt")) && Kept("booktime.txt").Contains("PEP_1_3"), 30));
+            var kept = JObject.Parse(Kept("booktime.txt").Trim().Split('\n').Last(l => l.Contains("PEP_1_3")));
             Assert.Equal("PEP_1_3", (string)kept["courseId"]);
             Assert.Equal("4", (string)kept["unit"]);
             Assert.Equal("95", (string)kept["spendTime"]);

@@ -1,0 +1,200 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>The PK scenes, from the main menu's PK button.</summary>
+    public class PKTests : StartScene
+    {
+        /// <summary>Behind the app's card check, the PK button; then the PK login's own card check refuses the
+        /// shipped account, and the test goes on behind it by its own call, as the login does on success.</summary>
+        PKLogin OpenPKLogin()
+        {
+            StartBehindTheCardCheck();
+            Get<MainPanelCtrl>().onPkButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PKLogin" && Get<PKLogin>() != null, 2));
+            RunFrames(() => false, 0.2f);
+            return Get<PKLogin>();
+        }
+
+        void EnterPKMain(PKLogin login)
+        {
+            typeof(PKLogin).GetMethod("BeginGame", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(login, null);
+            Assert.True(RunFrames(() => Get<PKMainManager>() != null, 20));
+            RunFrames(() => false, 0.5f);
+        }
+
+        [Fact]
+        public void PKLoginChecksThePasswordAndTheCardThenLoadsTheHome()
+        {
+            var login = OpenPKLogin();
+            var hint = login.Bar_Hint.GetComponent<Text>();
+            login.userName.text = "student1";
+            login.passWord.text = "wrong";
+            Input.Press(KeyCode.Return);
+            Assert.True(RunFrames(() => hint.text == "账号或密码错误", 20));
+
+            login.passWord.text = "secret";
+            login.Click();
+            Assert.True(RunFrames(() => hint.text == "此账号没有登入权限", 20));
+
+            EnterPKMain(login);
+            var main = Get<PKMainManager>();
+            Assert.Equal("Li Ming", main.Head_Main.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("120", main.Glod_text.text);
+            Assert.Equal(new[] { "Missile Defense", "PK Car", "Trade War" },
+                Object.FindObjectsOfType<PKSelectBtn>().Select(b => b.transform.GetChild(1).GetComponent<Text>().text).OrderBy(n => n));
+
+            main.QuitPK();
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 3));
+        }
+
+        [Fact]
+        public void TheHomeShowsTheRanksAndRecordsKeptFromTheGamesResults()
+        {
+            var login = OpenPKLogin();
+            // A game's end posts the player's and the team's results, as the game managers do.
+            var report = new PKSelfReportData { words = new System.Collections.Generic.List<string>(), sentences = new System.Collections.Generic.List<string>() };
+            var team = new PKTeamSaveData { member = new System.Collections.Generic.List<PKPlayerData> { new PKPlayerData { account = "student1", nickname = "Li Ming", score = 30 }, new PKPlayerData { account = "bob", nickname = "Bob", score = 20 } } };
+            bool saved = false;
+            login.StartCoroutine(PKRankData.SaveSelfRank("PK Car", 30, 1000, 60, 3, report, "1", ok => saved = ok));
+            Assert.True(RunFrames(() => saved, 20));
+            saved = false;
+            login.StartCoroutine(PKRankData.SaveTeamRank("PK Car", "room1", team, "A", 50, 1000, 60, 5, report, "1", ok => saved = ok));
+            Assert.True(RunFrames(() => saved, 20));
+            var kept = JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "pk_team.json")));
+            Assert.Equal(50, (int)kept[0]["totalScore"]);
+
+            EnterPKMain(login);
+            Object.FindObjectsOfType<PKSelectBtn>().Single(b => b.transform.GetChild(1).GetComponent<Text>().text == "PK Car").GetComponent<Toggle>().isOn = true;
+            var hall = Get<PKHallManager>();
+            Assert.Equal("PK Car", hall.Name_Game.text);
+            Assert.True(hall.HisBar.gameObject.activeSelf);
+
+            hall.Btn_Rank.onClick.Invoke();
+            var rank = Get<PKMainManager>().Rank_Bar;
+            var position = rank.Rank_Team.transform.GetChild(1).GetComponent<TextMeshProUGUI>();
+            Assert.True(RunFrames(() => position.text == "1", 20));
+            Assert.True(rank.Rank_Team.activeInHierarchy);
+            var row = rank.Rank_Team.transform.GetChild(0).GetComponent<ScrollRect>().content.GetChild(0);
+            Assert.Equal(new[] { "Li Ming", "Bob" }, row.GetChild(1).GetComponentsInChildren<HeadRoot>().Select(h => h.Name_str));
+
+            // The history lists the own result (mold 1) and the team's (mold 2) with their places.
+            var grades = Get<PKSelfGradeBar>();
+            grades.gameObject.SetActive(true);
+            Assert.True(RunFrames(() => grades.Obj_Par.childCount == 2, 20));
+            Assert.Equal(new[] { "30", "50" }, Enumerable.Range(0, 2).Select(i => grades.Obj_Par.GetChild(i).GetChild(2).GetComponent<Text>().text));
+            Get<PKMainManager>().QuitPK();
+            Assert.True(RunFrames(() => PageManager.Get != null, 20));
+        }
+    
+
+        /// <summary>From the PK home to the hall, connected and in the school's lobby, with a game type picked.</summary>
+        PKGameHallCtrl OpenHall(string gameType)
+        {
+            EnterPKMain(OpenPKLogin());
+            Get<PKHallManager>().Btn_Begin.onClick.Invoke();
+            Assert.True(RunFrames(() => Get<PKGameHallCtrl>() != null, 5));
+            var hall = Get<PKGameHallCtrl>();
+            Assert.True(RunFrames(() => hall.lobbyText.text == "所在大厅：school1", 5));
+            hall.pKHall_GameItems.Single(i => i.name == gameType).OnButtonClicked();
+            hall.OnEnterGameLobby();
+            RunFrames(() => false, 0.2f);
+            return hall;
+        }
+
+        static ExitGames.Client.Photon.Hashtable Properties(params object[] pairs)
+        {
+            var table = new ExitGames.Client.Photon.Hashtable();
+            for (int i = 0; i < pairs.Length; i += 2) table[pairs[i]] = pairs[i + 1];
+            return table;
+        }
+
+        /// <summary>A player of another machine, with the properties its hall sets.</summary>
+        static ExitGames.Client.Photon.Hashtable Remote(string name, GameManager.PlayerStatus status, int group) => Properties(
+            Constants.PLAYER_ACCOUNT, name.ToLower(), Constants.PLAYER_USERNAME, name, Constants.PLAYER_AVATAR, "",
+            Constants.PLAYER_STATUS, (int)status, Constants.PLAYER_GROUP, group, Constants.PLAYER_SCORE, 0, Constants.PLAYER_IS_CHANGEGROUP, false);
+
+        [Fact]
+        public void ARoomIsCreatedWithTheChosenUnitsWordsAndStartsWhenEveryoneIsReady()
+        {
+            var hall = OpenHall("PK Car");
+            var form = hall.createRoomCtrl;
+            form.gameObject.SetActive(true);
+            RunFrames(() => false, 0.1f);
+            form.roomNameInputField.text = "r1";
+            form.roomNameInputField.onEndEdit.Invoke("r1");
+            form.roomPlayerCountInputField.text = "2";
+            form.roomPlayerCountInputField.onEndEdit.Invoke("2");
+            Assert.False(form.createBtn.interactable);
+            form.OnBookLimitButtonClicked(1);
+            var book = Object.FindObjectsOfType<PKBookItem>().Single();
+            Assert.Equal("PEP 三年级上册", book.nameText.text);
+            book.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("单元：2", form.unitsPanelCtrl.unitCountText.text);
+            Object.FindObjectsOfType<PKUnitItem>().Single(u => u.GetUnitID() == "1").GetComponent<Button>().onClick.Invoke();
+            form.unitsPanelCtrl.gameObject.SetActive(false);
+            Assert.Equal("已选择课本：1", form.selectBookCountText.text);
+            Assert.True(form.createBtn.interactable);
+
+            hall.CreateRoom();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PK_Match" && Get<PKMatchCtrl>() != null, 5));
+            var room = Photon.Pun.PhotonNetwork.CurrentRoom;
+            Assert.Equal(2, room.MaxPlayers);
+            // The question pool holds unit 1's words only.
+            Assert.Equal(new[] { "apple", "book" }, room.CustomProperties[Constants.GAME_CONSTANTS].ToString().Split('|').OrderBy(w => w));
+            RunFrames(() => false, 0.5f);
+            Assert.Equal((int)GameManager.PlayerStatus.READY, Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties[Constants.PLAYER_STATUS]);
+
+            var match = Get<PKMatchCtrl>();
+            var bob = Photon.Pun.PhotonNetwork.AddRemotePlayer("Bob", Remote("Bob", GameManager.PlayerStatus.NOREADY, -1));
+            RunFrames(() => false, 0.2f);
+            match.OnStartButton();
+            RunFrames(() => false, 0.2f);
+            Assert.Equal("PK_Match", SceneManager.GetActiveScene().name);
+
+            bob.SetCustomProperties(Properties(Constants.PLAYER_STATUS, (int)GameManager.PlayerStatus.READY));
+            RunFrames(() => false, 0.2f);
+            Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "Bob(已准备)");
+            match.OnStartButton();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PK Car", 5));
+            Assert.Equal((int)GameManager.PlayerStatus.LOADING, Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties[Constants.PLAYER_STATUS]);
+        }
+
+        [Fact]
+        public void AListedRoomOfAnotherPlayerIsJoinedAndItsTeamsChange()
+        {
+            var hall = OpenHall("PK Car");
+            Photon.Pun.PhotonNetwork.AddRemoteRoom("race_bob1", new Photon.Realtime.RoomOptions
+            {
+                MaxPlayers = 2,
+                CustomRoomProperties = Properties(PKGameHallCtrl.TYPE_KEY, "PK Car", PKGameHallCtrl.ROOM_STATUS, (int)GameManager.RoomStatus.CREATE_OK,
+                    "USERNAME", "Bob", Constants.GAME_ISSTART, false, Constants.GAME_ISEND, false, Constants.GAME_CONSTANTS, "apple|cat"),
+            }, Photon.Pun.PhotonNetwork.CurrentLobby, "Bob", Remote("Bob", GameManager.PlayerStatus.READY, 0));
+            Assert.True(RunFrames(() => Object.FindObjectsOfType<Button>().Any(b => b.name == "Room(Clone)"), 5));
+            var row = Object.FindObjectsOfType<Button>().Single(b => b.name == "Room(Clone)").transform;
+            Assert.Equal("race", row.Find("Data/roomName").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("1/2", row.Find("Data/PresonNum").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("等待中", row.Find("Data/StateText").GetComponent<TextMeshProUGUI>().text);
+
+            row.GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PK_Match" && Get<PKMatchCtrl>() != null, 5));
+            RunFrames(() => false, 0.5f);
+            Assert.False(Photon.Pun.PhotonNetwork.IsMasterClient);
+            Assert.Equal(1, Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties[Constants.PLAYER_GROUP]);
+            Assert.False(Get<PKMatchCtrl>().startButtonTf.gameObject.activeSelf);
+
+            // One a team: the change of team is refused while the other team is full, then the player leaves.
+            Get<PKMatchCtrl>().OnChangeGroup();
+            Assert.Equal(1, Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties[Constants.PLAYER_GROUP]);
+            Get<PKMatchCtrl>().OnQuitButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PKHall", 5));
+        }
+    }
+}
