@@ -8,8 +8,8 @@ namespace NewRacing
     public class RacingGamePlayersManager : PKGamePlayersManager
     {
         /// <summary>
-        /// Passes on the current value of a player's property, or does nothing for a player no
-        /// longer in the room.
+        /// Passes a player's changed property on to that player's bar (its score, word and answer), or
+        /// does nothing for a player no longer in the room.
         /// </summary>
         public void UpdateProperties(string userId, string key)
         {
@@ -18,6 +18,7 @@ namespace NewRacing
                 if (player.UserId == userId)
                 {
                     PlayerPropretiesUpdate(userId, key, player.CustomProperties[key]?.ToString());
+                    GetPlayerInfo<PlayerInfo>(userId)?.UpdateProperties(player, key);
                     return;
                 }
             }

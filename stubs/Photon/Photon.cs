@@ -458,6 +458,8 @@ namespace Photon.Pun
             var go = PrefabPool.Instantiate(prefabName, position, rotation);
             if (go == null) return null;
             foreach (var view in go.GetComponentsInChildren<PhotonView>(true)) { view.Owner = roomObject ? null : LocalPlayer; view.IsRoomView = roomObject; }
+            // The network's object comes alive once its views are set up, whatever the prefab's own state.
+            go.SetActive(true);
             return go;
         }
         public static void Destroy(GameObject targetGo) => PrefabPool.Destroy(targetGo);
