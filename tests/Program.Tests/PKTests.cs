@@ -196,5 +196,95 @@ namespace Program.Tests
             Get<PKMatchCtrl>().OnQuitButtonClicked();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PKHall", 5));
         }
+    
+
+        /// <summary>A room of the game made from the hall's form (the first book, unit 1), Bob in the other team and
+        /// ready, started by the host: the game's scene loads and Bob's client enters it too.</summary>
+        void StartGameWithBob(string gameType)
+        {
+            var hall = OpenHall(gameType);
+            var form = hall.createRoomCtrl;
+            form.gameObject.SetActive(true);
+            RunFrames(() => false, 0.1f);
+            form.roomNameInputField.text = "r1";
+            form.roomPlayerCountInputField.onEndEdit.Invoke("2");
+            form.OnBookLimitButtonClicked(1);
+            Object.FindObjectsOfType<PKBookItem>().Single().GetComponent<Button>().onClick.Invoke();
+            Object.FindObjectsOfType<PKUnitItem>().Single(u => u.GetUnitID() == "1").GetComponent<Button>().onClick.Invoke();
+            form.unitsPanelCtrl.gameObject.SetActive(false);
+            hall.CreateRoom();
+            Assert.True(RunFrames(() => Get<PKMatchCtrl>() != null, 5));
+            RunFrames(() => false, 0.5f);
+            var bob = Photon.Pun.PhotonNetwork.AddRemotePlayer("Bob", Remote("Bob", GameManager.PlayerStatus.NOREADY, -1));
+            RunFrames(() => false, 0.2f);
+            bob.SetCustomProperties(Properties(Constants.PLAYER_GROUP, 0, Constants.PLAYER_STATUS, (int)GameManager.PlayerStatus.READY));
+            RunFrames(() => false, 0.2f);
+            Get<PKMatchCtrl>().OnStartButton();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == gameType, 5));
+            RunFrames(() => false, 0.2f);
+            bob.SetCustomProperties(Properties(Constants.PLAYER_STATUS, 4));
+        }
+
+        static Photon.Realtime.Player Bob => Photon.Pun.PhotonNetwork.PlayerList.Single(p => p.NickName == "Bob");
+
+        [Fact]
+        public void PKCarTakesTypedSpellingsAndTheTeamReaching30EndsItWithTheWrongWordsReported()
+        {
+            StartGameWithBob("PK Car");
+            var race = Get<RacingGameManager>();
+            Assert.True(RunFrames(() => RacingGameManager.IsStart, 10));
+            var local = Photon.Pun.PhotonNetwork.LocalPlayer;
+            string word = local.CustomProperties["CURRENT_WORD"].ToString();
+            Assert.StartsWith(Data.FindMasterWord(word).c1, race.wordText_PC.text);
+
+            race.inputFiled.text = word;
+            Input.Press(KeyCode.Return);
+            Assert.True(RunFrames(() => (int)local.CustomProperties[Constants.PLAYER_SCORE] == 1, 2));
+            string next = local.CustomProperties["CURRENT_WORD"].ToString();
+            race.inputFiled.text = next + "x";
+            race.OnEnterButtonClicked();
+            Assert.True(RunFrames(() => (int)local.CustomProperties[Constants.PLAYER_SCORE] == 0, 2));
+            Assert.Equal("0", race.blueAnswerCountText.text);
+
+            // Bob's team reaches 30: every client counts the results, the team's rank is saved, then the result.
+            Bob.SetCustomProperties(Properties(Constants.PLAYER_SCORE, 30));
+            Assert.True(RunFrames(() => race.redAnswerCountText.text == "30", 2));
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "GameOver", 10));
+            var kept = JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "pk_team.json")));
+            Assert.Equal(-1, (int)kept[0]["results"]);
+            Assert.Contains(next, (string)kept[0]["reports"]);
+            Assert.Equal("1", (string)kept[0]["team_name"]);
+        }
+
+        [Fact]
+        public void TheResultSumsTheTeamsScoresFromThePlayersAndGoesBackToTheHall()
+        {
+            OpenHall("Missile Defense");
+            Photon.Pun.PhotonNetwork.CreateRoom("r2", new Photon.Realtime.RoomOptions { MaxPlayers = 3 });
+            Assert.True(RunFrames(() => Get<PKMatchCtrl>() != null, 5));
+            RunFrames(() => false, 0.5f);
+            var local = Photon.Pun.PhotonNetwork.LocalPlayer;
+            local.SetCustomProperties(Remote("Li Ming", GameManager.PlayerStatus.ENTER, 1));
+            local.SetCustomProperties(Properties(Constants.PLAYER_SCORE, 40));
+            var bob = Photon.Pun.PhotonNetwork.AddRemotePlayer("Bob", Remote("Bob", GameManager.PlayerStatus.ENTER, 0));
+            bob.SetCustomProperties(Properties(Constants.PLAYER_SCORE, 30));
+            Photon.Pun.PhotonNetwork.AddRemotePlayer("Amy", Remote("Amy", GameManager.PlayerStatus.ENTER, 0)).SetCustomProperties(Properties(Constants.PLAYER_SCORE, 20));
+            Photon.Pun.PhotonNetwork.LoadLevel("GameOver");
+            Assert.True(RunFrames(() => Get<PKGameResultCtrl>() != null, 5));
+            RunFrames(() => false, 0.2f);
+
+            var result = Get<PKGameResultCtrl>();
+            Assert.Equal(50, result.redScore);
+            Assert.Equal(40, result.blueScore);
+            var pane = result.resultCtrl_Other;
+            Assert.True(pane.gameObject.activeSelf);
+            Assert.Equal("50分", pane.redGroupScoreText.text);
+            Assert.True(pane.redwinObj.activeSelf && pane.blueloseObj.activeSelf);
+            Assert.Equal(GameSound.Instance.loseClip, GameSound.Instance.GetAudioSource().clip);
+            Assert.Equal(new[] { "Bob", "Amy" }, pane.redPlayerPrefab.parent.GetComponentsInChildren<PKGameResultItemCtrl>().Select(r => r.nameText.text));
+
+            result.QuitGame();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PKHall", 5));
+        }
     }
 }
