@@ -36,6 +36,9 @@ namespace Program.Tests
             foreach (var flag in typeof(Director).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
                 if (flag.FieldType == typeof(bool) && !flag.IsLiteral && !flag.IsInitOnly) flag.SetValue(null, flag.Name == "keyboardEnter");
             Photon.Pun.PhotonNetwork.Reset();
+            PKManager.Instance = null;
+            foreach (var bundle in typeof(AssetbundleManager).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                if (bundle.FieldType == typeof(AssetBundle)) bundle.SetValue(null, null);
             Data.loginData = null;
             SceneManager.SceneBuilder = SceneParts.BuildScene;
         }
