@@ -286,5 +286,31 @@ namespace Program.Tests
             result.QuitGame();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PKHall", 5));
         }
+    
+
+        [Fact]
+        public void ANewerPKClientShowsTheUpdateBarAndUpdatingStartsTheUpdaterAndQuits()
+        {
+            Answer("ai/aisys/game/ver", "{\"code\":200,\"data\":{\"version\":{\"version\":\"1.2.0\",\"miniVer\":\"1.0.0\",\"link\":\"新的单词卡丁车\",\"nowDate\":\"2026-12-20\",\"nextUpdateDate\":-1}}}");
+            OpenPKLogin();
+            var update = Get<PKUpdate>();
+            Assert.True(RunFrames(() => update.UpdateBar.activeSelf, 5));
+            Assert.True(update.Btn_Update.activeSelf && update.Btn_Close.activeSelf);
+            Assert.Equal("新的单词卡丁车", update.UpEssay.text);
+            Assert.Equal("2026-12-20", update.UpTime.text);
+
+            var log = Path.Combine(System.AppContext.BaseDirectory, "updater.log");
+            File.Delete(log);
+            var folder = System.Environment.CurrentDirectory;
+            try
+            {
+                System.Environment.CurrentDirectory = System.AppContext.BaseDirectory;
+                update.UpdateGame();
+            }
+            finally { System.Environment.CurrentDirectory = folder; }
+            Assert.True(Application.QuitRequested);
+            for (int i = 0; i < 100 && !File.Exists(log); i++) System.Threading.Thread.Sleep(50);
+            Assert.True(File.Exists(log));
+        }
     }
 }
