@@ -16,7 +16,8 @@ def blank_png():
     return b"\x89PNG\r\n\x1a\n" + chunk(b"IHDR", struct.pack(">IIBBBBB", 1, 1, 8, 6, 0, 0, 0)) + \
         chunk(b"IDAT", zlib.compress(b"\x00\xff\xff\xff\xff")) + chunk(b"IEND", b"")
 
-for name in ("books", "word"):
+# books and word, and each book package (courseid_version_grade, lower case).
+for name in sorted(d for d in os.listdir(content) if os.path.isdir(os.path.join(content, d))):
     with zipfile.ZipFile(os.path.join(out, name + ".ab"), "w") as z:
         folder = os.path.join(content, name)
         for root, _, files in os.walk(folder):

@@ -1,0 +1,172 @@
+// Part of the player, the stand-in for Unity's part of running the app: the scenes of the word games that Director
+// loads by name. Each holds the object GameController (the game's class, which GameModule and its top bar find by that
+// name, with the AudioController beside it) under a Canvas, and the prefabs GameModule loads (GameTopBar,
+// ConfirmGroup). Where a scene's name carries no class, its builder says which class plays it and in which mode.
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using static Player.SceneParts;
+
+namespace Player
+{
+    public static class GameScenes
+    {
+        /// <summary>The prefabs every game scene loads: the top bar, and the confirm dialog of AppMain.</summary>
+        public static void RegisterPrefabs()
+        {
+            AppMainScene.RegisterPrefabs();
+            Resources.RegisterPrefab(Constants.pathPrefabRes + "GameTopBar", () =>
+            {
+                var go = new GameObject("GameTopBar", typeof(RectTransform));
+                var bar = go.AddComponent<GameTopBarCtrl>();
+                Wire(bar);
+                bar.pauseMenu.SetActive(false);
+                bar.wordPauseMenu.SetActive(false);
+                bar.wordPauseYesButton.transform.SetParent(bar.wordPauseMenu.transform, false);
+                bar.wordPauseNoButton.transform.SetParent(bar.wordPauseMenu.transform, false);
+                bar.continueButton.transform.SetParent(bar.pauseMenu.transform, false);
+                bar.quitButton.transform.SetParent(bar.pauseMenu.transform, false);
+                // The answer card: a template under the card row, cloned for each element; three sprites by state.
+                var row = Go("Cards", go.transform);
+                bar.card.transform.SetParent(row.transform, false);
+                bar.card.AddComponent<Image>();
+                Add<TextMeshProUGUI>("Text", bar.card.transform);
+                Add<TextMeshProUGUI>("Text", bar.cardButton.transform);
+                bar.cardButtonSpriteList = new Sprite[3];
+                return go;
+            });
+        }
+
+        /// <summary>
+        /// A game scene: the Canvas, and GameController holding the game's class with its fields given (Wire), made
+        /// inactive so that the caller can finish it before it wakes. Call Wake() when done.
+        /// </summary>
+        public static T Controller<T>(Dictionary<string, int> sizes = null) where T : MonoBehaviour
+        {
+            RegisterPrefabs();
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            var canvas = new GameObject("Canvas", typeof(RectTransform));
+            canvas.AddComponent<Canvas>();
+            var controller = Go(Constants.objGameController, canvas.transform, false);
+            controller.AddComponent<AudioSource>();
+            controller.AddComponent<AudioController>();
+            var game = controller.AddComponent<T>();
+            Wire(game, sizes);
+            return game;
+        }
+
+        public static void Wake(Component game) => game.gameObject.SetActive(true);
+
+        /// <summary>A choice card: a button with its text and the right and wrong marks it shows after the answer.</summary>
+        public static Transform Card(string name, Transform parent)
+        {
+            var card = Add<Button>(name, parent).transform;
+            Add<Image>("CorrectImage", card, false);
+            Add<Image>("WrongImage", card, false);
+            return card;
+        }
+
+        /// <summary>A TMP input field as the prefab has it: its text under "Text Area/Text".</summary>
+        public static void TextArea(TMP_InputField input)
+        {
+            var area = Go("Text Area", input.transform);
+            input.textComponent.transform.SetParent(area.transform, false);
+        }
+
+        /// <summary>The answer and letter rows of the spelling game: slot and tile templates with their "Image/Text" and "Text".</summary>
+        public static void SpellRows(WordSpellGame game)
+        {
+            var rows = Go("Rows", game.transform);
+            foreach (var name in new[] { "prefab1", "prefab2" })
+            {
+                var row = Go(name == "prefab1" ? "AnswerRow" : "LetterRow", rows.transform);
+                var tile = Add<Image>(name, row.transform).transform;
+                var image = Add<Button>("Image", tile);
+                Add<TextMeshProUGUI>("Text", image.transform);
+                Add<TextMeshProUGUI>("Text", tile);
+                Set(game, name, tile);
+            }
+            game.timerImage.gameObject.AddComponent<AudioSource>();
+        }
+    }
+
+    /// <summary>The scene "WordCard": WordSpellGame in listening mode (its playButton is set, its wordText is not).</summary>
+    public static class WordCardScene
+    {
+        public const string Name = "WordCard";
+
+        public static void Build()
+        {
+            var game = GameScenes.Controller<WordSpellGame>();
+            game.wordText = null;
+            GameScenes.SpellRows(game);
+            GameScenes.Wake(game);
+        }
+    }
+
+    /// <summary>The scene "WordCard8_Reading": WordSpellGame in reading mode (its wordText is set, its playButton is not).</summary>
+    public static class WordCard8ReadingScene
+    {
+        public const string Name = "WordCard8_Reading";
+
+        public static void Build()
+        {
+            var game = GameScenes.Controller<WordSpellGame>();
+            game.playButton = null;
+            GameScenes.SpellRows(game);
+            GameScenes.Wake(game);
+        }
+    }
+
+    /// <summary>The scene "WordCard3_Listening": WordCard3_Listening with its four meaning cards.</summary>
+    public static class WordCard3ListeningScene
+    {
+        public const string Name = "WordCard3_Listening";
+
+        public static void Build()
+        {
+            var game = GameScenes.Controller<WordCard3_Listening>();
+            var cards = Go("Cards", game.transform);
+            game.cardImage = Enumerable.Range(0, 4).Select(i => GameScenes.Card("Card" + i, cards.transform)).ToList();
+            foreach (var card in game.cardImage) Add<TextMeshProUGUI>("Text", card);
+            GameScenes.Wake(game);
+        }
+    }
+
+    /// <summary>The scene "WordCard4_Listening": WordCardGame4 (hear the word and type it; a typing game).</summary>
+    public static class WordCard4ListeningScene
+    {
+        public const string Name = "WordCard4_Listening";
+
+        public static void Build()
+        {
+            var game = GameScenes.Controller<WordCardGame4>();
+            GameScenes.TextArea(game.inputField);
+            GameScenes.Wake(game);
+        }
+    }
+
+    /// <summary>The scene "WordCard9_Reading": WordCard9_Reading (read the meaning and type the word).</summary>
+    public static class WordCard9ReadingScene
+    {
+        public const string Name = "WordCard9_Reading";
+
+        public static void Build()
+        {
+            var game = GameScenes.Controller<WordCard9_Reading>();
+            GameScenes.TextArea(game.inputField);
+            GameScenes.Wake(game);
+        }
+    }
+
+    /// <summary>The scene "TestReading": TestReading (the older variant of typing the word from its meaning).</summary>
+    public static class TestReadingScene
+    {
+        public const string Name = "TestReading";
+
+        public static void Build() => GameScenes.Wake(GameScenes.Controller<TestReading>());
+    }
+}
