@@ -12,8 +12,18 @@ namespace Program.Tests
     /// built yet: a session starts by the test's own calls of what a word tile does (the book package downloaded, the
     /// bundles loaded, Director.gameType set, Director.StartRun).
     /// </summary>
-    public class PracticeTests : StartScene
+    public class PracticeTests : StartScene, System.IDisposable
     {
+        /// <summary>A session leaves Director in a game; the next test starts from the login as a new run of the app does.</summary>
+        public PracticeTests() => Director.inGame = false;
+
+        void System.IDisposable.Dispose()
+        {
+            Director.inGame = false;
+            Time.timeScale = 1;
+            Dispose();
+        }
+
         /// <summary>Logs in behind the card check and starts a words session of unit 0 in the given mode.</summary>
         protected void StartSession(GameType type)
         {
@@ -33,6 +43,23 @@ namespace Program.Tests
             Data.currentUnit = 0;
             Data.InitTaskScoreData(0, type == GameType.Speaking ? UnitType.WORDSPEAKING : type == GameType.Listening ? UnitType.WORDLISTENING : UnitType.WORDREADING);
             Director.StartRun(Data.currentUnit, true);
+        }
+
+        /// <summary>What a former session of the account posted for a game (its score and time), through the server's route.</summary>
+        protected static void FormerScore(string game, int score)
+        {
+            using var client = new System.Net.Http.HttpClient();
+            var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["account"] = "student1", ["gameName"] = game, ["gameLevel"] = "3", ["gameScore"] = score.ToString(), ["spendTime"] = "10",
+            });
+            client.PostAsync(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER_URL") + "/SaveGameScoreURL", form).Result.EnsureSuccessStatusCode();
+        }
+
+        protected static T Playing<T>(T old = null) where T : GameModule
+        {
+            Assert.True(RunFrames(() => Director.game is T next && next != null && next != old, 5));
+            return (T)Director.game;
         }
 
         protected static bool SceneIs(string name) => RunFrames(() => SceneManager.GetActiveScene().name == name && Object.FindObjectOfType<GameTopBarCtrl>() != null, 3);
@@ -95,6 +122,97 @@ namespace Program.Tests
             ending.onNextButtonClicked();
             // Back on the page the session came from, the unit page.
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 2));
+        }
+    
+        [Fact]
+        public void TheGameFrameShowsTheBarTheBannersAndPauses()
+        {
+            // WordCard has been played before (50), the other listening games not: WordCard3_Listening is the lowest.
+            FormerScore("WordCard", 50);
+            StartSession(GameType.Listening);
+            Assert.True(SceneIs("WordCard3_Listening"));
+            var game = Playing<WordCard3_Listening>();
+            var bar = Object.FindObjectOfType<GameTopBarCtrl>();
+            Assert.Equal("单词听力", bar.titleText.text);
+            Assert.Equal("120", bar.goldText.text);
+            Assert.Equal(" 答题卡(<color=#4BC553>0</color>/3)", bar.cardText.text);
+
+            bar.pauseButton.onClick.Invoke();
+            Assert.Equal(0, Time.timeScale);
+            Assert.True(bar.pauseMenu.activeSelf);
+            bar.continueButton.onClick.Invoke();
+            Assert.Equal(1, Time.timeScale);
+            Assert.False(bar.pauseMenu.activeSelf);
+
+            // A wrong card: the wrong sound and banner, the right card marked, then the next button.
+            var word = Director.element.index;
+            var wrong = game.cardImage.First(c => c.name != word);
+            wrong.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal("AnswerWrong", ((AudioController)Field(game, "soundPlayer")).AudioSource.clip.name);
+            Assert.True(RunFrames(() => game.bannerWrong.position.x == -960f, 1));
+            Assert.True(game.cardImage.First(c => c.name == word).Find("CorrectImage").gameObject.activeSelf);
+            Assert.True(RunFrames(() => game.nextButton.activeSelf, 3));
+            Assert.Equal(120, Data.mastery.gold);
+            game.onNextButtonClicked();
+            Assert.Equal(30, Data.runTaskData.elementList.Find(e => e.index == word).listeningScore);
+
+            // A right card: the right sound and banner, 2 gold, the next word.
+            game = Playing(game);
+            game.cardImage.First(c => c.name == Director.element.index).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal("AnswerCorrect", ((AudioController)Field(game, "soundPlayer")).AudioSource.clip.name);
+            Assert.True(RunFrames(() => game.bannerCorrect.position.x == -960f, 1));
+            game = Playing(game);
+            Assert.Equal(122, Data.mastery.gold);
+            Assert.Equal("122", Object.FindObjectOfType<GameTopBarCtrl>().goldText.text);
+        }
+
+        [Fact]
+        public void AfterFifteenWordsTheWordPauseMenuAsks()
+        {
+            StartSession(GameType.Listening);
+            var game = Playing<WordSpellGame>();
+            // Fourteen words have been answered in this session; the fifteenth opens the menu instead of the next word.
+            Director.gameAllWordIdx = 14;
+            Spell(game, true);
+            var bar = Object.FindObjectOfType<GameTopBarCtrl>();
+            Assert.True(RunFrames(() => bar.wordPauseMenu.activeSelf, 5));
+            Assert.Equal(15, Director.gameAllWordIdx);
+            Assert.Same(game, Director.game);
+            // Going on starts the count again and plays the next word.
+            bar.wordPauseNoButton.onClick.Invoke();
+            Playing(game);
+            Assert.Equal(0, Director.gameAllWordIdx);
+        }
+
+        [Fact]
+        public void EvaluateMovesAWordBy30Within0To100()
+        {
+            StartSession(GameType.Reading);
+            var element = Director.element;
+            Director.Evaluate(true);
+            Assert.Equal(90, element.readingScore);
+            Director.Evaluate(true);
+            Assert.Equal(100, element.readingScore);
+            foreach (var _ in Enumerable.Range(0, 4)) Director.Evaluate(false);
+            Assert.Equal(0, element.readingScore);
+            Assert.Equal(6, element.attemptReading);
+        }
+
+        [Fact]
+        public void TheLowestScoredGameIsChosenAndTypingGamesAreSkippedWhenTypingIsOff()
+        {
+            // WordCard8_Reading has been played (50), WordCard9_Reading (a typing game) not: it is the lowest.
+            FormerScore("WordCard8_Reading", 50);
+            StartSession(GameType.Reading);
+            Assert.True(SceneIs("WordCard9_Reading"));
+
+            Director.keyboardEnter = false;
+            try
+            {
+                Director.StartRun(Data.currentUnit, true);
+                Assert.True(SceneIs("WordCard8_Reading"));
+            }
+            finally { Director.keyboardEnter = true; }
         }
     }
 }
