@@ -214,5 +214,67 @@ namespace Program.Tests
             }
             finally { Director.keyboardEnter = true; }
         }
+    
+        /// <summary>Loads a game's scene by name (the player's load), in the session that stands, and waits for it to play.</summary>
+        static T Load<T>(string scene) where T : GameModule
+        {
+            var old = Director.game;
+            SceneManager.LoadScene(scene);
+            Assert.True(RunFrames(() => Director.game is T next && next != null && next != old, 5));
+            return (T)Director.game;
+        }
+
+        static void Enter()
+        {
+            Input.Press(KeyCode.Return);
+            RunFrames(() => false, 0.05f);
+        }
+
+        static float Score(string word) => Director.gameType == GameType.Reading
+            ? Data.runTaskData.elementList.Find(e => e.index == word).readingScore : Data.runTaskData.elementList.Find(e => e.index == word).listeningScore;
+
+        /// <summary>A wrong first answer (the word's score falls by 30 when the learner goes on), then a right one on the next word (up by 30).</summary>
+        static void WrongThenRight<T>(string scene, System.Action<T, string> answer, System.Func<T, string> shownAnswer) where T : GameModule
+        {
+            var game = Load<T>(scene);
+            var word = Director.element.index;
+            var before = Score(word);
+            answer(game, "zzz");
+            Assert.True(RunFrames(() => game.bannerWrong.position.x == -960f, 1));
+            Assert.Contains(word, shownAnswer(game));
+            answer(game, word);
+            Assert.True(RunFrames(() => game.nextButton.activeSelf, 3));
+            game.onNextButtonClicked();
+            Assert.Equal(System.Math.Max(0, before - 30), Score(word));
+            Assert.True(RunFrames(() => Director.game != game && Director.game != null, 5));
+
+            game = Load<T>(scene);
+            word = Director.element.index;
+            before = Score(word);
+            answer(game, word);
+            Assert.True(RunFrames(() => game.bannerCorrect.position.x == -960f, 1));
+            Assert.True(RunFrames(() => Director.game != game && Director.game != null, 5));
+            Assert.Equal(System.Math.Min(100, before + 30), Score(word));
+        }
+
+        [Fact]
+        public void TheReadingGamesTakeTheTypedOrSpelledWord()
+        {
+            StartSession(GameType.Reading);
+            WrongThenRight<WordCard9_Reading>("WordCard9_Reading", (game, text) => { game.inputField.text = text; Enter(); }, game => game.answerText.text);
+            WrongThenRight<TestReading>("TestReading", (game, text) => { game.wordinputField.text = text; Enter(); }, game => game.wordanswerText.text);
+            WrongThenRight<WordSpellGame>("WordCard8_Reading", (game, text) => Spell(game, text != "zzz"),
+                game => string.Concat(game.prefab1.parent.Cast<Transform>().Where(t => t != game.prefab1).Select(t => t.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text)));
+            Assert.Equal("单词阅读", Object.FindObjectOfType<GameTopBarCtrl>().titleText.text);
+        }
+
+        [Fact]
+        public void TheListeningGamesTakeTheTypedOrSpelledWord()
+        {
+            StartSession(GameType.Listening);
+            WrongThenRight<WordCardGame4>("WordCard4_Listening", (game, text) => { game.inputField.text = text; Enter(); }, game => game.answerText.text);
+            WrongThenRight<WordSpellGame>("WordCard", (game, text) => Spell(game, text != "zzz"),
+                game => string.Concat(game.prefab1.parent.Cast<Transform>().Where(t => t != game.prefab1).Select(t => t.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text)));
+        }
     }
 }
