@@ -181,5 +181,38 @@ namespace Server
             request.Keep("mistakewords.json", words.ToString());
             return Code(200);
         }
+    
+        [Route("GetCheckerData")]
+        static string GetCheckerData(Request request) => Code("200", new JObject { ["detail"] = List(request, "checkerdata.json") });
+
+        /// <summary>A word test's result (its questions, answers and score), one per paper, the latest kept.</summary>
+        [Route("SaveCheckerData")]
+        static string SaveCheckerData(Request request)
+        {
+            if (string.IsNullOrEmpty(request["testData"])) return Code(402);
+            var test = JObject.Parse(request["testData"]);
+            var tests = List(request, "checkerdata.json");
+            foreach (var old in tests.Where(t => (string)t["paper_bookid"] == (string)test["paper_bookid"]).ToList()) old.Remove();
+            tests.Add(test);
+            request.Keep("checkerdata.json", tests.ToString());
+            return Code(200);
+        }
+    
+        /// <summary>A grammar course exam's score (the GER word test), with its answers, kept in the order taken.</summary>
+        [Route("UpdateCourseExamScoreURL")]
+        static string UpdateCourseExamScore(Request request)
+        {
+            if (string.IsNullOrEmpty(request["answers"])) return Code(202);
+            var scores = List(request, "courseexamscores.json");
+            scores.Add(new JObject
+            {
+                ["grade"] = request["grade"], ["mold"] = request["mold"], ["genre"] = request["genre"],
+                ["b_ts"] = (int)Number(request, "b_ts"), ["e_ts"] = (int)Number(request, "e_ts"),
+                ["spend_time"] = (int)Number(request, "spend_time"), ["score"] = Number(request, "score"),
+                ["answers"] = JToken.Parse(request["answers"]),
+            });
+            request.Keep("courseexamscores.json", scores.ToString());
+            return Code(200);
+        }
     }
 }

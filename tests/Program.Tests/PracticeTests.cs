@@ -276,5 +276,55 @@ namespace Program.Tests
             WrongThenRight<WordSpellGame>("WordCard", (game, text) => Spell(game, text != "zzz"),
                 game => string.Concat(game.prefab1.parent.Cast<Transform>().Where(t => t != game.prefab1).Select(t => t.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text)));
         }
+    
+        [Fact]
+        public void TheWordTestIsAnsweredSubmittedScoredAndKept()
+        {
+            StartSession(GameType.Reading);
+            // What a unit's word-test tile calls (UnitItem, activity 3): the unit's words, the book, words to say, sentences.
+            Data.isBefore = true;
+            Data.InitTaskScoreData(0, UnitType.PRETEST);
+            var book = Data.courseObj.courseid + "_" + Data.courseObj.chosenversion + "_" + Data.courseObj.Versions(Data.courseObj.chosenversion).chosengrade;
+            Director.InitWordCheckerData(Data.GetWordCheckerList(), new System.Collections.Generic.List<string> { book }, new System.Collections.Generic.List<string>(), Data.GetBookRandomSentencen(), true);
+            Assert.True(RunFrames(() => Object.FindObjectOfType<WordCheckerQuestionCtrl>() is WordCheckerQuestionCtrl q && q.question != null && q.question.type >= 0, 3));
+            var checker = Object.FindObjectOfType<WordCheckerCtrl>();
+            var questions = (System.Collections.Generic.List<WordCheckerQuestionCtrl>)Field(checker, "questions");
+            var infos = WordCheckerManager.checkerData.questionInfos;
+            // In a session, the words alternate: meaning to word (type 1), then hear and type the word (type 2).
+            // The unit's three words twice: three of each, the choices first.
+            Assert.Equal(new[] { 1, 1, 1, 2, 2, 2 }, infos.Select(q => q.type));
+            Assert.Equal(3, Object.FindObjectOfType<BookGameCatalogueCtrl>().typeQuestionPrefab2.parent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+
+            // Tab moves from the first question to the next.
+            Assert.True(questions[0].transform.Find("selectImage").gameObject.activeSelf);
+            Input.Press(KeyCode.Tab);
+            RunFrames(() => false, 0.05f);
+            Assert.True(questions[1].transform.Find("selectImage").gameObject.activeSelf);
+            Assert.False(questions[0].transform.Find("selectImage").gameObject.activeSelf);
+
+            // The first choice answered right, the second wrong, the first typed word right; the rest left blank.
+            Transform Option(WordCheckerQuestionCtrl q, bool right) =>
+                q.optionPrefab.parent.Cast<Transform>().First(o => o != q.optionPrefab && (o.name == q.question.right_Answer) == right);
+            Option(questions[0], true).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Option(questions[1], false).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            questions[3].inputfiled.text = questions[3].question.right_Answer;
+            questions[3].inputfiled.onEndEdit.Invoke(questions[3].inputfiled.text);
+
+            RunFrames(() => false, 1.1f);
+            checker.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => checker.updataPanel.Find("Image/sucess").gameObject.activeSelf, 3));
+            Assert.Equal(200f / 6, WordCheckerManager.checkerData.score, 3);
+            var kept = Kept("checkerdata.json").Single();
+            Assert.Equal(book + "_0_前测", (string)kept["paper_bookid"]);
+            Assert.Equal(200f / 6, (float)kept["score"], 3);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SavePlanUrl"), 2));
+
+            // The answers shown: the total and the time, the right choice marked green, the wrong one red.
+            checker.OnShowAnswer();
+            Assert.Matches(@"^总分：33    用时：0分钟 1秒$", checker.scorePanel.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(Option(questions[1], false).Find("index/Image/red").gameObject.activeSelf);
+            Assert.True(Option(questions[1], true).Find("index/Image/green").gameObject.activeSelf);
+            Assert.Equal("<color=#12D236>" + questions[3].question.right_Answer + "</color>", questions[3].inputfiled.text);
+        }
     }
 }

@@ -12,4 +12,6 @@ CREATE TABLE MasterGrammarExplainList (page TEXT, tag TEXT, gradetype TEXT, type
 INSERT INTO MasterWordList VALUES ('apple', 'ˈæpl', 'n. 苹果', '', '', 'food');
 INSERT INTO MasterWordList VALUES ('book', 'bʊk', 'n. 书', '', '', 'school');
 INSERT INTO MasterWordList VALUES ('cat', 'kæt', 'n. 猫', '', '', 'animals');
+INSERT INTO MasterWordList VALUES ('dog', 'dɒg', 'n. 狗', '', '', 'animals');
+INSERT INTO MasterWordList VALUES ('egg', 'eg', 'n. 蛋', '', '', 'food');
 INSERT INTO CourseData VALUES ('0', 'PEP', '3', 'PEP3', '40');
