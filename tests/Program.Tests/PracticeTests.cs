@@ -326,5 +326,39 @@ namespace Program.Tests
             Assert.True(Option(questions[1], true).Find("index/Image/green").gameObject.activeSelf);
             Assert.Equal("<color=#12D236>" + questions[3].question.right_Answer + "</color>", questions[3].inputfiled.text);
         }
+    
+        [Fact]
+        public void TheResultsShowEachWordTheStarsAndTheModelAudioAndTheUnitFollows()
+        {
+            StartSession(GameType.Listening);
+            // Two words answered right (60 -> 90), then the session is left: the results.
+            var game = Playing<WordSpellGame>();
+            Spell(game, true);
+            game = Playing(game);
+            Spell(game, true);
+            game = Playing(game);
+            game.onQuitButtonClicked();
+            ((GameObject)Field(game, "confirmDialog")).transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => Object.FindObjectOfType<BasicEnding>() is BasicEnding shown && shown.mainScoreText.text != "", 2));
+            var ending = Object.FindObjectOfType<BasicEnding>();
+
+            // None of the three words is mastered (100) yet: 0%; the average (90+90+60)/3 = 80 gives four stars.
+            Assert.Equal("0%", ending.mainScoreText.text);
+            Assert.Equal(4, ending.mainScore_StarsCtrl.starObjs.Count(s => s.activeSelf));
+            var rows = ending.listtenWordPane.GetComponentsInChildren<BsaicWordItem>();
+            Assert.Equal(2, rows.Count(r => r.wordText.text.StartsWith("<color=#33ff33>") && r.score == 90));
+            Assert.Single(rows, r => r.wordText.text.StartsWith("<color=#ff6600>") && r.score == 60);
+
+            // The model audio of a row plays the word.
+            var row = rows.First();
+            row.onModelPlayButtonClicked();
+            Assert.Equal(row.wordText.text.Split('>')[1].Split('<')[0], AudioController.Instance.GetClip().name);
+
+            // Back on the unit page, the unit's listening mastery is the session's: (90+90+60)/3.
+            ending.onNextButtonClicked();
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 2));
+            Assert.Equal(80, Director.GetBookUnitWordScore(0, GameType.Listening));
+            Assert.Equal(2, Data.bookWordData.units[0].words.Count(w => Data.FindElement(w, ElementType.Word).listeningScore == 90));
+        }
     }
 }
