@@ -31,7 +31,7 @@ public class CwordTran : MonoBehaviour
         text.color = Color.white;
         // Child 0 is the number badge, hidden until the item is answered correctly.
         Btn.transform.GetChild(0).gameObject.SetActive(false);
-        Btn.transform.GetChild(0).GetComponentInChildren<Text>().text = num.ToString();
+        Btn.transform.GetChild(0).GetComponentInChildren<Text>(true).text = num.ToString();
         // isgame false leaves the item visible but unclickable.
         Btn.interactable = isgame;
         Numbar = CrossWordGame.Get.NumBar;

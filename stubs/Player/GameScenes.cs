@@ -170,3 +170,73 @@ namespace Player
         public static void Build() => GameScenes.Wake(GameScenes.Controller<TestReading>());
     }
 }
+
+namespace Player
+{
+    /// <summary>
+    /// The scene "CrossWordGame": CrossWordGame. The Canvas object of its fields carries CDarg (a click picks a piece up
+    /// by one of its letters, tagged "letter", the next click drops it) with the body a carried piece hangs from; the
+    /// letter template shows its two colour layers, its letter and the numbers of the words it starts; the pieces
+    /// stand in Puzzles; the word cards (CwordTran) in WordBar; the number buttons in NumBar; three bars: start,
+    /// puzzle, finished puzzle.
+    /// </summary>
+    public static class CrossWordGameScene
+    {
+        public const string Name = "CrossWordGame";
+
+        public static void Build()
+        {
+            var game = GameScenes.Controller<CrossWordGame>();
+            game.Bars = new[] { "StartBar", "PuzzleBar", "OverBar" }.Select(name => Go(name, game.transform)).ToArray();
+            // Named Board: GameModule finds the scene's Canvas by name.
+            var board = Go("Board", game.transform).transform;
+            game.Canvas = board;
+            var carry = board.gameObject.AddComponent<CrossWord.CDarg>();
+            carry._DargBody = Go("DargBody", board);
+            game.Puzzles.SetParent(board, false);
+            game.Puzzles.gameObject.AddComponent<GridLayoutGroup>();
+            carry.Puzzles = game.Puzzles;
+            game._Con.SetParent(board, false);
+
+            // The letter: colour layers (child 0), its letter (1), the number of a word going down (2) and across (3).
+            var letter = Go("letter", game.transform, false);
+            letter.tag = "letter";
+            letter.AddComponent<Image>();
+            letter.AddComponent<Shadow>().enabled = false;
+            var layers = Go("Layers", letter.transform).transform;
+            Add<Image>("Layer0", layers).color = Color.white;
+            Add<Image>("Layer1", layers).color = Color.white;
+            Add<Text>("Letter", letter.transform);
+            foreach (var number in new[] { "DownNumber", "AcrossNumber" }) Add<Text>("Text", Go(number, letter.transform, false).transform);
+            letter.SetActive(true);
+            letter.transform.SetParent(Go("Templates", game.transform, false).transform, false);
+            game._LPrefab = letter;
+            game._PPrefab = Go("Piece", letter.transform.parent);
+            game._colors = new List<Color> { Color.red, Color.green, Color.blue, Color.yellow };
+
+            // The meaning cards: the meaning, and the button with its number badge (child 0) and wrong mark (child 1).
+            var card = Add<CwordTran>("WordCard", letter.transform.parent);
+            card.text = Add<Text>("Text", card.transform);
+            card.Btn = Add<Button>("Btn", card.transform);
+            Add<Text>("Text", Go("Number", card.Btn.transform, false).transform);
+            Go("Wrong", card.Btn.transform, false);
+            card.gameObject.SetActive(false);
+            game.WordPrefab = card.gameObject;
+
+            // Four number buttons under the numbers' bar; each picks its word (NumClick with its number).
+            game.NumBar.SetParent(Go("Numbers", game.transform).transform, false);
+            for (int i = 1; i <= 4; i++)
+            {
+                var button = Add<Button>("Num" + i, game.NumBar);
+                int number = i;
+                button.onClick.AddListener(() => game.NumClick(number));
+            }
+            Add<Text>("Text", game._SelectWord);
+            game._SelectWord.gameObject.SetActive(false);
+            Add<Button>("StartButton", game.Bars[0].transform).onClick.AddListener(game.StartGame);
+            Add<Button>("NextButton", game.Bars[2].transform).onClick.AddListener(game.NextBtnClick);
+            game.OverBtn.onClick.AddListener(game.OverBtnClick);
+            GameScenes.Wake(game);
+        }
+    }
+}

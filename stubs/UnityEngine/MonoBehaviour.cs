@@ -257,6 +257,7 @@ namespace UnityEngine
             behaviours.RemoveAll(b => b.destroyed);
             var snapshot = behaviours.ToList();
             foreach (var mb in snapshot) if (!mb.started && mb.awoken && Live(mb)) { mb.started = true; Send(mb, "Start"); }
+            Physics2DTriggers.Step();
             foreach (var mb in snapshot) if (mb.started && Live(mb)) Send(mb, "Update");
             foreach (var mb in snapshot)
             {
@@ -281,6 +282,7 @@ namespace UnityEngine
         {
             foreach (var g in GameObject.all.ToList()) if (g.transform.parent == null) g.DestroyTree();
             behaviours.Clear(); toDestroy.Clear(); lock (mainThread) mainThread.Clear();
+            Physics2DTriggers.Reset();
             QuitRequested = false;
             Input.Reset();
             Application.ResetQuit();

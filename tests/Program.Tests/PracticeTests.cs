@@ -360,5 +360,79 @@ namespace Program.Tests
             Assert.Equal(80, Director.GetBookUnitWordScore(0, GameType.Listening));
             Assert.Equal(2, Data.bookWordData.units[0].words.Count(w => Data.FindElement(w, ElementType.Word).listeningScore == 90));
         }
+    
+        /// <summary>A click on a letter of the board, as the player's click gives it to the board's handler.</summary>
+        static void ClickLetter(CrossWord.CDarg board, GameObject letter)
+        {
+            Input.mousePosition = letter.transform.position;
+            board.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current)
+            {
+                position = Input.mousePosition,
+                pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = letter },
+            });
+        }
+
+        [Fact]
+        public void TheCrosswordIsPiecedTogetherThenEachWordsMeaningIsPicked()
+        {
+            StartSession(GameType.Reading);
+            var game = Load<CrossWordGame>("CrossWordGame");
+            Assert.True(game.Bars[0].activeSelf);
+            game.Bars[0].transform.Find("StartButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var board = game.Canvas.GetComponent<CrossWord.CDarg>();
+            Assert.True(RunFrames(() => board.enabled && !game.clearBlocker.activeSelf, 5));
+
+            // Each word was cut in two: each cut letter is carried to the letter it was cut from and dropped there.
+            var cuts = game._ObjLetter.Where(p => p.Key.name.Contains("R") || p.Key.name.Contains("D")).ToList();
+            Assert.NotEmpty(cuts);
+            foreach (var (letter, data) in cuts)
+            {
+                bool across = letter.name.Contains("R");
+                var word = across ? data.WordH : data.WordS;
+                var partner = game._LetterObj[word.Letters[word.Letters.IndexOf(data) - 1]];
+                var step = (game.LetterLong + game.CardGap) * (across ? Vector3.right : Vector3.down);
+                // Where it belongs, in the world (the app makes the scene's canvas a world-space one, scaled to the camera).
+                var move = partner.transform.parent.TransformPoint(partner.transform.localPosition + step) - letter.transform.position;
+                // Picked up, carried by the pointer (the board keeps within its bounds) and dropped on its place.
+                Input.mousePosition = new Vector3(475 - move.x / 2, 375 - move.y / 2);
+                board.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current)
+                {
+                    position = Input.mousePosition, pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = letter },
+                });
+                Input.mousePosition += move;
+                RunFrames(() => false, 0.05f);
+                board.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current)
+                {
+                    position = Input.mousePosition, pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = letter },
+                });
+                Assert.Same(partner.transform.parent, letter.transform.parent);
+                Assert.Equal(partner.transform.localPosition + step, letter.transform.localPosition);
+            }
+
+            // All words pieced: a number for each, and its meaning to pick.
+            Assert.True(RunFrames(() => game.NumBar.parent.gameObject.activeSelf, 3));
+            var cards = game.WordBar.GetComponentsInChildren<CwordTran>();
+            Assert.Equal(cuts.Count, cards.Length);
+            game.NumBar.GetChild(0).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var first = cards.Single(c => c.num == 1);
+            Assert.Equal(first.word.Id.ToLower(), game._SelectWord.GetComponentInChildren<UnityEngine.UI.Text>().text);
+
+            // A wrong meaning first: the word scores 0 and its right meaning then pays nothing.
+            var gold = Data.mastery.gold;
+            cards.First(c => c.num != 1).BtnClick();
+            var element = Data.runTaskData.elementList.Find(e => e.index == first.word.Id.ToLower());
+            Assert.Equal(0, element.readingScore);
+            first.BtnClick();
+            Assert.Equal(gold, Data.mastery.gold);
+            // The others right at the first try: 100 and 2 gold each.
+            foreach (var card in cards.Where(c => c.num != 1))
+            {
+                game.NumBar.GetChild(card.num - 1).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                card.BtnClick();
+                Assert.Equal(100, Data.runTaskData.elementList.Find(e => e.index == card.word.Id.ToLower()).readingScore);
+            }
+            Assert.Equal(gold + 2 * (cards.Length - 1), Data.mastery.gold);
+            Assert.True(game.OverBtn.gameObject.activeSelf);
+        }
     }
 }
