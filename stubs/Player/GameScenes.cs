@@ -240,3 +240,72 @@ namespace Player
         }
     }
 }
+
+namespace Player
+{
+    /// <summary>
+    /// What the spoken word games find beside their class: CoreEngine with its VoiceModule (the record, stop, model and
+    /// replay buttons, the score texts and chart; the stop button stands on its timer pie), and SingsoundEngine, the
+    /// speech engine the recording goes to. Made once the game's GameController is awake: the VoiceModule finds it.
+    /// </summary>
+    public static class SpeakingParts
+    {
+        public static void Build(GameModule game)
+        {
+            var core = Add<CoreEngine>("CoreEngine", game.transform.parent);
+            var voice = Add<AILayer.VoiceModule>("VoiceModule", game.transform.parent, false);
+            Wire(voice);
+            var pie = Add<CP.ProChart.PieChart>("RecordPie", voice.transform);
+            voice.stopButton.transform.SetParent(pie.transform, false);
+            voice.stopButton.SetActive(false);
+            Add<Image>("Badge", voice.transform).transform.SetParent(voice.transform, false);
+            voice.wordScoreText.transform.SetParent(voice.transform.Find("Badge"), false);
+            core.voiceModule = voice;
+            Go("SpeechEngine", game.transform.parent).AddComponent<SingsoundEngine>();
+            voice.gameObject.SetActive(true);
+        }
+    }
+
+    /// <summary>The scene "BasicWord": BasicWord (say the word shown on its card).</summary>
+    public static class BasicWordScene
+    {
+        public const string Name = "BasicWord";
+
+        public static void Build()
+        {
+            var game = GameScenes.Controller<BasicWord>();
+            game.wordCard = Add<WordCard>("WordCard", game.transform);
+            Wire(game.wordCard);
+            GameScenes.Wake(game);
+            SpeakingParts.Build(game);
+        }
+    }
+
+    /// <summary>The scene "BasicWord3": BasicWord3 (pick the word's meaning among up to four, then say it).</summary>
+    public static class BasicWord3Scene
+    {
+        public const string Name = "BasicWord3";
+
+        static BasicWordItem Item(string name, Transform parent, BasicWord3 game, BasicWordItemType type)
+        {
+            var item = Add<BasicWordItem>(name, parent);
+            item.type = type;
+            item.basicWord3 = game;
+            Wire(item);
+            item.spriteList = new Sprite[2];
+            return item;
+        }
+
+        public static void Build()
+        {
+            var game = GameScenes.Controller<BasicWord3>();
+            game.wordText.transform.SetParent(Go("WordPane", game.transform).transform, false);
+            game.upWordItem = Item("upWordItem", game.transform, game, BasicWordItemType.UP);
+            game.wordItem = Item("wordItem", Go("Options", game.transform).transform, game, BasicWordItemType.DOWN);
+            game.wordItem.gameObject.SetActive(false);
+            Add<TextMeshProUGUI>("Text", game.scoreImage.transform);
+            GameScenes.Wake(game);
+            SpeakingParts.Build(game);
+        }
+    }
+}

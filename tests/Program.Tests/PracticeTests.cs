@@ -434,5 +434,36 @@ namespace Program.Tests
             Assert.Equal(gold + 2 * (cards.Length - 1), Data.mastery.gold);
             Assert.True(game.OverBtn.gameObject.activeSelf);
         }
+    
+        [Fact]
+        public void TheSpokenWordGamesShowTheWordAndTheSpeechCountCheckStaysInForce()
+        {
+            // No speaking game has a score: the first of the list, BasicWord3.
+            StartSession(GameType.Speaking);
+            Assert.True(SceneIs("BasicWord3"));
+            var game = Playing<BasicWord3>();
+            var word = Director.element.index;
+            Assert.Equal("单词口语", Object.FindObjectOfType<GameTopBarCtrl>().titleText.text);
+            Assert.Equal(word, game.upWordItem.text.text);
+            var options = game.wordItem.transform.parent.GetComponentsInChildren<BasicWordItem>().ToList();
+            Assert.Equal(3, options.Count);
+            // A wrong meaning is marked; the right one opens the word to say.
+            var wrong = options.First(o => o.word != word);
+            wrong.onButtonClicked();
+            Assert.Same(wrong.spriteList[1], wrong.bgImage.sprite);
+            options.First(o => o.word == word).onButtonClicked();
+            Assert.True(game.upWordItem.buttonPane.activeSelf);
+            Assert.Equal(Data.FindMasterWord(word).c1.Replace(" ", "\u00A0"), game.chineseText.text);
+
+            // Saying it: the microphone is there, but the shipped account has no speech-evaluation count.
+            game.upWordItem.onRecordButtonClicked();
+            Assert.Equal("账号的口语评测次数已用完", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(CoreEngine.Get.confirmDialog.activeSelf);
+
+            var basic = Load<BasicWord>("BasicWord");
+            Assert.Equal(Director.element.index, basic.wordCard.cardText.text);
+            basic.onRecordButtonClicked();
+            Assert.Equal("账号的口语评测次数已用完", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
     }
 }
