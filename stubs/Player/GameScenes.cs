@@ -250,10 +250,11 @@ namespace Player
     /// </summary>
     public static class SpeakingParts
     {
-        public static void Build(GameModule game)
+        public static void Build(GameModule game) => Build(Add<CoreEngine>("CoreEngine", game.transform.parent));
+
+        public static void Build(CoreEngine core)
         {
-            var core = Add<CoreEngine>("CoreEngine", game.transform.parent);
-            var voice = Add<AILayer.VoiceModule>("VoiceModule", game.transform.parent, false);
+            var voice = Add<AILayer.VoiceModule>("VoiceModule", core.transform.parent, false);
             Wire(voice);
             var pie = Add<CP.ProChart.PieChart>("RecordPie", voice.transform);
             voice.stopButton.transform.SetParent(pie.transform, false);
@@ -261,7 +262,7 @@ namespace Player
             Add<Image>("Badge", voice.transform).transform.SetParent(voice.transform, false);
             voice.wordScoreText.transform.SetParent(voice.transform.Find("Badge"), false);
             core.voiceModule = voice;
-            Go("SpeechEngine", game.transform.parent).AddComponent<SingsoundEngine>();
+            Go("SpeechEngine", core.transform.parent).AddComponent<SingsoundEngine>();
             voice.gameObject.SetActive(true);
         }
     }

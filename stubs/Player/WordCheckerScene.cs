@@ -1,7 +1,8 @@
 // Part of the player, the stand-in for Unity's part of running the app: the scene "WordChecker", the word test. It
 // holds WordCheckerCtrl (the questions' sections and templates, one WordCheckerQuestionCtrl each, the submit and final
 // buttons, the score, upload and pause panels), BookGameCatalogueCtrl (the catalogue: a section per question type with
-// its button template) and the CoreEngine and AudioController that the test's code finds.
+// its button template), and the CoreEngine with its VoiceModule, the speech engine and the AudioController that the
+// test's code finds.
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -52,8 +53,9 @@ namespace Player
             var canvas = new GameObject("Canvas", typeof(RectTransform));
             canvas.AddComponent<Canvas>();
             var scene = Go("Scene", canvas.transform, false);
-            Add<CoreEngine>("CoreEngine", scene.transform);
-            var sound = Go("Audio", scene.transform);
+            var core = Add<CoreEngine>("CoreEngine", scene.transform);
+            // The recorder and the sounds: the object the voice module finds by the game controller's name.
+            var sound = Go(Constants.objGameController, scene.transform);
             sound.AddComponent<AudioSource>();
             sound.AddComponent<AudioController>();
 
@@ -87,6 +89,7 @@ namespace Player
             Add<Text>("Text", checker.pausePanel);
             checker.pausePanel.gameObject.SetActive(false);
             scene.SetActive(true);
+            SpeakingParts.Build(core);
         }
     }
 }

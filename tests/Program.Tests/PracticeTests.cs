@@ -285,14 +285,14 @@ namespace Program.Tests
             Data.isBefore = true;
             Data.InitTaskScoreData(0, UnitType.PRETEST);
             var book = Data.courseObj.courseid + "_" + Data.courseObj.chosenversion + "_" + Data.courseObj.Versions(Data.courseObj.chosenversion).chosengrade;
-            Director.InitWordCheckerData(Data.GetWordCheckerList(), new System.Collections.Generic.List<string> { book }, new System.Collections.Generic.List<string>(), Data.GetBookRandomSentencen(), true);
+            Director.InitWordCheckerData(Data.GetWordCheckerList(), new System.Collections.Generic.List<string> { book }, Data.GetRandomWords(), Data.GetBookRandomSentencen(), true);
             Assert.True(RunFrames(() => Object.FindObjectOfType<WordCheckerQuestionCtrl>() is WordCheckerQuestionCtrl q && q.question != null && q.question.type >= 0, 3));
             var checker = Object.FindObjectOfType<WordCheckerCtrl>();
             var questions = (System.Collections.Generic.List<WordCheckerQuestionCtrl>)Field(checker, "questions");
             var infos = WordCheckerManager.checkerData.questionInfos;
             // In a session, the words alternate: meaning to word (type 1), then hear and type the word (type 2).
-            // The unit's three words twice: three of each, the choices first.
-            Assert.Equal(new[] { 1, 1, 1, 2, 2, 2 }, infos.Select(q => q.type));
+            // The unit's three words twice: three of each, the choices first; then its words to say (type 4).
+            Assert.Equal(new[] { 1, 1, 1, 2, 2, 2, 4, 4, 4 }, infos.Select(q => q.type));
             Assert.Equal(3, Object.FindObjectOfType<BookGameCatalogueCtrl>().typeQuestionPrefab2.parent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
 
             // Tab moves from the first question to the next.
@@ -310,18 +310,22 @@ namespace Program.Tests
             questions[3].inputfiled.text = questions[3].question.right_Answer;
             questions[3].inputfiled.onEndEdit.Invoke(questions[3].inputfiled.text);
 
+            // A word to say: the speech-evaluation count, which the shipped account lacks, refuses the recording.
+            questions[6].onRecordButtonClicked();
+            Assert.Equal("账号的口语评测次数已用完", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+
             RunFrames(() => false, 1.1f);
             checker.OnSubmitButtonClicked();
             Assert.True(RunFrames(() => checker.updataPanel.Find("Image/sucess").gameObject.activeSelf, 3));
-            Assert.Equal(200f / 6, WordCheckerManager.checkerData.score, 3);
+            Assert.Equal(200f / 9, WordCheckerManager.checkerData.score, 3);
             var kept = Kept("checkerdata.json").Single();
             Assert.Equal(book + "_0_前测", (string)kept["paper_bookid"]);
-            Assert.Equal(200f / 6, (float)kept["score"], 3);
+            Assert.Equal(200f / 9, (float)kept["score"], 3);
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SavePlanUrl"), 2));
 
             // The answers shown: the total and the time, the right choice marked green, the wrong one red.
             checker.OnShowAnswer();
-            Assert.Matches(@"^总分：33    用时：0分钟 1秒$", checker.scorePanel.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Matches(@"^总分：22    用时：0分钟 1秒$", checker.scorePanel.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.True(Option(questions[1], false).Find("index/Image/red").gameObject.activeSelf);
             Assert.True(Option(questions[1], true).Find("index/Image/green").gameObject.activeSelf);
             Assert.Equal("<color=#12D236>" + questions[3].question.right_Answer + "</color>", questions[3].inputfiled.text);
