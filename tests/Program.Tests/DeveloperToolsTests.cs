@@ -39,22 +39,21 @@ namespace Program.Tests
             var tool = AddTool<ChivoxTest>();
             // Start: the IPA words without audio in the word bundle are fetched from the audio host (the server).
             RunFrames(() => false, 0.2f);
-            Assert.Contains("GET /media/Audio/cat.mp3 -> 404", ServerLog.ToString());
-            Assert.Contains("GET /media/Audio/book.mp3 -> 200", ServerLog.ToString());
+            Assert.Contains("GET /media/Audio/hat.mp3 -> 404", ServerLog.ToString());
+            Assert.Contains("GET /media/Audio/foot.mp3 -> 200", ServerLog.ToString());
             Assert.DoesNotContain("/media/Audio/apple.mp3", ServerLog.ToString());
-            Assert.Equal(File.ReadAllBytes(Path.Combine(DataFolder, "media", "Audio", "book.mp3")), File.ReadAllBytes(Streamed("book.mp3")));
-            Assert.False(File.Exists(Streamed("cat.mp3")));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(DataFolder, "media", "Audio", "foot.mp3")), File.ReadAllBytes(Streamed("foot.mp3")));
+            Assert.False(File.Exists(Streamed("hat.mp3")));
 
             var log = new StringWriter();
             Application.LogCallback keep = (text, stack, type) => log.WriteLine(text);
             Application.logMessageReceived += keep;
             tool.onTestClicked();
             Application.logMessageReceived -= keep;
-            Assert.Contains("Wdog_", log.ToString());                 // not in the master word list
-            Assert.Contains("MI: book", log.ToString());              // no picture in the book bundle
-            Assert.Equal(new[] { "book", "dog", "" }, File.ReadAllLines(Streamed("wordAudio.txt")));
-            Assert.Contains("[MSoundID]PEP3U1D02", log.ToString());   // the dialogue's second line has no audio
-            Assert.DoesNotContain("[MSoundID]PEP3U1P0", log.ToString());
+            // The shipped PEP 3 book has every word in the master list, with its audio and picture, and no dialogue.
+            Assert.Contains("[bookname]school_pep_3", log.ToString());
+            Assert.Contains("W\n[MSound]\n", log.ToString().Replace("\r", ""));
+            Assert.Equal(new[] { "" }, File.ReadAllLines(Streamed("wordAudio.txt")));
 
             tool.versionInputField.text = "PEP3";
             tool.onGetBookButtonClicked();
@@ -66,8 +65,8 @@ namespace Program.Tests
 
             tool.GetALLBookTime();
             var times = JObject.Parse(File.ReadAllText(Streamed("time.json")))["bookTimeList"];
-            // PEP 3: lines of 1.2, 2, 3.6 and 2.8 seconds to record, 2.4 on average, cut to 2.
-            Assert.Equal(new[] { "SCHOOL_PEP_3:2", "SCHOOL_GER_3_0:0", "SCHOOL_GER_7_0:0" },
+            // The shipped books have no dialogue lines to record.
+            Assert.Equal(new[] { "SCHOOL_PEP_3:0", "SCHOOL_GER_3_0:0", "SCHOOL_GER_7_0:0" },
                 times.Select(t => (string)t["book"] + ":" + (float)t["time"]));
         }
         [Fact]

@@ -12,6 +12,8 @@ CREATE TABLE MasterGrammarExplainList (page TEXT, type TEXT, content TEXT, P TEX
 INSERT INTO MasterWordList VALUES ('apple', 'ˈæpl', 'n. 苹果', '', '', 'food');
 INSERT INTO MasterWordList VALUES ('book', 'bʊk', 'n. 书', '', '', 'school');
 INSERT INTO MasterWordList VALUES ('cat', 'kæt', 'n. 猫', '', '', 'animals');
+INSERT INTO MasterWordList VALUES ('dog', 'dɒg', 'n. 狗', '', '', 'animals');
+INSERT INTO MasterWordList VALUES ('egg', 'eg', 'n. 蛋', '', '', 'food');
 INSERT INTO CourseData VALUES ('0', 'PEP', '3', 'PEP3', '40');
 INSERT INTO MasterParagraphList VALUES ('PEP3U1P01', '0', 'This is my book.|I like apples.', '这是我的书。|我喜欢苹果。');
 INSERT INTO MasterDialogueList VALUES ('PEP3U1D01', 'Amy|John', '0_Hello!_你好！|1_Hi, Amy._嗨，艾米。');
