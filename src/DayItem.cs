@@ -198,7 +198,7 @@ public class DayItem : MonoBehaviour
         // to 3 are shown only when their category has at least one item.
         onButton = buttonList[0];
         onButton.GetComponent<Image>().sprite = onSprite;
-        onButton.GetComponentInChildren<TextMeshProUGUI>().color = Color.white;
+        onButton.GetComponentInChildren<TextMeshProUGUI>(true).color = Color.white;
     }
 
     public void InitTagPane(Action action = null)
