@@ -24,6 +24,14 @@ namespace Player
             var content = Go("Content", taskPanel.transform);
             taskPanel.dayItem = DayItemTemplate(taskPanel, content.transform);
             taskPanel.dayItem.gameObject.SetActive(false);
+
+            // The paper loader that the exam, unit test, key points and cloze tasks find at Canvas/DownLoadImage.
+            var canvas = pages.transform.parent.parent;
+            if (canvas.Find("DownLoadImage") == null)
+            {
+                var loader = Add<Exam_DownLoadAssetsCtrl>("DownLoadImage", canvas, false);
+                Wire(loader);
+            }
         }
 
         static Sprite Blank() => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
@@ -66,6 +74,10 @@ namespace Player
             item.rateImage = Add<Image>("rateImage", rate.transform);
             item.rateText = Add<TextMeshProUGUI>("rateText", rate.transform);
             Wire(item);
+            // The download and update buttons are hidden until SetAB finds the book's package missing or old.
+            item.DownloadButton.gameObject.SetActive(false);
+            item.UpdateButton.gameObject.SetActive(false);
+            item.downImage.SetActive(false);
             return item;
         }
 

@@ -16,9 +16,12 @@ def blank_png():
     return b"\x89PNG\r\n\x1a\n" + chunk(b"IHDR", struct.pack(">IIBBBBB", 1, 1, 8, 6, 0, 0, 0)) + \
         chunk(b"IDAT", zlib.compress(b"\x00\xff\xff\xff\xff")) + chunk(b"IEND", b"")
 
-for name in ("books", "word"):
+# The shared bundles, and each book package (a folder of packages/, named as the app's lower-cased book id).
+packages = os.path.join(content, "packages")
+folders = [(n, os.path.join(content, n)) for n in ("books", "word")] + \
+    [(n, os.path.join(packages, n)) for n in (sorted(os.listdir(packages)) if os.path.isdir(packages) else [])]
+for name, folder in folders:
     with zipfile.ZipFile(os.path.join(out, name + ".ab"), "w") as z:
-        folder = os.path.join(content, name)
         for root, _, files in os.walk(folder):
             for f in sorted(files):
                 path = os.path.join(root, f)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TMPro;
@@ -14,6 +15,7 @@ namespace Program.Tests
         {
             Data.taskConfig = -1;
             Data.taskCourseList = null;
+            Data.cardObj = null;
             Director.isTaskTag = false;
             StartBehindTheCardCheck();
             Get<MainPanelCtrl>().onTaskButtonClicked();
@@ -126,6 +128,109 @@ namespace Program.Tests
             var panel = Get<TaskPanel>();
             Assert.True(RunFrames(() => panel.timeText.text == "未查询到学习计划", 5));
             Assert.Empty(panel.dayItems);
+        }
+
+        /// <summary>Goes back to the task page, which fetches and builds the plan anew.</summary>
+        List<TaskItem> BackToTheTaskPage(TaskPanel panel)
+        {
+            var before = panel.dayItems[0];
+            PageManager.Get.ChangePage(Constants.AppPage.Task);
+            Assert.True(RunFrames(() => panel.dayItems.Count == 2 && panel.dayItems[0] != before, 5));
+            RunFrames(() => false, 1);
+            return panel.dayItems[0].taskItems;
+        }
+
+        string Dialog() => CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TextMeshProUGUI>().text;
+
+        [Fact]
+        public void ATaskDownloadsItsBookFirstThenStartsItsGameAndItsResultShowsItDone()
+        {
+            OpenTaskPage();
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
+            // Behind the card check: the test opens the textbook card, which the shipped account lacks.
+            Data.CardDic[Constants.CardList[1]] = true;
+            var words = panel.dayItems[0].taskItems[3];
+            Assert.True(words.DownloadButton.gameObject.activeSelf);
+            words.onButtonClicked();
+            Assert.Equal("当前课本未下载，请前往点击下载按钮下载", Dialog());
+
+            words.DownloadButton.onClick.Invoke();
+            Assert.True(RunFrames(() => words.hintText.text == "已下载", 5));
+            Assert.True(File.Exists(Path.Combine(Data.filePath, "school_pep_3.ab")));
+            Assert.Equal("1", Data.FindVersion("school_pep_3").version);
+            Assert.False(panel.dayItems[1].taskItems[0].DownloadButton.gameObject.activeSelf);
+
+            words.onButtonClicked();
+            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "AppMain", 5));
+            Assert.Equal("WordChecker", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.True(Director.isTask);
+            Assert.Equal("d1-wordtest", Data.taskScoreObj.uniqueID);
+
+            // The word test (the WordChecker scene's own job) ends as WordCheckerCtrl.EndGame does: it saves the
+            // task's result and goes back to AppMain.
+            Data.taskScoreObj.score = 80;
+            Data.taskScoreObj.spend_time = 120;
+            bool saved = false;
+            Make<UnityEngine.UI.Image>("WordCheckerCtrl").StartCoroutine(Then(WebTools.SaveTaskData(), () => saved = true));
+            Assert.True(RunFrames(() => saved, 5));
+            Assert.Contains("\"uniqueID\": \"d1-wordtest\"", Kept("planresults.json"));
+            // Back from a task, AppMain opens the task page again.
+            Director.QuitGame();
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task, 5));
+            panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2 && panel.dayItems[0].taskItems.Count == 7, 5));
+            Assert.Equal("80", panel.dayItems[0].taskItems[3].scoreText.text);
+            Assert.Equal("2.0min", panel.dayItems[0].taskItems[3].timeText.text);
+            Assert.Equal("14%", panel.dayItems[0].planText.text);
+            Assert.False(Director.isTask);
+        }
+
+        [Fact]
+        public void EachTaskTypeNeedsItsCardAndOpensWhatItsCodeNamesBehindIt()
+        {
+            OpenTaskPage();
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
+            var tasks = panel.dayItems[0].taskItems;
+            const string refusal = "此课程未开通，或课程卡已过期";
+            // The shipped account has no card: every type but the review and the word coach is refused.
+            foreach (var task in tasks)
+            {
+                CoreEngine.Get.confirmDialog?.SetActive(false);
+                task.onButtonClicked();
+                Assert.Equal(refusal, Dialog());
+            }
+
+            // Behind the card check, each card opens its own types (the test's own calls open them).
+            Data.CardDic[Constants.CardList[1]] = true;
+            CoreEngine.Get.confirmDialog?.SetActive(false);
+            tasks[0].onButtonClicked();
+            Assert.Equal("当前课本未下载，请前往点击下载按钮下载", Dialog());
+            tasks[4].onButtonClicked();
+            Assert.Equal(refusal, Dialog());
+
+            Data.CardDic[Constants.CardList[0]] = true;
+            tasks[5].onButtonClicked();
+            Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.WitRead, 2));
+            Assert.Equal(0, Field(Get<WitRMainBar>(), "Csenum"));
+            tasks = BackToTheTaskPage(panel);
+
+            // The IPA tasks open only with the card that grants every module.
+            Data.cardObj = new LoginData.DataObj.CardObj();
+            tasks[6].onButtonClicked();
+            Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.IPA, 2));
+            Data.cardObj = null;
+            tasks = BackToTheTaskPage(panel);
+
+            Data.CardDic[Constants.CardList[5]] = true;
+            // The exam's paper is asked of the server through the paper loader; the account has none of that id.
+            CoreEngine.Get.confirmDialog?.SetActive(false);
+            tasks[4].onButtonClicked();
+            Assert.True(RunFrames(() => CoreEngine.Get.confirmDialog.activeSelf, 5));
+            Assert.Equal("试卷不存在", Dialog());
+            Assert.Contains("moniyi-2020-sannianji-written", ServerLog.ToString());
+            Assert.False(Director.isTask);
         }
 
         static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, System.Action action)
