@@ -441,7 +441,7 @@ public class WitRMainBar:MonoBehaviour
         // text.
         _Sort.GetChild(0).gameObject.SetActive(false);
         _Btn.GetComponent<Image>().color = Instance()._Blue;
-        _Btn.GetComponentInChildren<Text>().color = Color.white;
+        _Btn.GetComponentInChildren<Text>(true).color = Color.white;
         // The sort is chosen by the button's name. Any name other than the three tested falls
         // through to the oldest-first date sort.
         if (_Btn.name == "GradeN")

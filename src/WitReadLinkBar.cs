@@ -116,6 +116,8 @@ public class WitReadLinkBar : MonoBehaviour
 
     private void LinkShow()
     {
+        // Shown first: the cards' buttons are found among the shown objects.
+        _LinkBar.gameObject.SetActive(true);
         // Reset both pre-test flags so an earlier showing cannot allow a second attempt.
         _isOne = false;
         _links = _load._WitRLink;
@@ -174,7 +176,6 @@ public class WitReadLinkBar : MonoBehaviour
         }
         _Head.GetChild(0).GetComponent<Text>().text = WitRMainBar.Instance().GetCSEName();
         _Head.GetChild(1).GetComponent<Text>().text = WitRMainBar.Instance().GetCardName();
-        _LinkBar.gameObject.SetActive(true);
     }
     /// <summary>
     /// A finished stage shows its score colour and grade badge. Card 0 still routes to the hint,

@@ -77,7 +77,8 @@ namespace UnityEngine.UI
         }
         protected override void Awake() { targetGraphic ??= GetComponent<Graphic>(); }
         public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
-        public virtual void OnPointerDown(PointerEventData eventData) { }
+        /// <summary>A press selects the control, as in Unity.</summary>
+        public virtual void OnPointerDown(PointerEventData eventData) { if (IsInteractable()) EventSystem.current?.SetSelectedGameObject(gameObject, eventData); }
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnPointerEnter(PointerEventData eventData) { }
         public virtual void OnPointerExit(PointerEventData eventData) { }

@@ -8,8 +8,17 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>The task page (学习计划): the plan toggle, the day-by-day plan, running a task, the new AI plan.</summary>
-    public class StudyPlanTests : StartScene
+    public class StudyPlanTests : StartScene, System.IDisposable
     {
+        /// <summary>A task leaves its flags set for the app's next scene; the next test starts the app anew.</summary>
+        void System.IDisposable.Dispose()
+        {
+            Director.isTask = false;
+            Data.taskConfig = -1;
+            Data.cardObj = null;
+            Dispose();
+        }
+
         /// <summary>Opens the task page from the main menu, behind the login's card check, as a new start of the app.</summary>
         TaskManager OpenTaskPage()
         {

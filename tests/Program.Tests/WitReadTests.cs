@@ -11,9 +11,9 @@ namespace Program.Tests
         public void TheReaderLoadsCardsStagesAndMediaOnce()
         {
             Data.loginData = new LoginData { data = new LoginData.DataObj { account = "student1" } };
-            Directory.CreateDirectory(Path.Combine(DataFolder, "WitRead"));
-            Answer("WitRead/GetWitRCard", "{\"code\":200,\"info\":\"ok\",\"data\":{\"result\":[{\"title\":\"Spring\",\"number\":7,\"score\":80,\"timestamp\":1700000000,\"img\":\"\"}]}}");
-            Answer("WitRead/GetWitRLearn", "{\"code\":200,\"data\":{\"result\":{\"content\":[{\"paragraph\":1,\"content\":\"It is spring.\",\"content_type\":\"EX\",\"audio\":\"a.wav\"}],\"question\":[],\"media\":[]}}}");
+            // The server's WitRead content: the first section's cards and article 7.
+            Answer("WitRead/cards/1.json", "[{\"title\":\"Spring\",\"number\":7,\"timestamp\":1700000000,\"img\":\"\"}]");
+            Answer("WitRead/articles/7.json", "{\"content\":[{\"paragraph\":1,\"content\":\"It is spring.\",\"content_type\":\"EX\",\"audio\":\"a.wav\"}],\"question\":[],\"media\":[]}");
             File.WriteAllBytes(Path.Combine(DataFolder, "spring.png"), new byte[] { 0x89, 0x50, 0x4E, 0x47 });
             var reader = WitRLoadData.Instance();
             var host = Make<UnityEngine.UI.Image>("WitRead");
