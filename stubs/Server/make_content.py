@@ -27,3 +27,10 @@ for name, folder in folders:
                 path = os.path.join(root, f)
                 z.write(path, os.path.relpath(path, folder))
         z.writestr("null.png", blank_png())
+
+# The master word list as JSON, which the server's word translation answers from.
+import json
+with sqlite3.connect(db) as c:
+    rows = c.execute("SELECT word, ipa, sense, sensetwo, sensethree FROM MasterWordList").fetchall()
+with open(os.path.join(out, "MasterWordList.json"), "w", encoding="utf-8") as f:
+    json.dump([{"word": w, "ipa": i, "senses": [s for s in (s1, s2, s3) if s]} for w, i, s1, s2, s3 in rows], f, ensure_ascii=False)

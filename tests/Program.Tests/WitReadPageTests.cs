@@ -109,6 +109,25 @@ namespace Program.Tests
             Assert.Contains("POST /WitRead/GetWitRLink {account=student1, number=701}", ServerLog.ToString());
         }
 
+        [Fact]
+        public void AWordIsTranslatedFromTheMasterWordListOnceAndAnUnknownWordIsNot()
+        {
+            Data.loginData = new LoginData { data = new LoginData.DataObj { account = "student1" } };
+            var reader = WitRLoadData.Instance();
+            reader._WtrWord.Clear();
+            var host = Make<Image>("Host");
+            foreach (var word in new[] { "cat", "cat", "kite" })
+            {
+                bool done = false;
+                host.StartCoroutine(reader.LoadWord("CSE1-0701", word, () => done = true));
+                Assert.True(RunFrames(() => done, 5));
+            }
+            Assert.Equal("n. 猫", reader._WtrWord["cat"].sense);
+            Assert.Equal("kæt", reader._WtrWord["cat"].dj);
+            Assert.False(reader._WtrWord.ContainsKey("kite"));
+            Assert.Single(ServerLog.ToString().Split('\n'), l => l.StartsWith("POST /ai/ailive/word/translation {word=cat}"));
+        }
+
         static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, System.Action action)
         {
             yield return routine;
