@@ -1,6 +1,6 @@
 // Part of the player, the stand-in for Unity's part of running the app: the objects of the task page (学习计划) of
 // AppMain that its code touches: TaskManager's panes (the school plan TaskPanel with its day and task card templates,
-// the tag view's templates), named as the code names them. No art: the sprites are blank. The handlers the scene wires
+// the tag view's templates; the AI plan's NewTaskPane with its templates), named as the code names them. No art: the sprites are blank. The handlers the scene wires
 // on the cloned templates (DayItem.onTagButton, TaskItem.onButtonClicked, TagItem.onActiveButtonClicked) are called
 // by the player's `call`.
 using System.Collections.Generic;
@@ -24,6 +24,17 @@ namespace Player
             var content = Go("Content", taskPanel.transform);
             taskPanel.dayItem = DayItemTemplate(taskPanel, content.transform);
             taskPanel.dayItem.gameObject.SetActive(false);
+
+            // The AI plan's pane: its task row template, the unit block template (0 its heading, 1 its rows) and "next".
+            var newTask = manager.newTaskPane.AddComponent<NewTaskPane>();
+            var list = Go("Content", manager.newTaskPane.transform);
+            newTask.startItem = NewTaskItemTemplate(list.transform);
+            newTask.unitItem = Go("unitItem", list.transform, false);
+            Add<TextMeshProUGUI>("Text", newTask.unitItem.transform);
+            Go("Tasks", newTask.unitItem.transform);
+            newTask.nextButton = Go("nextButton", list.transform);
+            Make(typeof(Button), "Button", newTask.nextButton.transform);
+            Wire(newTask);
 
             // The paper loader that the exam, unit test, key points and cloze tasks find at Canvas/DownLoadImage.
             var canvas = pages.transform.parent.parent;
@@ -75,6 +86,21 @@ namespace Player
             item.rateText = Add<TextMeshProUGUI>("rateText", rate.transform);
             Wire(item);
             // The download and update buttons are hidden until SetAB finds the book's package missing or old.
+            item.DownloadButton.gameObject.SetActive(false);
+            item.UpdateButton.gameObject.SetActive(false);
+            item.downImage.SetActive(false);
+            return item;
+        }
+
+        static NewTaskItem NewTaskItemTemplate(Transform parent)
+        {
+            var item = Add<NewTaskItem>("NewTaskItem", parent);
+            item.timeSprite = Blank();
+            item.timeOkSprite = Blank();
+            var badge = Go("ScoreBadge", item.transform);
+            var score = Add<Image>("Score", badge.transform);
+            item.scoreText = Add<TextMeshProUGUI>("scoreText", score.transform);
+            Wire(item);
             item.DownloadButton.gameObject.SetActive(false);
             item.UpdateButton.gameObject.SetActive(false);
             item.downImage.SetActive(false);

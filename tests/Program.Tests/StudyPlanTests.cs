@@ -242,6 +242,40 @@ namespace Program.Tests
             Assert.False(Director.isTask);
         }
 
+        [Fact]
+        public void TheAIPlanOpensTheWordCoachListsItsTasksByUnitAndNextWaitsForTheUnitsToBeDone()
+        {
+            var manager = OpenTaskPage();
+            manager.button.onClick.Invoke();
+            var pane = Get<NewTaskPane>();
+            var items = new System.Func<NewTaskItem[]>(() => pane.GetComponentsInChildren<NewTaskItem>());
+            Assert.True(RunFrames(() => items().Length == 4, 5));
+            // The coach is opened for the account with its password's md5 first, and kept.
+            Assert.Contains("POST /SetCheckCourse {account=student1, password=5ebe2294ecd0e0f08eab7690d2a6ee69}", ServerLog.ToString());
+            Assert.True(File.Exists(Path.Combine(DataFolder, "accounts", "student1", "wordcoach.json")));
+            Assert.Equal(new[] { "入门测试", "单词听力", "单词阅读", "单词口语" }, items().Select(i => i.taskStructObj.moduleName));
+            Assert.Equal(NewTaskUnitType.wordListening, items()[1].unitType);
+            Assert.Equal("单词教练 单词听力", items()[1].tagText.text);
+            Assert.Equal("三年级Unit 1", items()[1].nameText.text);
+            Assert.Equal("2.0min", items()[1].timeText.text);
+            var units = pane.unitItem.transform.parent.Cast<Transform>().Where(t => t.name.StartsWith("unitItem(")).ToArray();
+            Assert.Equal("人教版三年级Unit 1学习    学习进度0%", units[0].GetComponentInChildren<TextMeshProUGUI>().text);
+            Assert.Equal(2, units[0].GetChild(1).childCount);
+            Assert.True(pane.nextButton.activeSelf);
+
+            // Next, while the units' tasks are not done, answers so.
+            pane.onNextButton();
+            Assert.True(RunFrames(() => CoreEngine.Get.confirmDialog != null && CoreEngine.Get.confirmDialog.activeSelf, 5));
+            Assert.Equal("当前单元任务未全部完成", Dialog());
+
+            // The next visit finds the coach open and asks for the tasks at once.
+            PageManager.Get.ChangePage(Constants.AppPage.MainMenu);
+            RunFrames(() => false, 0.5f);
+            Get<MainPanelCtrl>().onTaskButtonClicked();
+            Assert.True(RunFrames(() => ServerLog.ToString().Split('\n').Count(l => l.StartsWith("POST /GetNewTask ")) >= 2, 5));
+            Assert.Single(ServerLog.ToString().Split('\n'), l => l.StartsWith("POST /SetCheckCourse"));
+        }
+
         static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, System.Action action)
         {
             yield return routine;

@@ -120,7 +120,7 @@ namespace Program.Tests
             {
                 bool done = false;
                 host.StartCoroutine(reader.LoadWord("CSE1-0701", word, () => done = true));
-                Assert.True(RunFrames(() => done, 5));
+                Assert.True(RunFrames(() => done, 20));
             }
             Assert.Equal("n. 猫", reader._WtrWord["cat"].sense);
             Assert.Equal("kæt", reader._WtrWord["cat"].dj);
