@@ -127,8 +127,8 @@ public class WitRExamBar : MonoBehaviour
     }
     private void Start()
     {
-        _LastBtn.GetComponentInChildren<Button>().onClick.AddListener(LastQue);
-        _NextBtn.GetComponentInChildren<Button>().onClick.AddListener(NextQue);
+        _LastBtn.GetComponentInChildren<Button>(true).onClick.AddListener(LastQue);
+        _NextBtn.GetComponentInChildren<Button>(true).onClick.AddListener(NextQue);
         //学习模式下的整句翻译和简析按钮
         _BtnBar.GetChild(0).GetChild(1).GetComponent<Button>().onClick.AddListener(SecTranBar);
         _BtnBar.GetChild(0).GetChild(2).GetComponent<Button>().onClick.AddListener(CommentBar);
@@ -154,7 +154,7 @@ public class WitRExamBar : MonoBehaviour
         _BtnBar.GetChild(3).gameObject.SetActive(false);
         // Resets the label in case the panel was closed on the last question, where the button
         // reads "提交".
-        _NextBtn.GetComponentInChildren<TextMeshProUGUI>().text = "下一题";
+        _NextBtn.GetComponentInChildren<TextMeshProUGUI>(true).text = "下一题";
         if (_usequeBar != null)
             _usequeBar.gameObject.SetActive(false);
         if (_useAnsBar != null)
@@ -362,7 +362,7 @@ public class WitRExamBar : MonoBehaviour
                     {
                         AnsIndex++;
                         Debug.Log(AnsIndex);
-                        _ans_text.GetChild(i).GetComponentInChildren<Text>().text = Anshead[AnsIndex] + str[i];
+                        _ans_text.GetChild(i).GetComponentInChildren<Text>(true).text = Anshead[AnsIndex] + str[i];
                         if (str[i] != _Que.selectAnswer)
                         {
                             _ans_text.GetChild(i).GetComponent<Toggle>().isOn = false;

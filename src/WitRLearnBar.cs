@@ -490,6 +490,8 @@ public class WitRLearnBar : MonoBehaviour, IPointerClickHandler
     }
     public void OpenScoreBar()
     {
+        // Shown first: its texts are found among the shown objects.
+        _ScoreBar.gameObject.SetActive(true);
             _TestOver = true;
         _scoreOpen = true;
         CloseQueBar();
@@ -523,7 +525,6 @@ public class WitRLearnBar : MonoBehaviour, IPointerClickHandler
         }
         GradeShow();
         SetScore();
-        _ScoreBar.gameObject.SetActive(true);
     }
     private void CloseScoreBar()
     {

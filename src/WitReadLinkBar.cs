@@ -185,9 +185,9 @@ public class WitReadLinkBar : MonoBehaviour
     {
         Color color = GetColor(_links.data.result[index].score);
         _link.GetComponent<Image>().color = color;
+        _link.GetChild(3).gameObject.SetActive(true);
         _link.GetChild(3).GetComponentInChildren<Text>().text = GetLetter(_links.data.result[index].score,index);
         _link.GetChild(3).GetComponentInChildren<Text>().color = color;
-        _link.GetChild(3).gameObject.SetActive(true);
         if (index == 0)
         {
             _link.GetComponentInChildren<Button>().onClick.AddListener(OpenHint);

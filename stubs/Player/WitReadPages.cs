@@ -26,6 +26,104 @@ namespace Player
 
             var link = Add<WitReadLinkBar>("WitReadLinkBar", pages.witRead.transform);
             LinkBar(Go("LinkBar", link.transform).transform);
+
+            Resources.RegisterPrefab("Prefabs/GGd", () =>
+            {
+                var mark = new GameObject("GGd", typeof(RectTransform));
+                Add<Image>("Image", mark.transform);
+                Text("Text", mark.transform);
+                return mark;
+            });
+            var learn = Add<WitRLearnBar>("WitRLearnBar", pages.witRead.transform);
+            // Shown from the start, under the main bar, as Awake finds its lists among the shown objects.
+            LearnBar(Go("LearnBar", learn.transform).transform);
+            learn.transform.SetSiblingIndex(0);
+        }
+
+        /// <summary>
+        /// A stage: 0 the top bar (pause, quit, title, timer), 1 the article, 2 the questions (WitRExamBar), 3 the
+        /// score, 4 the answer sheet, 5 the pause panel, 6 the time bar, 7 the hint.
+        /// </summary>
+        static void LearnBar(Transform bar)
+        {
+            var top = Go("Bg", bar);
+            Button("Pause", top.transform);
+            Button("Quit", top.transform);
+            Text("Title", top.transform);
+            Go("Time", top.transform);
+            var essay = List("Essay", bar, false);
+            essay.content.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+
+            var questions = Go("Que", bar);
+            var exam = Go("Exam", questions.transform, false);
+            Go("Head", exam.transform);
+            Add<AudioSource>("QueAudio", exam.transform, false);
+            Add<Image>("QueImage", exam.transform, false);
+            Text("QueText", exam.transform).gameObject.SetActive(false);
+            var examBar = questions.AddComponent<WitRExamBar>();
+            foreach (var kind in new[] { "AnsAudio", "AnsImage", "AnsText" })
+            {
+                var options = Go(kind, exam.transform, false);
+                var group = options.AddComponent<ToggleGroup>();
+                for (int i = 0; i < 4; i++)
+                {
+                    var toggle = Add<Toggle>("Option" + i, options.transform, false);
+                    toggle.group = group;
+                    toggle.graphic = Add<Image>("Checkmark", toggle.transform);
+                    if (kind == "AnsAudio") Add<AudioSource>("Audio", toggle.transform);
+                    else if (kind == "AnsImage") Add<Image>("Image", Go("Frame", toggle.transform).transform);
+                    Text("Text", toggle.transform);
+                    toggle.onValueChanged.AddListener(_ => examBar.SelectAnswer(toggle.transform));
+                }
+            }
+            var buttons = Go("Buttons", exam.transform);
+            var learnButtons = Go("Learn", buttons.transform);
+            Go("Icon", learnButtons.transform);
+            Button("Translation", learnButtons.transform);
+            Button("Comment", learnButtons.transform);
+            Go("Space", buttons.transform);
+            Button("Last", buttons.transform);
+            Button("Next", buttons.transform);
+            var video = Go("Video", exam.transform, false);
+            Add<UnityEngine.Video.VideoPlayer>("Player", video.transform);
+            Button("Play", Go("Controls", video.transform).transform);
+            Go("Read", questions.transform, false);
+            Button("Close", Go("SecTran", questions.transform).transform);
+            var words = Go("WordTran", questions.transform);
+            var scroll = List("Scroll", words.transform, true);
+            Text("Word", scroll.content);
+            var sounds = Go("Sounds", scroll.content);
+            Button("UK", sounds.transform);
+            Button("US", sounds.transform);
+            Button("Close", words.transform);
+            Button("Close", Go("Comment", questions.transform).transform);
+
+            var score = Go("Score", bar);
+            var panel = Go("Panel", score.transform);
+            var grade = Go("Grade", panel.transform);
+            var badge = Go("Badge", grade.transform);
+            Add<Image>("Image", badge.transform);
+            Text("Text", badge.transform);
+            Text("Text", Go("Comment", panel.transform).transform);
+            Go("List", Go("Topics", panel.transform, false).transform);
+            Go("Space", panel.transform);
+            var scoreButtons = Go("Buttons", panel.transform);
+            Button("Rest", Add<Image>("Rest", scoreButtons.transform).transform);
+            Text("Text", Button("Next", scoreButtons.transform).transform);
+
+            var sheet = Go("Sheet", bar);
+            Button("Close", Go("Top", sheet.transform).transform);
+            List("List", sheet.transform, true);
+            var pause = Go("Pause", bar, false);
+            var pauseButtons = Go("Buttons", pause.transform);
+            Button("Continue", pauseButtons.transform);
+            Button("Quit", pauseButtons.transform);
+            Add<Image>("Fill", Go("Schedule", bar, false).transform);
+            var hint = Go("Hint", bar, false);
+            var hintContent = Go("Content", hint.transform);
+            Text("Text", hintContent.transform);
+            Button("Yes", hintContent.transform);
+            Button("No", hintContent.transform);
         }
 
         static T Add<T>(string name, Transform parent, bool active = true) where T : Component => SceneParts.Add<T>(name, parent, active);

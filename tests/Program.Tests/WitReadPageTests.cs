@@ -45,6 +45,10 @@ namespace Program.Tests
         static Transform[] Cards(WitRMainBar bar, int list) =>
             bar.transform.GetChild(3).GetChild(list).GetComponent<ScrollRect>().content.Cast<Transform>().ToArray();
 
+        /// <summary>What the player's `call` does: runs a handler the scene wires to a control.</summary>
+        static void Call(object target, string method) =>
+            target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(target, null);
+
         static string Title(Transform card) => card.GetChild(0).GetChild(2).GetChild(1).GetComponent<Text>().text;
 
         /// <summary>A click of the player: the press selects the object, then its click handlers run.</summary>
@@ -107,6 +111,54 @@ namespace Program.Tests
             Assert.Equal("智阅读一级", link.GetChild(0).GetChild(0).GetComponent<Text>().text);
             Assert.Equal("Spring Is Here", link.GetChild(0).GetChild(1).GetComponent<Text>().text);
             Assert.Contains("POST /WitRead/GetWitRLink {account=student1, number=701}", ServerLog.ToString());
+        }
+
+        [Fact]
+        public void ThePrepStageTimesItsQuestionsScoresThemAndTheStagesShowTheKeptResult()
+        {
+            var bar = OpenWitRead();
+            Click(Cards(bar, 0).First(c => Title(c) == "Spring Is Here"));
+            var link = Get<WitReadLinkBar>().transform.GetChild(0);
+            Assert.True(RunFrames(() => link.gameObject.activeSelf, 5));
+            // Before the pre-test only it is open; it has one try.
+            Click(link.Find("Prep"));
+            var hint = link.GetChild(6);
+            Assert.Equal("课前测试只有一次机会,确定开始测试吗？", hint.GetComponentInChildren<Text>().text);
+            Click(hint.GetChild(0).GetChild(1).GetComponent<Button>());
+
+            var learn = Get<WitRLearnBar>().transform.GetChild(0);
+            var exam = Get<WitRExamBar>();
+            var question = exam.transform.GetChild(0).GetChild(3).GetComponent<Text>();
+            Assert.True(RunFrames(() => learn.gameObject.activeSelf && question.gameObject.activeSelf, 5));
+            Assert.Equal("智阅读一级|Spring Is Here|Prep", learn.GetChild(0).GetChild(2).GetComponent<Text>().text);
+            Assert.Contains("Spring is here.", learn.GetChild(1).GetComponent<ScrollRect>().content.GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal("What colour are the trees?", question.text);
+            var options = exam.transform.GetChild(0).GetChild(6);
+            Assert.Equal(new[] { "Blue.", "Green.", "Red.", "Yellow." }, options.Cast<Transform>().Select(o => o.name).OrderBy(n => n));
+
+            // The timer runs down from 180 s.
+            var time = learn.GetChild(6).GetChild(0).GetComponent<Image>();
+            RunFrames(() => false, 18);
+            Assert.InRange(time.fillAmount, 0.85f, 0.95f);
+
+            options.Find("Green.").GetComponent<Toggle>().isOn = true;
+            Call(exam, "NextQue");
+            Assert.Equal("What does the writer like to do?", question.text);
+            options.Find("Swim.").GetComponent<Toggle>().isOn = true;
+            Call(exam, "NextQue");
+            var score = learn.GetChild(3);
+            Assert.True(score.gameObject.activeSelf);
+            Assert.Equal("D", score.GetChild(0).GetChild(0).GetChild(0).GetChild(1).GetComponent<Text>().text);
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "witread.json")), 5));
+            var kept = File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "witread.json"));
+            Assert.Contains("\"score\": 50", kept);
+
+            // Back at the stages: the pre-test shows its right answers, the next stage is open.
+            Get<WitRLearnBar>().Quit();
+            Assert.True(RunFrames(() => link.gameObject.activeSelf, 5));
+            Assert.Equal("1/2", link.Find("Prep").GetChild(3).GetComponentInChildren<Text>().text);
+            Click(link.Find("Prep"));
+            Assert.Equal("课前测试只有一次机会,你没有次数了！", hint.GetComponentInChildren<Text>().text);
         }
 
         [Fact]
