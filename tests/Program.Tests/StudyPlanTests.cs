@@ -1,0 +1,285 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>The task page (学习计划): the plan toggle, the day-by-day plan, running a task, the new AI plan.</summary>
+    public class StudyPlanTests : StartScene, System.IDisposable
+    {
+        /// <summary>A task leaves its flags set for the app's next scene; the next test starts the app anew.</summary>
+        void System.IDisposable.Dispose()
+        {
+            Director.isTask = false;
+            Data.taskConfig = -1;
+            Data.cardObj = null;
+            Dispose();
+        }
+
+        /// <summary>Opens the task page from the main menu, behind the login's card check, as a new start of the app.</summary>
+        TaskManager OpenTaskPage()
+        {
+            Data.taskConfig = -1;
+            Data.taskCourseList = null;
+            Data.cardObj = null;
+            Director.isTaskTag = false;
+            StartBehindTheCardCheck();
+            Get<MainPanelCtrl>().onTaskButtonClicked();
+            var manager = Get<TaskManager>();
+            Assert.True(RunFrames(() => manager.button.gameObject.activeSelf, 5));
+            return manager;
+        }
+
+        string Kept(string name) => File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", name));
+
+        static string Text(Component c) => c.GetComponentInChildren<TextMeshProUGUI>(true).text;
+
+        [Fact]
+        public void TheToggleSwitchesToTheAIPlanAndTheChoiceIsReadBackOnTheNextStart()
+        {
+            var manager = OpenTaskPage();
+            Assert.True(manager.taskPane.activeSelf);
+            Assert.False(manager.newTaskPane.activeSelf);
+            Assert.Equal("开启AI学习计划", Text(manager.button));
+
+            manager.button.onClick.Invoke();
+            Assert.True(manager.newTaskPane.activeSelf);
+            Assert.False(manager.taskPane.activeSelf);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SetPlanConfigUrl"), 5));
+            Assert.Contains("planType=1", ServerLog.ToString());
+            Assert.Contains("\"planType\": 1", Kept("planconfig.json"));
+
+            // The next start of the app asks the server again.
+            PageManager.Get.ChangePage(Constants.AppPage.MainMenu);
+            RunFrames(() => false, 0.5f);
+            Data.taskConfig = -1;
+            Get<MainPanelCtrl>().onTaskButtonClicked();
+            Assert.True(RunFrames(() => ServerLog.ToString().Split('\n').Count(l => l.StartsWith("POST /GetPlanConfigUrl")) == 2 && manager.newTaskPane.activeSelf, 5));
+            Assert.False(manager.taskPane.activeSelf);
+            Assert.Equal("开启校内学习计划", Text(manager.button));
+        }
+
+        [Fact]
+        public void ThePlanShowsEachDayWithItsPercentageAndItsTasksInUnitAndTagView()
+        {
+            var manager = OpenTaskPage();
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
+            var day1 = panel.dayItems[0];
+            Assert.Equal("任务 1", day1.numText.text);
+            Assert.Equal("0%", day1.planText.text);
+            Assert.Equal(7, day1.taskItems.Count);
+            Assert.Equal(new[] { "单词听力", "对话口语", "文章阅读", "课后测验" }, day1.taskItems.Take(4).Select(t => t.tagText.text));
+            Assert.Equal("3年级Unit 1\n 对话口", day1.taskItems[1].nameText.text);
+
+            panel.onChangeButtonClicked();
+            Assert.True(Director.isTaskTag);
+            Assert.True(day1.taskTagPane.gameObject.activeSelf);
+            Assert.False(day1.taskPane.activeSelf);
+            var tags = day1.taskTagPane.GetComponentsInChildren<TagItem>().Select(t => t.nameText.text).ToArray();
+            Assert.Equal(new[] { "单词 0/1", "口语 0/1", "教材 0/1", "试题 0/1", "补充 0/1" }, tags);
+        }
+
+        [Fact]
+        public void TheTagFilterShowsTheTagsOfItsGroupAndTheUnitViewComesBack()
+        {
+            OpenTaskPage();
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
+            var day1 = panel.dayItems[0];
+            panel.onChangeButtonClicked();
+            string[] Shown() => day1.taskTagPane.GetComponentsInChildren<TagItem>().Select(t => t.nameStr).ToArray();
+            day1.onTagButton(2);
+            Assert.Equal(new[] { "试题" }, Shown());
+            day1.onTagButton(3);
+            Assert.Equal(new[] { "补充" }, Shown());
+            day1.onTagButton(1);
+            Assert.Equal(new[] { "单词", "口语", "教材" }, Shown());
+            day1.onTagButton(0);
+            Assert.Equal(5, Shown().Length);
+
+            panel.onChangeButtonClicked();
+            Assert.False(Director.isTaskTag);
+            Assert.True(day1.taskPane.activeSelf);
+            Assert.Equal(7, day1.taskPane.GetComponentsInChildren<TaskItem>().Length);
+        }
+
+        [Fact]
+        public void TheDayPercentageCountsTheTasksWhoseResultsTheServerKept()
+        {
+            Data.loginData = new LoginData { data = new LoginData.DataObj { account = "student1" } };
+            var host = Make<UnityEngine.UI.Image>("Host");
+            foreach (var id in new[] { "d1-words", "d1-exam" })
+            {
+                Data.taskScoreObj = new TaskScoreObj { module = "教材掌握", uniqueID = id, id = -1, score = 90, spend_time = 60, unit = "", mold = "", rate = "", book_id = "", book_name = "", grade = "" };
+                bool saved = false;
+                host.StartCoroutine(Then(WebTools.SaveTaskData(), () => saved = true));
+                Assert.True(RunFrames(() => saved, 5));
+            }
+            OpenTaskPage();
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
+            // 2 of the first day's 7 tasks: 28.57% shows as 28%.
+            Assert.Equal("28%", panel.dayItems[0].planText.text);
+            Assert.Equal("90", panel.dayItems[0].taskItems[0].scoreText.text);
+            Assert.Equal("1.0min", panel.dayItems[0].taskItems[0].timeText.text);
+            Assert.Equal("0%", panel.dayItems[1].planText.text);
+        }
+
+        [Fact]
+        public void WithoutAPlanThePageSaysSo()
+        {
+            File.Delete(Path.Combine(DataFolder, "plans", "student1.json"));
+            OpenTaskPage();
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.timeText.text == "未查询到学习计划", 5));
+            Assert.Empty(panel.dayItems);
+        }
+
+        /// <summary>Goes back to the task page, which fetches and builds the plan anew.</summary>
+        List<TaskItem> BackToTheTaskPage(TaskPanel panel)
+        {
+            var before = panel.dayItems[0];
+            PageManager.Get.ChangePage(Constants.AppPage.Task);
+            Assert.True(RunFrames(() => panel.dayItems.Count == 2 && panel.dayItems[0] != before, 5));
+            RunFrames(() => false, 1);
+            return panel.dayItems[0].taskItems;
+        }
+
+        string Dialog() => CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TextMeshProUGUI>().text;
+
+        [Fact]
+        public void ATaskDownloadsItsBookFirstThenStartsItsGameAndItsResultShowsItDone()
+        {
+            OpenTaskPage();
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
+            // Behind the card check: the test opens the textbook card, which the shipped account lacks.
+            Data.CardDic[Constants.CardList[1]] = true;
+            var words = panel.dayItems[0].taskItems[3];
+            Assert.True(words.DownloadButton.gameObject.activeSelf);
+            words.onButtonClicked();
+            Assert.Equal("当前课本未下载，请前往点击下载按钮下载", Dialog());
+
+            words.DownloadButton.onClick.Invoke();
+            Assert.True(RunFrames(() => words.hintText.text == "已下载", 5));
+            Assert.True(File.Exists(Path.Combine(Data.filePath, "school_pep_3.ab")));
+            Assert.Equal("1", Data.FindVersion("school_pep_3").version);
+            Assert.False(panel.dayItems[1].taskItems[0].DownloadButton.gameObject.activeSelf);
+
+            words.onButtonClicked();
+            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "AppMain", 5));
+            Assert.Equal("WordChecker", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.True(Director.isTask);
+            Assert.Equal("d1-wordtest", Data.taskScoreObj.uniqueID);
+
+            // The word test (the WordChecker scene's own job) ends as WordCheckerCtrl.EndGame does: it saves the
+            // task's result and goes back to AppMain.
+            Data.taskScoreObj.score = 80;
+            Data.taskScoreObj.spend_time = 120;
+            bool saved = false;
+            Make<UnityEngine.UI.Image>("WordCheckerCtrl").StartCoroutine(Then(WebTools.SaveTaskData(), () => saved = true));
+            Assert.True(RunFrames(() => saved, 5));
+            Assert.Contains("\"uniqueID\": \"d1-wordtest\"", Kept("planresults.json"));
+            // Back from a task, AppMain opens the task page again.
+            Director.QuitGame();
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task, 5));
+            panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2 && panel.dayItems[0].taskItems.Count == 7, 5));
+            Assert.Equal("80", panel.dayItems[0].taskItems[3].scoreText.text);
+            Assert.Equal("2.0min", panel.dayItems[0].taskItems[3].timeText.text);
+            Assert.Equal("14%", panel.dayItems[0].planText.text);
+            Assert.False(Director.isTask);
+        }
+
+        [Fact]
+        public void EachTaskTypeNeedsItsCardAndOpensWhatItsCodeNamesBehindIt()
+        {
+            OpenTaskPage();
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
+            var tasks = panel.dayItems[0].taskItems;
+            const string refusal = "此课程未开通，或课程卡已过期";
+            // The shipped account has no card: every type but the review and the word coach is refused.
+            foreach (var task in tasks)
+            {
+                CoreEngine.Get.confirmDialog?.SetActive(false);
+                task.onButtonClicked();
+                Assert.Equal(refusal, Dialog());
+            }
+
+            // Behind the card check, each card opens its own types (the test's own calls open them).
+            Data.CardDic[Constants.CardList[1]] = true;
+            CoreEngine.Get.confirmDialog?.SetActive(false);
+            tasks[0].onButtonClicked();
+            Assert.Equal("当前课本未下载，请前往点击下载按钮下载", Dialog());
+            tasks[4].onButtonClicked();
+            Assert.Equal(refusal, Dialog());
+
+            Data.CardDic[Constants.CardList[0]] = true;
+            tasks[5].onButtonClicked();
+            Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.WitRead, 2));
+            Assert.Equal(0, Field(Get<WitRMainBar>(), "Csenum"));
+            tasks = BackToTheTaskPage(panel);
+
+            // The IPA tasks open only with the card that grants every module.
+            Data.cardObj = new LoginData.DataObj.CardObj();
+            tasks[6].onButtonClicked();
+            Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.IPA, 2));
+            Data.cardObj = null;
+            tasks = BackToTheTaskPage(panel);
+
+            Data.CardDic[Constants.CardList[5]] = true;
+            // The exam's paper is asked of the server through the paper loader; the account has none of that id.
+            CoreEngine.Get.confirmDialog?.SetActive(false);
+            tasks[4].onButtonClicked();
+            Assert.True(RunFrames(() => CoreEngine.Get.confirmDialog.activeSelf, 5));
+            Assert.Equal("试卷不存在", Dialog());
+            Assert.Contains("moniyi-2020-sannianji-written", ServerLog.ToString());
+            Assert.False(Director.isTask);
+        }
+
+        [Fact]
+        public void TheAIPlanOpensTheWordCoachListsItsTasksByUnitAndNextWaitsForTheUnitsToBeDone()
+        {
+            var manager = OpenTaskPage();
+            manager.button.onClick.Invoke();
+            var pane = Get<NewTaskPane>();
+            var items = new System.Func<NewTaskItem[]>(() => pane.GetComponentsInChildren<NewTaskItem>());
+            Assert.True(RunFrames(() => items().Length == 4, 5));
+            // The coach is opened for the account with its password's md5 first, and kept.
+            Assert.Contains("POST /SetCheckCourse {account=student1, password=5ebe2294ecd0e0f08eab7690d2a6ee69}", ServerLog.ToString());
+            Assert.True(File.Exists(Path.Combine(DataFolder, "accounts", "student1", "wordcoach.json")));
+            Assert.Equal(new[] { "入门测试", "单词听力", "单词阅读", "单词口语" }, items().Select(i => i.taskStructObj.moduleName));
+            Assert.Equal(NewTaskUnitType.wordListening, items()[1].unitType);
+            Assert.Equal("单词教练 单词听力", items()[1].tagText.text);
+            Assert.Equal("三年级Unit 1", items()[1].nameText.text);
+            Assert.Equal("2.0min", items()[1].timeText.text);
+            var units = pane.unitItem.transform.parent.Cast<Transform>().Where(t => t.name.StartsWith("unitItem(")).ToArray();
+            Assert.Equal("人教版三年级Unit 1学习    学习进度0%", units[0].GetComponentInChildren<TextMeshProUGUI>().text);
+            Assert.Equal(2, units[0].GetChild(1).childCount);
+            Assert.True(pane.nextButton.activeSelf);
+
+            // Next, while the units' tasks are not done, answers so.
+            pane.onNextButton();
+            Assert.True(RunFrames(() => CoreEngine.Get.confirmDialog != null && CoreEngine.Get.confirmDialog.activeSelf, 5));
+            Assert.Equal("当前单元任务未全部完成", Dialog());
+
+            // The next visit finds the coach open and asks for the tasks at once.
+            PageManager.Get.ChangePage(Constants.AppPage.MainMenu);
+            RunFrames(() => false, 0.5f);
+            Get<MainPanelCtrl>().onTaskButtonClicked();
+            Assert.True(RunFrames(() => ServerLog.ToString().Split('\n').Count(l => l.StartsWith("POST /GetNewTask ")) >= 2, 5));
+            Assert.Single(ServerLog.ToString().Split('\n'), l => l.StartsWith("POST /SetCheckCourse"));
+        }
+
+        static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, System.Action action)
+        {
+            yield return routine;
+            action();
+        }
+    }
+}
