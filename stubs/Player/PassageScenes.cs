@@ -15,26 +15,8 @@ namespace Player
     /// <summary>The frame of a game scene of a practice session (what GameModule.Start looks for).</summary>
     public static class PassageGameFrame
     {
-        /// <summary>The prefabs that GameModule loads from Resources, in their plainest working form.</summary>
-        public static void RegisterPrefabs()
-        {
-            Resources.RegisterPrefab(Constants.pathPrefabRes + "GameTopBar", () =>
-            {
-                var go = new GameObject("GameTopBar", typeof(RectTransform));
-                var bar = go.AddComponent<GameTopBarCtrl>();
-                Wire(bar, new Dictionary<string, int> { ["cardButtonSpriteList"] = 0 });
-                bar.pauseMenu.SetActive(false);
-                bar.wordPauseMenu.SetActive(false);
-                bar.card.AddComponent<Image>();
-                Add<TextMeshProUGUI>("Text", bar.card.transform);
-                bar.card.SetActive(false);
-                Add<TextMeshProUGUI>("Text", bar.cardButton.transform);
-                bar.cardButton.SetActive(false);
-                bar.cardButtonSpriteList = new Sprite[3];
-                return go;
-            });
-            if (Resources.Load<GameObject>(Constants.pathPrefabRes + "ConfirmGroup") == null) AppMainScene.RegisterPrefabs();
-        }
+        /// <summary>The prefabs that GameModule loads from Resources: those of every game scene (GameScenes).</summary>
+        public static void RegisterPrefabs() => GameScenes.RegisterPrefabs();
 
         /// <summary>
         /// Makes the scene's camera, Canvas and the GameController object holding the game's class (with its serialized

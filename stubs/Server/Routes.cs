@@ -88,15 +88,18 @@ namespace Server
         public void Keep(string account, string name, string text)
         {
             var file = KeptFile(account, name);
-            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
-            File.WriteAllText(file, text);
+            WriteWhole(file, Encoding.UTF8.GetBytes(text));
         }
 
-        public void KeepBytes(string name, byte[] bytes)
+        public void KeepBytes(string name, byte[] bytes) => WriteWhole(KeptFile(Account, name), bytes);
+
+        /// <summary>Writes a kept file whole at once (a new file moved in), so a reader never sees it half written.</summary>
+        static void WriteWhole(string file, byte[] bytes)
         {
-            var file = KeptFile(Account, name);
             Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
-            File.WriteAllBytes(file, bytes);
+            var written = file + "." + Guid.NewGuid().ToString("N");
+            File.WriteAllBytes(written, bytes);
+            File.Move(written, file, true);
         }
 
         public byte[] KeptBytes(string account, string name)
