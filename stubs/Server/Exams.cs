@@ -1,0 +1,90 @@
+// Part of the stand-in for the app's own web server: the mock exams. The papers and their similarity list are content
+// (papers/exam/<paper_id>.json, GetPaperSimilarityURL); what the app posts of an exam (the graded paper, the spoken
+// audio) is kept per account under exam/, and the records, the tested papers, the practice papers and the practice
+// degrees answer from what was kept.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Server
+{
+    public static class Exams
+    {
+        static string Answer(int code, JToken data = null) =>
+            new JObject { ["code"] = code, ["info"] = code == 200 ? "ok" : "error", ["data"] = data ?? new JObject() }.ToString(Formatting.None);
+
+        /// <summary>The paper of the content (a real paper) or kept for the account (a generated simulation paper).</summary>
+        static JObject Paper(Request request, string paperID)
+        {
+            if (string.IsNullOrEmpty(paperID) || paperID.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0) return null;
+            var text = request.Content("papers/exam/" + paperID + ".json") ?? request.Kept("exam/simulation/" + paperID + ".json");
+            return text == null ? null : JObject.Parse(text);
+        }
+
+        /// <summary>The paper's entry in the similarity list, or null.</summary>
+        static JObject Similar(Request request, string paperID) =>
+            (JArray.FromObject(JObject.Parse(request.Content("GetPaperSimilarityURL"))["data"]["similarity"]))
+                .OfType<JObject>().FirstOrDefault(p => (string)p["paper_id"] == paperID);
+
+        /// <summary>written, listen or spoken: the last part of a paper id ("moni-2021-beijing-listen").</summary>
+        static string TypeOf(string paperID) => paperID.Split('-').Last().ToLowerInvariant();
+
+        /// <summary>The practice paper kept unfinished for the account, of a type, in the real (1) or simulation (0) set.</summary>
+        [Route("GetIsExistsExercisePaperURL")]
+        static string ExercisePaper(Request request)
+        {
+            var type = request["paper_type"];
+            if (type == null || type.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0) return Answer(400);
+            var kept = request.Kept("exam/exercise/" + type + "_" + request["pattern"] + ".json");
+            return Answer(200, kept == null ? null : new JObject { ["paper"] = JObject.Parse(kept) });
+        }
+
+        /// <summary>A real paper by id; a practice paper (pattern 0) is kept as the account's unfinished one of its type.</summary>
+        [Route("GetNormalPaperURL")]
+        static string NormalPaper(Request request)
+        {
+            var paper = Paper(request, request["paper_id"]);
+            if (paper == null) return Answer(400);
+            if (request["pattern"] == "0") request.Keep("exam/exercise/" + TypeOf(request["paper_id"]) + "_1.json", paper.ToString());
+            return Answer(200, paper);
+        }
+
+        /// <summary>The graded papers the account posted, oldest first.</summary>
+        static JArray Graded(Request request) => JArray.Parse(request.Kept("exam/records.json") ?? "[]");
+
+        /// <summary>
+        /// The records of the real papers (pattern 1) or of the simulation papers (pattern 0, with the generated papers
+        /// not yet taken): per paper the first and the latest attempt, by paper type.
+        /// </summary>
+        [Route("GetExamRecordURL")]
+        static string Records(Request request)
+        {
+            bool simulation = request["pattern"] == "0";
+            var graded = Graded(request).OfType<JObject>().Where(g => (bool)g["simulation"] == simulation).ToList();
+            var ids = graded.Select(g => (string)g["paper_id"]).Distinct().ToList();
+            if (simulation)
+                ids.AddRange(JArray.Parse(request.Kept("exam/simulation.json") ?? "[]").Select(s => (string)s).Where(s => !ids.Contains(s)));
+            var data = new JObject { ["written"] = new JArray(), ["listen"] = new JArray(), ["spoken"] = new JArray() };
+            foreach (var id in ids)
+            {
+                var tries = graded.Where(g => (string)g["paper_id"] == id).ToList();
+                var paper = Paper(request, id);
+                JToken Attempt(JObject g) => g == null ? null : new JObject { ["test_date"] = g["date"], ["test_score"] = g["score"], ["use_time"] = g["use_time"] };
+                var record = new JObject
+                {
+                    ["paper_id"] = id,
+                    ["paper_name"] = (string)Similar(request, id)?["paper_name"] ?? (string)paper?["paper_name"] ?? id,
+                    ["paper_type"] = TypeOf(id),
+                    ["paper_total_score"] = paper?["total_score"] ?? 0,
+                    ["is_test"] = tries.Count > 0 ? 1 : 0,
+                    ["begin"] = Attempt(tries.FirstOrDefault()) ?? new JObject { ["test_date"] = "", ["test_score"] = 0, ["use_time"] = "" },
+                    ["end"] = Attempt(tries.Count > 1 ? tries.Last() : null) ?? new JObject { ["test_date"] = "", ["test_score"] = 0, ["use_time"] = "" },
+                };
+                if (data[TypeOf(id)] is JArray list) list.Add(record);
+            }
+            return Answer(200, data);
+        }
+    }
+}
