@@ -290,12 +290,12 @@ namespace UnityEngine.UI
         protected abstract TOption Option(string text, Sprite image);
         protected abstract string TextOf(TOption option);
         protected abstract void ShowCaption(string text);
+        // As Unity's: a value other than the current one (before it is clamped to the options) is set and notified.
         void Set(int v, bool notify)
         {
-            v = options.Count == 0 ? 0 : Mathf.Clamp(v, 0, options.Count - 1);
-            bool changed = v != current;
-            current = v; RefreshShownValue();
-            if (notify && changed) onValueChanged.Invoke(v);
+            if (v == current || options.Count == 0) return;
+            current = Mathf.Clamp(v, 0, options.Count - 1); RefreshShownValue();
+            if (notify) onValueChanged.Invoke(current);
         }
         public void RefreshShownValue() => ShowCaption(options.Count > 0 ? TextOf(options[Mathf.Clamp(current, 0, options.Count - 1)]) : "");
         public void AddOptions(List<string> list) { options.AddRange(list.Select(s => Option(s, null))); RefreshShownValue(); }

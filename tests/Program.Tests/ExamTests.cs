@@ -22,6 +22,7 @@ namespace Program.Tests
             ExamNormalManager.Get = null;
             ExaminationManagerBase.Instance = null;
             ExaminationManager.Get = null;
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 0;
         }
 
         /// <summary>Behind the card checks: the exam page, its mock-exam button, and the pre-download to the exam panel.</summary>
@@ -34,6 +35,40 @@ namespace Program.Tests
             var panel = Get<ExampanelCtrl>();
             Assert.True(RunFrames(() => panel.gameObject.activeSelf && panel.selectPaperCtrl.examAreaDropdown.options.Count > 0, 10));
             return panel;
+        }
+
+        /// <summary>
+        /// Goes on behind the speech checks, which the shipped account does not pass (it has no evaluation count and
+        /// the speech cloud refuses its authorization): a count and an unexpired authorization of the test's own.
+        /// </summary>
+        protected static void BehindTheSpeechChecks(int count = 20)
+        {
+            var engine = Singleton<SingsoundEngineManager>.Instance;
+            engine.EngineCount = count;
+            engine.WarrantId = "warrant-of-the-test";
+            typeof(SingsoundEngineManager).GetField("endTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(engine, System.DateTime.Now.AddHours(3));
+        }
+
+        /// <summary>The microphone records this sound: a tone of the given loudness.</summary>
+        protected string Microphone(float amplitude, float seconds = 5)
+        {
+            int n = (int)(16000 * seconds);
+            var clip = AudioClip.Create("voice", n, 1, 16000, false);
+            var samples = new float[n];
+            for (int i = 0; i < n; i++) samples[i] = amplitude * Mathf.Sin(2 * Mathf.PI * 220 * i / 16000f);
+            clip.SetData(samples, 0);
+            var path = Path.Combine(RunFolder, "voice.wav");
+            Directory.CreateDirectory(RunFolder);
+            File.WriteAllBytes(path, WavUtility.FromAudioClip(clip));
+            System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", path);
+            return path;
+        }
+
+        public new void Dispose()
+        {
+            System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
+            base.Dispose();
         }
 
         static string Options(UnityEngine.UI.Dropdown d) => string.Join(",", d.options.Select(o => o.text));
@@ -88,6 +123,52 @@ namespace Program.Tests
             panel.tipCtrl.continueButton.onClick.Invoke();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 2));
             Assert.True(ExamManagerBase.Instance.isExerciseModel);
+        }
+    
+        [Fact]
+        public void TheDeviceCheckShowsTheAccountRecordsFromTheMicrophoneAndPlaysItBack()
+        {
+            var panel = OpenExamMain();
+            panel.selectPaperCtrl.examTypeDropdown.value = 1;
+            Assert.Equal("2020年北京听力模拟卷", panel.selectPaperCtrl.GetPaperData().paper_name);
+            panel.OnExamButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 5));
+            // The paper's audio is kept beside the paper for the exam.
+            Assert.True(File.Exists(Path.Combine(Application.streamingAssetsPath, "Listening", "moni-2020-beijing-listen", "0_0_0.wav")));
+            RunFrames(() => false, 0.1f);
+            var check = Get<ExamReadyDebugCtrl>();
+            Assert.Equal("2020年北京听力模拟卷", check.titleText.text);
+            Assert.Equal("Li Ming", check.nameText.text);
+            Assert.Equal("ID: student1", check.accountText.text);
+            Assert.False(CoreEngine.Get.confirmDialog != null && CoreEngine.Get.confirmDialog.activeSelf);
+
+            Microphone(0.5f);
+            BehindTheSpeechChecks();
+            check.OnRecordButtonClicked();
+            Assert.True(check.recordingPanel.activeSelf);
+            Assert.False(check.recordButton.interactable);
+            Assert.True(RunFrames(() => check.playButton.gameObject.activeSelf, 6));
+            check.onReplayButtonClicked();
+            var played = Get<SingsoundEngine>().GetComponent<AudioSource>();
+            Assert.True(played.isPlaying);
+            var samples = new float[16000];
+            played.clip.GetData(samples, 0);
+            Assert.True(samples.Max() > 0.4f);
+
+            check.OnOkButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene", 1));
+        }
+
+        [Fact]
+        public void WithoutAnEvaluationCountTheTestRecordingIsRefused()
+        {
+            OpenExamMain();
+            SceneManager.LoadScene("ExamReady");
+            Assert.True(RunFrames(() => Get<ExamReadyDebugCtrl>() != null, 1));
+            RunFrames(() => false, 0.1f);
+            Get<ExamReadyDebugCtrl>().OnRecordButtonClicked();
+            Assert.Equal("账号的口语评测次数已用完", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.False(Get<ExamReadyDebugCtrl>().playButton.gameObject.activeSelf);
         }
     }
 }
