@@ -86,5 +86,80 @@ namespace Server
             }
             return Answer(200, data);
         }
+    
+        /// <summary>Writes the graded answers into a paper's items: per item (classify 1) or per problem (classify 2).</summary>
+        static void Answers(JObject paper, JObject grade)
+        {
+            var results = (grade["results"] as JArray ?? new JArray()).OfType<JObject>().ToList();
+            foreach (var problem in paper["topics"].SelectMany(t => t["title_list"] ?? new JArray()).OfType<JObject>())
+            {
+                var items = (problem["problem_list"] as JArray ?? new JArray()).OfType<JObject>().ToList();
+                var whole = results.FirstOrDefault(r => (string)r["title_id"] == (string)problem["title_id"]);
+                for (int i = 0; i < items.Count; i++)
+                {
+                    var own = results.FirstOrDefault(r => (string)r["title_id"] == (string)items[i]["title_id"]);
+                    if (own != null) { items[i]["user_answer"] = own["answer_list"]; items[i]["user_score"] = own["score_list"]; }
+                    else if (whole != null && i < ((JArray)whole["answer_list"]).Count)
+                    {
+                        items[i]["user_answer"] = new JArray(((string)whole["answer_list"][i]).Split('$'));
+                        items[i]["user_score"] = new JArray(whole["score_list"][i]);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The graded paper: an exam (pattern 1) is kept as a record of the account; a practice (pattern 0) keeps its
+        /// answers in the unfinished practice paper, to resume from.
+        /// </summary>
+        [Route("SaveExamURL")]
+        static string SaveExam(Request request)
+        {
+            JObject grade;
+            try { grade = JObject.Parse(request["paper_grade"] ?? ""); }
+            catch (JsonReaderException) { return Answer(402); }
+            var id = (string)grade["paper_id"];
+            var paper = Paper(request, id);
+            if (paper == null) return Answer(400);
+            if (request["pattern"] == "0")
+            {
+                foreach (var set in new[] { "1", "0" })
+                {
+                    var name = "exam/exercise/" + TypeOf(id) + "_" + set + ".json";
+                    var kept = request.Kept(name);
+                    if (kept == null || (string)JObject.Parse(kept)["paper_id"] != id) continue;
+                    Answers(paper, grade);
+                    request.Keep(name, paper.ToString());
+                }
+                return Answer(200);
+            }
+            int seconds = (int?)grade["take_time"] ?? 0;
+            var graded = Graded(request);
+            graded.Add(new JObject
+            {
+                ["paper_id"] = id,
+                ["simulation"] = Similar(request, id) == null,
+                ["score"] = grade["test_scores"],
+                ["date"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                ["use_time"] = (seconds / 60).ToString("00") + ":" + (seconds % 60).ToString("00"),
+                ["grade"] = grade,
+            });
+            request.Keep("exam/records.json", graded.ToString());
+            return Answer(200);
+        }
+
+        /// <summary>The account's latest graded attempt of a paper: the paper with its answers and scores.</summary>
+        [Route("GetTestedPaperURL")]
+        static string TestedPaper(Request request)
+        {
+            var id = request["paper_id"];
+            var last = Graded(request).OfType<JObject>().LastOrDefault(g => (string)g["paper_id"] == id);
+            var paper = Paper(request, id);
+            if (last == null || paper == null) return Answer(201);
+            Answers(paper, (JObject)last["grade"]);
+            paper["self_score"] = last["score"];
+            int seconds = (int?)last["grade"]["take_time"] ?? 0;
+            return Answer(200, new JObject { ["paper"] = paper, ["test_date"] = last["date"], ["test_score"] = last["score"], ["exam_time"] = (seconds + 59) / 60 + "分钟" });
+        }
     }
 }

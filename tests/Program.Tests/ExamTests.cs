@@ -11,10 +11,12 @@ namespace Program.Tests
     /// menu's exam button needs a course card the shipped account lacks, so the tests go on to the exam page by their
     /// own call, as a player session does with `call PageManager.ChangePage Exam False False`.
     /// </summary>
-    public class ExamTests : StartScene
+    public class ExamTests : StartScene, System.IDisposable
     {
+        public ExamTests() => Clear();
+
         /// <summary>A fresh process has no exam state: the statics an exam scene leaves set are cleared.</summary>
-        public ExamTests()
+        static void Clear()
         {
             Director.inGame = Director.inExam = Director.inExamination = Director.inExaminationMistakes = Director.inBasicBook = false;
             Director.inColoz = Director.isTask = Director.isSubject = false;
@@ -23,6 +25,7 @@ namespace Program.Tests
             ExaminationManagerBase.Instance = null;
             ExaminationManager.Get = null;
             Singleton<SingsoundEngineManager>.Instance.EngineCount = 0;
+            Time.timeScale = 1;
         }
 
         /// <summary>Behind the card checks: the exam page, its mock-exam button, and the pre-download to the exam panel.</summary>
@@ -65,10 +68,11 @@ namespace Program.Tests
             return path;
         }
 
-        public new void Dispose()
+        void System.IDisposable.Dispose()
         {
             System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
-            base.Dispose();
+            Clear();
+            Dispose();
         }
 
         static string Options(UnityEngine.UI.Dropdown d) => string.Join(",", d.options.Select(o => o.text));
@@ -169,6 +173,86 @@ namespace Program.Tests
             Get<ExamReadyDebugCtrl>().OnRecordButtonClicked();
             Assert.Equal("账号的口语评测次数已用完", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.False(Get<ExamReadyDebugCtrl>().playButton.gameObject.activeSelf);
+        }
+    
+        /// <summary>From the exam panel to the exam of the chosen paper, through the device check where it has audio.</summary>
+        protected static ExamNormalCtrl StartExam(ExampanelCtrl panel)
+        {
+            panel.OnExamButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name != "ExamMain", 5));
+            if (SceneManager.GetActiveScene().name == "ExamReady")
+            {
+                RunFrames(() => false, 0.1f);
+                Get<ExamReadyDebugCtrl>().OnOkButtonClicked();
+            }
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene" && ExamNormalCtrl.Instance != null, 2));
+            return ExamNormalCtrl.Instance;
+        }
+
+        /// <summary>The shown items of the current question's view.</summary>
+        protected static T[] Items<T>() where T : Component =>
+            ExamNormalManager.Get.curProbmeObj.GetComponentsInChildren<T>(true).Where(c => c.gameObject.activeInHierarchy).ToArray();
+
+        /// <summary>Ticks an option (by its letter) of the shown item at an index.</summary>
+        protected static void Choose(int item, string option) =>
+            Items<ExamChoiseProblemBase>()[item].GetComponentsInChildren<UnityEngine.UI.Toggle>(true).First(t => t.name == option && t.gameObject.activeInHierarchy).isOn = true;
+
+        protected static void Type(int item, string text)
+        {
+            var input = Items<ExamInputOptionCtrl>()[item].inputField;
+            input.text = text;
+            input.onEndEdit.Invoke(text);
+        }
+
+        static string Current => ExamNormalManager.Get.GetTopicIndex() + "_" + ExamNormalManager.Get.GetProblemIndex() + "_" + ExamNormalManager.Get.GetChoiseProblemIndex();
+
+        [Fact]
+        public void AMockExamRunsItsTimesTakesEachKindOfAnswerAndIsScoredAndKeptThenReviewed()
+        {
+            var exam = StartExam(OpenExamMain());
+            var sound = ExamSoundCtrl.Instance;
+            // A listening item: reading time, its audio, answer time, then the next item by itself.
+            Assert.Equal("阅读题目", sound.tipText.text);
+            Choose(0, "A");
+            Assert.True(RunFrames(() => sound.tipText.text == "语音播放", 6));
+            Assert.True(RunFrames(() => sound.tipText.text == "答题时间", 2));
+            Assert.True(RunFrames(() => Current == "0_0_1", 6));
+            Choose(0, "A");
+            Assert.True(RunFrames(() => Current == "1_0_0", 12));
+            var judge = Items<ExamJudgeOptionCtrl>();
+            judge[0].trueToggle.isOn = true;
+            judge[1].trueToggle.isOn = true;
+            Assert.True(RunFrames(() => Current == "2_0_0", 25));
+
+            // The written part has no audio: the student moves on.
+            Choose(0, "B");
+            Choose(1, "A");
+            exam.OnNextButtonClicked();
+            Type(0, "a");
+            Type(1, "is");
+            exam.OnNextButtonClicked();
+            Choose(0, "A");
+            Choose(1, "A");
+            exam.OnNextButtonClicked();
+            Type(0, "Blue");
+
+            exam.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 5));
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Account("exam/records.json")));
+            Assert.True(8 == (float)kept[0]["score"], kept.ToString());
+            Assert.Equal("moni-2021-beijing-written", (string)kept[0]["paper_id"]);
+
+            // Review: the answers are shown read-only, each marked right or wrong.
+            exam.uploadDataCtrl.lookAnswerButton.onClick.Invoke();
+            RunFrames(() => false, 0.2f);
+            Assert.True(ExamManagerBase.Instance.isLookAnswer);
+            Assert.Equal("0_0_0", Current);
+            var option = Items<ExamSelectTextOptionCtrl>().First(o => o.name == "A");
+            Assert.True(option.GetComponent<UnityEngine.UI.Toggle>().isOn);
+            Assert.False(option.GetComponent<UnityEngine.UI.Toggle>().interactable);
+            var cells = CatalogueCtrl.Instance.GetComponentsInChildren<CatalogueChoiseProblemCtrl>().Where(c => c.gameObject.activeInHierarchy).ToArray();
+            Assert.True(cells[0].correctImageObj.activeSelf);
+            Assert.True(cells[1].wrongImageObj.activeSelf);
         }
     }
 }
