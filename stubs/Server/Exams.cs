@@ -161,5 +161,37 @@ namespace Server
             int seconds = (int?)last["grade"]["take_time"] ?? 0;
             return Answer(200, new JObject { ["paper"] = paper, ["test_date"] = last["date"], ["test_score"] = last["score"], ["exam_time"] = (seconds + 59) / 60 + "分钟" });
         }
+    
+        /// <summary>
+        /// A simulation paper generated like the chosen real paper: a paper of its own (its id keeps the type last),
+        /// kept for the account until it is taken.
+        /// </summary>
+        [Route("GetSimulationPaperURL")]
+        static string SimulationPaper(Request request)
+        {
+            var from = request["paper_info"];
+            var paper = from == null ? null : request.Content("papers/exam/" + from + ".json");
+            if (paper == null || from.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0) return Answer(400);
+            var generated = JArray.Parse(request.Kept("exam/simulation.json") ?? "[]");
+            var parts = from.Split('-');
+            var id = string.Join("-", parts.Take(parts.Length - 1)) + "-sim" + (generated.Count + 1) + "-" + parts.Last();
+            var made = JObject.Parse(paper);
+            made["paper_id"] = id;
+            made["paper_name"] = (string)Similar(request, from)?["paper_name"] + "（模拟" + (generated.Count + 1) + "）";
+            request.Keep("exam/simulation/" + id + ".json", made.ToString());
+            generated.Add(id);
+            request.Keep("exam/simulation.json", generated.ToString());
+            if (request["pattern"] == "0") request.Keep("exam/exercise/" + TypeOf(id) + "_0.json", made.ToString());
+            return Answer(200, new JObject { ["paper"] = made });
+        }
+
+        /// <summary>A simulation paper generated for the account before.</summary>
+        [Route("GetHistorySimulationPaperURL")]
+        static string HistorySimulationPaper(Request request)
+        {
+            var id = request["paper_id"];
+            var kept = id == null || id.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0 ? null : request.Kept("exam/simulation/" + id + ".json");
+            return kept == null ? Answer(201) : Answer(200, new JObject { ["paper"] = JObject.Parse(kept) });
+        }
     }
 }

@@ -254,5 +254,43 @@ namespace Program.Tests
             Assert.True(cells[0].correctImageObj.activeSelf);
             Assert.True(cells[1].wrongImageObj.activeSelf);
         }
+    
+        /// <summary>The simulation panel of ExamMain, shown by the top bar's simulation button, with its records.</summary>
+        protected static SimulationAutoPanelCtrl OpenSimulation()
+        {
+            Get<TopPanleCtrl>().onSimulationClicked();
+            var auto = Get<SimulationAutoPanelCtrl>();
+            Assert.True(RunFrames(() => auto.selectorCtrl.examAreaDropdown.options.Count > 0, 5));
+            return auto;
+        }
+
+        [Fact]
+        public void ASimulationPaperIsGeneratedStartedAndStartedAgainFromItsRecord()
+        {
+            OpenExamMain();
+            var auto = OpenSimulation();
+            Assert.False(Get<ExampanelCtrl>().gameObject.activeSelf);
+            Assert.False(auto.startButton.interactable);
+            auto.CreateExamPaper();
+            Assert.True(RunFrames(() => auto.startButton.interactable, 5));
+            Assert.Equal("2021年北京笔试模拟卷", auto.recordCtrl.GetSelectedItem().GetRecordData().paper_name);
+            Assert.Contains("moni-2021-beijing-sim1-written", File.ReadAllText(Account("exam/simulation.json")));
+            auto.OnStartExamButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 5));
+            Assert.Equal("moni-2021-beijing-sim1-written", ExamNormalManager.Get.GetExamNormalData().paper_id);
+
+            // The generated paper is in the record list, not yet taken; starting it from there fetches it again.
+            SceneManager.LoadScene("ExamMain");
+            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf, 10));
+            auto = OpenSimulation();
+            Assert.True(RunFrames(() => auto.recordCtrl.records.Count == 1, 5));
+            var record = auto.recordCtrl.records[0];
+            Assert.Equal("2021年北京笔试模拟卷（模拟1）", record.examIDText.text);
+            Assert.Equal("未开始", record.firstBeginTimeText.text);
+            record.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            auto.OnStartExamButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 5));
+            Assert.Contains("POST /GetHistorySimulationPaperURL {account=student1, paper_id=moni-2021-beijing-sim1-written}", ServerLog.ToString());
+        }
     }
 }
