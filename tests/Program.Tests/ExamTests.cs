@@ -292,5 +292,62 @@ namespace Program.Tests
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 5));
             Assert.Contains("POST /GetHistorySimulationPaperURL {account=student1, paper_id=moni-2021-beijing-sim1-written}", ServerLog.ToString());
         }
+    
+        /// <summary>On the open exam panel: takes the paper of a type and area with the given answers, submits it and goes back.</summary>
+        protected static void TakeAndSubmit(int type, int area, System.Action<ExamNormalCtrl> answer)
+        {
+            var panel = Get<ExampanelCtrl>();
+            panel.selectPaperCtrl.examTypeDropdown.value = type;
+            panel.selectPaperCtrl.examAreaDropdown.value = area;
+            var exam = StartExam(panel);
+            answer(exam);
+            exam.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 5));
+            exam.OnBackButtonClicked();
+            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0, 10));
+        }
+
+        [Fact]
+        public void TheRecordReportComparesTheFirstAndLatestAttemptsSortsAndOpensATestedPaperInReview()
+        {
+            OpenExamMain();
+            TakeAndSubmit(0, 1, exam => { Choose(0, "A"); Choose(1, "A"); });
+            TakeAndSubmit(0, 1, exam => { Choose(0, "A"); Choose(1, "C"); });
+            TakeAndSubmit(1, 0, exam => { });
+            // The paper choice shows the latest score beside its area.
+            Get<ExampanelCtrl>().selectPaperCtrl.examTypeDropdown.value = 0;
+            Assert.Equal("上海    <color=green>2分</color>", Get<ExampanelCtrl>().selectPaperCtrl.examAreaDropdown.options[1].text);
+
+            Get<ExampanelCtrl>().OnScoreReportButtonClicked();
+            var report = Get<GradeRecordPanelCtrl>();
+            Assert.True(RunFrames(() => report.recordCtrl.records.Count == 2, 5));
+            var rows = report.recordCtrl.records;
+            var shanghai = rows.First(r => r.GetRecordData().paper_id == "moni-2021-shanghai-written");
+            Assert.Equal("2021年上海笔试模拟卷", shanghai.examIDText.text);
+            Assert.Equal("<color=red>1</color>/2", shanghai.firstScoreText.text);
+            Assert.Equal("<color=green>2</color>/2", shanghai.nowScoreText.text);
+            Assert.Equal("listen", rows.First(r => r != shanghai).typeText.text);
+
+            // Each column sorts, one way and then the other.
+            // (The list opens sorted by paper, which leaves the next sort descending.)
+            report.recordCtrl.Sort(1);
+            Assert.Equal(new[] { "written", "listen" }, report.recordCtrl.records.Select(r => r.typeText.text));
+            report.recordCtrl.Sort(1);
+            Assert.Equal(new[] { "listen", "written" }, report.recordCtrl.records.Select(r => r.typeText.text));
+            report.recordCtrl.Sort(4);
+            Assert.Equal(new[] { "written", "listen" }, report.recordCtrl.records.Select(r => r.typeText.text));
+            Assert.True(report.recordCtrl.firstScoreButton.transform.Find("Image").gameObject.activeSelf);
+
+            Assert.False(report.lookButton.interactable);
+            shanghai.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Assert.True(report.lookButton.interactable);
+            report.OnLookButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene" && ExamNormalCtrl.Instance != null, 5));
+            Assert.True(ExamManagerBase.Instance.isLookAnswer);
+            Assert.Equal("总分: 2", CatalogueCtrl.Instance.scoreText.text);
+            var chosen = Items<ExamSelectTextOptionCtrl>().Where(o => o.GetComponent<UnityEngine.UI.Toggle>().isOn).Select(o => o.name);
+            Assert.Equal(new[] { "A", "C" }, chosen);
+            Assert.All(Items<UnityEngine.UI.Toggle>(), t => Assert.False(t.interactable));
+        }
     }
 }
