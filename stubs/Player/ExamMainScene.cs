@@ -2,6 +2,7 @@
 // home: the pre-download of the papers, the real-paper panel with its paper choice, the simulation panel, the record
 // report and the paper download) from the project's classes. Scenes are not written: this is the least the code needs.
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -60,6 +61,35 @@ namespace Player
             return list;
         }
 
+        /// <summary>A bar of a question type: its fill and the mark hidden when it is full, and the type's name.</summary>
+        static GameObject Bar(string name, Transform parent, string text = null)
+        {
+            var bar = Go(name, parent);
+            Add<Image>("ScheduleImage", bar.transform);
+            Add<Image>("Image", bar.transform);
+            if (text != null) Add<Text>("Text", bar.transform).text = text;
+            return bar;
+        }
+
+        /// <summary>The practice degree: a bar per question type and, per type, the bars of its kinds.</summary>
+        static void PracticeDegree(Transform parent)
+        {
+            var degree = Add<PracticeDegreeCtrl>("PracticeDegree", parent);
+            foreach (var f in new[] { "listeningType", "selectType", "completionType", "translateType", "clozeTestType", "readingType", "correctionType", "spokenType" })
+                Set(degree, f, Bar(f, degree.transform).transform);
+            // The kinds of each type, as the papers name them ("听力-选择").
+            var kinds = new[] { new[] { "选择", "判断" }, new[] { "单项选择" }, new[] { "短文填空" }, new[] { "翻译" }, new[] { "完形填空" },
+                new[] { "回答问题" }, new[] { "改错" }, new[] { "朗读单词", "朗读句子", "朗读短文", "回答问题" } };
+            degree.types = new GameObject[kinds.Length];
+            for (int i = 0; i < kinds.Length; i++)
+            {
+                var type = Add<TypeCtrl>("Type" + i, degree.transform, false);
+                type.practiceDegree = degree;
+                type.types = kinds[i].Select(k => Bar(k, type.transform, k)).ToArray();
+                degree.types[i] = type.gameObject;
+            }
+        }
+
         public static void Build()
         {
             var scene = Go("Scene", Root(), false);
@@ -94,6 +124,7 @@ namespace Player
             Captions(exam.selectPaperCtrl.examTypeDropdown, exam.selectPaperCtrl.examYearDropdown, exam.selectPaperCtrl.examAreaDropdown);
             exam.tipCtrl = Add<ExamPanelTipCtrl>("TipPanel", at, false);
             Wire(exam.tipCtrl);
+            PracticeDegree(exam.transform);
             exam.gradeRecordPanelObj = records.gameObject;
             exam.exam_DownLoadAssetsCtrl = download;
             Wire(exam);

@@ -193,5 +193,39 @@ namespace Server
             var kept = id == null || id.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0 ? null : request.Kept("exam/simulation/" + id + ".json");
             return kept == null ? Answer(201) : Answer(200, new JObject { ["paper"] = JObject.Parse(kept) });
         }
+    
+        /// <summary>
+        /// The account's score rate (in %) per question type over its graded papers: per category (the part of a
+        /// problem's title_type before "-") and per title_type within it.
+        /// </summary>
+        [Route("GetPracticeDegreeURL")]
+        static string PracticeDegree(Request request)
+        {
+            var got = new Dictionary<string, (float score, float full)>();
+            foreach (var graded in Graded(request).OfType<JObject>())
+            {
+                var paper = Paper(request, (string)graded["paper_id"]);
+                if (paper == null) continue;
+                var problems = paper["topics"].SelectMany(t => t["title_list"] ?? new JArray()).OfType<JObject>().ToList();
+                foreach (var result in (graded["grade"]["results"] as JArray ?? new JArray()).OfType<JObject>())
+                {
+                    var problem = problems.FirstOrDefault(p => (string)p["title_id"] == (string)result["title_id"]
+                        || (p["problem_list"] ?? new JArray()).Any(c => (string)c["title_id"] == (string)result["title_id"]));
+                    if (problem == null || !((string)problem["title_type"] ?? "").Contains('-')) continue;
+                    var scores = (result["score_list"] as JArray ?? new JArray()).Select(v => (float)v).ToList();
+                    var type = (string)problem["title_type"];
+                    got.TryGetValue(type, out var sum);
+                    got[type] = (sum.score + scores.Sum(), sum.full + Math.Max(1, scores.Count) * (float)problem["topic_score"]);
+                }
+            }
+            float Rate((float score, float full) s) => s.full == 0 ? 0 : (float)Math.Round(100 * s.score / s.full, 1);
+            var types = new JArray(got.GroupBy(g => g.Key.Split('-')[0]).Select(g => new JObject
+            {
+                ["title_type"] = g.Key,
+                ["scoring_average"] = Rate((g.Sum(x => x.Value.score), g.Sum(x => x.Value.full))),
+                ["secondary"] = new JArray(g.Select(x => new JObject { ["title_type"] = x.Key, ["scoring_average"] = Rate(x.Value) })),
+            }));
+            return Answer(200, new JObject { ["result"] = types });
+        }
     }
 }

@@ -349,5 +349,32 @@ namespace Program.Tests
             Assert.Equal(new[] { "A", "C" }, chosen);
             Assert.All(Items<UnityEngine.UI.Toggle>(), t => Assert.False(t.interactable));
         }
+    
+        static float Fill(Transform bar) => bar.Find("ScheduleImage").GetComponent<UnityEngine.UI.Image>().fillAmount;
+
+        [Fact]
+        public void ThePracticeDegreeShowsTheScoreRateOfEachQuestionTypeFromTheKeptAnswers()
+        {
+            OpenExamMain();
+            var degree = Get<PracticeDegreeCtrl>();
+            Assert.True(RunFrames(() => degree.openNum == 0, 5));
+            Assert.Equal(0, Fill(degree.selectType));
+            TakeAndSubmit(0, 1, exam => { Choose(0, "A"); Choose(1, "A"); });
+            TakeAndSubmit(1, 0, exam => Choose(0, "A"));
+
+            degree = Get<PracticeDegreeCtrl>();
+            Assert.True(RunFrames(() => Fill(degree.listeningType) > 0, 5));
+            Assert.Equal(1f, Fill(degree.listeningType));
+            Assert.False(degree.listeningType.Find("Image").gameObject.activeSelf);
+            Assert.Equal(0.5f, Fill(degree.selectType), 3);
+            Assert.Equal(0, Fill(degree.spokenType));
+            // The listening kinds open first: its choices all right, no judging yet.
+            var kinds = degree.types[0].GetComponent<TypeCtrl>().types;
+            Assert.Equal(1f, Fill(kinds[0].transform));
+            Assert.Equal(0, Fill(kinds[1].transform));
+            degree.onTypeButtonClicked(1);
+            Assert.False(degree.types[0].activeSelf);
+            Assert.Equal(0.5f, Fill(degree.types[1].GetComponent<TypeCtrl>().types[0].transform), 3);
+        }
     }
 }
