@@ -376,5 +376,27 @@ namespace Program.Tests
             Assert.False(degree.types[0].activeSelf);
             Assert.Equal(0.5f, Fill(degree.types[1].GetComponent<TypeCtrl>().types[0].transform), 3);
         }
+    
+        [Fact]
+        public void ThePreDownloadSavesTheSimilarityListAndTheUnfinishedPracticePapersThenShowsTheExamPanel()
+        {
+            var panel = OpenExamMain();
+            var loading = Get<LoadingPanel>();
+            Assert.False(loading.gameObject.activeSelf);
+            Assert.Equal(1f, loading.slider.value);
+            Assert.Equal("100%", loading.text.text);
+            Assert.True(File.Exists(Path.Combine(Constants.ExamPaperSimilarityDataJsonPath, "similarity.json")));
+            Assert.Equal(6, ServerLog.ToString().Split('\n').Count(l => l.StartsWith("POST /GetIsExistsExercisePaperURL")));
+            var papers = Path.Combine(Application.streamingAssetsPath, "student1", "Paper", "ExerciseData");
+            Assert.False(Directory.Exists(papers));
+
+            // A practice paper begun is kept by the server and saved here by the next pre-download.
+            panel.OnExerciseButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 5));
+            SceneManager.LoadScene("ExamMain");
+            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf, 10));
+            Assert.Equal(new[] { "written_1.json" }, Directory.GetFiles(papers).Select(Path.GetFileName));
+            Assert.Contains("POST /GetIsExistsExercisePaperURL {account=student1, paper_type=spoken, pattern=0}", ServerLog.ToString());
+        }
     }
 }
