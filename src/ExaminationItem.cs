@@ -118,7 +118,7 @@ public class ExaminationItem : MonoBehaviour
                             var camera = GameObject.Find("Canvas").transform.Find("DownLoadImage").GetComponent<Exam_DownLoadAssetsCtrl>();
                             camera.InitSlider();
                             camera.gameObject.SetActive(true);
-                            camera.LoadExamInationPaper(t.paperID);
+                            camera.LoadExamInationPaper(t.paperID, false);
                         });
                         t_item.gameObject.SetActive(true);
                         // The date is expected as year-month-day; malformed parts throw and are

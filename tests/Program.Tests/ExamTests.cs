@@ -11,7 +11,7 @@ namespace Program.Tests
     /// menu's exam button needs a course card the shipped account lacks, so the tests go on to the exam page by their
     /// own call, as a player session does with `call PageManager.ChangePage Exam False False`.
     /// </summary>
-    public class ExamTests : StartScene, System.IDisposable
+    public partial class ExamTests : StartScene, System.IDisposable
     {
         public ExamTests() => Clear();
 

@@ -1,0 +1,65 @@
+// Part of the player, the stand-in for Unity's part of running the app: the AppMain page of the examination papers
+// (ExaminationPanel: the assigned papers, the public groups, the scores, their sort headers) and the paper download
+// the examination pages use (Canvas/DownLoadImage). Scenes are not written: this is the least the code needs.
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using static Player.SceneParts;
+
+namespace Player
+{
+    public static class ExaminationPages
+    {
+        /// <summary>
+        /// A paper's row: a button with its five texts (name, time, date, author, state). The template stays shown, as
+        /// the code reads the texts of each copy before showing it.
+        /// </summary>
+        static ExaminationRecordItem Row(Transform parent)
+        {
+            var row = Add<ExaminationRecordItem>("Item", parent);
+            row.gameObject.AddComponent<Image>();
+            row.gameObject.AddComponent<Button>();
+            for (int i = 0; i < 5; i++) Add<TextMeshProUGUI>("Text" + i, row.transform);
+            return row;
+        }
+
+        /// <summary>The sort headers of a list: objects named by their column, each with its arrow.</summary>
+        static GameObject Headers(Transform parent, int columns)
+        {
+            var headers = Go("SortButtons", parent);
+            for (int i = 0; i < columns; i++) Add<Image>("Image", Go(i.ToString(), headers.transform).transform);
+            return headers.transform.GetChild(0).gameObject;
+        }
+
+        public static void BuildPages(PageManager pages)
+        {
+            var canvas = pages.transform.root;
+            var download = Add<Exam_DownLoadAssetsCtrl>("DownLoadImage", canvas, false);
+            Wire(download);
+
+            var panel = pages.examinationPanel.GetComponent<ExaminationPanel>();
+            panel.titButtons = Enumerable.Range(0, 3).Select(i =>
+            {
+                var tab = Add<Button>("TitButton" + i, panel.transform);
+                Add<Mask>("Mask", tab.transform).showMaskGraphic = false;
+                Add<TextMeshProUGUI>("Label", tab.transform);
+                return tab;
+            }).ToArray();
+            panel.examItem = Row(panel.examScroll.transform);
+            panel.examScoreItem = Row(panel.examScoreScroll.transform);
+            Object.DestroyImmediate(panel.sortObj);
+            panel.sortObj = Headers(panel.examScroll.transform, 6);
+            Object.DestroyImmediate(panel.sortRecordObj);
+            panel.sortRecordObj = Headers(panel.examScoreScroll.transform, 5);
+            Add<TextMeshProUGUI>("Text", panel.noImage.transform);
+
+            var group = Add<ExaminationItem>("Group", panel.pulicExamScroll.transform, false);
+            group.examinationPane = Go("examinationPane", group.transform, false);
+            group.examinationRecordItem = Row(group.examinationPane.transform);
+            Go("NewUpdateImage", group.examinationRecordItem.transform, false);
+            Wire(group);
+            panel.pulicExamItem = group;
+        }
+    }
+}

@@ -1,0 +1,104 @@
+// Part of the stand-in for the app's own web server: the examination papers a teacher assigns or publishes. The papers,
+// the assigned list and the public groups are content (examination/...); the scores the app posts are kept per
+// account under examination/, and the paper states, the score list and the scored papers answer from what was kept.
+using System;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Server
+{
+    public static class Examinations
+    {
+        static string Answer(object code, JToken data) => new JObject { ["code"] = JToken.FromObject(code), ["data"] = data }.ToString(Formatting.None);
+
+        static bool Named(string name) => !string.IsNullOrEmpty(name) && name.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) < 0;
+
+        /// <summary>The scores the account posted, oldest first.</summary>
+        static JArray Scores(Request request) => JArray.Parse(request.Kept("examination/records.json") ?? "[]");
+
+        /// <summary>A list of papers of the content, each with its state for the account (done once a score is kept).</summary>
+        static JArray Papers(Request request, string list)
+        {
+            var papers = JArray.Parse(request.Content(list) ?? "[]");
+            var done = Scores(request).Select(s => (string)s["pid"]).ToList();
+            foreach (var paper in papers.OfType<JObject>()) paper["status"] = done.Contains((string)paper["paperID"]) ? "已完成" : "未完成";
+            return papers;
+        }
+
+        [Route("GetExaminationListURL")]
+        static string AssignedPapers(Request request) =>
+            Answer(200, new JObject { ["privateGroups"] = Papers(request, "examination/assigned.json"), ["publicGroups"] = new JArray() });
+
+        [Route("GetPublicExaminationGroupURL")]
+        static string PublicGroups(Request request) => Answer(200, JArray.Parse(request.Content("examination/groups.json") ?? "[]"));
+
+        [Route("GetPublicExaminationListURL")]
+        static string PublicPapers(Request request) =>
+            Named(request["id"]) ? Answer(200, Papers(request, "examination/group_" + request["id"] + ".json")) : Answer(400, new JArray());
+
+        /// <summary>A paper by its id.</summary>
+        [Route("GetExaminationDataURL")]
+        static string PaperData(Request request)
+        {
+            var paper = Named(request["paperID"]) ? request.Content("examination/papers/" + request["paperID"] + ".json") : null;
+            return paper == null ? Answer("404", null) : Answer("200", JObject.Parse(paper));
+        }
+
+        /// <summary>A score posted for a paper: kept as a record of the account, with the answers of each question.</summary>
+        [Route("SaveExaminationScoreURL")]
+        static string SaveScore(Request request)
+        {
+            var paper = Named(request["pid"]) ? request.Content("examination/papers/" + request["pid"] + ".json") : null;
+            if (paper == null) return Answer(400, null);
+            var scores = Scores(request);
+            int seconds = int.TryParse(request["spendTime"], out var s) ? s : 0;
+            scores.Add(new JObject
+            {
+                ["recordID"] = (scores.Count + 1).ToString(),
+                ["pid"] = request["pid"],
+                ["did"] = request["did"],
+                ["tpName"] = JObject.Parse(paper)["tpName"],
+                ["date"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm"),
+                ["spendTime"] = (seconds / 60).ToString("00") + ":" + (seconds % 60).ToString("00"),
+                ["score"] = float.TryParse(request["score"], out var score) ? score : 0,
+                ["markStatus"] = "已批改",
+                ["details"] = request["details"] is string d && d.Length > 0 ? JToken.Parse(d) : null,
+            });
+            request.Keep("examination/records.json", scores.ToString());
+            return Answer(200, null);
+        }
+
+        [Route("GetExaminationScoreListURL")]
+        static string ScoreList(Request request) =>
+            Answer(200, new JArray(Scores(request).OfType<JObject>().Select(r => new JObject
+            {
+                ["recordID"] = r["recordID"], ["tpName"] = r["tpName"], ["date"] = r["date"], ["spendTime"] = r["spendTime"],
+                ["score"] = r["score"], ["markStatus"] = r["markStatus"], ["markDate"] = r["date"],
+            })));
+
+        /// <summary>A scored paper: the paper's parts with the answers kept for each question.</summary>
+        [Route("GetExaminationScoreURL")]
+        static string ScoredPaper(Request request)
+        {
+            var record = Scores(request).OfType<JObject>().FirstOrDefault(r => (string)r["recordID"] == request["recordID"]);
+            var paper = record == null ? null : request.Content("examination/papers/" + record["pid"] + ".json");
+            if (paper == null) return Answer("404", null);
+            var tp = (JArray)JObject.Parse(paper)["tp"];
+            var answers = (record["details"]?["data"] as JArray ?? new JArray()).OfType<JObject>().ToList();
+            foreach (var topic in tp.SelectMany(p => p["topic"]).OfType<JObject>())
+            {
+                var given = answers.FirstOrDefault(a => (string)a["tid"] == (string)topic["titleid"]);
+                if (given == null) continue;
+                // A single question's answers are answers1; a complex one's, answers2 per question.
+                if ((int)topic["type"] == 0) topic["single"]["userAnswers"] = given["answers1"] ?? new JArray();
+                else
+                {
+                    var lists = (given["answers2"] as JArray ?? new JArray()).Select(x => x["answers"] ?? new JArray()).ToList();
+                    for (int i = 0; i < lists.Count && i < ((JArray)topic["complex"]["questions"]).Count; i++) topic["complex"]["questions"][i]["userAnswers"] = lists[i];
+                }
+            }
+            return Answer("200", tp);
+        }
+    }
+}
