@@ -56,7 +56,7 @@ namespace Player
             });
 
         /// <summary>The options of a choice question: toggles of one group, each with its letter and text.</summary>
-        static GameObject TextOptions(Transform parent)
+        public static GameObject TextOptions(Transform parent)
         {
             var options = Add<ExamSelectOptionsCtrl>("textOptionsObj", parent);
             var group = options.gameObject.AddComponent<ToggleGroup>();
@@ -68,7 +68,7 @@ namespace Player
             return options.gameObject;
         }
 
-        static GameObject ImageOptions(Transform parent)
+        public static GameObject ImageOptions(Transform parent)
         {
             var options = Add<ExamSelectOptionsCtrl>("imageOptionObj", parent, false);
             var group = options.gameObject.AddComponent<ToggleGroup>();

@@ -35,7 +35,7 @@ namespace Program.Tests
         public void TheExaminationPapersListTheAssignedPublicAndScoredPapersSortAndOpenOne()
         {
             var panel = OpenExaminationPanel();
-            var first = Rows(panel.examScroll).Single(r => r.GetPaperData().paperID == "exam-101");
+            var first = Rows(panel.examScroll).Single(r => r.GetPaperData().paperID == "101");
             Assert.Equal(new[] { "第一单元测试", "10分钟", "2026-12-01", "王老师", "<#FF3A3A>未完成</color>" }, Texts(first));
             // Sorted by name; the same header sorts the other way, another header by its column.
             string Order() => string.Join(",", Rows(panel.examScroll).Select(r => Texts(r)[3]));
@@ -66,11 +66,59 @@ namespace Program.Tests
             // A paper opens: its audio is fetched first, then the scene.
             panel.onTitButtonClicked(0);
             Assert.True(RunFrames(() => Rows(panel.examScroll).Length == 2, 5));
-            Rows(panel.examScroll).First(r => r.GetPaperData().paperID == "exam-101").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Rows(panel.examScroll).First(r => r.GetPaperData().paperID == "101").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene", 5));
             Assert.True(Director.inExamination);
             Assert.Equal("第一单元测试", ExaminationManager.Get.GetExamNormalData().tpName);
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "ExamListening", "101", "0_1.wav")));
+        }
+    
+        /// <summary>From the examination page, the assigned paper of that id, up to its scene.</summary>
+        protected static ExaminationCtrl OpenPaper(ExaminationPanel panel, string paperID)
+        {
+            Rows(panel.examScroll).First(r => r.GetPaperData().paperID == paperID).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene" && ExaminationCtrl.Instance != null, 5));
+            RunFrames(() => false, 0.1f);
+            return ExaminationCtrl.Instance;
+        }
+
+        /// <summary>The topic views of the paper, in order.</summary>
+        static ExaminationTopicBase[] Topics() => ExaminationManager.Get.problemObjList.Select(o => o.GetComponent<ExaminationTopicBase>()).ToArray();
+
+        static void ChooseIn(ExaminationTopicBase topic, string option) =>
+            topic.GetComponentsInChildren<UnityEngine.UI.Toggle>().First(t => t.name == option).isOn = true;
+
+        [Fact]
+        public void AnExaminationPaperTakesEachKindOfAnswerIsScoredPostedAndKeptThenReviewed()
+        {
+            var exam = OpenPaper(OpenExaminationPanel(), "101");
+            var topics = Topics();
+            Assert.Equal(new[] { "MC-SingleMC", "ListenQ-ComMC", "FillBlank-FillBlank" }, topics.Select(t => t.topic.typeid));
+            Assert.Equal("MC-SingleMC", topics[0].titText.text);
+            ChooseIn(topics[0], "A");
+            ChooseIn(topics[1], "B");
+            var input = topics[2].GetComponentInChildren<UnityEngine.UI.InputField>();
+            input.text = "blue";
+            input.onEndEdit.Invoke("blue");
+
+            exam.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => File.Exists(Account("examination/records.json")), 5));
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Account("examination/records.json")));
+            Assert.Equal(2f, (float)kept[0]["score"]);
+            Assert.Equal("101", (string)kept[0]["pid"]);
+            Assert.Equal("B", (string)kept[0]["details"]["data"][1]["answers1"][0]);
+
+            // Review: read-only, the wrong choice marked, the right one shown.
+            Assert.True(ExaminationManagerBase.Instance.isLookAnswer);
+            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 5));
+            exam.uploadDataCtrl.lookAnswerButton.onClick.Invoke();
+            RunFrames(() => false, 0.2f);
+            topics = Topics();
+            var options = topics[1].GetComponentsInChildren<ExamSelectTextOptionCtrl>();
+            Assert.True(options.First(o => o.name == "B").redObj.activeSelf);
+            Assert.True(options.First(o => o.name == "A").greenObj.activeSelf);
+            Assert.All(topics[1].GetComponentsInChildren<UnityEngine.UI.Toggle>(), t => Assert.False(t.interactable));
+            Assert.False(topics[2].GetComponentInChildren<UnityEngine.UI.InputField>().interactable);
         }
     }
 }
