@@ -1,6 +1,6 @@
 // Part of the player, the stand-in for Unity's part of running the app: the AppMain page of the examination papers
 // (ExaminationPanel: the assigned papers, the public groups, the scores, their sort headers) and the paper download
-// the examination pages use (Canvas/DownLoadImage). Scenes are not written: this is the least the code needs.
+// the examination pages use (Canvas/DownLoadImage), and the mistakes list (MistakesPanel). Scenes are not written: this is the least the code needs.
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -60,6 +60,10 @@ namespace Player
             Go("NewUpdateImage", group.examinationRecordItem.transform, false);
             Wire(group);
             panel.pulicExamItem = group;
+
+            // The mistakes list: a row template (shown, as the code reads the text of each copy before showing it).
+            var mistakes = pages.mistakesPanel.GetComponent<MistakesPanel>();
+            Add<TextMeshProUGUI>("Text", mistakes.wordItem.transform);
         }
     }
 }

@@ -100,5 +100,32 @@ namespace Server
             }
             return Answer("200", tp);
         }
+    
+        /// <summary>The mistakes of the practice games the account posted.</summary>
+        static JArray Mistakes(Request request) => JArray.Parse(request.Kept("mistakes.json") ?? "[]");
+
+        /// <summary>A mistake of a game: kept with the next serial number.</summary>
+        [Route("SaveMistakesURL")]
+        static string SaveMistake(Request request)
+        {
+            var mistakes = Mistakes(request);
+            var mistake = new JObject { ["serialNumber"] = mistakes.Select(m => (int)m["serialNumber"]).DefaultIfEmpty(0).Max() + 1 };
+            foreach (var field in new[] { "courseID", "unitID", "titleID", "prcTs", "gameID", "scoreItem" }) mistake[field] = request[field] ?? "";
+            foreach (var field in new[] { "type", "mold", "score" }) mistake[field] = int.TryParse(request[field], out var n) ? n : 0;
+            mistakes.Add(mistake);
+            request.Keep("mistakes.json", mistakes.ToString());
+            return Answer(200, null);
+        }
+
+        [Route("DelMistakesURL")]
+        static string DeleteMistake(Request request)
+        {
+            var mistakes = new JArray(Mistakes(request).Where(m => (string)m["serialNumber"] != request["serialNumber"]));
+            request.Keep("mistakes.json", mistakes.ToString());
+            return Answer(200, null);
+        }
+
+        [Route("GetMistakesURL")]
+        static string MistakeList(Request request) => Answer(200, new JObject { ["result"] = Mistakes(request) });
     }
 }

@@ -120,5 +120,23 @@ namespace Program.Tests
             Assert.All(topics[1].GetComponentsInChildren<UnityEngine.UI.Toggle>(), t => Assert.False(t.interactable));
             Assert.False(topics[2].GetComponentInChildren<UnityEngine.UI.InputField>().interactable);
         }
+    
+        [Fact]
+        public void TheMistakesListShowsTheKeptMistakesLatestFirst()
+        {
+            StartBehindTheCardCheck();
+            // What the games post of a mistake (no page of this issue posts one).
+            using (var client = new System.Net.Http.HttpClient())
+                foreach (var (title, ts) in new[] { ("apple", "1797000000"), ("pear", "1797000100") })
+                    client.PostAsync(Constants.SaveMistakesURL, new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+                    { ["account"] = "student1", ["courseID"] = "c1_1_3", ["unitID"] = "1", ["titleID"] = title, ["type"] = "0", ["mold"] = "2", ["score"] = "40", ["prcTs"] = ts })).Wait();
+            // No button of the app opens this page: the test's own call does.
+            PageManager.Get.ChangePage(Constants.AppPage.Mistakes);
+            var page = Get<MistakesPanel>();
+            Assert.True(RunFrames(() => page.mistakesDatas != null && page.mistakesDatas.Count == 2, 5));
+            var rows = page.wordItem.transform.parent.GetComponentsInChildren<TextMeshProUGUI>().Skip(1).Select(t => t.text);
+            Assert.Equal(new[] { "pear", "apple" }, rows);
+            Assert.Equal(new[] { 1, 2 }, Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Account("mistakes.json"))).Select(m => (int)m["serialNumber"]));
+        }
     }
 }
