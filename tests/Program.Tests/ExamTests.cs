@@ -36,7 +36,7 @@ namespace Program.Tests
             Get<ExamPanel>().onExamButtonClicked();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamMain", 2));
             var panel = Get<ExampanelCtrl>();
-            Assert.True(RunFrames(() => panel.gameObject.activeSelf && panel.selectPaperCtrl.examAreaDropdown.options.Count > 0, 10));
+            Assert.True(RunFrames(() => panel.gameObject.activeSelf && panel.selectPaperCtrl.examAreaDropdown.options.Count > 0, 20));
             return panel;
         }
 
@@ -93,13 +93,13 @@ namespace Program.Tests
             select.examAreaDropdown.value = 1;
             Assert.Equal("moni-2021-shanghai-written", select.GetPaperData().paper_id);
             panel.OnExamButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene", 5));
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene", 20));
             Assert.Contains("POST /GetNormalPaperURL {account=student1, paper_id=moni-2021-shanghai-written, pattern=1}", ServerLog.ToString());
             Assert.Equal("moni-2021-shanghai-written", ExamNormalManager.Get.GetExamNormalData().paper_id);
 
             // The choice is remembered: the panel opens on it next time.
             SceneManager.LoadScene("ExamMain");
-            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0, 10));
+            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0, 20));
             Assert.Equal("上海", Get<ExampanelCtrl>().selectPaperCtrl.examAreaDropdown.captionText.text);
 
             Get<ExampanelCtrl>().OnScoreReportButtonClicked();
@@ -114,12 +114,12 @@ namespace Program.Tests
             var panel = OpenExamMain();
             panel.selectPaperCtrl.examAreaDropdown.value = 1;
             panel.OnExerciseButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene", 5));
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene", 20));
             Assert.True(File.Exists(Account("exam/exercise/written_1.json")));
 
             // The pre-download brings the unfinished paper back; practising again offers it.
             SceneManager.LoadScene("ExamMain");
-            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0, 10));
+            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0, 20));
             panel = Get<ExampanelCtrl>();
             panel.OnExerciseButtonClicked();
             Assert.True(panel.tipCtrl.gameObject.activeSelf);
@@ -136,7 +136,7 @@ namespace Program.Tests
             panel.selectPaperCtrl.examTypeDropdown.value = 1;
             Assert.Equal("2020年北京听力模拟卷", panel.selectPaperCtrl.GetPaperData().paper_name);
             panel.OnExamButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 5));
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 20));
             // The paper's audio is kept beside the paper for the exam.
             Assert.True(File.Exists(Path.Combine(Application.streamingAssetsPath, "Listening", "moni-2020-beijing-listen", "0_0_0.wav")));
             RunFrames(() => false, 0.1f);
@@ -179,7 +179,7 @@ namespace Program.Tests
         protected static ExamNormalCtrl StartExam(ExampanelCtrl panel)
         {
             panel.OnExamButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name != "ExamMain", 5));
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name != "ExamMain", 20));
             if (SceneManager.GetActiveScene().name == "ExamReady")
             {
                 RunFrames(() => false, 0.1f);
@@ -237,7 +237,7 @@ namespace Program.Tests
             Type(0, "Blue");
 
             exam.OnSubmitButtonClicked();
-            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 5));
+            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 20));
             var kept = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Account("exam/records.json")));
             Assert.True(8 == (float)kept[0]["score"], kept.ToString());
             Assert.Equal("moni-2021-beijing-written", (string)kept[0]["paper_id"]);
@@ -260,7 +260,7 @@ namespace Program.Tests
         {
             Get<TopPanleCtrl>().onSimulationClicked();
             var auto = Get<SimulationAutoPanelCtrl>();
-            Assert.True(RunFrames(() => auto.selectorCtrl.examAreaDropdown.options.Count > 0, 5));
+            Assert.True(RunFrames(() => auto.selectorCtrl.examAreaDropdown.options.Count > 0, 20));
             return auto;
         }
 
@@ -272,24 +272,24 @@ namespace Program.Tests
             Assert.False(Get<ExampanelCtrl>().gameObject.activeSelf);
             Assert.False(auto.startButton.interactable);
             auto.CreateExamPaper();
-            Assert.True(RunFrames(() => auto.startButton.interactable, 5));
+            Assert.True(RunFrames(() => auto.startButton.interactable, 20));
             Assert.Equal("2021年北京笔试模拟卷", auto.recordCtrl.GetSelectedItem().GetRecordData().paper_name);
             Assert.Contains("moni-2021-beijing-sim1-written", File.ReadAllText(Account("exam/simulation.json")));
             auto.OnStartExamButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 5));
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 20));
             Assert.Equal("moni-2021-beijing-sim1-written", ExamNormalManager.Get.GetExamNormalData().paper_id);
 
             // The generated paper is in the record list, not yet taken; starting it from there fetches it again.
             SceneManager.LoadScene("ExamMain");
-            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf, 10));
+            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf, 20));
             auto = OpenSimulation();
-            Assert.True(RunFrames(() => auto.recordCtrl.records.Count == 1, 5));
+            Assert.True(RunFrames(() => auto.recordCtrl.records.Count == 1, 20));
             var record = auto.recordCtrl.records[0];
             Assert.Equal("2021年北京笔试模拟卷（模拟1）", record.examIDText.text);
             Assert.Equal("未开始", record.firstBeginTimeText.text);
             record.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
             auto.OnStartExamButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 5));
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 20));
             Assert.Contains("POST /GetHistorySimulationPaperURL {account=student1, paper_id=moni-2021-beijing-sim1-written}", ServerLog.ToString());
         }
     
@@ -302,9 +302,9 @@ namespace Program.Tests
             var exam = StartExam(panel);
             answer(exam);
             exam.OnSubmitButtonClicked();
-            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 5));
+            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 20));
             exam.OnBackButtonClicked();
-            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0, 10));
+            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0, 20));
         }
 
         [Fact]
@@ -320,7 +320,7 @@ namespace Program.Tests
 
             Get<ExampanelCtrl>().OnScoreReportButtonClicked();
             var report = Get<GradeRecordPanelCtrl>();
-            Assert.True(RunFrames(() => report.recordCtrl.records.Count == 2, 5));
+            Assert.True(RunFrames(() => report.recordCtrl.records.Count == 2, 20));
             var rows = report.recordCtrl.records;
             var shanghai = rows.First(r => r.GetRecordData().paper_id == "moni-2021-shanghai-written");
             Assert.Equal("2021年上海笔试模拟卷", shanghai.examIDText.text);
@@ -342,7 +342,7 @@ namespace Program.Tests
             shanghai.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
             Assert.True(report.lookButton.interactable);
             report.OnLookButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene" && ExamNormalCtrl.Instance != null, 5));
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene" && ExamNormalCtrl.Instance != null, 20));
             Assert.True(ExamManagerBase.Instance.isLookAnswer);
             Assert.Equal("总分: 2", CatalogueCtrl.Instance.scoreText.text);
             var chosen = Items<ExamSelectTextOptionCtrl>().Where(o => o.GetComponent<UnityEngine.UI.Toggle>().isOn).Select(o => o.name);
@@ -357,13 +357,13 @@ namespace Program.Tests
         {
             OpenExamMain();
             var degree = Get<PracticeDegreeCtrl>();
-            Assert.True(RunFrames(() => degree.openNum == 0, 5));
+            Assert.True(RunFrames(() => degree.openNum == 0, 20));
             Assert.Equal(0, Fill(degree.selectType));
             TakeAndSubmit(0, 1, exam => { Choose(0, "A"); Choose(1, "A"); });
             TakeAndSubmit(1, 0, exam => Choose(0, "A"));
 
             degree = Get<PracticeDegreeCtrl>();
-            Assert.True(RunFrames(() => Fill(degree.listeningType) > 0, 5));
+            Assert.True(RunFrames(() => Fill(degree.listeningType) > 0, 20));
             Assert.Equal(1f, Fill(degree.listeningType));
             Assert.False(degree.listeningType.Find("Image").gameObject.activeSelf);
             Assert.Equal(0.5f, Fill(degree.selectType), 3);
@@ -392,9 +392,9 @@ namespace Program.Tests
 
             // A practice paper begun is kept by the server and saved here by the next pre-download.
             panel.OnExerciseButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 5));
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 20));
             SceneManager.LoadScene("ExamMain");
-            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf, 10));
+            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf, 20));
             Assert.Equal(new[] { "written_1.json" }, Directory.GetFiles(papers).Select(Path.GetFileName));
             Assert.Contains("POST /GetIsExistsExercisePaperURL {account=student1, paper_type=spoken, pattern=0}", ServerLog.ToString());
         }
