@@ -398,5 +398,33 @@ namespace Program.Tests
             Assert.Equal(new[] { "written_1.json" }, Directory.GetFiles(papers).Select(Path.GetFileName));
             Assert.Contains("POST /GetIsExistsExercisePaperURL {account=student1, paper_type=spoken, pattern=0}", ServerLog.ToString());
         }
+    
+        [Fact]
+        public void LeavingAPracticePaperKeepsItsAnswersAndResumingRestoresThem()
+        {
+            var panel = OpenExamMain();
+            panel.selectPaperCtrl.examAreaDropdown.value = 1;
+            panel.OnExerciseButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene" && ExamNormalCtrl.Instance != null, 20));
+            var exam = ExamNormalCtrl.Instance;
+            Choose(0, "A");
+            exam.OnBackButtonClicked();
+            Assert.True(RunFrames(() => exam.tipCtrl.contentText.text.StartsWith("保存成功"), 20));
+            var kept = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Account("exam/exercise/written_1.json")));
+            Assert.Equal("A", (string)kept["topics"][0]["title_list"][0]["problem_list"][0]["user_answer"][0]);
+            Assert.True(File.Exists(Path.Combine(Application.streamingAssetsPath, "student1", "Paper", "ExerciseData", "written_1.json")));
+            exam.tipCtrl.okButton.onClick.Invoke();
+            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0, 20));
+
+            Get<ExampanelCtrl>().OnExerciseButtonClicked();
+            Get<ExampanelCtrl>().tipCtrl.continueButton.onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 20));
+            RunFrames(() => false, 0.1f);
+            Get<ExamReadyDebugCtrl>().OnOkButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene" && ExamNormalCtrl.Instance != null, 20));
+            RunFrames(() => false, 0.1f);
+            var chosen = Items<ExamSelectTextOptionCtrl>().Where(o => o.GetComponent<UnityEngine.UI.Toggle>().isOn).Select(o => o.name);
+            Assert.Equal(new[] { "A" }, chosen);
+        }
     }
 }
