@@ -36,7 +36,7 @@ namespace Program.Tests
             Get<ExamPanel>().onExamButtonClicked();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamMain", 2));
             var panel = Get<ExampanelCtrl>();
-            Assert.True(RunFrames(() => panel.gameObject.activeSelf && panel.selectPaperCtrl.examAreaDropdown.options.Count > 0, 20));
+            Assert.True(Until(() => panel.gameObject.activeSelf && panel.selectPaperCtrl.examAreaDropdown.options.Count > 0));
             return panel;
         }
 
@@ -75,6 +75,18 @@ namespace Program.Tests
             Dispose();
         }
 
+        /// <summary>
+        /// Runs frames until the condition holds, for what waits on the server: up to half a minute of the machine's
+        /// time, however slowly frames run on a loaded machine.
+        /// </summary>
+        protected static bool Until(System.Func<bool> condition)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < 30)
+                if (RunFrames(condition, 0.5f)) return true;
+            return condition();
+        }
+
         static string Options(UnityEngine.UI.Dropdown d) => string.Join(",", d.options.Select(o => o.text));
 
         protected string Account(string name) => Path.Combine(DataFolder, "accounts", "student1", name);
@@ -93,13 +105,13 @@ namespace Program.Tests
             select.examAreaDropdown.value = 1;
             Assert.Equal("moni-2021-shanghai-written", select.GetPaperData().paper_id);
             panel.OnExamButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene", 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExamScene"));
             Assert.Contains("POST /GetNormalPaperURL {account=student1, paper_id=moni-2021-shanghai-written, pattern=1}", ServerLog.ToString());
             Assert.Equal("moni-2021-shanghai-written", ExamNormalManager.Get.GetExamNormalData().paper_id);
 
             // The choice is remembered: the panel opens on it next time.
             SceneManager.LoadScene("ExamMain");
-            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0, 20));
+            Assert.True(Until(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0));
             Assert.Equal("上海", Get<ExampanelCtrl>().selectPaperCtrl.examAreaDropdown.captionText.text);
 
             Get<ExampanelCtrl>().OnScoreReportButtonClicked();
@@ -114,12 +126,12 @@ namespace Program.Tests
             var panel = OpenExamMain();
             panel.selectPaperCtrl.examAreaDropdown.value = 1;
             panel.OnExerciseButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene", 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExamScene"));
             Assert.True(File.Exists(Account("exam/exercise/written_1.json")));
 
             // The pre-download brings the unfinished paper back; practising again offers it.
             SceneManager.LoadScene("ExamMain");
-            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0, 20));
+            Assert.True(Until(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0));
             panel = Get<ExampanelCtrl>();
             panel.OnExerciseButtonClicked();
             Assert.True(panel.tipCtrl.gameObject.activeSelf);
@@ -136,7 +148,7 @@ namespace Program.Tests
             panel.selectPaperCtrl.examTypeDropdown.value = 1;
             Assert.Equal("2020年北京听力模拟卷", panel.selectPaperCtrl.GetPaperData().paper_name);
             panel.OnExamButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExamReady"));
             // The paper's audio is kept beside the paper for the exam.
             Assert.True(File.Exists(Path.Combine(Application.streamingAssetsPath, "Listening", "moni-2020-beijing-listen", "0_0_0.wav")));
             RunFrames(() => false, 0.1f);
@@ -179,7 +191,7 @@ namespace Program.Tests
         protected static ExamNormalCtrl StartExam(ExampanelCtrl panel)
         {
             panel.OnExamButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name != "ExamMain", 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name != "ExamMain"));
             if (SceneManager.GetActiveScene().name == "ExamReady")
             {
                 RunFrames(() => false, 0.1f);
@@ -237,7 +249,7 @@ namespace Program.Tests
             Type(0, "Blue");
 
             exam.OnSubmitButtonClicked();
-            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 20));
+            Assert.True(Until(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf));
             var kept = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Account("exam/records.json")));
             Assert.True(8 == (float)kept[0]["score"], kept.ToString());
             Assert.Equal("moni-2021-beijing-written", (string)kept[0]["paper_id"]);
@@ -260,7 +272,7 @@ namespace Program.Tests
         {
             Get<TopPanleCtrl>().onSimulationClicked();
             var auto = Get<SimulationAutoPanelCtrl>();
-            Assert.True(RunFrames(() => auto.selectorCtrl.examAreaDropdown.options.Count > 0, 20));
+            Assert.True(Until(() => auto.selectorCtrl.examAreaDropdown.options.Count > 0));
             return auto;
         }
 
@@ -272,24 +284,24 @@ namespace Program.Tests
             Assert.False(Get<ExampanelCtrl>().gameObject.activeSelf);
             Assert.False(auto.startButton.interactable);
             auto.CreateExamPaper();
-            Assert.True(RunFrames(() => auto.startButton.interactable, 20));
+            Assert.True(Until(() => auto.startButton.interactable));
             Assert.Equal("2021年北京笔试模拟卷", auto.recordCtrl.GetSelectedItem().GetRecordData().paper_name);
             Assert.Contains("moni-2021-beijing-sim1-written", File.ReadAllText(Account("exam/simulation.json")));
             auto.OnStartExamButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExamReady"));
             Assert.Equal("moni-2021-beijing-sim1-written", ExamNormalManager.Get.GetExamNormalData().paper_id);
 
             // The generated paper is in the record list, not yet taken; starting it from there fetches it again.
             SceneManager.LoadScene("ExamMain");
-            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf, 20));
+            Assert.True(Until(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf));
             auto = OpenSimulation();
-            Assert.True(RunFrames(() => auto.recordCtrl.records.Count == 1, 20));
+            Assert.True(Until(() => auto.recordCtrl.records.Count == 1));
             var record = auto.recordCtrl.records[0];
             Assert.Equal("2021年北京笔试模拟卷（模拟1）", record.examIDText.text);
             Assert.Equal("未开始", record.firstBeginTimeText.text);
             record.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
             auto.OnStartExamButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExamReady"));
             Assert.Contains("POST /GetHistorySimulationPaperURL {account=student1, paper_id=moni-2021-beijing-sim1-written}", ServerLog.ToString());
         }
     
@@ -302,9 +314,9 @@ namespace Program.Tests
             var exam = StartExam(panel);
             answer(exam);
             exam.OnSubmitButtonClicked();
-            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 20));
+            Assert.True(Until(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf));
             exam.OnBackButtonClicked();
-            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0, 20));
+            Assert.True(Until(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0));
         }
 
         [Fact]
@@ -320,7 +332,7 @@ namespace Program.Tests
 
             Get<ExampanelCtrl>().OnScoreReportButtonClicked();
             var report = Get<GradeRecordPanelCtrl>();
-            Assert.True(RunFrames(() => report.recordCtrl.records.Count == 2, 20));
+            Assert.True(Until(() => report.recordCtrl.records.Count == 2));
             var rows = report.recordCtrl.records;
             var shanghai = rows.First(r => r.GetRecordData().paper_id == "moni-2021-shanghai-written");
             Assert.Equal("2021年上海笔试模拟卷", shanghai.examIDText.text);
@@ -342,7 +354,7 @@ namespace Program.Tests
             shanghai.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
             Assert.True(report.lookButton.interactable);
             report.OnLookButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene" && ExamNormalCtrl.Instance != null, 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExamScene" && ExamNormalCtrl.Instance != null));
             Assert.True(ExamManagerBase.Instance.isLookAnswer);
             Assert.Equal("总分: 2", CatalogueCtrl.Instance.scoreText.text);
             var chosen = Items<ExamSelectTextOptionCtrl>().Where(o => o.GetComponent<UnityEngine.UI.Toggle>().isOn).Select(o => o.name);
@@ -357,13 +369,13 @@ namespace Program.Tests
         {
             OpenExamMain();
             var degree = Get<PracticeDegreeCtrl>();
-            Assert.True(RunFrames(() => degree.openNum == 0, 20));
+            Assert.True(Until(() => degree.openNum == 0));
             Assert.Equal(0, Fill(degree.selectType));
             TakeAndSubmit(0, 1, exam => { Choose(0, "A"); Choose(1, "A"); });
             TakeAndSubmit(1, 0, exam => Choose(0, "A"));
 
             degree = Get<PracticeDegreeCtrl>();
-            Assert.True(RunFrames(() => Fill(degree.listeningType) > 0, 20));
+            Assert.True(Until(() => Fill(degree.listeningType) > 0));
             Assert.Equal(1f, Fill(degree.listeningType));
             Assert.False(degree.listeningType.Find("Image").gameObject.activeSelf);
             Assert.Equal(0.5f, Fill(degree.selectType), 3);
@@ -392,9 +404,9 @@ namespace Program.Tests
 
             // A practice paper begun is kept by the server and saved here by the next pre-download.
             panel.OnExerciseButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExamReady"));
             SceneManager.LoadScene("ExamMain");
-            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf, 20));
+            Assert.True(Until(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf));
             Assert.Equal(new[] { "written_1.json" }, Directory.GetFiles(papers).Select(Path.GetFileName));
             Assert.Contains("POST /GetIsExistsExercisePaperURL {account=student1, paper_type=spoken, pattern=0}", ServerLog.ToString());
         }
@@ -405,23 +417,23 @@ namespace Program.Tests
             var panel = OpenExamMain();
             panel.selectPaperCtrl.examAreaDropdown.value = 1;
             panel.OnExerciseButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene" && ExamNormalCtrl.Instance != null, 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExamScene" && ExamNormalCtrl.Instance != null));
             var exam = ExamNormalCtrl.Instance;
             Choose(0, "A");
             exam.OnBackButtonClicked();
-            Assert.True(RunFrames(() => exam.tipCtrl.contentText.text.StartsWith("保存成功"), 20));
+            Assert.True(Until(() => exam.tipCtrl.contentText.text.StartsWith("保存成功")));
             var kept = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Account("exam/exercise/written_1.json")));
             Assert.Equal("A", (string)kept["topics"][0]["title_list"][0]["problem_list"][0]["user_answer"][0]);
             Assert.True(File.Exists(Path.Combine(Application.streamingAssetsPath, "student1", "Paper", "ExerciseData", "written_1.json")));
             exam.tipCtrl.okButton.onClick.Invoke();
-            Assert.True(RunFrames(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0, 20));
+            Assert.True(Until(() => Get<ExampanelCtrl>() is ExampanelCtrl p && p.gameObject.activeSelf && p.selectPaperCtrl.examAreaDropdown.options.Count > 0));
 
             Get<ExampanelCtrl>().OnExerciseButtonClicked();
             Get<ExampanelCtrl>().tipCtrl.continueButton.onClick.Invoke();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamReady", 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExamReady"));
             RunFrames(() => false, 0.1f);
             Get<ExamReadyDebugCtrl>().OnOkButtonClicked();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExamScene" && ExamNormalCtrl.Instance != null, 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExamScene" && ExamNormalCtrl.Instance != null));
             RunFrames(() => false, 0.1f);
             var chosen = Items<ExamSelectTextOptionCtrl>().Where(o => o.GetComponent<UnityEngine.UI.Toggle>().isOn).Select(o => o.name);
             Assert.Equal(new[] { "A" }, chosen);

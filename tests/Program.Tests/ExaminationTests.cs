@@ -21,7 +21,7 @@ namespace Program.Tests
             Get<ExamPanel>().onExaminationButtonClicked();
             Assert.Equal(Constants.AppPage.Examination, PageManager.Get.CurrentPage);
             var panel = Get<ExaminationPanel>();
-            Assert.True(RunFrames(() => Rows(panel.examScroll).Length == 2, 20));
+            Assert.True(Until(() => Rows(panel.examScroll).Length == 2));
             return panel;
         }
 
@@ -51,23 +51,23 @@ namespace Program.Tests
             // The public groups: a group opens to its papers.
             panel.onTitButtonClicked(1);
             Assert.True(Data.isExaminationPulic);
-            Assert.True(RunFrames(() => panel.pulicExamScroll.GetComponentsInChildren<ExaminationItem>().Length == 1, 20));
+            Assert.True(Until(() => panel.pulicExamScroll.GetComponentsInChildren<ExaminationItem>().Length == 1));
             var group = panel.pulicExamScroll.GetComponentsInChildren<ExaminationItem>().Single();
             Assert.Equal("期末复习", group.nameText.text);
             group.onActiveButtonClicked();
-            Assert.True(RunFrames(() => Rows(group.examinationPane).Length == 1, 20));
+            Assert.True(Until(() => Rows(group.examinationPane).Length == 1));
             Assert.Equal("阅读小测", Texts(Rows(group.examinationPane)[0])[0]);
 
             // No score yet.
             panel.onTitButtonClicked(2);
-            Assert.True(RunFrames(() => panel.noImage.activeSelf, 20));
+            Assert.True(Until(() => panel.noImage.activeSelf));
             Assert.Equal("暂无数据", panel.noImage.GetComponentInChildren<TextMeshProUGUI>().text);
 
             // A paper opens: its audio is fetched first, then the scene.
             panel.onTitButtonClicked(0);
-            Assert.True(RunFrames(() => Rows(panel.examScroll).Length == 2, 20));
+            Assert.True(Until(() => Rows(panel.examScroll).Length == 2));
             Rows(panel.examScroll).First(r => r.GetPaperData().paperID == "101").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene", 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExaminationScene"));
             Assert.True(Director.inExamination);
             Assert.Equal("第一单元测试", ExaminationManager.Get.GetExamNormalData().tpName);
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "ExamListening", "101", "0_1.wav")));
@@ -77,7 +77,7 @@ namespace Program.Tests
         protected static ExaminationCtrl OpenPaper(ExaminationPanel panel, string paperID)
         {
             Rows(panel.examScroll).First(r => r.GetPaperData().paperID == paperID).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene" && ExaminationCtrl.Instance != null, 20));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExaminationScene" && ExaminationCtrl.Instance != null));
             RunFrames(() => false, 0.1f);
             return ExaminationCtrl.Instance;
         }
@@ -102,7 +102,7 @@ namespace Program.Tests
             input.onEndEdit.Invoke("blue");
 
             exam.OnSubmitButtonClicked();
-            Assert.True(RunFrames(() => File.Exists(Account("examination/records.json")), 20));
+            Assert.True(Until(() => File.Exists(Account("examination/records.json"))));
             var kept = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Account("examination/records.json")));
             Assert.Equal(2f, (float)kept[0]["score"]);
             Assert.Equal("101", (string)kept[0]["pid"]);
@@ -110,7 +110,7 @@ namespace Program.Tests
 
             // Review: read-only, the wrong choice marked, the right one shown.
             Assert.True(ExaminationManagerBase.Instance.isLookAnswer);
-            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 20));
+            Assert.True(Until(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf));
             exam.uploadDataCtrl.lookAnswerButton.onClick.Invoke();
             RunFrames(() => false, 0.2f);
             topics = Topics();
@@ -133,7 +133,7 @@ namespace Program.Tests
             // No button of the app opens this page: the test's own call does.
             PageManager.Get.ChangePage(Constants.AppPage.Mistakes);
             var page = Get<MistakesPanel>();
-            Assert.True(RunFrames(() => page.mistakesDatas != null && page.mistakesDatas.Count == 2, 20));
+            Assert.True(Until(() => page.mistakesDatas != null && page.mistakesDatas.Count == 2));
             var rows = page.wordItem.transform.parent.GetComponentsInChildren<TextMeshProUGUI>().Skip(1).Select(t => t.text);
             Assert.Equal(new[] { "pear", "apple" }, rows);
             Assert.Equal(new[] { 1, 2 }, Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Account("mistakes.json"))).Select(m => (int)m["serialNumber"]));
