@@ -14,6 +14,10 @@ namespace Server
 
         static bool Named(string name) => !string.IsNullOrEmpty(name) && name.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) < 0;
 
+        /// <summary>A paper of the content, or a mistakes paper made for the account.</summary>
+        static string PaperOf(Request request, string pid) => !Named(pid) ? null
+            : request.Content("examination/papers/" + pid + ".json") ?? request.Kept("examination/mistakes/" + pid + ".json");
+
         /// <summary>The scores the account posted, oldest first.</summary>
         static JArray Scores(Request request) => JArray.Parse(request.Kept("examination/records.json") ?? "[]");
 
@@ -49,7 +53,7 @@ namespace Server
         [Route("SaveExaminationScoreURL")]
         static string SaveScore(Request request)
         {
-            var paper = Named(request["pid"]) ? request.Content("examination/papers/" + request["pid"] + ".json") : null;
+            var paper = PaperOf(request, request["pid"]);
             if (paper == null) return Answer(400, null);
             var scores = Scores(request);
             int seconds = int.TryParse(request["spendTime"], out var s) ? s : 0;
@@ -60,6 +64,7 @@ namespace Server
                 ["did"] = request["did"],
                 ["tpName"] = JObject.Parse(paper)["tpName"],
                 ["date"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm"),
+                ["ts"] = DateTimeOffset.Now.ToUnixTimeSeconds(),
                 ["spendTime"] = (seconds / 60).ToString("00") + ":" + (seconds % 60).ToString("00"),
                 ["score"] = float.TryParse(request["score"], out var score) ? score : 0,
                 ["markStatus"] = "已批改",
@@ -82,7 +87,7 @@ namespace Server
         static string ScoredPaper(Request request)
         {
             var record = Scores(request).OfType<JObject>().FirstOrDefault(r => (string)r["recordID"] == request["recordID"]);
-            var paper = record == null ? null : request.Content("examination/papers/" + record["pid"] + ".json");
+            var paper = record == null ? null : PaperOf(request, (string)record["pid"]);
             if (paper == null) return Answer("404", null);
             var tp = (JArray)JObject.Parse(paper)["tp"];
             var answers = (record["details"]?["data"] as JArray ?? new JArray()).OfType<JObject>().ToList();
@@ -127,5 +132,83 @@ namespace Server
 
         [Route("GetMistakesURL")]
         static string MistakeList(Request request) => Answer(200, new JObject { ["result"] = Mistakes(request) });
+    
+        /// <summary>Whether the answers given to a topic are right: each question's first answer among its answers.</summary>
+        static bool Right(JObject topic, JObject given)
+        {
+            bool RightOne(JToken answers, JToken user) => user is JArray u && u.Count > 0 && ((JArray)answers).Any(a => (string)a == (string)u[0]);
+            if ((int)topic["type"] == 0) return RightOne(topic["single"]["answers"], given["answers1"]);
+            var lists = given["answers2"] as JArray ?? new JArray();
+            var questions = (JArray)topic["complex"]["questions"];
+            return questions.Select((q, i) => i < lists.Count && RightOne(q["answers"], lists[i]["answers"])).All(r => r);
+        }
+
+        /// <summary>
+        /// The topics the account last answered wrong (in the time asked for, b_ts to e_ts), with the history of their
+        /// answers, grouped by the part of the paper they stand in.
+        /// </summary>
+        static JArray Wrong(Request request)
+        {
+            long from = long.TryParse(request["b_ts"], out var b) ? b : long.MinValue, to = long.TryParse(request["e_ts"], out var e) ? e : long.MaxValue;
+            var topics = new System.Collections.Generic.Dictionary<string, (string type, JObject topic)>();
+            foreach (var score in Scores(request).OfType<JObject>().Where(s => (long?)s["ts"] >= from && (long?)s["ts"] <= to))
+            {
+                var paper = PaperOf(request, (string)score["pid"]);
+                if (paper == null) continue;
+                foreach (var part in JObject.Parse(paper)["tp"])
+                    foreach (var topic in part["topic"].OfType<JObject>())
+                    {
+                        var given = (score["details"]?["data"] as JArray ?? new JArray()).OfType<JObject>().FirstOrDefault(d => (string)d["tid"] == (string)topic["titleid"]);
+                        if (given == null) continue;
+                        var id = (string)topic["titleid"];
+                        if (!topics.ContainsKey(id)) { topic["record"] = new JArray(); topics[id] = ((string)part["type"], topic); }
+                        ((JArray)topics[id].topic["record"]).Add(new JObject
+                        {
+                            ["date"] = score["date"],
+                            ["result"] = Right(topics[id].topic, given) ? 1 : 0,
+                            ["userAnswers"] = (int)topic["type"] == 0 ? given["answers1"] : new JArray(((JArray)given["answers2"] ?? new JArray()).Select(a => string.Join(",", a["answers"] ?? new JArray()))),
+                        });
+                    }
+            }
+            var wrong = topics.Values.Where(t => (int)t.topic["record"].Last()["result"] == 0).ToList();
+            return new JArray(wrong.GroupBy(t => t.type).Select(g => new JObject
+            {
+                ["type"] = g.Key,
+                ["typeid"] = g.First().topic["typeid"],
+                ["title"] = new JArray(g.Select(t => t.topic)),
+            }));
+        }
+
+        [Route("GetExaminatioMistakesListURL")]
+        static string MistakeTopics(Request request) => Answer(200, Wrong(request));
+
+        /// <summary>A paper of the first titleNum wrong topics, kept for the account; its estimated time and question count.</summary>
+        [Route("GetExaminatioMistakesTimeURL")]
+        static string MistakesPaper(Request request)
+        {
+            int count = int.TryParse(request["titleNum"], out var n) ? n : 0;
+            var chosen = Wrong(request).SelectMany(g => g["title"].Select(t => ((string)g["type"], (JObject)t))).Take(count).ToList();
+            if (chosen.Count == 0) return Answer(201, null);
+            int made = (JArray.Parse(request.Kept("examination/mistakes.json") ?? "[]")).Count + 1;
+            var id = "m" + made;
+            var paper = new JObject
+            {
+                ["id"] = id, ["did"] = "", ["paperID"] = id, ["author"] = "", ["date"] = DateTime.Now.ToString("yyyy-MM-dd"), ["tpName"] = "错题重做",
+                ["totalScore"] = chosen.Count, ["esTime"] = chosen.Sum(c => (int?)c.Item2["estimatedTime"] ?? 0), ["self_score"] = 0, ["self_time"] = "",
+                ["words"] = new JArray(),
+                ["tp"] = new JArray(chosen.GroupBy(c => c.Item1).Select(g => new JObject { ["type"] = g.Key, ["totalScore"] = g.Count(), ["eachScore"] = 1, ["topic"] = new JArray(g.Select(c => c.Item2)) })),
+            };
+            request.Keep("examination/mistakes/" + id + ".json", paper.ToString());
+            request.Keep("examination/mistakes.json", new JArray(JArray.Parse(request.Kept("examination/mistakes.json") ?? "[]").Append(id)).ToString());
+            int questions = chosen.Sum(c => (int)c.Item2["type"] == 0 ? 1 : ((JArray)c.Item2["complex"]["questions"]).Count);
+            return Answer(200, new JObject { ["esTime"] = paper["esTime"], ["tCounts"] = questions, ["paperID"] = id });
+        }
+
+        [Route("GetExaminatioMistakesExamURL")]
+        static string MistakesExam(Request request)
+        {
+            var paper = Named(request["paperID"]) ? request.Kept("examination/mistakes/" + request["paperID"] + ".json") : null;
+            return paper == null ? Answer("404", null) : Answer("200", JObject.Parse(paper));
+        }
     }
 }

@@ -138,5 +138,35 @@ namespace Program.Tests
             Assert.Equal(new[] { "pear", "apple" }, rows);
             Assert.Equal(new[] { 1, 2 }, Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Account("mistakes.json"))).Select(m => (int)m["serialNumber"]));
         }
+    
+        [Fact]
+        public void AScoredPaperIsListedWithItsScoreAndOpensInReviewWithTheKeptAnswers()
+        {
+            var panel = OpenExaminationPanel();
+            var exam = OpenPaper(panel, "101");
+            ChooseIn(Topics()[0], "B");
+            exam.OnSubmitButtonClicked();
+            Assert.True(Until(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf));
+
+            // Back on the page: the paper is done, and its score is listed.
+            exam.OnBackButtonClicked();
+            Assert.True(Until(() => Get<ExaminationPanel>() is ExaminationPanel p && p.gameObject.activeInHierarchy));
+            panel = Get<ExaminationPanel>();
+            Assert.True(Until(() => Rows(panel.examScroll).Length == 2));
+            Assert.Equal("<#12CE37>已完成</color>", Texts(Rows(panel.examScroll).Single(r => r.GetPaperData().paperID == "101"))[4]);
+            panel.onTitButtonClicked(2);
+            Assert.True(Until(() => Rows(panel.examScoreScroll).Length == 1));
+            var row = Rows(panel.examScoreScroll)[0];
+            Assert.Equal("第一单元测试", Texts(row)[0]);
+            Assert.Equal("0", Texts(row)[3]);
+
+            row.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExaminationScene" && ExaminationCtrl.Instance != null));
+            RunFrames(() => false, 0.2f);
+            Assert.True(ExaminationManagerBase.Instance.isLookAnswer);
+            var options = Topics()[0].GetComponentsInChildren<ExamSelectTextOptionCtrl>();
+            Assert.True(options.First(o => o.name == "B").redObj.activeSelf);
+            Assert.True(options.First(o => o.name == "A").greenObj.activeSelf);
+        }
     }
 }
