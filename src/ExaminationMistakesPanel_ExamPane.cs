@@ -94,9 +94,9 @@ public class ExaminationMistakesPanel_ExamPane : ExaminationMistakesPanel_Pane
         foreach (var key in topicDic.Keys)
         {
             var button = Instantiate(titButton, titButton.transform.parent);
+            button.gameObject.SetActive(true);
             button.GetComponentInChildren<TextMeshProUGUI>().text = key + "(" + topicDic[key].Count + ")";
             button.gameObject.name = key;
-            button.gameObject.SetActive(true);
             titButtonList.Add(button);
             button.onClick.AddListener(() => { onTitButtonClicked(button); });
         }

@@ -61,6 +61,28 @@ namespace Player
             Wire(group);
             panel.pulicExamItem = group;
 
+            // The examination mistakes: the tabs of its panes (exam, words, grammar), the exam pane's type tabs and topic rows.
+            var book = pages.examinationMistakesPanel.GetComponent<ExaminationMistakesPanel>();
+            book.buttons = Enumerable.Range(0, 4).Select(i =>
+            {
+                var tab = Go("Tab" + i, book.transform);
+                Add<TextMeshProUGUI>("Label", tab.transform);
+                Go("onImage", tab.transform, false);
+                return tab;
+            }).ToList();
+            var exam = Add<ExaminationMistakesPanel_ExamPane>("ExamPane", book.transform, false);
+            exam.titButton = Add<Button>("titButton", Go("TitButtons", exam.transform).transform);
+            Add<TextMeshProUGUI>("Label", exam.titButton.transform);
+            exam.topicItem = Add<ExaminationMistakesPanel_TopicItem>("topicItem", Go("Topics", exam.transform).transform);
+            Wire(exam.topicItem);
+            Wire(exam);
+            exam.dropdown.captionText = Add<TextMeshProUGUI>("Caption", exam.dropdown.transform);
+            book.examPane = exam;
+            book.wordPane = Add<ExaminationMistakesPanel_WordPane>("WordPane", book.transform, false);
+            Wire(book.wordPane);
+            book.gmPane = Add<ExaminationMistakesPanel_GmPane>("GmPane", book.transform, false);
+            Wire(book.gmPane);
+
             // The mistakes list: a row template (shown, as the code reads the text of each copy before showing it).
             var mistakes = pages.mistakesPanel.GetComponent<MistakesPanel>();
             Add<TextMeshProUGUI>("Text", mistakes.wordItem.transform);

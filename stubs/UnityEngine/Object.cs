@@ -156,16 +156,20 @@ namespace UnityEngine
         }
 
         // Runs Awake/OnEnable for the behaviours of this object and its children that have just come alive.
+        // A child switched on or off by a behaviour's OnEnable/OnDisable here has had its own messages: as in Unity,
+        // only the children active before go on with this object.
         internal void Activated()
         {
+            var children = transform.children.Where(c => c.gameObject.activeSelf).ToList();
             foreach (var c in components.ToList()) if (c is MonoBehaviour mb && !mb.destroyed) mb.OnHierarchyActivated();
-            foreach (var child in transform.children.ToList()) if (child.gameObject.activeSelf) child.gameObject.Activated();
+            foreach (var child in children) if (child.gameObject.activeSelf) child.gameObject.Activated();
         }
 
         internal void Deactivated()
         {
+            var children = transform.children.Where(c => c.gameObject.activeSelf).ToList();
             foreach (var c in components.ToList()) if (c is MonoBehaviour mb && !mb.destroyed) mb.OnHierarchyDeactivated();
-            foreach (var child in transform.children.ToList()) if (child.gameObject.activeSelf) child.gameObject.Deactivated();
+            foreach (var child in children) if (child.gameObject.activeSelf) child.gameObject.Deactivated();
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

@@ -168,5 +168,38 @@ namespace Program.Tests
             Assert.True(options.First(o => o.name == "B").redObj.activeSelf);
             Assert.True(options.First(o => o.name == "A").greenObj.activeSelf);
         }
+    
+        [Fact]
+        public void TheExaminationMistakesListTheWrongTopicsWithTheirHistoryAndRedoThem()
+        {
+            var exam = OpenPaper(OpenExaminationPanel(), "101");
+            ChooseIn(Topics()[0], "B");
+            ChooseIn(Topics()[1], "A");
+            exam.OnSubmitButtonClicked();
+            Assert.True(Until(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf));
+            exam.OnBackButtonClicked();
+            Assert.True(Until(() => Get<ExaminationPanel>() is ExaminationPanel p && p.gameObject.activeInHierarchy));
+
+            // The main menu's mistakes button opens the page.
+            PageManager.Get.ChangePage(Constants.AppPage.ExaminationMistakes);
+            var pane = Get<ExaminationMistakesPanel>().examPane;
+            // The wrong topics by type; the first type's shown.
+            Assert.True(Until(() => pane.GetComponentsInChildren<ExaminationMistakesPanel_TopicItem>().Length == 1));
+            var tabs = pane.titButton.transform.parent.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).ToArray();
+            Assert.Equal(new[] { "单项选择(1)", "填空(1)" }, tabs);
+            var item = pane.GetComponentsInChildren<ExaminationMistakesPanel_TopicItem>().Single();
+            Assert.Equal("I ___ a student.", item.titText.text.Trim());
+            Assert.StartsWith("     答题记录：\n     <color=red>× B", item.recordText.text);
+
+            // A count gives its estimated time; OK makes the paper of those mistakes and opens it.
+            Get<ExaminationMistakesPanel>().onExamButtonClicked();
+            Assert.True(Until(() => pane.timeText.text.StartsWith("预计时间")));
+            Assert.Equal("预计时间：2.0分钟\n2个大题共包含 2个小题 ", pane.timeText.text);
+            Get<ExaminationMistakesPanel>().onOkButtonCikcked();
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExaminationScene" && ExaminationCtrl.Instance != null));
+            Assert.True(Director.inExaminationMistakes);
+            RunFrames(() => false, 0.1f);
+            Assert.Equal(new[] { "MC-SingleMC", "FillBlank-FillBlank" }, Topics().Select(t => t.topic.typeid));
+        }
     }
 }
