@@ -32,6 +32,14 @@ namespace Player
             return headers.transform.GetChild(0).gameObject;
         }
 
+        static ZTools.ZCalendar Day(Transform parent, string name, bool range)
+        {
+            var days = Add<ZTools.ZCalendar>(name, parent);
+            days.isRangeTime = range;
+            days.gameObject.AddComponent<ZCalendarDemo>().zCalendar = days;
+            return days;
+        }
+
         public static void BuildPages(PageManager pages)
         {
             var canvas = pages.transform.root;
@@ -78,6 +86,12 @@ namespace Player
             Wire(exam);
             exam.dropdown.captionText = Add<TextMeshProUGUI>("Caption", exam.dropdown.transform);
             book.examPane = exam;
+            // The date filter: a calendar of one day and one of a range of days.
+            var calendar = book.Calendar.AddComponent<MyCalendar>();
+            Wire(calendar);
+            calendar.zCalendar_day = Day(book.Calendar.transform, "zCalendar_day", false);
+            calendar.zCalendar_days = Day(book.Calendar.transform, "zCalendar_days", true);
+            exam.calendar = calendar;
             book.wordPane = Add<ExaminationMistakesPanel_WordPane>("WordPane", book.transform, false);
             Wire(book.wordPane);
             book.gmPane = Add<ExaminationMistakesPanel_GmPane>("GmPane", book.transform, false);

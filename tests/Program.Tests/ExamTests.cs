@@ -26,6 +26,7 @@ namespace Program.Tests
             ExaminationManager.Get = null;
             Singleton<SingsoundEngineManager>.Instance.EngineCount = 0;
             Time.timeScale = 1;
+            ExaminationMistakesPanel_Pane.isTime = false;
         }
 
         /// <summary>Behind the card checks: the exam page, its mock-exam button, and the pre-download to the exam panel.</summary>

@@ -201,5 +201,38 @@ namespace Program.Tests
             RunFrames(() => false, 0.1f);
             Assert.Equal(new[] { "MC-SingleMC", "FillBlank-FillBlank" }, Topics().Select(t => t.topic.typeid));
         }
+    
+        [Fact]
+        public void TheMistakesFilterByDateKeepsOnlyTheMistakesOfTheDaysChosen()
+        {
+            var exam = OpenPaper(OpenExaminationPanel(), "101");
+            exam.OnSubmitButtonClicked();
+            Assert.True(Until(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf));
+            exam.OnBackButtonClicked();
+            Assert.True(Until(() => Get<ExaminationPanel>() is ExaminationPanel p && p.gameObject.activeInHierarchy));
+            PageManager.Get.ChangePage(Constants.AppPage.ExaminationMistakes);
+            var page = Get<ExaminationMistakesPanel>();
+            Assert.True(Until(() => page.examPane.GetComponentsInChildren<ExaminationMistakesPanel_TopicItem>().Length == 2));
+            Assert.Equal("-", page.examPane.dateText.text);
+
+            // Another day than today: no mistakes then.
+            page.onTimeButtonClicked();
+            Assert.True(page.Calendar.activeSelf);
+            RunFrames(() => false, 0.1f);
+            var calendar = page.Calendar.GetComponent<MyCalendar>();
+            var day = calendar.zCalendar_day.ZCalendarController.GetAllItem().First(d => d.dateTime.Date != System.DateTime.Today);
+            calendar.zCalendar_day.ChoiceDay(day);
+            page.onBackButtonClicked();
+            Assert.True(page.examPane.gameObject.activeSelf);
+            Assert.Equal(day.dateTime.ToShortDateString(), page.examPane.dateText.text);
+            Assert.True(Until(() => CoreEngine.Get.confirmDialog != null && CoreEngine.Get.confirmDialog.activeSelf));
+            Assert.Equal("没有错题记录", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TextMeshProUGUI>().text);
+            Assert.Contains("b_ts=" + Tools.ConvertDateTimeInt(day.dateTime), ServerLog.ToString());
+            Assert.Empty(page.examPane.GetComponentsInChildren<ExaminationMistakesPanel_TopicItem>());
+
+            // Cleared: all of them again.
+            page.onClearTimeButtonClicked();
+            Assert.True(Until(() => page.examPane.GetComponentsInChildren<ExaminationMistakesPanel_TopicItem>().Length == 2));
+        }
     }
 }
