@@ -43,8 +43,8 @@ namespace Player
         public static void BuildPages(PageManager pages)
         {
             var canvas = pages.transform.root;
-            var download = Add<Exam_DownLoadAssetsCtrl>("DownLoadImage", canvas, false);
-            Wire(download);
+            // One pane for every page that finds it (the developer tools' builder may have made it already).
+            if (canvas.Find("DownLoadImage") == null) Wire(Add<Exam_DownLoadAssetsCtrl>("DownLoadImage", canvas, false));
 
             var panel = pages.examinationPanel.GetComponent<ExaminationPanel>();
             panel.titButtons = Enumerable.Range(0, 3).Select(i =>

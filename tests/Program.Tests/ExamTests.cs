@@ -166,7 +166,7 @@ namespace Program.Tests
             Assert.False(check.recordButton.interactable);
             Assert.True(RunFrames(() => check.playButton.gameObject.activeSelf, 6));
             check.onReplayButtonClicked();
-            var played = Get<SingsoundEngine>().GetComponent<AudioSource>();
+            var played = SingsoundEngine.Get.GetComponent<AudioSource>();
             Assert.True(played.isPlaying);
             var samples = new float[16000];
             played.clip.GetData(samples, 0);
