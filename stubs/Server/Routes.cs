@@ -89,7 +89,10 @@ namespace Server
         {
             var file = KeptFile(account, name);
             Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
-            File.WriteAllText(file, text);
+            // Written beside it and moved in, so a reader never finds the file half written.
+            var written = file + "." + Guid.NewGuid().ToString("N");
+            File.WriteAllText(written, text);
+            File.Move(written, file, true);
         }
 
         public void KeepBytes(string name, byte[] bytes)
