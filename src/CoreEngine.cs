@@ -52,6 +52,7 @@ public class CoreEngine : MonoBehaviour
         }
 
         RecordTools.Update();
+        Singleton<AiEngineManager>.Instance.Update();
         // isResult is set by startEngineCallback, so parsing happens on the next frame inside
         // Update rather than inside the callback.
         if (this.isResult)

@@ -40,7 +40,9 @@ namespace Player
                 var icons = Go("GlobalIcons", go.transform);
                 icons.AddComponent<MyUIEvent>();
                 foreach (var n in new[] { "FullScreen", "_FullScreen", "Quit" }) Add<Button>(n, icons.transform).gameObject.AddComponent<Image>();
-                go.AddComponent<GlobalSet>();
+                // No GlobalSet here: UnityUISingletonDontDes adds it to the copy, and a second one would destroy the copy as it wakes.
+                // The speech engine of every scene lives on this object, which stays from scene to scene.
+                go.AddComponent<SingsoundEngine>();
                 return go;
             });
             Resources.RegisterPrefab(Constants.pathPrefabRes + "ConfirmGroup", () =>

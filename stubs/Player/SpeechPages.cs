@@ -1,0 +1,81 @@
+// Part of the player, the stand-in for Unity's part of running the app: what AppMain holds for speech scoring. The
+// shared record/score widget (CoreEngine.voiceModule, a VoiceModule under the Canvas that the word page moves into
+// its record area): its record, stop, model and replay buttons each under a pie timer, the word score badge, the
+// word bar and the IPA bar chart (a scroll content and its panel template); the game controller whose AudioSource
+// and AudioController it plays through; and the WaitCover prefab ("评测中..." while a recording is scored).
+using CP.ProChart;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using static Player.SceneParts;
+
+namespace Player
+{
+    public static class SpeechPages
+    {
+        public static void RegisterPrefabs()
+        {
+            Resources.RegisterPrefab(Constants.pathPrefabRes + "WaitCover", () =>
+            {
+                var go = new GameObject("WaitCover", typeof(RectTransform));
+                go.SetActive(false);
+                var cover = go.AddComponent<WaitCoverCtrl>();
+                cover.waitText = Add<Text>("WaitText", go.transform).gameObject;
+                cover.confirmDialog = Go("ConfirmDialog", go.transform, false);
+                Add<Button>("CutButton", cover.confirmDialog.transform).onClick.AddListener(cover.onCutClicked);
+                Add<Button>("WaitButton", cover.confirmDialog.transform).onClick.AddListener(cover.onWaitClicked);
+                go.AddComponent<Button>().onClick.AddListener(cover.onClicked);
+                go.SetActive(true);
+                return go;
+            });
+        }
+
+        public static void BuildPages(PageManager pages)
+        {
+            RegisterPrefabs();
+            var canvas = pages.transform.root;
+            var core = pages.transform.parent.Find("CoreEngine")?.GetComponent<CoreEngine>();
+            if (core == null || core.voiceModule != null) return;
+            if (canvas.Find(Constants.objGameController) == null)
+            {
+                var controller = Go(Constants.objGameController, canvas);
+                controller.AddComponent<AudioSource>();
+                controller.AddComponent<AudioController>();
+            }
+            core.voiceModule = VoiceModule(canvas);
+            core.voiceModule.transform.SetAsFirstSibling();
+        }
+
+        /// <summary>The record/score widget, built inactive, then woken.</summary>
+        public static AILayer.VoiceModule VoiceModule(Transform parent)
+        {
+            var voice = Add<AILayer.VoiceModule>("VoiceModule", parent, false);
+            foreach (var name in new[] { "recordButton", "stopButton", "modelButton", "modelStopButton", "replayButton", "replayStopButton" })
+            {
+                var pie = Add<PieChart>(name + "Pie", voice.transform);
+                var button = Add<Button>(name, pie.transform);
+                button.gameObject.AddComponent<Image>();
+                Set(voice, name, button.gameObject);
+            }
+            voice.recordButton.GetComponent<Button>().onClick.AddListener(voice.onRecordButtonClicked);
+            voice.stopButton.GetComponent<Button>().onClick.AddListener(voice.onStopButtonClicked);
+            voice.modelButton.GetComponent<Button>().onClick.AddListener(voice.onModelButtonClicked);
+            voice.replayButton.GetComponent<Button>().onClick.AddListener(voice.onReplayButtonClicked);
+            voice.stopButton.SetActive(false);
+            voice.wordBar = Add<BarChart>("WordBar", voice.transform);
+            var badge = Add<Image>("ScoreBadge", voice.transform);
+            voice.wordScoreText = Add<TextMeshProUGUI>("WordScoreText", badge.transform);
+            voice.wordSpokenText = Add<TextMeshProUGUI>("WordSpokenText", voice.transform);
+            // The IPA bars: a panel per phone in a scroll content (ScrollRect/Viewport/Content).
+            var scroll = Add<ScrollRect>("IPAScroll", voice.transform);
+            var viewport = Go("Viewport", scroll.transform);
+            voice.content = Go("Content", viewport.transform);
+            voice.content.AddComponent<ContentSizeFitter>();
+            voice.iPAPanel = Go("IPAPanel", voice.transform, false);
+            Add<Text>("Text", voice.iPAPanel.transform);
+            Add<BarChart>("Bar", voice.iPAPanel.transform);
+            voice.gameObject.SetActive(true);
+            return voice;
+        }
+    }
+}
