@@ -2,7 +2,8 @@
 // shared record/score widget (CoreEngine.voiceModule, a VoiceModule under the Canvas that the word page moves into
 // its record area): its record, stop, model and replay buttons each under a pie timer, the word score badge, the
 // word bar and the IPA bar chart (a scroll content and its panel template); the game controller whose AudioSource
-// and AudioController it plays through; and the WaitCover prefab ("评测中..." while a recording is scored).
+// and AudioController it plays through; the WaitCover prefab ("评测中..." while a recording is scored, its cancel
+// dialog after 7 taps); and UseMicrophone, the microphone check.
 using CP.ProChart;
 using TMPro;
 using UnityEngine;
@@ -22,9 +23,6 @@ namespace Player
                 var cover = go.AddComponent<WaitCoverCtrl>();
                 cover.waitText = Add<Text>("WaitText", go.transform).gameObject;
                 cover.confirmDialog = Go("ConfirmDialog", go.transform, false);
-                Add<Button>("CutButton", cover.confirmDialog.transform).onClick.AddListener(cover.onCutClicked);
-                Add<Button>("WaitButton", cover.confirmDialog.transform).onClick.AddListener(cover.onWaitClicked);
-                go.AddComponent<Button>().onClick.AddListener(cover.onClicked);
                 go.SetActive(true);
                 return go;
             });
@@ -44,6 +42,8 @@ namespace Player
             }
             core.voiceModule = VoiceModule(canvas);
             core.voiceModule.transform.SetAsFirstSibling();
+            // The microphone check that the recordings report to (its level meter) and that a test record runs on.
+            Add<UseMicrophone>("UseMicrophone", canvas);
         }
 
         /// <summary>The record/score widget, built inactive, then woken.</summary>

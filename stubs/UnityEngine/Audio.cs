@@ -103,7 +103,8 @@ namespace UnityEngine
         static float startedAt;
         static bool loops;
 
-        public static string[] devices => new[] { Device };
+        /// <summary>The one device; none where the setting UNITY_MICROPHONE is "none" (a machine without a microphone).</summary>
+        public static string[] devices => Environment.GetEnvironmentVariable("UNITY_MICROPHONE") == "none" ? new string[0] : new[] { Device };
 
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {

@@ -183,5 +183,54 @@ namespace Program.Tests
                 manager.DeleteAllEngin();
             }
         }
+
+        [Fact]
+        public void TheMicrophoneCheckRecordsFiveSecondsAndTheWaitCoverCancelsAfterSevenTaps()
+        {
+            StartBehindTheCardCheck();
+            Microphone("speech", 0.5f, 12);
+            var check = Make<MicphoneCheckCtrl>("MicphoneCheckCtrl");
+            Player.SceneParts.Wire(check);
+            check.Show("麦克风测试");
+            Assert.Equal("麦克风测试", check.title.text);
+            check.StartRecord();
+            RunFrames(() => false, 1);
+            Assert.True(UnityEngine.Microphone.IsRecording(null));
+            Assert.True(UseMicrophone.Instance.Volume > 0.4f);
+            RunFrames(() => false, 4.5f);
+            Assert.False(UnityEngine.Microphone.IsRecording(null));
+            Assert.Equal(0, UseMicrophone.Instance.Volume);
+
+            // A word recorded and stopped: the cover shows while it is scored; the seventh tap offers to cut it short.
+            var voice = CoreEngine.Get.voiceModule;
+            BehindTheSpeechChecks();
+            voice.LoadWord("apple");
+            voice.recordButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            RunFrames(() => false, 0.5f);
+            voice.stopButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var cover = voice._waitCover.GetComponent<WaitCoverCtrl>();
+            Assert.True(cover.gameObject.activeSelf);
+            Assert.Equal("评测中...", cover.waitText.GetComponent<UnityEngine.UI.Text>().text);
+            for (int i = 0; i < 6; i++) cover.onClicked();
+            Assert.False(cover.confirmDialog.activeSelf);
+            cover.onClicked();
+            Assert.True(cover.confirmDialog.activeSelf);
+            cover.onCutClicked();
+            Assert.False(cover.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void WithoutAMicrophoneTheRecordButtonSaysSo()
+        {
+            StartBehindTheCardCheck();
+            Environment.SetEnvironmentVariable("UNITY_MICROPHONE", "none");
+            var voice = CoreEngine.Get.voiceModule;
+            BehindTheSpeechChecks();
+            voice.LoadWord("apple");
+            voice.recordButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal("未检测到麦克风，请连接麦克风", Dialog);
+            Assert.True(voice.recordButton.activeSelf);
+            Assert.False(UseMicrophone.Instance.IsAvailable());
+        }
     }
 }
