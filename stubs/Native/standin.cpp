@@ -173,9 +173,10 @@ std::string evaluate(const std::string& param, const std::vector<int16_t>& pcm, 
     const Json* lm = request->get("lm");
     if (lm && lm->kind == Json::Array && !lm->items.empty()) index = choose(lm, pcm, rate, ref);
 
-    // Sentences end at . ! ? ; and words are runs of letters, digits and apostrophes.
+    // Sentences end at . ! ? ; (a list's sentences are parted by |) and words are runs of letters, digits and apostrophes.
     std::vector<std::string> sentences; std::string cur;
     for (size_t i = 0; i < ref.size(); i++) {
+        if (ref[i] == '|') { if (!cur.empty()) sentences.push_back(cur); cur.clear(); continue; }
         cur += ref[i];
         if (std::strchr(".!?;", ref[i])) { sentences.push_back(cur); cur.clear(); }
     }

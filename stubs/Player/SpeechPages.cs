@@ -3,7 +3,8 @@
 // its record area): its record, stop, model and replay buttons each under a pie timer, the word score badge, the
 // word bar and the IPA bar chart (a scroll content and its panel template); the game controller whose AudioSource
 // and AudioController it plays through; the WaitCover prefab ("评测中..." while a recording is scored, its cancel
-// dialog after 7 taps); and UseMicrophone, the microphone check.
+// dialog after 7 taps); and UseMicrophone, the microphone check. The tools that `add` makes: SpaceHomeManager's
+// browser image (a RawImage holding the Browser) and WitTest's AudioSource (on a child, where it looks for it).
 using CP.ProChart;
 using TMPro;
 using UnityEngine;
@@ -16,6 +17,9 @@ namespace Player
     {
         public static void RegisterPrefabs()
         {
+            ToolParts[typeof(SpaceHomeManager)] = tool =>
+                Add<RawImage>("RawImage", ((SpaceHomeManager)tool).browserImage.transform).gameObject.AddComponent<ZenFulcrum.EmbeddedBrowser.Browser>();
+            ToolParts[typeof(WitTest)] = tool => Add<AudioSource>("AudioSource", tool.transform);
             Resources.RegisterPrefab(Constants.pathPrefabRes + "WaitCover", () =>
             {
                 var go = new GameObject("WaitCover", typeof(RectTransform));

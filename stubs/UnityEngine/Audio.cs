@@ -94,13 +94,15 @@ namespace UnityEngine
 
     /// <summary>
     /// One microphone, which "records" the WAV file named by the setting UNITY_MICROPHONE (silence where unset): the
-    /// clip holds the file's sound from the start, and the recording position follows game time.
+    /// clip holds the file's sound from the start, and the recording position follows game time (and, as a device
+    /// records while the game waits, no less than the real time since the start).
     /// </summary>
     public static class Microphone
     {
         const string Device = "Microphone";
         static AudioClip recording;
         static float startedAt;
+        static System.Diagnostics.Stopwatch startedReal = new System.Diagnostics.Stopwatch();
         static bool loops;
 
         /// <summary>The one device; none where the setting UNITY_MICROPHONE is "none" (a machine without a microphone).</summary>
@@ -119,7 +121,7 @@ namespace UnityEngine
                 for (int i = 0; i < to.Length; i++) to[i] = from[(int)((long)i * sound.frequency / frequency) * sound.channels];
                 clip.SetData(to, 0);
             }
-            recording = clip; startedAt = Time.time; loops = loop;
+            recording = clip; startedAt = Time.time; loops = loop; startedReal.Restart();
             return clip;
         }
 
@@ -130,7 +132,7 @@ namespace UnityEngine
         public static int GetPosition(string deviceName)
         {
             if (recording == null) return 0;
-            int position = (int)((Time.time - startedAt) * recording.frequency);
+            int position = (int)(Math.Max(Time.time - startedAt, startedReal.Elapsed.TotalSeconds) * recording.frequency);
             return loops ? position % Math.Max(1, recording.samples) : Math.Min(position, recording.samples);
         }
     }

@@ -232,5 +232,24 @@ namespace Program.Tests
             Assert.True(voice.recordButton.activeSelf);
             Assert.False(UseMicrophone.Instance.IsAvailable());
         }
+
+        [Fact]
+        public void TheEngineDemoScoresItsThreeSentencesFromTheMicrophoneThroughTheNativeEngine()
+        {
+            StartBehindTheCardCheck();
+            Microphone("speech", 0.5f, 12);
+            new Player.PlayerConsole(new StringReader(""), TextWriter.Null).Execute("add WitTest");
+            var demo = Get<WitTest>();
+            Chivox.Result = null;
+            demo.OnClick();
+            // The engine's answer reaches CoreEngine (which has no reading of this demo's en.pred.exam and says so).
+            Assert.True(RunFrames(() => Chivox.Result != null, 10));
+            var result = LitJson.JsonMapper.ToObject(Chivox.Result)["result"];
+            Assert.Equal(100, (int)result["overall"]);
+            Assert.Equal(3, result["details"].Count);
+            Assert.Equal("How are you?", result["details"][1]["text"].ToString());
+            RunFrames(() => false, 0.1f);
+            Assert.Contains("Unsupported RecordType", Log.ToString());
+        }
     }
 }
