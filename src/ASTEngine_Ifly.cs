@@ -63,7 +63,8 @@ public class ASTEngine_Ifly : MonoBehaviour
 		public string w;
 	}
 
-	private const string hostUrl = "wss://iat-api.xfyun.cn/v2/iat";
+	// The service's host; the setting PROGRAM_WEBSOCKET_REDIRECT (a ws:// base address) points it elsewhere.
+	private static string hostUrl => (Environment.GetEnvironmentVariable("PROGRAM_WEBSOCKET_REDIRECT") ?? "wss://iat-api.xfyun.cn") + "/v2/iat";
 
 	private const string apiId = "YOUR_APP_ID";
 

@@ -113,7 +113,7 @@ public class RootChatManager : MonoBehaviour
     //讯飞语音合成完毕素材
     private void TTSCallBack(List<AudioClip> audioClip)
     {
-        PlayClipsSequentially(audioClip);
+        StartCoroutine(PlayAudioClips(audioClip));
     }
 
     IEnumerator PlayAudioClips(List<AudioClip> audioClips)

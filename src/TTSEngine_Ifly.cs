@@ -16,7 +16,8 @@ using System.Security.Cryptography.X509Certificates;
 /// </summary>
 public class TTSEngine_Ifly : MonoBehaviour
 {
-    const string hostUrl = "wss://tts-api.xfyun.cn/v2/tts";
+    // The service's host; the setting PROGRAM_WEBSOCKET_REDIRECT (a ws:// base address) points it elsewhere.
+    static string hostUrl => (Environment.GetEnvironmentVariable("PROGRAM_WEBSOCKET_REDIRECT") ?? "wss://tts-api.xfyun.cn") + "/v2/tts";
     const string apiId = "YOUR_APP_ID";
     const string apiSecret = "YOUR_API_SECRET";
     const string apiKey = "YOUR_API_KEY";

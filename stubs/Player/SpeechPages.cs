@@ -4,7 +4,8 @@
 // word bar and the IPA bar chart (a scroll content and its panel template); the game controller whose AudioSource
 // and AudioController it plays through; the WaitCover prefab ("评测中..." while a recording is scored, its cancel
 // dialog after 7 taps); and UseMicrophone, the microphone check. The tools that `add` makes: SpaceHomeManager's
-// browser image (a RawImage holding the Browser) and WitTest's AudioSource (on a child, where it looks for it).
+// browser image (a RawImage holding the Browser), WitTest's AudioSource (on a child, where it looks for it) and the
+// parts of RootChatManager, the AI tutor chat.
 using CP.ProChart;
 using TMPro;
 using UnityEngine;
@@ -20,6 +21,7 @@ namespace Player
             ToolParts[typeof(SpaceHomeManager)] = tool =>
                 Add<RawImage>("RawImage", ((SpaceHomeManager)tool).browserImage.transform).gameObject.AddComponent<ZenFulcrum.EmbeddedBrowser.Browser>();
             ToolParts[typeof(WitTest)] = tool => Add<AudioSource>("AudioSource", tool.transform);
+            ToolParts[typeof(RootChatManager)] = tool => RootChat((RootChatManager)tool);
             Resources.RegisterPrefab(Constants.pathPrefabRes + "WaitCover", () =>
             {
                 var go = new GameObject("WaitCover", typeof(RectTransform));
@@ -48,6 +50,27 @@ namespace Player
             core.voiceModule.transform.SetAsFirstSibling();
             // The microphone check that the recordings report to (its level meter) and that a test record runs on.
             Add<UseMicrophone>("UseMicrophone", canvas);
+        }
+
+        /// <summary>
+        /// The AI tutor chat's parts: its AudioSource (the replies spoken), the 128 bars of its level meter, the chat list
+        /// with its three bubble prefabs (RootChatItem: text, picture, video, face, bubble), and the speech recognition
+        /// and synthesis engines (each with its AudioSource).
+        /// </summary>
+        static void RootChat(RootChatManager chat)
+        {
+            chat.gameObject.AddComponent<AudioSource>();
+            for (int i = 0; i < 128; i++) Add<Image>("Bar" + i, chat.recordResult);
+            foreach (var name in new[] { "ChatBubbleLeft", "ChatBubbleRight", "ChatBubbleMiddle" })
+            {
+                var item = Add<RootChatItem>(name, chat.mLoopListView.transform, false);
+                item.gameObject.AddComponent<SuperScrollView.LoopListViewItem2>();
+                item.mMsgVideo = Add<UnitVideo>("mMsgVideo", item.transform);
+                Wire(item);
+                item.mMsgText.gameObject.AddComponent<ContentSizeFitter>();
+            }
+            Add<AudioSource>("ASTEngine_Ifly", chat.transform).gameObject.AddComponent<ASTEngine_Ifly>();
+            Add<AudioSource>("TTSEngine_Ifly", chat.transform).gameObject.AddComponent<TTSEngine_Ifly>();
         }
 
         /// <summary>The record/score widget, built inactive, then woken.</summary>

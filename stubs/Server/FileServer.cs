@@ -38,6 +38,8 @@ namespace Server
                 HttpListenerContext context;
                 try { context = await listener.GetContextAsync(); }
                 catch (Exception) { return; }
+                // The speech services' WebSocket hosts (speech recognition and synthesis) are played by SpeechServices.
+                if (context.Request.IsWebSocketRequest) { _ = SpeechServices.Serve(context, dataFolder, log); continue; }
                 try { Answer(context); }
                 catch (Exception e) { lock (log) log.WriteLine("error: " + e.Message); }
             }

@@ -205,6 +205,12 @@ namespace UnityEngine
         static readonly List<(Object obj, float time)> toDestroy = new List<(Object, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static readonly Queue<Action> mainThread = new Queue<Action>();
+        static readonly MainThreadContext context = new MainThreadContext();
+
+        sealed class MainThreadContext : System.Threading.SynchronizationContext
+        {
+            public override void Post(System.Threading.SendOrPostCallback d, object state) { lock (mainThread) mainThread.Enqueue(() => d(state)); }
+        }
 
         public static bool QuitRequested { get; internal set; }
         public static int FrameCount { get; private set; }
@@ -253,7 +259,13 @@ namespace UnityEngine
             Time.Advance(deltaTime);
             FrameCount++;
             Input.NextFrame();
-            for (;;) { Action a; lock (mainThread) { if (mainThread.Count == 0) break; a = mainThread.Dequeue(); } a(); }
+            // As in Unity, what an await hands back to the main thread runs there, at the next frame.
+            if (System.Threading.SynchronizationContext.Current != context) System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+            for (;;)
+            {
+                Action a; lock (mainThread) { if (mainThread.Count == 0) break; a = mainThread.Dequeue(); }
+                try { a(); } catch (Exception e) { Debug.LogException(e); }
+            }
             behaviours.RemoveAll(b => b.destroyed);
             var snapshot = behaviours.ToList();
             foreach (var mb in snapshot) if (!mb.started && mb.awoken && Live(mb)) { mb.started = true; Send(mb, "Start"); }

@@ -57,7 +57,6 @@ namespace Program.Tests
         void IDisposable.Dispose()
         {
             Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
-            System.IO.File.WriteAllText("/tmp/i17log.txt", Log.ToString() + "\n---\n" + ServerLog.ToString());
             Dispose();
         }
 
