@@ -39,13 +39,30 @@ namespace Program.Tests
         string[] Bubbles(RootChatManager chat) => chat.mLoopListView.GetComponentsInChildren<RootChatItem>()
             .Where(i => i.gameObject.activeSelf).Select(i => i.name.Replace("(Clone)", "") + ": " + i.mMsgText.text).ToArray();
 
+        /// <summary>
+        /// Runs frames no faster than real time, as Unity does, for up to the given real seconds: the recognizer feeds
+        /// the server a 40 ms stretch each 40 ms of real time, while the 60 s recording ends after 60 s of game time.
+        /// </summary>
+        static bool RunFramesInRealTime(Func<bool> until, float seconds)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 1; clock.Elapsed.TotalSeconds < seconds; i++)
+            {
+                if (until()) return true;
+                UnityEngine.EngineLoop.Frame(1f / 60f);
+                var ahead = i / 60.0 - clock.Elapsed.TotalSeconds;
+                if (ahead > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
+            }
+            return until();
+        }
+
         [Fact]
         public void WhatTheLearnerSaysIsAnsweredAndTheAnswerSpoken()
         {
             var chat = Chat();
             Say("hello");
             chat.StartASTEngine();
-            Assert.True(RunFrames(() => RootChatDataMgr.TotalItemCount == 2, 60), ServerLog.ToString());
+            Assert.True(RunFramesInRealTime(() => RootChatDataMgr.TotalItemCount == 2, 50), ServerLog.ToString());
             Assert.Equal(new[] { "ChatBubbleRight: Hello, how are you today?", "ChatBubbleLeft: You said: Hello, how are you today?. Say \"exam\" and I will give you a paper." }, Bubbles(chat));
             Assert.Contains("POST /ai/paper/auto_speak {account=student1, text=Hello, how are you today?}", ServerLog.ToString());
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("WS tts spoke"), 10));
@@ -59,7 +76,7 @@ namespace Program.Tests
             var chat = Chat();
             Say("exam");
             chat.StartASTEngine();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene", 60));
+            Assert.True(RunFramesInRealTime(() => SceneManager.GetActiveScene().name == "ExaminationScene", 50));
             Assert.Contains("POST /ai/paper/auto_speak {account=student1, text=I want an exam.}", ServerLog.ToString());
             Assert.Equal("阅读小测", ExaminationManager.Get.examinationPaperData.tpName);
             Assert.Equal("Tom is twelve. He lives in Beijing.", ExaminationManager.Get.GetExamNormalData().tp[0].topic[0].complex.title[0]);
@@ -75,7 +92,7 @@ namespace Program.Tests
             var chat = Chat();
             chat.StartASTEngine();
             Assert.False(chat.audioImage.activeSelf);
-            Assert.True(RunFrames(() => chat.audioImage.activeSelf, 60), ServerLog.ToString());
+            Assert.True(RunFramesInRealTime(() => chat.audioImage.activeSelf, 50), ServerLog.ToString());
             Assert.Equal(0, RootChatDataMgr.TotalItemCount);
             Assert.DoesNotContain("auto_speak", ServerLog.ToString());
             Assert.Contains("WS iat heard 5", ServerLog.ToString());
