@@ -75,9 +75,9 @@ public static class Constants
     public enum Subject
     {
         Card = 0,
-        ENGILISH = 1,
+        CHINESE = 1,
         MATH = 2,
-        CHINESE = 3
+        ENGILISH = 3
     }
 
     /// <summary>
@@ -136,7 +136,7 @@ public static class Constants
     public static string GetExaminationScoreURL => ServerUrl + "/GetExaminationScoreURL";
     public static string GetExercisesBookUrl => ServerUrl + "/GetExercisesBookUrl";
     public static string GetExercisesCourseUrl => ServerUrl + "/GetExercisesCourseUrl";
-    public static string GetExercisesExamUrl => ServerUrl + "/GetExercisesExamUrl";
+    public static string GetExercisesExamUrl => ServerUrl + "/GetExercisesExamUrl" + "?";
     public static string GetExercisesHomeworkExamUrl => ServerUrl + "/GetExercisesHomeworkExamUrl";
     public static string GetExercisesHomeworkKnowledgeUrl => ServerUrl + "/GetExercisesHomeworkKnowledgeUrl";
     public static string GetExercisesHomeworkListUrl => ServerUrl + "/GetExercisesHomeworkListUrl";
@@ -144,7 +144,7 @@ public static class Constants
     public static string GetExercisesHomeworkRecordListUrl => ServerUrl + "/GetExercisesHomeworkRecordListUrl";
     public static string GetExercisesHomeworkScoreUrl => ServerUrl + "/GetExercisesHomeworkScoreUrl";
     public static string GetExercisesHomeworkTypeUrl => ServerUrl + "/GetExercisesHomeworkTypeUrl";
-    public static string GetExercisesMathExamUrl => ServerUrl + "/GetExercisesMathExamUrl";
+    public static string GetExercisesMathExamUrl => ServerUrl + "/GetExercisesMathExamUrl" + "?";
     public static string GetExercisesMathRecordUrl => ServerUrl + "/GetExercisesMathRecordUrl" + "?";
     public static string GetExercisesMouduleUrl => ServerUrl + "/GetExercisesMouduleUrl";
     public static string GetExercisesPPTUrl => ServerUrl + "/GetExercisesPPTUrl";

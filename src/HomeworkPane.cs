@@ -83,7 +83,7 @@ public class HomeworkPane : MonoBehaviour
             examItemList.Add(obj);
             obj.Init(item);//初始化item数据
             // Relies on the row template's text order: name, time, date, author, total score.
-            TextMeshProUGUI[] texts = obj.GetComponentsInChildren<TextMeshProUGUI>();
+            TextMeshProUGUI[] texts = obj.GetComponentsInChildren<TextMeshProUGUI>(true);
             texts[0].text = item.tpName;
             texts[1].text = item.estimatedTime;
             texts[2].text = item.date;

@@ -1,7 +1,9 @@
 // Stand-in for the ZenFulcrum Embedded Browser, a third-party Unity asset that no registry serves: written from its
-// callers in src/. The browser keeps the URL it is told to load and raises its events; it renders nothing.
+// callers in src/. The browser loads the page at the URL it is told to (a GET, as a browser does, through the engine's
+// web requests) and raises its events; it renders nothing.
 using System;
 using UnityEngine;
+using UnityEngine.Networking;
 
 namespace ZenFulcrum.EmbeddedBrowser
 {
@@ -15,15 +17,34 @@ namespace ZenFulcrum.EmbeddedBrowser
         public bool IsLoaded { get; private set; }
         public bool IsLoadingRaw { get; private set; }
 
-        /// <summary>Takes the URL as the page shown; nothing is fetched or drawn.</summary>
+        UnityWebRequest page;
+
+        /// <summary>Loads the page at the URL (nothing is drawn); it is loaded once its answer has come.</summary>
         public void LoadURL(string url, bool force)
         {
+            Stop();
             Url = url;
-            IsLoadingRaw = false;
-            IsLoaded = true;
-            onLoad?.Invoke(url);
+            IsLoaded = false;
+            IsLoadingRaw = true;
+            page = UnityWebRequest.Get(url);
+            page.SendWebRequest();
         }
-        public void Stop() => IsLoadingRaw = false;
+
+        void Update()
+        {
+            if (page == null || !page.isDone) return;
+            IsLoadingRaw = false;
+            IsLoaded = page.result == UnityWebRequest.Result.Success;
+            page.Dispose();
+            page = null;
+            if (IsLoaded) onLoad?.Invoke(Url);
+        }
+
+        public void Stop()
+        {
+            page = null;
+            IsLoadingRaw = false;
+        }
         public void Reload(bool force = false) => LoadURL(Url, force);
         /// <summary>For the host: a console line of the page, as the page's script would log it.</summary>
         public void RaiseConsoleMessage(string message, string source) => onConsoleMessage?.Invoke(message, source);

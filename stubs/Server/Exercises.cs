@@ -1,0 +1,150 @@
+// Part of the stand-in for the app's own web server: the subject exercises (千题百炼). The courses, books (knowledge
+// trees), the mode counts of each knowledge node, the PPT and video of each node, the homework list and papers are
+// content of the data folder (exercises/, papers/homework/); what the app posts (a unit's reset, the time spent on a
+// PPT, a homework's score) is kept per account under accounts/<account>/exercises/ and read back.
+using System;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Server
+{
+    public static class Exercises
+    {
+        static string Answer(object code, JToken data = null)
+        {
+            var answer = new JObject { ["code"] = JToken.FromObject(code) };
+            if (data != null) answer["data"] = data;
+            return answer.ToString(Formatting.None);
+        }
+
+        static JObject ContentObject(Request request, string path) => request.Content(path) is string text ? JObject.Parse(text) : new JObject();
+
+        static JArray KeptArray(Request request, string name) => request.Kept(name) is string text ? JArray.Parse(text) : new JArray();
+
+        static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+        /// <summary>The knowledge tree of a grade's book (exercises/books/baseId.json).</summary>
+        [Route("GetExercisesBookUrl")]
+        static string Book(Request request)
+        {
+            var baseId = request["baseId"] ?? "";
+            if (!int.TryParse(baseId, out _)) return Answer(404);
+            return request.Content("exercises/books/" + baseId + ".json") is string tree ? Answer(200, JArray.Parse(tree)) : Answer(404);
+        }
+
+        /// <summary>
+        /// The practice and test counts of the chosen nodes (one, or several joined by commas): the sums of each node's
+        /// counts in exercises/modules.json; a node never counted has none.
+        /// </summary>
+        static JObject Modules(Request request, string treeIds)
+        {
+            var counts = ContentObject(request, "exercises/modules.json");
+            var sum = new JObject { ["mode1"] = 0, ["mode2"] = 0, ["mode2_number"] = 0, ["mode2_next_date"] = 0 };
+            foreach (var id in (treeIds ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (!(counts[id.Trim()] is JObject node)) continue;
+                foreach (var mode in new[] { "mode1", "mode2", "mode2_number" }) sum[mode] = (int)sum[mode] + ((int?)node[mode] ?? 0);
+                sum["mode2_next_date"] = Math.Max((long)sum["mode2_next_date"], (long?)node["mode2_next_date"] ?? 0);
+            }
+            return sum;
+        }
+
+        [Route("GetExercisesMouduleUrl")]
+        static string Moudule(Request request) => Answer(1, Modules(request, request["tree_id"]));
+
+        /// <summary>A unit learnt again: the reset is kept (nodes and time), and the unit's counts are answered afresh.</summary>
+        [Route("SaveExercisesUnitUrl")]
+        static string SaveUnit(Request request)
+        {
+            if (request.Account == null || string.IsNullOrEmpty(request["tree_id"])) return Answer(0);
+            var resets = KeptArray(request, "exercises/units.json");
+            resets.Add(new JObject { ["tree_id"] = request["tree_id"], ["ts"] = Now });
+            request.Keep("exercises/units.json", resets.ToString());
+            return Answer(1, Modules(request, request["tree_id"]));
+        }
+
+        /// <summary>Whether a node has its PPT and video (exercises/ppt.json); a node without them has status 0.</summary>
+        [Route("GetExercisesPPTUrl")]
+        static string PPT(Request request)
+        {
+            var none = new JObject { ["status"] = 0, ["link"] = "" };
+            var node = ContentObject(request, "exercises/ppt.json")[request["nodeId"] ?? ""] as JObject;
+            return Answer(200, new JObject { ["ppt"] = node?["ppt"] ?? none, ["video"] = node?["video"] ?? none.DeepClone() });
+        }
+
+        /// <summary>The time spent on a node's PPT, kept a line per visit.</summary>
+        [Route("SaveExercisesPPTTimeUrl")]
+        static string SavePPTTime(Request request)
+        {
+            if (request.Account == null || !int.TryParse(request["sec"], out var sec) || !int.TryParse(request["nodeId"], out var node)) return Answer(0);
+            var times = KeptArray(request, "exercises/ppttime.json");
+            times.Add(new JObject { ["nodeId"] = node, ["sec"] = sec, ["beginTs"] = request["beginTs"] });
+            request.Keep("exercises/ppttime.json", times.ToString());
+            return Answer(200);
+        }
+
+        /// <summary>The papers the teacher assigned (exercises/homework.json), each with the score kept for it.</summary>
+        [Route("GetExercisesHomeworkListUrl")]
+        static string HomeworkList(Request request)
+        {
+            var list = request.Content("exercises/homework.json") is string text ? JArray.Parse(text) : new JArray();
+            var scores = KeptArray(request, "exercises/homework.json");
+            foreach (var paper in list.OfType<JObject>())
+                paper["status"] = scores.Any(s => (string)s["pid"] == (string)paper["paperID"]) ? "1" : "0";
+            return Answer(1, list);
+        }
+
+        /// <summary>An assigned paper (papers/homework/paperID.json), the paper data the exam scene reads.</summary>
+        [Route("GetExercisesHomeworkExamUrl")]
+        static string HomeworkExam(Request request)
+        {
+            var id = request["paperID"] ?? "";
+            if (id.Length == 0 || id.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0) return Answer("404");
+            return request.Content("papers/homework/" + id + ".json") is string paper ? Answer("1", JObject.Parse(paper)) : Answer("404");
+        }
+
+        /// <summary>A homework paper's score, kept with its answers (details) and time.</summary>
+        [Route("SaveExercisesHomeworkExamUrl")]
+        static string SaveHomework(Request request)
+        {
+            if (request.Account == null || string.IsNullOrEmpty(request["pid"]) || !float.TryParse(request["score"], out var score)) return Answer(0);
+            var scores = KeptArray(request, "exercises/homework.json");
+            var details = request["details"];
+            scores.Add(new JObject
+            {
+                ["pid"] = request["pid"], ["did"] = request["did"], ["score"] = score, ["spendTime"] = request["spendTime"],
+                ["details"] = string.IsNullOrEmpty(details) ? null : JToken.Parse(details), ["ts"] = Now,
+            });
+            request.Keep("exercises/homework.json", scores.ToString());
+            return Answer(1);
+        }
+
+        /// <summary>
+        /// A subject test of a grade's book (papers/subject/bookVerId_gradeId.json, its questions by unit): the mid-term
+        /// test (mold 1) holds the first half of the units, the final (mold 2) all of them, a test of chosen units
+        /// (mold 0) the units sent (ids joined by "_").
+        /// </summary>
+        [Route("GetSubjectExaminationDataUrl")]
+        static string SubjectExamination(Request request)
+        {
+            if (!int.TryParse(request["bookVerId"], out var book) || !int.TryParse(request["gradeId"], out var grade) || !int.TryParse(request["mold"], out var mold))
+                return Answer("404");
+            if (!(request.Content("papers/subject/" + book + "_" + grade + ".json") is string text)) return Answer("404");
+            var units = (JObject)JObject.Parse(text)["units"];
+            var names = units.Properties().Select(p => p.Name).ToList();
+            var chosen = mold == 0 ? (request["units"] ?? "").Split('_', StringSplitOptions.RemoveEmptyEntries).Where(names.Contains).ToList()
+                : mold == 1 ? names.Take((names.Count + 1) / 2).ToList() : names;
+            if (chosen.Count == 0) return Answer("404");
+            var topics = new JArray(chosen.SelectMany(u => units[u]));
+            var id = "subject-" + book + "-" + grade + "-" + mold + (mold == 0 ? "-" + string.Join("_", chosen) : "");
+            var paper = new JObject
+            {
+                ["id"] = id, ["paperID"] = id,
+                ["totalScore"] = topics.Count * 10, ["esTime"] = topics.Count * 60,
+                ["tp"] = new JArray { new JObject { ["type"] = "单项选择", ["totalScore"] = topics.Count * 10, ["eachScore"] = 10, ["topic"] = topics } },
+            };
+            return Answer("200", paper);
+        }
+    }
+}

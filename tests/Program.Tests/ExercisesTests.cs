@@ -1,0 +1,275 @@
+using System;
+using System.IO;
+using System.Linq;
+using Assets.TreeView.Script;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using ZenFulcrum.EmbeddedBrowser;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The subject exercises (issue 15): the exercises page with its knowledge tree and buttons, the exercise browser
+    /// scene and the homework. They begin behind the login's card check (StartBehindTheCardCheck) and then give the
+    /// account the subject cards by their own call, since the shipped account has none and the page lists only the
+    /// subjects of cards in force.
+    /// </summary>
+    public class ExercisesTests : StartScene, IDisposable
+    {
+        public ExercisesTests() => Reset();
+
+        /// <summary>As a new process: no course list, selection or routing flags left by a test (before and after).</summary>
+        internal static void Reset()
+        {
+            Data.exercisesCourseList = null;
+            foreach (var type in new[] { typeof(Singleton<ExercisesManager>), typeof(Singleton<OtherInfoManager>), typeof(Singleton<VideoManager>) })
+                type.GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+            ExaminationManager.Get = null;
+            Director.isSubject = Director.inGame = Director.inExamination = false;
+            Data.isSubjectExamination = Data.isExaminationScore = Data.isSubjectExaminationScore = false;
+        }
+
+        public new void Dispose()
+        {
+            Reset();
+            base.Dispose();
+        }
+
+        /// <summary>Logs in behind the card check, gives the English and maths cards, and opens the exercises page.</summary>
+        ExercisesPanel OpenExercises()
+        {
+            StartBehindTheCardCheck();
+            long end = DateTimeOffset.Now.AddDays(30).ToUnixTimeSeconds();
+            Data.loginData.data.card = new[] { "Exam", "Math" }
+                .Select(id => new LoginData.DataObj.CardObj { id = id, endtime = end.ToString(), timeleft = 30 * 86400 }).ToList();
+            Data.InitCardDic();
+            Get<MainPanelCtrl>().OnExercisesClicked();
+            return Shown();
+        }
+
+        /// <summary>The exercises page once it is shown with its tree and the chosen unit's counts.</summary>
+        static ExercisesPanel Shown()
+        {
+            var panel = Get<ExercisesPanel>();
+            Assert.True(RunFrames(() => panel.isActiveAndEnabled && panel.TreeView.treeViewItems.Count > 0 && panel.testButton.activeSelf, 30));
+            return panel;
+        }
+
+        static TreeViewItem Item(ExercisesPanel panel, string name) => panel.TreeView.treeViewItems.Values.Single(i => i.Data.Name == name);
+
+        static string Label(GameObject button) => button.GetComponentInChildren<TextMeshProUGUI>(true).text;
+
+        static string Dialog() => CoreEngine.Get.confirmDialog != null && CoreEngine.Get.confirmDialog.activeSelf
+            ? CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TextMeshProUGUI>().text : null;
+
+        JToken Kept(string name) => JToken.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", name)));
+
+        bool Loaded(string scene) => RunFrames(() => SceneManager.GetActiveScene().name == scene, 30);
+
+        [Fact]
+        public void TheExercisesPageListsTheSubjectsTreeAndButtons()
+        {
+            var panel = OpenExercises();
+            Assert.Equal(new[] { "英语", "数学" }, panel.subjectDropdown.options.Select(o => o.text));
+            Assert.Equal("英语", panel.subjectDropdown.captionText.text);
+            Assert.Equal(new[] { "小学", "初中" }, panel.pharseDropdown.options.Select(o => o.text));
+            Assert.Equal("三年级", panel.gradeDropdown.captionText.text);
+            Assert.Equal(new[] { "Unit 1 Hello", "Unit 2 School" }, panel.TreeView.treeViewItems.Values.Where(i => i.gameObject.activeSelf).Select(i => i.Data.Name));
+            // The first unit is chosen: its test count; English has its mid-term and final tests.
+            Assert.Equal("2", Label(panel.testButton));
+            Assert.All(panel.examButtons, b => Assert.True(b.activeSelf));
+
+            // Open the unit, choose a node: it has a PPT and a video, and its own counts.
+            Item(panel, "Unit 1 Hello").ClickItem();
+            Item(panel, "Greetings").ClickItem();
+            Assert.True(RunFrames(() => panel.pptButton.activeSelf && Label(panel.testButton) == "1", 30));
+            Assert.True(panel.videoButton.activeSelf);
+
+            // Another grade: its own book.
+            panel.gradeDropdown.value = 1;
+            Assert.True(RunFrames(() => panel.TreeView.treeViewItems.Values.Any(i => i.Data.Name == "Unit 1 My family"), 30));
+
+            // Maths: no homework, its own book.
+            panel.subjectDropdown.value = 1;
+            Assert.True(RunFrames(() => panel.TreeView.treeViewItems.Values.Any(i => i.Data.Name == "第一单元 加与减"), 30));
+            Assert.False(panel.homeworkButton.activeSelf);
+
+            // The mistakes button opens the exercise mistakes page.
+            panel.onMistakesButtonCilcked();
+            Assert.Equal(Constants.AppPage.ExercisesMistakes, PageManager.Get.CurrentPage);
+        }
+
+        [Fact]
+        public void TheTreeSelectsOneNodeOrSeveralWithoutTheirDescendants()
+        {
+            var panel = OpenExercises();
+            Item(panel, "Unit 1 Hello").ClickItem();
+            panel.manyTog.isOn = true;
+            panel.oneTog.isOn = false;
+            Assert.False(Singleton<ExercisesManager>.Instance.IsOne);
+            var manager = Singleton<ExercisesManager>.Instance;
+            // Several: a node, then its parent takes its place; a descendant of a chosen node is refused.
+            Item(panel, "Greetings").ClickItem();
+            Assert.Equal(new[] { 1011 }, manager.TreeViewItem_UnitDic.Keys);
+            Item(panel, "Unit 2 School").ClickItem();
+            Item(panel, "Unit 1 Hello").ClickItem();
+            Assert.Equal(new[] { 102, 101 }, manager.TreeViewItem_UnitDic.Keys);
+            Assert.Equal(new[] { 1011, 1012 }, manager.TreeViewItem_UnitDic[101]);
+            Item(panel, "Colours").ClickItem();
+            Assert.Equal("所选节点已包含此节点，无需添加", Dialog());
+            // The counts are those of both units, and the browser's page is asked for both.
+            Assert.True(RunFrames(() => Label(panel.testButton) == "3", 30));
+            Assert.Contains("POST /GetExercisesMouduleUrl {account=student1, tree_id=102,101}", ServerLog.ToString());
+            // A second click takes a node out again; one node again.
+            Item(panel, "Unit 2 School").ClickItem();
+            Assert.Equal(new[] { 101 }, manager.TreeViewItem_UnitDic.Keys);
+            panel.oneTog.isOn = true;
+            Assert.True(manager.IsOne);
+            Assert.Equal(101, manager.TreeViewItem_Unit);
+        }
+
+        [Fact]
+        public void AFinishedUnitIsLearntAgainAndTheResetKept()
+        {
+            var panel = OpenExercises();
+            Item(panel, "Unit 1 Hello").ClickItem();
+            Item(panel, "Colours").ClickItem();
+            Assert.True(RunFrames(() => Dialog() == "您已完成本单元的学习，是否重新学习", 30));
+            CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => Dialog() == "重置成功", 30));
+            Assert.Equal("1012", (string)Kept("exercises/units.json")[0]["tree_id"]);
+        }
+
+        [Fact]
+        public void TheExerciseBrowserOpensEachMoldsPageAndPostsThePPTTime()
+        {
+            var panel = OpenExercises();
+            Item(panel, "Unit 1 Hello").ClickItem();
+            Item(panel, "Greetings").ClickItem();
+            Assert.True(RunFrames(() => panel.pptButton.activeSelf, 30));
+
+            // Practice (mold 1): the exercise page of the node.
+            panel.onExamButtonCilcked();
+            Assert.True(Loaded("ExercisesScene"));
+            var browser = Get<Browser>();
+            Assert.True(RunFrames(() => browser.IsLoaded, 30));
+            Assert.EndsWith("/GetExercisesExamUrl?account=student1&treeid=1011&mold=1", browser.Url);
+            Assert.Equal("Greetings", Get<ExercisesCtrl>().titText.text);
+            Get<ExercisesCtrl>().onQuitButtonClicked();
+            Assert.True(Loaded("AppMain"));
+            panel = Shown();
+            Assert.True(RunFrames(() => panel.pptButton.activeSelf, 30));
+
+            // The PPT (mold 3): its slides, timed; quitting posts the time, which is kept.
+            panel.onPPTButtonCilcked();
+            Assert.True(Loaded("ExercisesScene"));
+            browser = Get<Browser>();
+            Assert.True(RunFrames(() => browser.IsLoaded, 30));
+            Assert.Contains("GET /exercises/ppt/1011.html -> 200", ServerLog.ToString());
+            RunFrames(() => false, 2.5f);
+            Get<ExercisesCtrl>().onQuitButtonClicked();
+            Assert.True(Loaded("AppMain"));
+            var time = Kept("exercises/ppttime.json")[0];
+            Assert.Equal(1011, (int)time["nodeId"]);
+            Assert.InRange((int)time["sec"], 2, 3);
+
+            // Maths' test (mold 5): the maths page.
+            panel = Shown();
+            panel.subjectDropdown.value = 1;
+            Assert.True(RunFrames(() => panel.TreeView.treeViewItems.Values.Any(i => i.Data.Name == "第一单元 加与减"), 30));
+            panel.onExamButton(2);
+            Assert.True(Loaded("ExercisesScene"));
+            browser = Get<Browser>();
+            Assert.True(RunFrames(() => browser.IsLoaded, 30));
+            Assert.EndsWith("/GetExercisesMathExamUrl?account=student1&subjectId=2&bookVerId=201&gradeId=3&mold=2", browser.Url);
+        }
+
+        [Fact]
+        public void TheVideoAndTheSubjectTestsReachTheirScenes()
+        {
+            var panel = OpenExercises();
+            Item(panel, "Unit 1 Hello").ClickItem();
+            Item(panel, "Greetings").ClickItem();
+            Assert.True(RunFrames(() => panel.videoButton.activeSelf, 30));
+            panel.onVideoButtonCilcked();
+            Assert.True(Loaded("VideoGame"));
+            Assert.Equal("http://media.learning-assets.example/exercises/video/1011.mp4", Singleton<VideoManager>.Instance.url);
+        }
+
+        [Fact]
+        public void TheMidTermTestAndTheChosenUnitsTestLoadTheirPapers()
+        {
+            var panel = OpenExercises();
+            // The mid-term test: the first half of the units.
+            panel.onExamButton(1);
+            Assert.True(Loaded("ExaminationScene"));
+            Assert.True(Data.isSubjectExamination && Director.inExamination);
+            var paper = ExaminationManager.Get.GetExamNormalData();
+            Assert.Equal("subject-301-3-1", paper.paperID);
+            Assert.Equal(2, paper.tp[0].topic.Count);
+            Assert.Equal("英语人教版三年级期中测试", ExaminationManager.Get.examinationPaperData.tpName);
+        }
+
+        [Fact]
+        public void AChosenUnitsTestHoldsTheUnitsTicked()
+        {
+            var panel = OpenExercises();
+            panel.onExamButton(0);
+            var units = panel.unitPanel;
+            Assert.True(units.gameObject.activeSelf);
+            var toggles = units.GetComponentsInChildren<Toggle>().Where(t => t != units.allToggle).ToList();
+            Assert.Equal(new[] { "Unit 1 Hello", "Unit 2 School" }, toggles.Select(t => t.GetComponentInChildren<TextMeshProUGUI>().text));
+            toggles[1].isOn = true;
+            units.onExamButtonClicked();
+            Assert.True(Loaded("ExaminationScene"));
+            Assert.Contains("units=102", ServerLog.ToString());
+            Assert.Equal("subject-301-3-0-102", ExaminationManager.Get.GetExamNormalData().paperID);
+            Assert.Single(ExaminationManager.Get.GetExamNormalData().tp[0].topic);
+        }
+
+        [Fact]
+        public void HomeworkIsListedSortedStartedAndItsScoreKept()
+        {
+            var panel = OpenExercises();
+            Assert.True(RunFrames(() => panel.homeworkButton.activeSelf, 30));
+            panel.onHomeworkButtonClicked();
+            var pane = panel.homeworkPane;
+            // The row template hides on the pane's first frame.
+            Assert.True(RunFrames(() => !pane.exercisesExamItem.gameObject.activeSelf, 1));
+            string[] Names() => pane.GetComponentsInChildren<ExaminationRecordItem>().Select(r => r.GetComponentInChildren<TextMeshProUGUI>().text).ToArray();
+            // By name, first descending, then (the same column again) ascending; then by score, still ascending.
+            Assert.Equal(new[] { "Unit 2 课后作业", "Unit 1 课后作业" }, Names());
+            var sort = pane.transform.Find("Sort");
+            sort.Find("0").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(new[] { "Unit 1 课后作业", "Unit 2 课后作业" }, Names());
+            sort.Find("5").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(new[] { "Unit 2 课后作业", "Unit 1 课后作业" }, Names());
+            var row = pane.GetComponentsInChildren<ExaminationRecordItem>()[1];
+            Assert.Equal(new[] { "Unit 1 课后作业", "10分钟", "2026-12-01", "王老师", "20" }, row.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+
+            // Start one: its paper, then the exam scene in subject mode.
+            row.GetComponent<Button>().onClick.Invoke();
+            Assert.True(Loaded("ExaminationScene"));
+            Assert.Contains("POST /GetExercisesHomeworkExamUrl {paperID=hw-2026-01} -> 200", ServerLog.ToString());
+            Assert.True(Director.isSubject && Director.inExamination);
+            Assert.Equal("hw-2026-01", ExaminationManager.Get.GetExamNormalData().paperID);
+            Assert.Equal(2, ExaminationManager.Get.GetExamNormalData().tp[0].topic.Count);
+
+            // The scene's submit posts the score in subject mode (WebTools.SaveExaminationScore): it is kept, and the
+            // list reads the paper back as done.
+            var poster = Make<Image>("poster");
+            bool saved = false;
+            poster.StartCoroutine(WebTools.SaveExaminationScore(new ExaminationScoreData { did = "1", pid = "hw-2026-01", score = 10, spendTime = 95 }, () => saved = true));
+            Assert.True(RunFrames(() => saved, 30));
+            var kept = Kept("exercises/homework.json")[0];
+            Assert.Equal(("hw-2026-01", 10f, "95"), ((string)kept["pid"], (float)kept["score"], (string)kept["spendTime"]));
+            bool listed = false;
+            poster.StartCoroutine(WebTools.GetExercisesHomeworkList((b, list) => listed = b && list.data.Single(p => p.paperID == "hw-2026-01").status == "1"));
+            Assert.True(RunFrames(() => listed, 30));
+        }
+    }
+}
