@@ -1,5 +1,6 @@
 // Stand-ins for StandaloneFileBrowser (SFB), NativeGallery and NativeCamera, third-party Unity plugins that no registry
-// serves: written from their callers in src/. There is no file picker, gallery or camera here: every pick answers as
+// serves: written from their callers in src/. There is no file picker, gallery or camera here: the desktop file picker
+// answers the file of the setting STANDIN_DIALOG_PATH (cancelled where unset), the gallery and camera answer as
 // cancelled, and an image path is loaded as the plugins load it.
 using System;
 using System.IO;
@@ -16,8 +17,9 @@ namespace SFB
 
     public static class StandaloneFileBrowser
     {
-        /// <summary>No dialog here: the pick is cancelled, with no path.</summary>
-        public static string[] OpenFilePanel(string title, string directory, ExtensionFilter[] extensions, bool multiselect) => new string[0];
+        /// <summary>No dialog here: the pick is the file the setting STANDIN_DIALOG_PATH names (as the Windows dialogs'), else cancelled.</summary>
+        public static string[] OpenFilePanel(string title, string directory, ExtensionFilter[] extensions, bool multiselect)
+            => Environment.GetEnvironmentVariable("STANDIN_DIALOG_PATH") is string path && path.Length > 0 ? new[] { path } : new string[0];
     }
 }
 

@@ -56,9 +56,20 @@ namespace UnityEngine
         public Color[] GetPixels() => (Color[])pixels.Clone();
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
-        /// <summary>Nothing is rendered here: the read pixels are those of an empty screen.</summary>
-        public void ReadPixels(Rect source, int destX, int destY) { encoded = null; }
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { encoded = null; }
+        /// <summary>
+        /// Nothing is rendered here: the read pixels are those of an empty screen, or, where the active render texture
+        /// holds a texture blitted at its own size, a copy of that texture.
+        /// </summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            encoded = null;
+            if (RenderTexture.active?.blitted is Texture2D shown && shown.width == (int)source.width && shown.height == (int)source.height)
+            {
+                encoded = shown.encoded;
+                pixels = (Color[])shown.pixels.Clone();
+            }
+        }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) => ReadPixels(source, destX, destY);
         public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; encoded = null; return true; }
 
         /// <summary>The loaded bytes when unchanged, else the pixels as a real PNG (RGBA, no filter).</summary>
@@ -100,6 +111,8 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+        /// <summary>The texture last blitted into this one (Graphics.Blit).</summary>
+        internal Texture blitted;
         public static RenderTexture active { get; set; }
         public static RenderTexture GetTemporary(int width, int height) => new RenderTexture(width, height, 0);
         public static void ReleaseTemporary(RenderTexture temp) { }

@@ -237,7 +237,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component { public Vector2 velocity { get; set; } public float gravityScale { get; set; } = 1; }
     public class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; public Vector2 offset { get; set; } }
     /// <summary>Nothing is rendered: a blit leaves the target as it is.</summary>
-    public static class Graphics { public static void Blit(Texture source, RenderTexture dest) { } }
+    public static class Graphics { public static void Blit(Texture source, RenderTexture dest) { if (dest != null) dest.blitted = source; } }
 
     // Attributes that src/ puts on its classes and fields.
     public sealed class SerializeField : Attribute { }
