@@ -271,5 +271,61 @@ namespace Program.Tests
             poster.StartCoroutine(WebTools.GetExercisesHomeworkList((b, list) => listed = b && list.data.Single(p => p.paperID == "hw-2026-01").status == "1"));
             Assert.True(RunFrames(() => listed, 30));
         }
-    }
+    
+        [Fact]
+        public void TheSubjectStatisticsListTheKeptTestsAndTheirUnitsAndATestOpensForReview()
+        {
+            // The account's English tests, as the exam scene posted them (SaveSubjectExaminationScoreUrl, kept by the
+            // server in subject/exams.json): a mid-term in range (one right, one wrong) and an older final out of it.
+            long ts = DateTimeOffset.Now.AddDays(-1).ToUnixTimeSeconds();
+            JObject Answers(params (int tid, string answer)[] given) => new JObject { ["data"] = new JArray(given.Select(g => new JObject { ["tid"] = g.tid, ["answers1"] = new JArray(g.answer) })) };
+            Directory.CreateDirectory(Path.Combine(DataFolder, "accounts", "student1", "subject"));
+            File.WriteAllText(Path.Combine(DataFolder, "accounts", "student1", "subject", "exams.json"), new JArray
+            {
+                new JObject { ["rid"] = 1, ["subjectId"] = 3, ["bookVerId"] = 301, ["gradeId"] = 3, ["mold"] = 1, ["score"] = 10, ["spendTime"] = 75, ["ts"] = ts, ["testResult"] = Answers((1, "A"), (2, "B")) },
+                new JObject { ["rid"] = 2, ["subjectId"] = 3, ["bookVerId"] = 301, ["gradeId"] = 3, ["mold"] = 2, ["score"] = 30, ["spendTime"] = 90, ["ts"] = ts - 40 * 86400, ["testResult"] = Answers((1, "A"), (2, "A"), (3, "A")) },
+            }.ToString());
+            OpenExercises();
+            // The exam report opens (its button is the scene's), on the last week.
+            var info = Get<MyInfo>();
+            info.gameObject.SetActive(true);
+            var exam = Get<MyExamination>();
+            exam.Show();
+            Assert.Equal(new[] { "英语", "数学" }, exam.subjectDp.options.Select(o => o.text));
+            var calendar = Get<MyCalendar>();
+            calendar.Set(false, DateTime.Today.AddDays(-7), DateTime.Today);
+
+            var tags = exam.GetComponentsInChildren<TagButton>();
+            // The tests' list, of maths first (the subject chosen last), then of English.
+            exam.OnButtonClicked(tags.Single(t => t.name == "progressTag"));
+            var progress = Get<ExaminationPane_Progress>();
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("subjectId=2} -> 200"), 30));
+            Assert.Empty(progress.GetComponentsInChildren<Button>());
+            exam.subjectDp.value = 0;
+            Assert.True(RunFrames(() => progress.GetComponentsInChildren<Button>().Length == 1, 30));
+            var row = progress.GetComponentsInChildren<Button>().Single();
+            Assert.Equal(new[] { "英语人教版三年级期中测试", DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"), "01:15", "50%" },
+                row.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+
+            exam.OnButtonClicked(tags.Single(t => t.name == "knowledgeTag"));
+            var knowledge = Get<ExaminationPane_Knowledge>();
+            Assert.True(RunFrames(() => knowledge.prefab.parent.childCount == 2, 30));
+            Assert.Equal(new[] { "人教版三年级", "Unit 1 Hello", "2", "1" },
+                knowledge.prefab.parent.GetChild(1).GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+            Assert.False(progress.gameObject.activeSelf);
+
+            // A test opens for review: its questions with the answers given.
+            exam.OnButtonClicked(tags.Single(t => t.name == "progressTag"));
+            Assert.True(RunFrames(() => progress.GetComponentsInChildren<Button>().Length == 1 && ServerLog.ToString().Split("GetSubjectExaminationScoreUrl").Length == 4, 30));
+            row = progress.GetComponentsInChildren<Button>().Single();
+            row.onClick.Invoke();
+            Assert.True(Loaded("ExaminationScene"));
+            Assert.Contains("POST /GetSubjectExaminationScoreDataUrl {rid=1} -> 200", ServerLog.ToString());
+            Assert.True(ExaminationManagerBase.Instance.isLookAnswer && Data.isSubjectExaminationScore);
+            var topics = ExaminationManager.Get.GetExamNormalData().tp[0].topic;
+            Assert.Equal(new[] { "A", "B" }, topics.Select(t => t.single.userAnswers[0]));
+            Assert.Equal(new[] { true, false }, topics.Select(t => t.single.isRight));
+            Assert.Equal("英语人教版三年级期中测试", ExaminationManager.Get.GetExamNormalData().tpName);
+        }
+}
 }
