@@ -164,6 +164,17 @@ namespace Program.Tests
             panel = Shown();
             Assert.True(RunFrames(() => panel.pptButton.activeSelf, 30));
 
+            // The test (mold 2): the test page of the node.
+            panel.onTestButtonCilcked();
+            Assert.True(Loaded("ExercisesScene"));
+            browser = Get<Browser>();
+            Assert.True(RunFrames(() => browser.IsLoaded, 30));
+            Assert.EndsWith("/GetExercisesExamUrl?account=student1&treeid=1011&mold=2", browser.Url);
+            Get<ExercisesCtrl>().onQuitButtonClicked();
+            Assert.True(Loaded("AppMain"));
+            panel = Shown();
+            Assert.True(RunFrames(() => panel.pptButton.activeSelf, 30));
+
             // The PPT (mold 3): its slides, timed; quitting posts the time, which is kept.
             panel.onPPTButtonCilcked();
             Assert.True(Loaded("ExercisesScene"));
@@ -189,7 +200,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheVideoAndTheSubjectTestsReachTheirScenes()
+        public void TheVideoButtonLoadsTheVideoSceneWithTheNodesVideo()
         {
             var panel = OpenExercises();
             Item(panel, "Unit 1 Hello").ClickItem();
