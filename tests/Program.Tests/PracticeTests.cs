@@ -1,0 +1,473 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// Practice sessions and the word games, behind the login's card check. The unit page's tiles (issue 7) are not
+    /// built yet: a session starts by the test's own calls of what a word tile does (the book package downloaded, the
+    /// bundles loaded, Director.gameType set, Director.StartRun).
+    /// </summary>
+    public class PracticeTests : StartScene, System.IDisposable
+    {
+        /// <summary>A session leaves Director in a game; the next test starts from the login as a new run of the app does.</summary>
+        public PracticeTests() => Director.inGame = false;
+
+        void System.IDisposable.Dispose()
+        {
+            Director.inGame = false;
+            Time.timeScale = 1;
+            Dispose();
+        }
+
+        /// <summary>Logs in behind the card check and starts a words session of unit 0 in the given mode.</summary>
+        protected void StartSession(GameType type)
+        {
+            StartBehindTheCardCheck();
+            var book = Data.courseObj.courseid + "_" + Data.courseObj.chosenversion + "_" + Data.courseObj.Versions(Data.courseObj.chosenversion).chosengrade;
+            Data.LoadBookData(Data.courseObj.courseid, Data.courseObj.chosenversion, Data.courseObj.Versions(Data.courseObj.chosenversion).chosengrade);
+            var package = Path.Combine(Data.filePath, book.ToLower() + ".ab");
+            if (!File.Exists(package))
+            {
+                PageManager.Get.downloadImage.SetActive(true);
+                Get<DownloadImage>().DownAb(book.ToLower());
+                Assert.True(RunFrames(() => Get<DownloadImage>().endButton.activeSelf, 10));
+            }
+            AssetbundleManager.LoadWordBundle();
+            AssetbundleManager.LoadBookBundle(book);
+            Director.gameType = type;
+            Data.currentUnit = 0;
+            Data.InitTaskScoreData(0, type == GameType.Speaking ? UnitType.WORDSPEAKING : type == GameType.Listening ? UnitType.WORDLISTENING : UnitType.WORDREADING);
+            Director.StartRun(Data.currentUnit, true);
+        }
+
+        /// <summary>What a former session of the account posted for a game (its score and time), through the server's route.</summary>
+        protected static void FormerScore(string game, int score)
+        {
+            using var client = new System.Net.Http.HttpClient();
+            var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["account"] = "student1", ["gameName"] = game, ["gameLevel"] = "3", ["gameScore"] = score.ToString(), ["spendTime"] = "10",
+            });
+            client.PostAsync(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER_URL") + "/SaveGameScoreURL", form).Result.EnsureSuccessStatusCode();
+        }
+
+        protected static T Playing<T>(T old = null) where T : GameModule
+        {
+            Assert.True(RunFrames(() => Director.game is T next && next != null && next != old, 5));
+            return (T)Director.game;
+        }
+
+        protected static bool SceneIs(string name) => RunFrames(() => SceneManager.GetActiveScene().name == name && Object.FindObjectOfType<GameTopBarCtrl>() != null, 3);
+
+        protected JArray Kept(string name) =>
+            File.Exists(Path.Combine(DataFolder, "accounts", "student1", name)) ? JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", name))) : new JArray();
+
+        /// <summary>The spelling game's letter tiles still to place, as shown.</summary>
+        static System.Collections.Generic.List<Transform> Tiles(WordSpellGame game) =>
+            game.prefab2.parent.Cast<Transform>().Where(t => t != game.prefab2 && t.Find("Image").gameObject.activeSelf).ToList();
+
+        /// <summary>Clicks the letter tiles of the word in its order (right) or reversed (wrong).</summary>
+        protected static void Spell(WordSpellGame game, bool right)
+        {
+            var word = Director.element.index;
+            foreach (var letter in right ? word : new string(word.Reverse().ToArray()))
+                Tiles(game).First(t => t.Find("Image/Text").GetComponent<TMPro.TextMeshProUGUI>().text == letter.ToString())
+                    .Find("Image").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        }
+
+        [Fact]
+        public void ASessionFromAWordTileToTheResultsAndBack()
+        {
+            StartSession(GameType.Listening);
+            // No game has a score yet: the first allowed game of the list is played, WordCard (WordSpellGame, listening).
+            Assert.True(SceneIs("WordCard"));
+            var game = Object.FindObjectOfType<WordSpellGame>();
+            var first = Director.element.index;
+            Assert.Equal("单词听力", game.transform.parent.GetComponentInChildren<GameTopBarCtrl>().titleText.text);
+
+            // A right answer: the banner, then the next word in the same game; the word's 60 goes up by 30 and pays 2 gold.
+            Spell(game, true);
+            Assert.True(game.bannerCorrect.position.x != 0 || RunFrames(() => game.bannerCorrect.position.x != 0, 1));
+            Assert.True(RunFrames(() => Director.game is WordSpellGame next && next != null && next != game, 5));
+            Assert.Equal(1, Director.wordNumDic[first]);
+            Assert.Equal(90, Data.runTaskData.elementList.Find(e => e.index == first).listeningScore);
+            Assert.Equal(122, Data.mastery.gold);
+
+            // Quitting a words session ends it: the results.
+            game = (WordSpellGame)Director.game;
+            game.onQuitButtonClicked();
+            var dialog = (GameObject)Field(game, "confirmDialog");
+            Assert.Equal("确认退出吗？", dialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            dialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => Object.FindObjectOfType<BasicEnding>() is BasicEnding shown && shown.mainScoreText.text != "", 2));
+            var ending = Object.FindObjectOfType<BasicEnding>();
+            Assert.True(ending.listtenWordPane.activeSelf);
+            var rows = ending.listtenWordPane.GetComponentsInChildren<BsaicWordItem>();
+            Assert.Equal(3, rows.Length);
+            Assert.Contains(rows, r => r.wordText.text.Contains(first) && r.score == 90);
+
+            // What the results post is kept: the gold earned, the word's scores, the game's score, the book plan.
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("UpdateBookPlanURl") && ServerLog.ToString().Contains("SaveGameScoreURL"), 5));
+            RunFrames(() => false, 0.5f);
+            Assert.Contains(Kept("elements.json"), e => (string)e["index"] == first && (float)e["listeningScore"] == 90);
+            Assert.Contains(Kept("gamescores.json"), g => (string)g["gameName"] == "WordCard");
+            Assert.Equal(122, (int)JObject.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "gold.json")))["gold_num"]);
+            Assert.Contains(Kept("speaklistentimes.json"), v => (string)v["rate"] == "1/3");
+
+            ending.onNextButtonClicked();
+            // Back on the page the session came from, the unit page.
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 2));
+        }
+    
+        [Fact]
+        public void TheGameFrameShowsTheBarTheBannersAndPauses()
+        {
+            // WordCard has been played before (50), the other listening games not: WordCard3_Listening is the lowest.
+            FormerScore("WordCard", 50);
+            StartSession(GameType.Listening);
+            Assert.True(SceneIs("WordCard3_Listening"));
+            var game = Playing<WordCard3_Listening>();
+            var bar = Object.FindObjectOfType<GameTopBarCtrl>();
+            Assert.Equal("单词听力", bar.titleText.text);
+            Assert.Equal("120", bar.goldText.text);
+            Assert.Equal(" 答题卡(<color=#4BC553>0</color>/3)", bar.cardText.text);
+
+            bar.pauseButton.onClick.Invoke();
+            Assert.Equal(0, Time.timeScale);
+            Assert.True(bar.pauseMenu.activeSelf);
+            bar.continueButton.onClick.Invoke();
+            Assert.Equal(1, Time.timeScale);
+            Assert.False(bar.pauseMenu.activeSelf);
+
+            // A wrong card: the wrong sound and banner, the right card marked, then the next button.
+            var word = Director.element.index;
+            var wrong = game.cardImage.First(c => c.name != word);
+            wrong.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal("AnswerWrong", ((AudioController)Field(game, "soundPlayer")).AudioSource.clip.name);
+            Assert.True(RunFrames(() => game.bannerWrong.position.x == -960f, 1));
+            Assert.True(game.cardImage.First(c => c.name == word).Find("CorrectImage").gameObject.activeSelf);
+            Assert.True(RunFrames(() => game.nextButton.activeSelf, 3));
+            Assert.Equal(120, Data.mastery.gold);
+            game.onNextButtonClicked();
+            Assert.Equal(30, Data.runTaskData.elementList.Find(e => e.index == word).listeningScore);
+
+            // A right card: the right sound and banner, 2 gold, the next word.
+            game = Playing(game);
+            game.cardImage.First(c => c.name == Director.element.index).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal("AnswerCorrect", ((AudioController)Field(game, "soundPlayer")).AudioSource.clip.name);
+            Assert.True(RunFrames(() => game.bannerCorrect.position.x == -960f, 1));
+            game = Playing(game);
+            Assert.Equal(122, Data.mastery.gold);
+            Assert.Equal("122", Object.FindObjectOfType<GameTopBarCtrl>().goldText.text);
+        }
+
+        [Fact]
+        public void AfterFifteenWordsTheWordPauseMenuAsks()
+        {
+            StartSession(GameType.Listening);
+            var game = Playing<WordSpellGame>();
+            // Fourteen words have been answered in this session; the fifteenth opens the menu instead of the next word.
+            Director.gameAllWordIdx = 14;
+            Spell(game, true);
+            var bar = Object.FindObjectOfType<GameTopBarCtrl>();
+            Assert.True(RunFrames(() => bar.wordPauseMenu.activeSelf, 5));
+            Assert.Equal(15, Director.gameAllWordIdx);
+            Assert.Same(game, Director.game);
+            // Going on starts the count again and plays the next word.
+            bar.wordPauseNoButton.onClick.Invoke();
+            Playing(game);
+            Assert.Equal(0, Director.gameAllWordIdx);
+        }
+
+        [Fact]
+        public void EvaluateMovesAWordBy30Within0To100()
+        {
+            StartSession(GameType.Reading);
+            var element = Director.element;
+            Director.Evaluate(true);
+            Assert.Equal(90, element.readingScore);
+            Director.Evaluate(true);
+            Assert.Equal(100, element.readingScore);
+            foreach (var _ in Enumerable.Range(0, 4)) Director.Evaluate(false);
+            Assert.Equal(0, element.readingScore);
+            Assert.Equal(6, element.attemptReading);
+        }
+
+        [Fact]
+        public void TheLowestScoredGameIsChosenAndTypingGamesAreSkippedWhenTypingIsOff()
+        {
+            // WordCard8_Reading has been played (50), WordCard9_Reading (a typing game) not: it is the lowest.
+            FormerScore("WordCard8_Reading", 50);
+            StartSession(GameType.Reading);
+            Assert.True(SceneIs("WordCard9_Reading"));
+
+            Director.keyboardEnter = false;
+            try
+            {
+                Director.StartRun(Data.currentUnit, true);
+                Assert.True(SceneIs("WordCard8_Reading"));
+            }
+            finally { Director.keyboardEnter = true; }
+        }
+    
+        /// <summary>Loads a game's scene by name (the player's load), in the session that stands, and waits for it to play.</summary>
+        static T Load<T>(string scene) where T : GameModule
+        {
+            var old = Director.game;
+            SceneManager.LoadScene(scene);
+            Assert.True(RunFrames(() => Director.game is T next && next != null && next != old, 5));
+            return (T)Director.game;
+        }
+
+        static void Enter()
+        {
+            Input.Press(KeyCode.Return);
+            RunFrames(() => false, 0.05f);
+        }
+
+        static float Score(string word) => Director.gameType == GameType.Reading
+            ? Data.runTaskData.elementList.Find(e => e.index == word).readingScore : Data.runTaskData.elementList.Find(e => e.index == word).listeningScore;
+
+        /// <summary>A wrong first answer (the word's score falls by 30 when the learner goes on), then a right one on the next word (up by 30).</summary>
+        static void WrongThenRight<T>(string scene, System.Action<T, string> answer, System.Func<T, string> shownAnswer) where T : GameModule
+        {
+            var game = Load<T>(scene);
+            var word = Director.element.index;
+            var before = Score(word);
+            answer(game, "zzz");
+            Assert.True(RunFrames(() => game.bannerWrong.position.x == -960f, 1));
+            Assert.Contains(word, shownAnswer(game));
+            answer(game, word);
+            Assert.True(RunFrames(() => game.nextButton.activeSelf, 3));
+            game.onNextButtonClicked();
+            Assert.Equal(System.Math.Max(0, before - 30), Score(word));
+            Assert.True(RunFrames(() => Director.game != game && Director.game != null, 5));
+
+            game = Load<T>(scene);
+            word = Director.element.index;
+            before = Score(word);
+            answer(game, word);
+            Assert.True(RunFrames(() => game.bannerCorrect.position.x == -960f, 1));
+            Assert.True(RunFrames(() => Director.game != game && Director.game != null, 5));
+            Assert.Equal(System.Math.Min(100, before + 30), Score(word));
+        }
+
+        [Fact]
+        public void TheReadingGamesTakeTheTypedOrSpelledWord()
+        {
+            StartSession(GameType.Reading);
+            WrongThenRight<WordCard9_Reading>("WordCard9_Reading", (game, text) => { game.inputField.text = text; Enter(); }, game => game.answerText.text);
+            WrongThenRight<TestReading>("TestReading", (game, text) => { game.wordinputField.text = text; Enter(); }, game => game.wordanswerText.text);
+            WrongThenRight<WordSpellGame>("WordCard8_Reading", (game, text) => Spell(game, text != "zzz"),
+                game => string.Concat(game.prefab1.parent.Cast<Transform>().Where(t => t != game.prefab1).Select(t => t.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text)));
+            Assert.Equal("单词阅读", Object.FindObjectOfType<GameTopBarCtrl>().titleText.text);
+        }
+
+        [Fact]
+        public void TheListeningGamesTakeTheTypedOrSpelledWord()
+        {
+            StartSession(GameType.Listening);
+            WrongThenRight<WordCardGame4>("WordCard4_Listening", (game, text) => { game.inputField.text = text; Enter(); }, game => game.answerText.text);
+            WrongThenRight<WordSpellGame>("WordCard", (game, text) => Spell(game, text != "zzz"),
+                game => string.Concat(game.prefab1.parent.Cast<Transform>().Where(t => t != game.prefab1).Select(t => t.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text)));
+        }
+    
+        [Fact]
+        public void TheWordTestIsAnsweredSubmittedScoredAndKept()
+        {
+            StartSession(GameType.Reading);
+            // What a unit's word-test tile calls (UnitItem, activity 3): the unit's words, the book, words to say, sentences.
+            Data.isBefore = true;
+            Data.InitTaskScoreData(0, UnitType.PRETEST);
+            var book = Data.courseObj.courseid + "_" + Data.courseObj.chosenversion + "_" + Data.courseObj.Versions(Data.courseObj.chosenversion).chosengrade;
+            Director.InitWordCheckerData(Data.GetWordCheckerList(), new System.Collections.Generic.List<string> { book }, Data.GetRandomWords(), Data.GetBookRandomSentencen(), true);
+            Assert.True(RunFrames(() => Object.FindObjectOfType<WordCheckerQuestionCtrl>() is WordCheckerQuestionCtrl q && q.question != null && q.question.type >= 0, 3));
+            var checker = Object.FindObjectOfType<WordCheckerCtrl>();
+            var questions = (System.Collections.Generic.List<WordCheckerQuestionCtrl>)Field(checker, "questions");
+            var infos = WordCheckerManager.checkerData.questionInfos;
+            // In a session, the words alternate: meaning to word (type 1), then hear and type the word (type 2).
+            // The unit's three words twice: three of each, the choices first; then its words to say (type 4).
+            Assert.Equal(new[] { 1, 1, 1, 2, 2, 2, 4, 4, 4 }, infos.Select(q => q.type));
+            Assert.Equal(3, Object.FindObjectOfType<BookGameCatalogueCtrl>().typeQuestionPrefab2.parent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+
+            // Tab moves from the first question to the next.
+            Assert.True(questions[0].transform.Find("selectImage").gameObject.activeSelf);
+            Input.Press(KeyCode.Tab);
+            RunFrames(() => false, 0.05f);
+            Assert.True(questions[1].transform.Find("selectImage").gameObject.activeSelf);
+            Assert.False(questions[0].transform.Find("selectImage").gameObject.activeSelf);
+
+            // The first choice answered right, the second wrong, the first typed word right; the rest left blank.
+            Transform Option(WordCheckerQuestionCtrl q, bool right) =>
+                q.optionPrefab.parent.Cast<Transform>().First(o => o != q.optionPrefab && (o.name == q.question.right_Answer) == right);
+            Option(questions[0], true).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Option(questions[1], false).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            questions[3].inputfiled.text = questions[3].question.right_Answer;
+            questions[3].inputfiled.onEndEdit.Invoke(questions[3].inputfiled.text);
+
+            // A word to say: the speech-evaluation count, which the shipped account lacks, refuses the recording.
+            questions[6].onRecordButtonClicked();
+            Assert.Equal("账号的口语评测次数已用完", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+            RunFrames(() => false, 1.1f);
+            checker.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => checker.updataPanel.Find("Image/sucess").gameObject.activeSelf, 3));
+            Assert.Equal(200f / 9, WordCheckerManager.checkerData.score, 3);
+            var kept = Kept("checkerdata.json").Single();
+            Assert.Equal(book + "_0_前测", (string)kept["paper_bookid"]);
+            Assert.Equal(200f / 9, (float)kept["score"], 3);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SavePlanUrl"), 2));
+
+            // The answers shown: the total and the time, the right choice marked green, the wrong one red.
+            checker.OnShowAnswer();
+            Assert.Matches(@"^总分：22    用时：0分钟 1秒$", checker.scorePanel.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(Option(questions[1], false).Find("index/Image/red").gameObject.activeSelf);
+            Assert.True(Option(questions[1], true).Find("index/Image/green").gameObject.activeSelf);
+            Assert.Equal("<color=#12D236>" + questions[3].question.right_Answer + "</color>", questions[3].inputfiled.text);
+        }
+    
+        [Fact]
+        public void TheResultsShowEachWordTheStarsAndTheModelAudioAndTheUnitFollows()
+        {
+            StartSession(GameType.Listening);
+            // Two words answered right (60 -> 90), then the session is left: the results.
+            var game = Playing<WordSpellGame>();
+            Spell(game, true);
+            game = Playing(game);
+            Spell(game, true);
+            game = Playing(game);
+            game.onQuitButtonClicked();
+            ((GameObject)Field(game, "confirmDialog")).transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => Object.FindObjectOfType<BasicEnding>() is BasicEnding shown && shown.mainScoreText.text != "", 2));
+            var ending = Object.FindObjectOfType<BasicEnding>();
+
+            // None of the three words is mastered (100) yet: 0%; the average (90+90+60)/3 = 80 gives four stars.
+            Assert.Equal("0%", ending.mainScoreText.text);
+            Assert.Equal(4, ending.mainScore_StarsCtrl.starObjs.Count(s => s.activeSelf));
+            var rows = ending.listtenWordPane.GetComponentsInChildren<BsaicWordItem>();
+            Assert.Equal(2, rows.Count(r => r.wordText.text.StartsWith("<color=#33ff33>") && r.score == 90));
+            Assert.Single(rows, r => r.wordText.text.StartsWith("<color=#ff6600>") && r.score == 60);
+
+            // The model audio of a row plays the word.
+            var row = rows.First();
+            row.onModelPlayButtonClicked();
+            Assert.Equal(row.wordText.text.Split('>')[1].Split('<')[0], AudioController.Instance.GetClip().name);
+
+            // Back on the unit page, the unit's listening mastery is the session's: (90+90+60)/3.
+            ending.onNextButtonClicked();
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 2));
+            Assert.Equal(80, Director.GetBookUnitWordScore(0, GameType.Listening));
+            Assert.Equal(2, Data.bookWordData.units[0].words.Count(w => Data.FindElement(w, ElementType.Word).listeningScore == 90));
+        }
+    
+        /// <summary>A click on a letter of the board, as the player's click gives it to the board's handler.</summary>
+        static void ClickLetter(CrossWord.CDarg board, GameObject letter)
+        {
+            Input.mousePosition = letter.transform.position;
+            board.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current)
+            {
+                position = Input.mousePosition,
+                pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = letter },
+            });
+        }
+
+        [Fact]
+        public void TheCrosswordIsPiecedTogetherThenEachWordsMeaningIsPicked()
+        {
+            StartSession(GameType.Reading);
+            var game = Load<CrossWordGame>("CrossWordGame");
+            Assert.True(game.Bars[0].activeSelf);
+            game.Bars[0].transform.Find("StartButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var board = game.Canvas.GetComponent<CrossWord.CDarg>();
+            Assert.True(RunFrames(() => board.enabled && !game.clearBlocker.activeSelf, 5));
+
+            // Each word was cut in two: each cut letter is carried to the letter it was cut from and dropped there.
+            var cuts = game._ObjLetter.Where(p => p.Key.name.Contains("R") || p.Key.name.Contains("D")).ToList();
+            Assert.NotEmpty(cuts);
+            foreach (var (letter, data) in cuts)
+            {
+                bool across = letter.name.Contains("R");
+                var word = across ? data.WordH : data.WordS;
+                var partner = game._LetterObj[word.Letters[word.Letters.IndexOf(data) - 1]];
+                var step = (game.LetterLong + game.CardGap) * (across ? Vector3.right : Vector3.down);
+                // Where it belongs, in the world (the app makes the scene's canvas a world-space one, scaled to the camera).
+                var move = partner.transform.parent.TransformPoint(partner.transform.localPosition + step) - letter.transform.position;
+                // Picked up, carried by the pointer (the board keeps within its bounds) and dropped on its place.
+                Input.mousePosition = new Vector3(475 - move.x / 2, 375 - move.y / 2);
+                board.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current)
+                {
+                    position = Input.mousePosition, pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = letter },
+                });
+                Input.mousePosition += move;
+                RunFrames(() => false, 0.05f);
+                board.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current)
+                {
+                    position = Input.mousePosition, pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = letter },
+                });
+                Assert.Same(partner.transform.parent, letter.transform.parent);
+                Assert.Equal(partner.transform.localPosition + step, letter.transform.localPosition);
+            }
+
+            // All words pieced: a number for each, and its meaning to pick.
+            Assert.True(RunFrames(() => game.NumBar.parent.gameObject.activeSelf, 3));
+            var cards = game.WordBar.GetComponentsInChildren<CwordTran>();
+            Assert.Equal(cuts.Count, cards.Length);
+            game.NumBar.GetChild(0).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var first = cards.Single(c => c.num == 1);
+            Assert.Equal(first.word.Id.ToLower(), game._SelectWord.GetComponentInChildren<UnityEngine.UI.Text>().text);
+
+            // A wrong meaning first: the word scores 0 and its right meaning then pays nothing.
+            var gold = Data.mastery.gold;
+            cards.First(c => c.num != 1).BtnClick();
+            var element = Data.runTaskData.elementList.Find(e => e.index == first.word.Id.ToLower());
+            Assert.Equal(0, element.readingScore);
+            first.BtnClick();
+            Assert.Equal(gold, Data.mastery.gold);
+            // The others right at the first try: 100 and 2 gold each.
+            foreach (var card in cards.Where(c => c.num != 1))
+            {
+                game.NumBar.GetChild(card.num - 1).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                card.BtnClick();
+                Assert.Equal(100, Data.runTaskData.elementList.Find(e => e.index == card.word.Id.ToLower()).readingScore);
+            }
+            Assert.Equal(gold + 2 * (cards.Length - 1), Data.mastery.gold);
+            Assert.True(game.OverBtn.gameObject.activeSelf);
+        }
+    
+        [Fact]
+        public void TheSpokenWordGamesShowTheWordAndTheSpeechCountCheckStaysInForce()
+        {
+            // No speaking game has a score: the first of the list, BasicWord3.
+            StartSession(GameType.Speaking);
+            Assert.True(SceneIs("BasicWord3"));
+            var game = Playing<BasicWord3>();
+            var word = Director.element.index;
+            Assert.Equal("单词口语", Object.FindObjectOfType<GameTopBarCtrl>().titleText.text);
+            Assert.Equal(word, game.upWordItem.text.text);
+            var options = game.wordItem.transform.parent.GetComponentsInChildren<BasicWordItem>().ToList();
+            Assert.Equal(3, options.Count);
+            // A wrong meaning is marked; the right one opens the word to say.
+            var wrong = options.First(o => o.word != word);
+            wrong.onButtonClicked();
+            Assert.Same(wrong.spriteList[1], wrong.bgImage.sprite);
+            options.First(o => o.word == word).onButtonClicked();
+            Assert.True(game.upWordItem.buttonPane.activeSelf);
+            Assert.Equal(Data.FindMasterWord(word).c1.Replace(" ", "\u00A0"), game.chineseText.text);
+
+            // Saying it: the microphone is there, but the shipped account has no speech-evaluation count.
+            game.upWordItem.onRecordButtonClicked();
+            Assert.Equal("账号的口语评测次数已用完", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(CoreEngine.Get.confirmDialog.activeSelf);
+
+            var basic = Load<BasicWord>("BasicWord");
+            Assert.Equal(Director.element.index, basic.wordCard.cardText.text);
+            basic.onRecordButtonClicked();
+            Assert.Equal("账号的口语评测次数已用完", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+    }
+}
