@@ -12,16 +12,18 @@ namespace UnityEngine
     {
         static readonly Stopwatch clock = Stopwatch.StartNew();
         public static float timeScale { get; set; } = 1f;
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
+        // The clocks add up in double, as the engine's do (Time.timeAsDouble): a float sum of many frames drifts.
+        static double timeAsDouble, unscaledTimeAsDouble;
+        public static float time => (float)timeAsDouble;
+        public static float unscaledTime => (float)unscaledTimeAsDouble;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static int frameCount => EngineLoop.FrameCount;
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt; unscaledTime += dt;
-            deltaTime = dt * timeScale; time += deltaTime;
+            unscaledDeltaTime = dt; unscaledTimeAsDouble += dt;
+            deltaTime = dt * timeScale; timeAsDouble += deltaTime;
         }
     }
 
