@@ -12,16 +12,18 @@ namespace UnityEngine
     {
         static readonly Stopwatch clock = Stopwatch.StartNew();
         public static float timeScale { get; set; } = 1f;
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
+        // The clocks add up in double, as the engine's do (Time.timeAsDouble): a float sum of many frames drifts.
+        static double timeAsDouble, unscaledTimeAsDouble;
+        public static float time => (float)timeAsDouble;
+        public static float unscaledTime => (float)unscaledTimeAsDouble;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static int frameCount => EngineLoop.FrameCount;
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt; unscaledTime += dt;
-            deltaTime = dt * timeScale; time += deltaTime;
+            unscaledDeltaTime = dt; unscaledTimeAsDouble += dt;
+            deltaTime = dt * timeScale; timeAsDouble += deltaTime;
         }
     }
 
@@ -237,7 +239,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component { public Vector2 velocity { get; set; } public float gravityScale { get; set; } = 1; }
     public class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; public Vector2 offset { get; set; } }
     /// <summary>Nothing is rendered: a blit leaves the target as it is.</summary>
-    public static class Graphics { public static void Blit(Texture source, RenderTexture dest) { } }
+    public static class Graphics { public static void Blit(Texture source, RenderTexture dest) { if (dest != null) dest.blitted = source; } }
 
     // Attributes that src/ puts on its classes and fields.
     public sealed class SerializeField : Attribute { }
