@@ -66,7 +66,8 @@ public static class Constants
         SeniorHigh,
         Course,
         Choiceness,
-        PrimarySchool
+        // The grammar page's name for the primary set, which the course books page chooses as Primary.
+        PrimarySchool = Primary
     }
 
     /// <summary>

@@ -354,7 +354,7 @@ public class Grammar : GameModule
 
     public void onAnalysisButtonButtonCilcked()
     {
-        analysisPanel.GetComponentInChildren<TextMeshProUGUI>().text = explainItem.analysis;
+        analysisPanel.GetComponentInChildren<TextMeshProUGUI>(true).text = explainItem.analysis;
         analysisPanel.SetActive(true);
     }
 

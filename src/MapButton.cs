@@ -213,7 +213,7 @@ public class MapButton : MonoBehaviour, IPointerClickHandler, IPointerDownHandle
                     //百科下载界面
                     DownloadImage download =
                         PageManager.Get
-                            .downloadImage.GetComponentInChildren<DownloadImage>();
+                            .downloadImage.GetComponentInChildren<DownloadImage>(true);
 
                     download.gameObject.SetActive(true);
                     download.DownAb(pName);
@@ -236,7 +236,7 @@ public class MapButton : MonoBehaviour, IPointerClickHandler, IPointerDownHandle
                         //更新界面
                         DownloadImage download =
                             PageManager.Get
-                                .downloadImage.GetComponentInChildren<DownloadImage>();
+                                .downloadImage.GetComponentInChildren<DownloadImage>(true);
 
                         download.gameObject.SetActive(true);
                         download.DownAb(pName);

@@ -1618,7 +1618,7 @@ public class Tools
             CoreEngine.Get.ConfirmDialog("请先下载教程内容", delegate
             {
                 CoreEngine.Get.confirmDialog.SetActive(false);
-                DownloadImage downloadImage = PageManager.Get.downloadImage.GetComponentInChildren<DownloadImage>();
+                DownloadImage downloadImage = PageManager.Get.downloadImage.GetComponentInChildren<DownloadImage>(true);
                 downloadImage.gameObject.SetActive(true);
                 downloadImage.DownAb(tBookNames);
                 CoreEngine.Get.confirmDialog.SetActive(false);
@@ -1637,7 +1637,7 @@ public class Tools
                 CoreEngine.Get.ConfirmDialog("请先更新教程内容", delegate
                 {
                     CoreEngine.Get.confirmDialog.SetActive(false);
-                    DownloadImage downloadImage = PageManager.Get.downloadImage.GetComponentInChildren<DownloadImage>();
+                    DownloadImage downloadImage = PageManager.Get.downloadImage.GetComponentInChildren<DownloadImage>(true);
                     downloadImage.gameObject.SetActive(true);
                     downloadImage.DownAb(tBookNames);
                     CoreEngine.Get.confirmDialog.SetActive(false);

@@ -9,6 +9,9 @@ if os.path.exists(db):
     os.remove(db)
 with sqlite3.connect(db) as c:
     c.executescript(open(os.path.join(content, "AI.sql"), encoding="utf-8").read())
+    # The rows that other parts ship in files of their own (e.g. grammar.sql), after the schema.
+    for sql in sorted(f for f in os.listdir(content) if f.endswith(".sql") and f != "AI.sql"):
+        c.executescript(open(os.path.join(content, sql), encoding="utf-8").read())
 
 def blank_png():
     # A 1x1 white placeholder picture for art the project lacks.
@@ -24,3 +27,24 @@ for name in ("books", "word"):
                 path = os.path.join(root, f)
                 z.write(path, os.path.relpath(path, folder))
         z.writestr("null.png", blank_png())
+
+def placeholder_mp4(seconds):
+    # A video placeholder: an MP4 holding only its movie header (ftyp and moov/mvhd), which gives its length.
+    box = lambda t, d: struct.pack(">I", len(d) + 8) + t + d
+    mvhd = struct.pack(">IIIII", 0, 0, 0, 1000, int(seconds * 1000)) + struct.pack(">I", 0x00010000) + b"\x01\x00" + \
+        b"\x00" * 10 + struct.pack(">9I", 0x10000, 0, 0, 0, 0x10000, 0, 0, 0, 0x40000000) + b"\x00" * 24 + struct.pack(">I", 2)
+    return box(b"ftyp", b"isom\x00\x00\x02\x00isommp41") + box(b"moov", box(b"mvhd", mvhd))
+
+# The grammar course: its lists (grammar/books/*.json) go into the books bundle, and each folder of grammar/packages
+# is a package <name>.ab (e.g. pgm01.ab) holding the lesson videos that its videos.txt names, "<clip>.mp4 <seconds>"
+# a line (placeholders).
+grammar = os.path.join(content, "grammar")
+with zipfile.ZipFile(os.path.join(out, "books.ab"), "a") as z:
+    for f in sorted(os.listdir(os.path.join(grammar, "books"))):
+        z.write(os.path.join(grammar, "books", f), f)
+for name in sorted(os.listdir(os.path.join(grammar, "packages"))):
+    with zipfile.ZipFile(os.path.join(out, name + ".ab"), "w") as z:
+        for line in open(os.path.join(grammar, "packages", name, "videos.txt"), encoding="utf-8").read().split("\n"):
+            if line.strip():
+                clip, seconds = line.split()
+                z.writestr(clip, placeholder_mp4(float(seconds)))

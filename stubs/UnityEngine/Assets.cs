@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (assets: textures, sprites, text, audio clips, asset bundles, Resources, JsonUtility,
+// Stand-in for the Unity engine (assets: textures, sprites, text, audio clips, video clips, asset bundles, Resources, JsonUtility,
 // cameras and canvases): Unity is the host and is not rebuilt here. Nothing is drawn or played.
 using System;
 using System.Collections.Generic;
@@ -220,9 +220,21 @@ namespace UnityEngine
                 o = type == typeof(Sprite) ? Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f)) : t;
             }
             else if (ext == ".wav" && type.IsAssignableFrom(typeof(AudioClip))) o = AudioClip.FromWav(bytes);
+            else if (ext == ".mp4" && type.IsAssignableFrom(typeof(Video.VideoClip))) o = Mp4Clip(bytes);
             else if ((ext == ".txt" || ext == ".json" || ext == ".bytes" || ext == ".xml" || ext == ".csv") && type.IsAssignableFrom(typeof(TextAsset))) o = new TextAsset(bytes);
             if (o != null) o.name = Path.GetFileNameWithoutExtension(file);
             return o;
+        }
+
+        /// <summary>A video clip whose length is the MP4's movie header's duration over its time scale (version 0 header).</summary>
+        static Video.VideoClip Mp4Clip(byte[] bytes)
+        {
+            int at = System.Text.Encoding.ASCII.GetString(bytes).IndexOf("mvhd", StringComparison.Ordinal);
+            if (at < 0) return null;
+            uint Read(int i) => (uint)(bytes[i] << 24 | bytes[i + 1] << 16 | bytes[i + 2] << 8 | bytes[i + 3]);
+            var clip = new Video.VideoClip { length = (double)Read(at + 20) / Read(at + 16) };
+            clip.frameCount = (ulong)(clip.length * clip.frameRate);
+            return clip;
         }
     }
 

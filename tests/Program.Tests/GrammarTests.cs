@@ -1,0 +1,208 @@
+using System;
+using System.IO;
+using System.Linq;
+using Assets.TreeView.Script;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>The grammar course: its page and map, the grammar lesson, the exercise, the explain lesson and quiz.</summary>
+    public class GrammarTests : StartScene, IDisposable
+    {
+        /// <summary>The flags the grammar scenes leave for the way back, which the next test's start must not see.</summary>
+        void IDisposable.Dispose()
+        {
+            Director.inGrammar = false;
+            Director.inGame = false;
+            Dispose();
+        }
+
+        string Dialog => CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TextMeshProUGUI>().text;
+
+        void Yes() => CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<Button>().onClick.Invoke();
+
+        string Kept(string name) => File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", name));
+
+        static T Shown<T>(string name) where T : Component =>
+            UnityEngine.Object.FindObjectsOfType<T>(true).Single(c => c.gameObject.name == name && c.gameObject.activeInHierarchy);
+
+        /// <summary>Behind the card check, the main menu's grammar button opens the grammar page of the primary band.</summary>
+        GrammarPanel OpenGrammarPage()
+        {
+            StartBehindTheCardCheck();
+            AppMain.Get.onGrammarButtonClicked();
+            var page = Get<GrammarPanel>();
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetGrammarExamIDUrl") && page.grammarExamData != null, 5));
+            RunFrames(() => false, 0.1f);
+            return page;
+        }
+
+        /// <summary>A take of a second of sound (or silence) fed to the sentence engine, as a recording would be.</summary>
+        static void Speak(string sentence, float amplitude)
+        {
+            var clip = AudioClip.Create("take", 16000, 1, 16000, false);
+            clip.SetData(Enumerable.Range(0, 16000).Select(i => amplitude * Mathf.Sin(2 * Mathf.PI * 220 * i / 16000f)).ToArray(), 0);
+            Chivox.SentText = sentence;
+            var engine = new AILayer.SSoundEngine();
+            engine.Run(sentence, AILayer.AiEngine.RecordType.SENTENCE, "w1");
+            engine.Feed(WavUtility.FromAudioClip(clip));
+            engine.Stop();
+        }
+
+        /// <summary>From the grammar page, a point's package is downloaded and the point opens its lesson.</summary>
+        Grammar OpenLesson(GrammarPanel page, string point)
+        {
+            var item = UnityEngine.Object.FindObjectsOfType<Sub2Item>(true).First(i => i.tagName == point && i.gameObject.activeSelf);
+            item.onButtonClicked();
+            if (CoreEngine.Get.confirmDialog != null && CoreEngine.Get.confirmDialog.activeSelf)
+            {
+                Yes();
+                Assert.True(RunFrames(() => ServerLog.ToString().Contains("GET /DownloadURL/pgm01.ab -> 200"), 5));
+                RunFrames(() => false, 0.5f);
+                item.onButtonClicked();
+            }
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Grammar", 2));
+            RunFrames(() => false, 0.2f);
+            return Get<Grammar>();
+        }
+
+        [Fact]
+        public void TheLessonPlaysItsVideoAndGradesEachPageThenGoesToTheExercise()
+        {
+            var grammar = OpenLesson(OpenGrammarPage(), "一般现在时的构成");
+            var bar = (GameTopBarCtrl)Field(grammar, "gameTopBar");
+            Assert.Equal("一般现在时的构成", bar.titleText.text);
+
+            // Page 1, the video: like it; seek to the middle; at its end its watch time is posted and page 2 comes.
+            Assert.True(grammar.videoTimeTest.isPlaying);
+            Assert.True(bar.praiseImage.activeSelf);
+            bar.praiseImage.GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => bar.isPraiseImage.activeSelf, 2));
+            Assert.Contains("\"PGM01-01-01_Wang\": \"up\"", Kept("grammar_video_votes.json"));
+            var slider = grammar.videoTimeTest.videoTimeSlider;
+            slider.value = 0.5f;
+            slider.GetComponent<VideoSlider>().OnPointerDown(null);
+            Assert.False(grammar.videoTimeTest.isPlaying);
+            Assert.Equal(1.5, grammar.videoTimeTest.GetComponent<UnityEngine.Video.VideoPlayer>().time, 2);
+            slider.GetComponent<VideoSlider>().OnPointerUp(null);
+            Assert.True(grammar.videoTimeTest.isPlaying);
+            Assert.True(RunFrames(() => grammar.explainItem.page == "2", 3));
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SaveGrammarVideoTimeUrl"), 2));
+            Assert.Contains("\"vid\": \"PGM01-01-01_1\"", Kept("grammar_video_times.json"));
+
+            // Page 2, a choice: a wrong option shows the analysis and next buttons; the right one goes on.
+            var topic = grammar.topicPanel;
+            Assert.True(topic.gameObject.activeSelf);
+            string Letter(string option) => "ABCD"[grammar.explainChoose.options.FindIndex(o => o.option == option)].ToString();
+            topic.onOptionClicked(Letter("go"));
+            Assert.True(grammar.analysisButton.activeSelf && grammar.nextGrammarButton.activeSelf);
+            grammar.onAnalysisButtonButtonCilcked();
+            Assert.Equal("主语是第三人称单数，动词加 -s。", grammar.analysisPanel.GetComponentInChildren<TextMeshProUGUI>().text);
+            grammar.onAnalysisQuitButtonButtonCilcked();
+            topic.onOptionClicked(Letter("goes"));
+            Assert.Equal("3", grammar.explainItem.page);
+
+            // Page 3, a blank: a wrong word is marked, the right one goes on.
+            Assert.True(grammar.fillingPanel.gameObject.activeSelf && grammar.okButton.activeSelf);
+            RunFrames(() => false, 0.1f);
+            var blank = grammar.fillingPanel.GetComponentsInChildren<TMP_InputField>().Single();
+            blank.text = "like";
+            grammar.onExplainOkButtonCilcked();
+            Assert.Equal("3", grammar.explainItem.page);
+            Assert.True(grammar.nextGrammarButton.activeSelf);
+            blank.text = "likes";
+            grammar.onExplainOkButtonCilcked();
+            Assert.Equal("4", grammar.explainItem.page);
+
+            // Page 4, a correction: the sentence unchanged is wrong; "go" replaced by "goes" is right.
+            var alter = grammar.alterPanel;
+            Assert.True(alter.gameObject.activeSelf);
+            grammar.onExplainOkButtonCilcked();
+            Assert.Equal("4", grammar.explainItem.page);
+            grammar.onTextClicked("1", "go", Vector3.zero);
+            Assert.True(alter.buttonImage.activeSelf);
+            alter.onButtonClicked(0);
+            alter.inputField.text = "goes";
+            alter.onOkButtonClicked();
+            Assert.Contains("<link=\"1\">goes</link>", alter.titltText.text);
+            grammar.onExplainOkButtonCilcked();
+            Assert.Equal("5", grammar.explainItem.page);
+
+            // Page 5, spoken. The speech cloud's licence check stays in force for this account: behind it, the test
+            // feeds the engine itself, whose result comes to the page as the engine's would. A silent take asks for
+            // another; a spoken one above the page's bar (60) ends the lesson, which takes the point's questions to
+            // the exercise.
+            var sf = grammar.sfPanel;
+            Assert.True(sf.gameObject.activeSelf);
+            Assert.Equal("Read it aloud:", sf.topicText.text);
+            Speak("She likes apples.", 0f);
+            Assert.True(RunFrames(() => sf.titText.text == "Try again", 1));
+            Speak("She likes apples.", 0.5f);
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 3));
+            Assert.Contains("POST /GetGrammarChoiseProblemUrl {gmPointsName=一般现在时的构成, grade=0}", ServerLog.ToString());
+            Assert.Equal(new[] { "PG1", "PG2" }, ExplainManager.grammar_ChoiseProblemDataList.Select(q => q.ID));
+        }
+
+        [Fact]
+        public void TheGrammarPageShowsTheTreeTheMapAndTheScoresAndAPointOpensItsLessonAfterItsDownload()
+        {
+            // A score the server kept from an earlier exercise of one point.
+            Directory.CreateDirectory(Path.Combine(DataFolder, "accounts", "student1"));
+            File.WriteAllText(Path.Combine(DataFolder, "accounts", "student1", "grammar_exams.json"),
+                "[{\"points\":\"PGM01-01-01\",\"score\":\"85\",\"mold\":\"1\"}]");
+            var page = OpenGrammarPage();
+
+            // The tree shows its parts; the list holds the points; the map's badges show the kept score and its roll-ups.
+            var roots = page.treeView.treeViewItems.Values.Where(i => i.gameObject.activeSelf).Select(i => i.Data.Name).ToList();
+            Assert.Equal(new[] { "动词时态", "名词" }, roots);
+            var items = UnityEngine.Object.FindObjectsOfType<Sub2Item>(true).Where(i => i.transform.parent == page.mapListPane && i.gameObject.activeSelf).ToList();
+            Assert.Equal(4, items.Count);
+            var scored = items.Single(i => i.grammarName == "PGM01-01-01");
+            Assert.Equal("B", scored.scoreText.text);
+            // The list is sorted by score: points without one first.
+            Assert.Equal(items.Max(i => i.transform.GetSiblingIndex()), scored.transform.GetSiblingIndex());
+            var map = page.primaryMapImage.transform;
+            Assert.True(page.primaryMapImage.gameObject.activeSelf);
+            Assert.Equal("B", map.Find("01-01-01").GetComponent<MapButton>().scoreText.text);
+            Assert.Equal("?", map.Find("01-01").GetComponent<MapButton>().scoreText.text);
+
+            // Search: the tree gives way to the points that hold the text.
+            page.inputField.text = "复数";
+            Assert.False(page.treeView.gameObject.activeSelf);
+            Assert.Equal(new[] { "名词复数" }, items.Where(i => i.gameObject.activeSelf).Select(i => i.tagName));
+            page.inputField.text = "";
+            Assert.True(page.treeView.gameObject.activeSelf);
+
+            // Zoom and reset.
+            var mapPanel = Get<MapPanel>();
+            mapPanel.onMagnifyButtonClicked();
+            Assert.Equal(1.2f, map.localScale.x, 3);
+            page.primaryMapImage.GetComponent<RectTransform>().anchoredPosition = new Vector2(40, 20);
+            mapPanel.onResetButtonClicked();
+            Assert.Equal(Vector2.zero, page.primaryMapImage.GetComponent<RectTransform>().anchoredPosition);
+
+            // A part of the map opens its overlay with its topics and points.
+            map.Find("01").GetComponent<MapButton>().OnPointerClick(null);
+            Assert.True(page.allMapPanel.gameObject.activeSelf);
+            Assert.Equal("动词时态", page.allMapPanel.nameText.text);
+
+            // The point's package is not here yet: the download is offered, and after it the point opens its lesson.
+            var point = items.Single(i => i.tagName == "一般现在时的构成");
+            point.onButtonClicked();
+            Assert.Equal("请先下载教程内容", Dialog);
+            Yes();
+            var package = Path.Combine(Application.persistentDataPath, "AI", "pgm01.ab");
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("GET /DownloadURL/pgm01.ab -> 200") && new FileInfo(package).Exists && new FileInfo(package).Length > 0, 5));
+            RunFrames(() => false, 0.5f);
+            Assert.Equal("1", Data.FindVersion("pgm01").version);
+            point.onButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Grammar", 2));
+            Assert.Equal("一般现在时的构成", ExplainManager.grammarTag);
+            Assert.Equal("PGM01-01-01", ExplainManager.grammarName);
+        }
+    }
+}
