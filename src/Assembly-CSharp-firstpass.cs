@@ -90,7 +90,7 @@ public class ExercisePanel_Grammar : UnityEngine.MonoBehaviour
         for (int i = 0; i < butonList.Length; i++)
         {
             butonList[i].color = new UnityEngine.Color(1f, 1f, 1f);
-            butonList[i].GetComponentInChildren<TMPro.TextMeshProUGUI>().color = new UnityEngine.Color(0f, 0f, 0f);
+            butonList[i].GetComponentInChildren<TMPro.TextMeshProUGUI>(true).color = new UnityEngine.Color(0f, 0f, 0f);
         }
     }
     /// <summary>
@@ -102,7 +102,7 @@ public class ExercisePanel_Grammar : UnityEngine.MonoBehaviour
         for (int i = 0; i < butonList.Length; i++)
         {
             butonList[i].color = new UnityEngine.Color(1f, 1f, 1f);
-            butonList[i].GetComponentInChildren<TMPro.TextMeshProUGUI>().color = new UnityEngine.Color(0f, 0f, 0f);
+            butonList[i].GetComponentInChildren<TMPro.TextMeshProUGUI>(true).color = new UnityEngine.Color(0f, 0f, 0f);
         }
         button.GetComponent<UnityEngine.UI.Image>().color = new UnityEngine.Color(0.1019608f, 0.5490196f, 0.9960784f);
         button.GetComponentInChildren<TMPro.TextMeshProUGUI>().color = new UnityEngine.Color(1f, 1f, 1f);

@@ -103,7 +103,7 @@ public class ExercisePanel_Explain : MonoBehaviour
         for (int i = 0; i < butonList.Length; i++)
         {
             butonList[i].color = new Color(1, 1, 1);
-            butonList[i].GetComponentInChildren<TextMeshProUGUI>().color = new Color(0, 0, 0);
+            butonList[i].GetComponentInChildren<TextMeshProUGUI>(true).color = new Color(0, 0, 0);
         }
     }
     public void onClicked(Button button)
@@ -111,7 +111,7 @@ public class ExercisePanel_Explain : MonoBehaviour
         for (int i = 0; i < butonList.Length; i++)
         {
             butonList[i].color = new Color(1, 1, 1);
-            butonList[i].GetComponentInChildren<TextMeshProUGUI>().color = new Color(0, 0, 0);
+            butonList[i].GetComponentInChildren<TextMeshProUGUI>(true).color = new Color(0, 0, 0);
         }
         // The chosen button turns blue (26,140,254 out of 255) with white text after all the
         // others are reset. Resetting only works if butonList holds the buttons' Images.

@@ -204,5 +204,45 @@ namespace Program.Tests
             Assert.Equal("一般现在时的构成", ExplainManager.grammarTag);
             Assert.Equal("PGM01-01-01", ExplainManager.grammarName);
         }
+        [Fact]
+        public void TheExerciseTimesEachQuestionThenPostsItsScoreWhichTheGrammarPageShows()
+        {
+            // The lesson's exercise button: the point's questions (a choice and a blank) come from the server.
+            OpenLesson(OpenGrammarPage(), "一般现在时的构成").onGrammatButtonClcked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 3));
+            RunFrames(() => false, 0.1f);
+            var exercise = Get<Exercise_Grammar>();
+            Assert.Equal("<color=#3BC621>1</color>/2", exercise.numText.text);
+            Assert.Equal("They ___ football on Sundays.", exercise.exercisePanel.topicText.text);
+
+            // The choice, answered right; the blank, answered wrong with Enter.
+            var buttons = new[] { exercise.exercisePanel.A, exercise.exercisePanel.B, exercise.exercisePanel.C };
+            buttons.Single(b => b.GetComponentInChildren<TextMeshProUGUI>().text == "play").onClick.Invoke();
+            Assert.Equal("<color=#3BC621>2</color>/2", exercise.numText.text);
+            Assert.True(exercise.fillingPanel.gameObject.activeSelf);
+            RunFrames(() => false, 0.1f);
+            exercise.fillingPanel.GetComponentsInChildren<TMP_InputField>().Single().text = "read";
+            Input.Press(KeyCode.Return);
+            Assert.True(RunFrames(() => exercise.scorePanel.gameObject.activeSelf, 1));
+
+            // The score panel lists both questions, scores 50 and posts it as the point's exam and the task.
+            var score = exercise.scorePanel;
+            Assert.Equal("F", score.scoreText.text);
+            var choiceRow = Shown<ScoreItem_Exercise>("ScoreItem(Clone)");
+            Assert.Equal("<color=#28D648>1.They ___ football on Sundays.</color>", choiceRow.topText.text);
+            var blankRow = Shown<ScoreItem_FiLLing>("ScoreItemFilling(Clone)");
+            Assert.Equal("<color=#28D648>正确答案：reads</color>", blankRow.rightText.text);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SaveGrammarExamUrl") && ServerLog.ToString().Contains("POST /SavePlanUrl"), 2));
+            Assert.Contains("\"points\": \"PGM01-01-01\"", Kept("grammar_exams.json"));
+            Assert.Contains("\"score\": \"50\"", Kept("grammar_exams.json"));
+
+            // Back on the grammar page, the point's badge shows the kept score.
+            score.onQuitButton();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && Get<GrammarPanel>() != null && Get<GrammarPanel>().gameObject.activeSelf, 3));
+            var page = Get<GrammarPanel>();
+            Assert.True(RunFrames(() => page.grammarExamData != null && page.grammarExamData.Count == 1, 3));
+            RunFrames(() => false, 0.2f);
+            Assert.Equal("F", UnityEngine.Object.FindObjectsOfType<Sub2Item>(true).Single(i => i.grammarName == "PGM01-01-01" && i.gameObject.activeSelf).scoreText.text);
+        }
     }
 }
