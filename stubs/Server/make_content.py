@@ -36,14 +36,16 @@ def placeholder_mp4(seconds):
     return box(b"ftyp", b"isom\x00\x00\x02\x00isommp41") + box(b"moov", box(b"mvhd", mvhd))
 
 # The grammar course: its lists (grammar/books/*.json) go into the books bundle, and each folder of grammar/packages
-# is a package <name>.ab (e.g. pgm01.ab) holding the lesson videos that its videos.txt names, "<clip>.mp4 <seconds>"
-# a line (placeholders).
+# adds to the package <name>.ab (a grammar point's, e.g. pgm01.ab, or a book's for its explain lessons) the videos
+# that its videos.txt names, "<clip>.mp4 <seconds>" a line (placeholders).
 grammar = os.path.join(content, "grammar")
 with zipfile.ZipFile(os.path.join(out, "books.ab"), "a") as z:
     for f in sorted(os.listdir(os.path.join(grammar, "books"))):
         z.write(os.path.join(grammar, "books", f), f)
+books_made = [f[:-5].lower() for f in os.listdir(os.path.join(content, "books")) if f.endswith(".json")]
 for name in sorted(os.listdir(os.path.join(grammar, "packages"))):
-    with zipfile.ZipFile(os.path.join(out, name + ".ab"), "w") as z:
+    # A book's package, made above from books/<NAME>.json, gets the clips added; else the package is made anew.
+    with zipfile.ZipFile(os.path.join(out, name + ".ab"), "a" if name in books_made else "w") as z:
         for line in open(os.path.join(grammar, "packages", name, "videos.txt"), encoding="utf-8").read().split("\n"):
             if line.strip():
                 clip, seconds = line.split()

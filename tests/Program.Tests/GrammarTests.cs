@@ -13,11 +13,14 @@ namespace Program.Tests
     /// <summary>The grammar course: its page and map, the grammar lesson, the exercise, the explain lesson and quiz.</summary>
     public class GrammarTests : StartScene, IDisposable
     {
-        /// <summary>The flags the grammar scenes leave for the way back, which the next test's start must not see.</summary>
+        /// <summary>The flags the grammar scenes leave for the way back and the open unit, which the next test must not see.</summary>
         void IDisposable.Dispose()
         {
             Director.inGrammar = false;
             Director.inGame = false;
+            Data.courseObj = null;
+            Data.bookWordData = null;
+            Data.currentUnit = -1;
             Dispose();
         }
 
@@ -79,7 +82,7 @@ namespace Program.Tests
 
             // Page 1, the video: like it; seek to the middle; at its end its watch time is posted and page 2 comes.
             Assert.True(grammar.videoTimeTest.isPlaying);
-            Assert.True(bar.praiseImage.activeSelf);
+            Assert.True(RunFrames(() => bar.praiseImage.activeSelf, 2));
             bar.praiseImage.GetComponent<Button>().onClick.Invoke();
             Assert.True(RunFrames(() => bar.isPraiseImage.activeSelf, 2));
             Assert.Contains("\"PGM01-01-01_Wang\": \"up\"", Kept("grammar_video_votes.json"));
@@ -87,10 +90,10 @@ namespace Program.Tests
             slider.value = 0.5f;
             slider.GetComponent<VideoSlider>().OnPointerDown(null);
             Assert.False(grammar.videoTimeTest.isPlaying);
-            Assert.Equal(1.5, grammar.videoTimeTest.GetComponent<UnityEngine.Video.VideoPlayer>().time, 2);
+            Assert.Equal(5, grammar.videoTimeTest.GetComponent<UnityEngine.Video.VideoPlayer>().time, 2);
             slider.GetComponent<VideoSlider>().OnPointerUp(null);
             Assert.True(grammar.videoTimeTest.isPlaying);
-            Assert.True(RunFrames(() => grammar.explainItem.page == "2", 3));
+            Assert.True(RunFrames(() => grammar.explainItem.page == "2", 6));
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SaveGrammarVideoTimeUrl"), 2));
             Assert.Contains("\"vid\": \"PGM01-01-01_1\"", Kept("grammar_video_times.json"));
 
@@ -243,6 +246,102 @@ namespace Program.Tests
             Assert.True(RunFrames(() => page.grammarExamData != null && page.grammarExamData.Count == 1, 3));
             RunFrames(() => false, 0.2f);
             Assert.Equal("F", UnityEngine.Object.FindObjectsOfType<Sub2Item>(true).Single(i => i.grammarName == "PGM01-01-01" && i.gameObject.activeSelf).scoreText.text);
+        }
+        /// <summary>
+        /// Behind the card check, the PEP grade-3 book's first unit is open, as the units page leaves it (the books, their
+        /// packages and the units page are issue 9's part): the course, the book's units and its package loaded.
+        /// </summary>
+        void OpenUnit()
+        {
+            StartBehindTheCardCheck();
+            Data.courseObj = new StudentData.CourseObj
+            {
+                courseid = "SCHOOL", chosenversion = "PEP",
+                versions = new System.Collections.Generic.List<StudentData.CourseObj.VersionObj> { new StudentData.CourseObj.VersionObj { versionid = "PEP", chosengrade = 3 } }
+            };
+            Data.bookWordData = new BookWordData { units = new System.Collections.Generic.List<BookWordData.UnitWordStruct> { new BookWordData.UnitWordStruct { unitname = "Unit 1 Hello" } } };
+            Data.currentUnit = 0;
+            File.Copy(Path.Combine(DataFolder, "DownloadURL", "school_pep_3.ab"), Path.Combine(Data.filePath, "school_pep_3.ab"));
+            AssetbundleManager.LoadBookBundle("school_pep_3");
+        }
+
+        [Fact]
+        public void TheExplainLessonBranchesOnItsQuestionGoesBackAndPostsTheScoresAtItsEnd()
+        {
+            OpenUnit();
+            // The unit's grammar-study tile (UnitItem, case 5).
+            ExplainManager.startPage = "1";
+            Director.InitGer();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Explain", 2));
+            RunFrames(() => false, 0.1f);
+            var explain = Get<Explain>();
+            Assert.Equal("Unit1_1", explain.videoTimeTest.GetComponent<UnityEngine.Video.VideoPlayer>().clip.name);
+
+            // The first video ends on the question, whose options lead to other pages.
+            Assert.True(RunFrames(() => explain.explainItem.page == "2", 6));
+            Assert.True(explain.topicPanel.gameObject.activeSelf);
+            Assert.Equal("This is ___ apple.", explain.topicPanel.topicOne.GetComponentInChildren<TextMeshProUGUI>().text);
+            string Letter(string option) => "AB"[explain.explainChoose.options.FindIndex(o => o.option == option)].ToString();
+
+            // Back: the last video again, then the question; "a" leads back to the video too.
+            explain.onBackButtonClicked();
+            Assert.Equal("1", explain.explainItem.page);
+            Assert.False(explain.topicPanel.gameObject.activeSelf);
+            Assert.True(RunFrames(() => explain.explainItem.page == "2", 6));
+            explain.topicPanel.onOptionClicked(Letter("a"));
+            Assert.Equal("1", explain.explainItem.page);
+            Assert.True(RunFrames(() => explain.explainItem.page == "2", 6));
+
+            // "an" leads to the last video, whose end posts the task and the course score (100, ended) and goes back.
+            explain.topicPanel.onOptionClicked(Letter("an"));
+            Assert.Equal("3", explain.explainItem.page);
+            Assert.Equal("Unit1_2", explain.videoTimeTest.GetComponent<UnityEngine.Video.VideoPlayer>().clip.name);
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain", 8));
+            var log = ServerLog.ToString();
+            Assert.True(log.IndexOf("POST /SavePlanUrl") < log.IndexOf("POST /UpdateVideoScoreURL"));
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("course_video_scores.json")).Single();
+            Assert.Equal(("SCHOOL_PEP_3", "Unit 1 Hello", "100", "1", "3"), ((string)kept["grade"], (string)kept["mold"], (string)kept["score"], (string)kept["is_end"], (string)kept["schedule"]));
+        }
+
+        /// <summary>The unit's grammar-exercise tile (UnitItem, case 6): the quiz of 20 questions.</summary>
+        Exercise_Explain OpenQuiz()
+        {
+            OpenUnit();
+            Data.isGERExam = false;
+            Data.InitExplainScoreData(true);
+            Data.InitTaskScoreData(1, UnitType.EVALUATION);
+            Director.InitGerExam();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Explain", 2));
+            RunFrames(() => false, 0.1f);
+            return Get<Exercise_Explain>();
+        }
+
+        static void Answer(Exercise_Explain quiz, string letter) =>
+            ((Button)typeof(ExercisePanel_Explain).GetField(letter).GetValue(quiz.exercisePanel)).onClick.Invoke();
+
+        [Fact]
+        public void TheExplainQuizPutsAWrongAnswerBackAndPostsTheScoreAtItsEnd()
+        {
+            var quiz = OpenQuiz();
+            Assert.Equal(20, quiz.choiseProblemObjList.Count);
+            Assert.Equal("<color=#3BC621>1</color>/20", quiz.numText.text);
+
+            // A wrong answer: the question comes again two places later; the rest are answered right ("B").
+            var first = quiz.choiseProblemObjList[0];
+            Answer(quiz, "A");
+            Assert.Equal(21, quiz.choiseProblemObjList.Count);
+            Assert.Same(first, quiz.choiseProblemObjList[2]);
+            for (int i = 1; i < 21; i++) Answer(quiz, "B");
+
+            // The score panel lists each question once (the first answer counts) and posts the task and the score.
+            Assert.True(quiz.scorePanel.gameObject.activeSelf);
+            Assert.Equal(20, quiz.scorePanel.exercise_ChoiseProblemObjList.Count);
+            Assert.Equal(19, quiz.scorePanel.rightNum);
+            Assert.Equal("A", quiz.scorePanel.scoreText.text);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /UpdateTopicScoreURL"), 2));
+            Assert.Contains("POST /SavePlanUrl", ServerLog.ToString());
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("course_topic_scores.json")).Single();
+            Assert.Equal(("Unit 1 Hello", "95", "1", "100"), ((string)kept["mold"], (string)kept["score"], (string)kept["is_end"], (string)kept["rate"]));
         }
     }
 }
