@@ -17,8 +17,8 @@ public class ExercisePanel_Grammar : UnityEngine.MonoBehaviour
         topicText.text = problemObj.QUESTION;
         A.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = problemObj.A;
         B.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = problemObj.B;
-        C.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = problemObj.C;
-        D.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = problemObj.D;
+        C.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text = problemObj.C;
+        D.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text = problemObj.D;
         // An option that is null or empty hides the button's parent, so a two- or three-option
         // question shows only the slots it fills.
         if (problemObj.C == null || problemObj.C == "")

@@ -29,8 +29,8 @@ public class ExercisePanel_Explain : MonoBehaviour
 
         A.GetComponentInChildren<TextMeshProUGUI>().text = problemObj.A;
         B.GetComponentInChildren<TextMeshProUGUI>().text = problemObj.B;
-        C.GetComponentInChildren<TextMeshProUGUI>().text = problemObj.C;
-        D.GetComponentInChildren<TextMeshProUGUI>().text = problemObj.D;
+        C.GetComponentInChildren<TextMeshProUGUI>(true).text = problemObj.C;
+        D.GetComponentInChildren<TextMeshProUGUI>(true).text = problemObj.D;
 
         // A null or empty C or D hides that option's parent row, which lets two-option questions
         // show only A and B.

@@ -18,6 +18,7 @@ namespace Program.Tests
         {
             Director.inGrammar = false;
             Director.inGame = false;
+            Director.inExaminationMistakes = false;
             Data.courseObj = null;
             Data.bookWordData = null;
             Data.currentUnit = -1;
@@ -343,5 +344,101 @@ namespace Program.Tests
             var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("course_topic_scores.json")).Single();
             Assert.Equal(("Unit 1 Hello", "95", "1", "100"), ((string)kept["mold"], (string)kept["score"], (string)kept["is_end"], (string)kept["rate"]));
         }
+        /// <summary>A node of the grammar tree clicked (it opens, and a part takes its points' questions to the exercise).</summary>
+        Exercise_Grammar PracticeFromTheTree(GrammarPanel page, string node)
+        {
+            page.treeView.treeViewItems.Values.Single(i => i.Data.Name == node).ClickItem();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 3));
+            RunFrames(() => false, 0.1f);
+            return Get<Exercise_Grammar>();
+        }
+
+        [Fact]
+        public void TheExerciseGivesEachQuestionThirtySecondsItsBarTurningOrangeThenRedThenTakesTheAnswerAsItIs()
+        {
+            var exercise = PracticeFromTheTree(OpenGrammarPage(), "一般现在时");
+            Assert.Contains("POST /GetGrammarChoiseProblemUrl {gmPointsName=一般现在时的构成_一般现在时的用法, grade=0}", ServerLog.ToString());
+            Assert.Equal("<color=#3BC621>1</color>/3", exercise.numText.text);
+            var blue = new Color(0.1019608f, 0.5490196f, 0.9960784f);
+            RunFrames(() => false, 10);
+            Assert.Equal(blue, exercise.timeImage1.color);
+            Assert.Equal(2f / 3, exercise.timeImage1.fillAmount, 1);
+            RunFrames(() => false, 10);
+            Assert.Equal(new Color(1f, 0.5764706f, 0.1490196f), exercise.timeImage1.color);
+            RunFrames(() => false, 5);
+            Assert.Equal(new Color(1f, 0.1490196f, 0.1490196f), exercise.timeImage2.color);
+            // At 0 the question is taken unanswered and the next one gets its full 30 s.
+            Assert.True(RunFrames(() => exercise.numText.text == "<color=#3BC621>2</color>/3", 5.5f));
+            Assert.Equal("", exercise.choiseProblemObjList[0].firstAnswer);
+            RunFrames(() => false, 0.05f);
+            Assert.Equal(blue, exercise.timeImage1.color);
+            Assert.True(exercise.fillingPanel.gameObject.activeSelf);
+            // The blank, typed in but not sent, is sent as it is when its time is up.
+            exercise.fillingPanel.GetComponentsInChildren<TMP_InputField>().Single().text = "reads";
+            Assert.True(RunFrames(() => exercise.numText.text == "<color=#3BC621>3</color>/3", 31));
+            Assert.Equal(100f, exercise.choiseProblemObjList[1].score);
+            Assert.Equal("reads", exercise.choiseProblemObjList[1].selfAnswer);
+        }
+
+        [Fact]
+        public void TheQuizGivesEachQuestionTwentySecondsAndAtZeroTakesItWrongAndPutsItBackOrAtTheEnd()
+        {
+            var quiz = OpenQuiz();
+            var first = quiz.choiseProblemObjList[0];
+            RunFrames(() => false, 13);
+            Assert.Equal((Color)new Color32(255, 147, 38, 255), quiz.timeImage1.color);
+            RunFrames(() => false, 3);
+            Assert.Equal((Color)new Color32(255, 38, 38, 255), quiz.timeImage1.color);
+            // At 0 the question is taken as unanswered: wrong, so it comes again two places later.
+            Assert.True(RunFrames(() => quiz.choiseProblemObjList.Count == 21, 4.5f));
+            Assert.Same(first, quiz.choiseProblemObjList[2]);
+            RunFrames(() => false, 0.05f);
+            Assert.Equal((Color)new Color32(26, 140, 254, 255), quiz.timeImage1.color);
+            // Near the end there are fewer than two places left: a wrong answer goes to the end.
+            for (int i = 1; i < 20; i++) Answer(quiz, "B");
+            var last = quiz.choiseProblemObjList[20];
+            Answer(quiz, "C");
+            Assert.Equal(22, quiz.choiseProblemObjList.Count);
+            Assert.Same(last, quiz.choiseProblemObjList[21]);
+            Answer(quiz, "B");
+            Assert.True(quiz.scorePanel.gameObject.activeSelf);
+            Assert.Equal(19, quiz.scorePanel.rightNum);
+        }
+
+        [Fact]
+        public void TheScorePanelPostsToTheExamOrToTheMistakesAndNothingForPracticeFromTheTree()
+        {
+            var page = OpenGrammarPage();
+            // Practice of a tree part (all its points): the score is shown, not posted.
+            var exercise = PracticeFromTheTree(page, "名词");
+            Answer(exercise, "boxes");
+            Assert.True(exercise.scorePanel.gameObject.activeSelf);
+            Assert.Equal("A", exercise.scorePanel.scoreText.text);
+            RunFrames(() => false, 1);
+            Assert.DoesNotContain("POST /SaveGrammarExamUrl", ServerLog.ToString());
+            Assert.DoesNotContain("POST /Set_Gm_Errors_ScoreUrl", ServerLog.ToString());
+
+            // A review of grammar mistakes (the mistakes page redoes them through Director.InitGeammarExam): the score
+            // goes to the mistakes, not to the exam.
+            Director.inExaminationMistakes = true;
+            ExplainManager.beginDate = DateTime.Now;
+            bool got = false;
+            CoreEngine.Get.StartCoroutine(WebTools.GetGrammarChoiseProblem("名词复数", 0, b => got = b));
+            Assert.True(RunFrames(() => got, 2));
+            Director.InitGeammarExam("名词复数");
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar" && Get<Exercise_Grammar>() != exercise, 3));
+            RunFrames(() => false, 0.1f);
+            exercise = Get<Exercise_Grammar>();
+            Answer(exercise, "boxs");
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /Set_Gm_Errors_ScoreUrl"), 2));
+            Assert.DoesNotContain("POST /SaveGrammarExamUrl", ServerLog.ToString());
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("grammar_mistakes_scores.json")).Single();
+            Assert.Equal("0", (string)kept["score"]);
+            Assert.Contains("\"tid\": \"PG5\"", (string)kept["details"]);
+        }
+
+        static void Answer(Exercise_Grammar exercise, string option) =>
+            new[] { exercise.exercisePanel.A, exercise.exercisePanel.B, exercise.exercisePanel.C, exercise.exercisePanel.D }
+                .Single(b => b.gameObject.activeInHierarchy && b.GetComponentInChildren<TextMeshProUGUI>().text == option).onClick.Invoke();
     }
 }
