@@ -208,8 +208,8 @@ public class Exercise_Grammar : GameModule
             {
                 lastPanel.SetActive(false);
             }
-            exercisePanel.Init(choiseProblemObj, this);
             exercisePanel.gameObject.SetActive(true);
+            exercisePanel.Init(choiseProblemObj, this);
             lastPanel = exercisePanel.gameObject;
             hintButton.SetActive(false);
         }
@@ -219,8 +219,8 @@ public class Exercise_Grammar : GameModule
             {
                 lastPanel.SetActive(false);
             }
-            alterPanel.Init(this, choiseProblemObj);
             alterPanel.gameObject.SetActive(true);
+            alterPanel.Init(this, choiseProblemObj);
             lastPanel = alterPanel.gameObject;
             hintButton.SetActive(true);
         }
@@ -230,8 +230,8 @@ public class Exercise_Grammar : GameModule
             {
                 lastPanel.SetActive(false);
             }
-            fillingPanel.Init(this, choiseProblemObj);
             fillingPanel.gameObject.SetActive(true);
+            fillingPanel.Init(this, choiseProblemObj);
             lastPanel = fillingPanel.gameObject;
             hintButton.SetActive(false);
             // Focus goes to the first blank only after Init has rebuilt the input fields.

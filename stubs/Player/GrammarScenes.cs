@@ -161,21 +161,20 @@ namespace Player
             var exercise = GrammarSceneParts.Controller<Exercise_Grammar>(out var root);
             var at = root.transform;
 
-            // The panels stand shown: the exercise fills a panel before it shows it, and hides the one before.
-            var choice = Add<ExercisePanel_Grammar>("ExercisePanel", at);
+            var choice = Add<ExercisePanel_Grammar>("ExercisePanel", at, false);
             var buttons = GrammarSceneParts.AnswerButtons(choice.transform);
             (choice.A, choice.B, choice.C, choice.D) = (buttons[0], buttons[1], buttons[2], buttons[3]);
             choice.butonList = buttons.Select(b => b.GetComponent<Image>()).ToArray();
             Wire(choice);
             exercise.exercisePanel = choice;
 
-            var filling = Add<FillingPanel_GrammarExercise>("FillingPanel", at);
+            var filling = Add<FillingPanel_GrammarExercise>("FillingPanel", at, false);
             var item = Go("InputItem", Go("Inputs", filling.transform).transform, false);
             filling.inputField = GrammarSceneParts.Blank(item.transform, exercise);
             Wire(filling);
             exercise.fillingPanel = filling;
 
-            var alter = Add<AlterPanel_GrammarExercise>("AlterPanel", at);
+            var alter = Add<AlterPanel_GrammarExercise>("AlterPanel", at, false);
             alter.titltText = Add<TextMeshProUGUI>("TitltText", alter.transform);
             alter.titltText.gameObject.AddComponent<TMPro.Examples.TMP_TextSelector_B>();
             alter.inputField = (TMP_InputField)Make(typeof(TMP_InputField), "InputField", Go("InputBox", alter.transform).transform);

@@ -356,9 +356,9 @@ namespace Program.Tests
         [Fact]
         public void TheExerciseGivesEachQuestionThirtySecondsItsBarTurningOrangeThenRedThenTakesTheAnswerAsItIs()
         {
-            var exercise = PracticeFromTheTree(OpenGrammarPage(), "一般现在时");
-            Assert.Contains("POST /GetGrammarChoiseProblemUrl {gmPointsName=一般现在时的构成_一般现在时的用法, grade=0}", ServerLog.ToString());
-            Assert.Equal("<color=#3BC621>1</color>/3", exercise.numText.text);
+            var exercise = PracticeFromTheTree(OpenGrammarPage(), "动词时态");
+            Assert.Contains("POST /GetGrammarChoiseProblemUrl {gmPointsName=一般现在时的构成_一般现在时的用法_现在进行时, grade=0}", ServerLog.ToString());
+            Assert.Equal("<color=#3BC621>1</color>/4", exercise.numText.text);
             var blue = new Color(0.1019608f, 0.5490196f, 0.9960784f);
             RunFrames(() => false, 10);
             Assert.Equal(blue, exercise.timeImage1.color);
@@ -368,16 +368,22 @@ namespace Program.Tests
             RunFrames(() => false, 5);
             Assert.Equal(new Color(1f, 0.1490196f, 0.1490196f), exercise.timeImage2.color);
             // At 0 the question is taken unanswered and the next one gets its full 30 s.
-            Assert.True(RunFrames(() => exercise.numText.text == "<color=#3BC621>2</color>/3", 5.5f));
+            Assert.True(RunFrames(() => exercise.numText.text == "<color=#3BC621>2</color>/4", 5.5f));
             Assert.Equal("", exercise.choiseProblemObjList[0].firstAnswer);
             RunFrames(() => false, 0.05f);
             Assert.Equal(blue, exercise.timeImage1.color);
             Assert.True(exercise.fillingPanel.gameObject.activeSelf);
             // The blank, typed in but not sent, is sent as it is when its time is up.
             exercise.fillingPanel.GetComponentsInChildren<TMP_InputField>().Single().text = "reads";
-            Assert.True(RunFrames(() => exercise.numText.text == "<color=#3BC621>3</color>/3", 31));
+            Assert.True(RunFrames(() => exercise.numText.text == "<color=#3BC621>3</color>/4", 31));
             Assert.Equal(100f, exercise.choiseProblemObjList[1].score);
             Assert.Equal("reads", exercise.choiseProblemObjList[1].selfAnswer);
+            // The correction, then a choice again in its own panel.
+            Assert.True(exercise.alterPanel.gameObject.activeSelf);
+            Assert.True(RunFrames(() => exercise.numText.text == "<color=#3BC621>4</color>/4", 31));
+            Assert.False(exercise.alterPanel.gameObject.activeSelf);
+            Assert.True(exercise.exercisePanel.gameObject.activeSelf);
+            Assert.Equal("Look! The boys ___ now.", exercise.exercisePanel.topicText.text);
         }
 
         [Fact]
