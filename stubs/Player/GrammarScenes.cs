@@ -29,6 +29,8 @@ namespace Player
                     var bar = go.AddComponent<GameTopBarCtrl>();
                     bar.goldText = Add<TextMeshProUGUI>("GoldText", Go("Gold", go.transform).transform);
                     Wire(bar);
+                    // The like and dislike icons show when the video's votes have come.
+                    foreach (var icon in new[] { bar.praiseImage, bar.isPraiseImage, bar.trampleImage, bar.isTrampleImage }) icon.SetActive(false);
                     return go;
                 });
         }
@@ -140,6 +142,11 @@ namespace Player
             grammar.alterPanel = alter;
 
             var sf = Add<SFPanel_Grammar>("SFPanel", at, false);
+            // The record and stop buttons under their pie timer; the SingsoundEngine records and sends to the speech cloud.
+            var pie = Add<CP.ProChart.PieChart>("RecordPie", sf.transform);
+            sf.recordButton = Add<Button>("recordButton", pie.transform).gameObject;
+            sf.stopButton = Add<Button>("stopButton", pie.transform, false).gameObject;
+            Add<SingsoundEngine>("SingsoundEngine", at);
             Wire(sf);
             grammar.sfPanel = sf;
             Resources.RegisterPrefab(Constants.pathPrefabRes + "WaitCover", () => new GameObject("WaitCover", typeof(RectTransform)));

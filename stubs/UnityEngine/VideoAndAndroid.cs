@@ -21,7 +21,8 @@ namespace UnityEngine.Video
         public event EventHandler loopPointReached;
         public event EventHandler prepareCompleted;
         public event EventHandler started;
-        double startedAt = -1, pausedAt = -1;
+        // The game time the clip's start stands at (negative after a seek past the time played; NaN when not started).
+        double startedAt = double.NaN, pausedAt = -1;
         public VideoClip clip { get; set; }
         public string url { get; set; }
         public VideoAudioOutputMode audioOutputMode { get; set; }
@@ -32,22 +33,22 @@ namespace UnityEngine.Video
         public bool isPrepared { get; private set; }
         public bool isPaused => pausedAt >= 0;
         public double length => clip?.length ?? 0;
-        public bool isPlaying => startedAt >= 0 && pausedAt < 0 && (isLooping || Time.time - startedAt < length);
+        public bool isPlaying => !double.IsNaN(startedAt) && pausedAt < 0 && (isLooping || Time.time - startedAt < length);
         public double time
         {
-            get => startedAt < 0 ? 0 : pausedAt >= 0 ? pausedAt - startedAt : Time.time - startedAt;
-            set { if (startedAt < 0) startedAt = Time.time; startedAt = (pausedAt >= 0 ? pausedAt : Time.time) - value; }
+            get => double.IsNaN(startedAt) ? 0 : pausedAt >= 0 ? pausedAt - startedAt : Time.time - startedAt;
+            set { if (double.IsNaN(startedAt)) startedAt = Time.time; startedAt = (pausedAt >= 0 ? pausedAt : Time.time) - value; }
         }
         public void Prepare() { isPrepared = true; prepareCompleted?.Invoke(this); }
         public void Play()
         {
             if (!isPrepared) Prepare();
             if (pausedAt >= 0) { startedAt += Time.time - pausedAt; pausedAt = -1; }
-            else if (startedAt < 0) startedAt = Time.time;
+            else if (double.IsNaN(startedAt)) startedAt = Time.time;
             started?.Invoke(this);
         }
-        public void Pause() { if (startedAt >= 0 && pausedAt < 0) pausedAt = Time.time; }
-        public void Stop() { startedAt = -1; pausedAt = -1; }
+        public void Pause() { if (!double.IsNaN(startedAt) && pausedAt < 0) pausedAt = Time.time; }
+        public void Stop() { startedAt = double.NaN; pausedAt = -1; }
         public void SetTargetAudioSource(ushort track, AudioSource source) { }
         public float frameRate => (float)(clip?.frameRate ?? 30);
         public long frame { get => (long)(time * frameRate); set => time = value / (double)frameRate; }
@@ -55,9 +56,9 @@ namespace UnityEngine.Video
         public bool IsAudioTrackEnabled(ushort trackIndex) => audioOutputMode != VideoAudioOutputMode.None;
         void Update()
         {
-            if (startedAt >= 0 && pausedAt < 0 && clip != null && Time.time - startedAt >= length)
+            if (!double.IsNaN(startedAt) && pausedAt < 0 && clip != null && Time.time - startedAt >= length)
             {
-                if (isLooping) startedAt = Time.time; else startedAt = -1;
+                if (isLooping) startedAt = Time.time; else startedAt = double.NaN;
                 loopPointReached?.Invoke(this);
             }
         }

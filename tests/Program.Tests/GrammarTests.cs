@@ -84,6 +84,7 @@ namespace Program.Tests
             // Page 1, the video: like it; seek to the middle; at its end its watch time is posted and page 2 comes.
             Assert.True(grammar.videoTimeTest.isPlaying);
             Assert.True(RunFrames(() => bar.praiseImage.activeSelf, 2));
+            Assert.False(bar.isPraiseImage.activeSelf);
             bar.praiseImage.GetComponent<Button>().onClick.Invoke();
             Assert.True(RunFrames(() => bar.isPraiseImage.activeSelf, 2));
             Assert.Contains("\"PGM01-01-01_Wang\": \"up\"", Kept("grammar_video_votes.json"));
@@ -136,13 +137,17 @@ namespace Program.Tests
             grammar.onExplainOkButtonCilcked();
             Assert.Equal("5", grammar.explainItem.page);
 
-            // Page 5, spoken. The speech cloud's licence check stays in force for this account: behind it, the test
-            // feeds the engine itself, whose result comes to the page as the engine's would. A silent take asks for
-            // another; a spoken one above the page's bar (60) ends the lesson, which takes the point's questions to
-            // the exercise.
+            // Page 5, spoken. Its record button meets the speech-evaluation count, which this account lacks: that check
+            // stays in force. Behind it, the test feeds the engine itself, whose result comes to the page as the
+            // engine's would: a silent take asks for another; a spoken one above the page's bar (60) ends the lesson,
+            // which takes the point's questions to the exercise.
             var sf = grammar.sfPanel;
             Assert.True(sf.gameObject.activeSelf);
             Assert.Equal("Read it aloud:", sf.topicText.text);
+            RunFrames(() => false, 0.1f);
+            sf.onRecordButtonClicked();
+            Assert.Equal("账号的口语评测次数已用完", Dialog);
+            Yes();
             Speak("She likes apples.", 0f);
             Assert.True(RunFrames(() => sf.titText.text == "Try again", 1));
             Speak("She likes apples.", 0.5f);
