@@ -214,6 +214,32 @@ namespace Program.Tests
             Assert.Equal("PGM01-01-01", ExplainManager.grammarName);
         }
         [Fact]
+        public void ATranslationPageTakesEachBlankAndAReadAloudPageColoursTheWordsBeforeGoingOn()
+        {
+            var grammar = OpenLesson(OpenGrammarPage(), "一般现在时的用法");
+            // A translation: the Chinese line above the English one, a blank per answer.
+            Assert.Equal("他每天都读书。\nHe ___ books every ___.", grammar.fillingPanel.titltText.text);
+            RunFrames(() => false, 0.1f);
+            var blanks = grammar.fillingPanel.GetComponentsInChildren<TMP_InputField>();
+            Assert.Equal(2, blanks.Length);
+            blanks[0].text = "reads";
+            grammar.onExplainOkButtonCilcked();
+            Assert.Equal("1", grammar.explainItem.page);
+            blanks[1].text = "day";
+            grammar.onExplainOkButtonCilcked();
+
+            // Read aloud: the score colours the words and the next button goes on by the score (above 60: the end).
+            Assert.Equal("2", grammar.explainItem.page);
+            RunFrames(() => false, 0.1f);
+            Speak("He reads books every day.", 0.5f);
+            Assert.True(RunFrames(() => grammar.sfPanel.nextButton.activeSelf, 1));
+            Assert.Contains("<color", grammar.sfPanel.topicText.text);
+            grammar.sfPanel.onNextButton();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 3));
+            Assert.Equal(new[] { "PG3" }, ExplainManager.grammar_ChoiseProblemDataList.Select(q => q.ID));
+        }
+
+        [Fact]
         public void TheExerciseTimesEachQuestionThenPostsItsScoreWhichTheGrammarPageShows()
         {
             // The lesson's exercise button: the point's questions (a choice and a blank) come from the server.

@@ -6,6 +6,8 @@ INSERT INTO MasterGrammarExplainList VALUES ('2', '一般现在时的构成', '0
 INSERT INTO MasterGrammarExplainList VALUES ('3', '一般现在时的构成', '0', 'MB', 'She ___ (like) apples.', '', 'likes', '主语是第三人称单数，like 加 -s。', '4', '', '', '', '', '', '', '', '');
 INSERT INTO MasterGrammarExplainList VALUES ('4', '一般现在时的构成', '0', 'ME', 'He go to school by bus.', '', 'He goes to school by bus.', 'go 改为 goes。', '5', '', '', '', '', '', '', '', '');
 INSERT INTO MasterGrammarExplainList VALUES ('5', '一般现在时的构成', '0', 'SF', 'Read it aloud:', '', '', '', '', 'She likes apples.', '', '60', '5', '', '', '', '');
+INSERT INTO MasterGrammarExplainList VALUES ('1', '一般现在时的用法', '0', 'MP', '他每天都读书。| He ___ books every ___.', '', 'reads|day', '', '2', '', '', '', '', '', '', '', '');
+INSERT INTO MasterGrammarExplainList VALUES ('2', '一般现在时的用法', '0', 'SS', 'He reads books every day.', '', '', '', '', 'He reads books every day.', '', '60', '2', '', '', '', '');
 INSERT INTO MsarerExplainList VALUES ('1', 'Unit 1 Hello', 'PEP_3', 'VI', 'Unit1_1.mp4', '2', '', '', '', '', '', '', '', '');
 INSERT INTO MsarerExplainList VALUES ('2', 'Unit 1 Hello', 'PEP_3', 'MC', 'This is ___ apple.', '', 'an', '3', 'a', '1', '', '', '', '');
 INSERT INTO MsarerExplainList VALUES ('3', 'Unit 1 Hello', 'PEP_3', 'VI', 'Unit1_2.mp4', '', '', '', '', '', '', '', '', '');
