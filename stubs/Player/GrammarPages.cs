@@ -2,7 +2,7 @@
 // the scene holds it: the grammar tree (TreeViewControl), the list of points (a Sub2Item template), the maps of the
 // two grade bands (MapImage with their MapButtons, zoomed and reset by MapPanel) and the overlay of a map's part
 // (AllMapPanel with its SubItem template). The map is art drawn for the grammar content: its buttons are named after
-// the points of the shipped primary grammar list ("01" a part, "01-02" a topic, "01-01-02" a point of a topic).
+// the points of the shipped grammar lists ("01" a part, "01-02" a topic, "01-01-02" a point of a topic).
 using System.Collections.Generic;
 using Assets.TreeView.Script;
 using TMPro;
@@ -14,8 +14,9 @@ namespace Player
 {
     public static class GrammarPages
     {
-        /// <summary>The buttons of the primary map, named as MapButton and GrammarPanel find them.</summary>
+        /// <summary>The buttons of the primary and junior maps, named as MapButton and GrammarPanel find them.</summary>
         static readonly string[] PrimaryMap = { "01", "01-01", "01-01-01", "01-01-02", "01-02", "02", "02-01" };
+        static readonly string[] JuniorMap = { "01", "01-01", "01-01-01" };
 
         /// <summary>A score badge as the items find it: ScoreImage/ScoreBG (coloured)/Text (TMP).</summary>
         public static TextMeshProUGUI ScoreBadge(Transform parent)
@@ -52,12 +53,13 @@ namespace Player
             foreach (var map in new[] { grammar.mapImage, grammar.primaryMapImage }) map.canvas = canvas;
             mapPanel.imgRect = grammar.mapImage.GetComponent<RectTransform>();
             mapPanel.primaryimgRect = grammar.primaryMapImage.GetComponent<RectTransform>();
-            foreach (var name in PrimaryMap)
-            {
-                var button = Add<MapButton>(name, grammar.primaryMapImage.transform);
-                button.isPrimary = true;
-                ScoreBadge(button.transform);
-            }
+            foreach (var (map, names) in new[] { (grammar.primaryMapImage, PrimaryMap), (grammar.mapImage, JuniorMap) })
+                foreach (var name in names)
+                {
+                    var button = Add<MapButton>(name, map.transform);
+                    button.isPrimary = map == grammar.primaryMapImage;
+                    ScoreBadge(button.transform);
+                }
 
             var all = Add<AllMapPanel>("AllMapPanel", at, false);
             grammar.allMapPanel = all;

@@ -75,6 +75,29 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheGrammarPageFollowsTheGradeBandItsListsMapAndScores()
+        {
+            // Kept scores of both bands; the junior band (chosen by the books page's tab) reads its own (mold 2).
+            Directory.CreateDirectory(Path.Combine(DataFolder, "accounts", "student1"));
+            File.WriteAllText(Path.Combine(DataFolder, "accounts", "student1", "grammar_exams.json"),
+                "[{\"points\":\"PGM01-01-01\",\"score\":\"85\",\"mold\":\"1\"},{\"points\":\"GM01-01-01\",\"score\":\"95\",\"mold\":\"2\"}]");
+            StartBehindTheCardCheck();
+            Data.gradeType = Constants.GradeType.JuniorHigh;
+            AppMain.Get.onGrammarButtonClicked();
+            var page = Get<GrammarPanel>();
+            Assert.True(RunFrames(() => page.grammarExamData != null, 5));
+            RunFrames(() => false, 0.1f);
+            Assert.Contains("POST /GetGrammarExamIDUrl {account=student1, mold=2}", ServerLog.ToString());
+            Assert.Equal(new[] { "时态" }, page.treeView.treeViewItems.Values.Where(i => i.gameObject.activeSelf).Select(i => i.Data.Name));
+            Assert.True(page.mapImage.gameObject.activeSelf);
+            Assert.False(page.primaryMapImage.gameObject.activeSelf);
+            Assert.Equal("A", page.mapImage.transform.Find("01-01-01").GetComponent<MapButton>().scoreText.text);
+            Assert.Equal("A", page.mapImage.transform.Find("01").GetComponent<MapButton>().scoreText.text);
+            var point = UnityEngine.Object.FindObjectsOfType<Sub2Item>(true).Single(i => i.gameObject.activeSelf && i.transform.parent == page.mapListPane);
+            Assert.Equal(("GM01-01-01", "A"), (point.grammarName, point.scoreText.text));
+        }
+
+        [Fact]
         public void TheLessonPlaysItsVideoAndGradesEachPageThenGoesToTheExercise()
         {
             var grammar = OpenLesson(OpenGrammarPage(), "一般现在时的构成");
