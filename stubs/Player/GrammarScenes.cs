@@ -93,11 +93,7 @@ namespace Player
         /// <summary>The four answer buttons of an exercise (each on a row of its own), and their images.</summary>
         public static Button[] AnswerButtons(Transform parent)
         {
-            return new[] { "A", "B", "C", "D" }.Select(n =>
-            {
-                var button = (Button)Make(typeof(Button), n, Go(n + "Row", parent).transform);
-                return button;
-            }).ToArray();
+            return new[] { "A", "B", "C", "D" }.Select(n => (Button)Make(typeof(Button), n, Go(n + "Row", parent).transform)).ToArray();
         }
 
         /// <summary>A template input field (hidden) for the blanks, with what the panels read from it.</summary>
