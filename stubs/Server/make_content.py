@@ -44,9 +44,9 @@ grammar = os.path.join(content, "grammar")
 with zipfile.ZipFile(os.path.join(out, "books.ab"), "a") as z:
     for f in sorted(os.listdir(os.path.join(grammar, "books"))):
         z.write(os.path.join(grammar, "books", f), f)
-books_made = [f[:-5].lower() for f in os.listdir(os.path.join(content, "books")) if f.endswith(".json")]
+books_made = [d for d in os.listdir(content) if os.path.isdir(os.path.join(content, d)) and d != "grammar"]
 for name in sorted(os.listdir(os.path.join(grammar, "packages"))):
-    # A book's package, made above from books/<NAME>.json, gets the clips added; else the package is made anew.
+    # A book's package, made above from its folder (e.g. school_pep_3), gets the clips added; else it is made anew.
     with zipfile.ZipFile(os.path.join(out, name + ".ab"), "a" if name in books_made else "w") as z:
         for line in open(os.path.join(grammar, "packages", name, "videos.txt"), encoding="utf-8").read().split("\n"):
             if line.strip():
