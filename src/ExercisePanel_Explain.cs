@@ -29,8 +29,8 @@ public class ExercisePanel_Explain : MonoBehaviour
 
         A.GetComponentInChildren<TextMeshProUGUI>().text = problemObj.A;
         B.GetComponentInChildren<TextMeshProUGUI>().text = problemObj.B;
-        C.GetComponentInChildren<TextMeshProUGUI>().text = problemObj.C;
-        D.GetComponentInChildren<TextMeshProUGUI>().text = problemObj.D;
+        C.GetComponentInChildren<TextMeshProUGUI>(true).text = problemObj.C;
+        D.GetComponentInChildren<TextMeshProUGUI>(true).text = problemObj.D;
 
         // A null or empty C or D hides that option's parent row, which lets two-option questions
         // show only A and B.
@@ -103,7 +103,7 @@ public class ExercisePanel_Explain : MonoBehaviour
         for (int i = 0; i < butonList.Length; i++)
         {
             butonList[i].color = new Color(1, 1, 1);
-            butonList[i].GetComponentInChildren<TextMeshProUGUI>().color = new Color(0, 0, 0);
+            butonList[i].GetComponentInChildren<TextMeshProUGUI>(true).color = new Color(0, 0, 0);
         }
     }
     public void onClicked(Button button)
@@ -111,7 +111,7 @@ public class ExercisePanel_Explain : MonoBehaviour
         for (int i = 0; i < butonList.Length; i++)
         {
             butonList[i].color = new Color(1, 1, 1);
-            butonList[i].GetComponentInChildren<TextMeshProUGUI>().color = new Color(0, 0, 0);
+            butonList[i].GetComponentInChildren<TextMeshProUGUI>(true).color = new Color(0, 0, 0);
         }
         // The chosen button turns blue (26,140,254 out of 255) with white text after all the
         // others are reset. Resetting only works if butonList holds the buttons' Images.

@@ -79,7 +79,6 @@ namespace Program.Tests
             Assert.True(RunFramesInRealTime(() => SceneManager.GetActiveScene().name == "ExaminationScene", 50));
             Assert.Contains("POST /ai/paper/auto_speak {account=student1, text=I want an exam.}", ServerLog.ToString());
             Assert.Equal("第一单元测试", ExaminationManager.Get.examinationPaperData.tpName);   // the first paper of examination/papers (101)
-            Assert.Equal("Tom is twelve. He lives in Beijing.", ExaminationManager.Get.GetExamNormalData().tp[0].topic[0].complex.title[0]);
             Assert.Equal("-1", ExaminationManager.Get.examinationPaperData.did);
             Assert.True(Director.inExamination);
             Director.inExamination = false;

@@ -1,0 +1,504 @@
+using System;
+using System.IO;
+using System.Linq;
+using Assets.TreeView.Script;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>The grammar course: its page and map, the grammar lesson, the exercise, the explain lesson and quiz.</summary>
+    public class GrammarTests : StartScene, IDisposable
+    {
+        /// <summary>The flags the grammar scenes leave for the way back and the open unit, which the next test must not see.</summary>
+        void IDisposable.Dispose()
+        {
+            Director.inGrammar = false;
+            Director.inGame = false;
+            Director.inExaminationMistakes = false;
+            Data.courseObj = null;
+            Data.bookWordData = null;
+            Data.currentUnit = -1;
+            Dispose();
+        }
+
+        string Dialog => CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TextMeshProUGUI>().text;
+
+        void Yes() => CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<Button>().onClick.Invoke();
+
+        string Kept(string name) => File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", name));
+
+        static T Shown<T>(string name) where T : Component =>
+            UnityEngine.Object.FindObjectsOfType<T>(true).Single(c => c.gameObject.name == name && c.gameObject.activeInHierarchy);
+
+        /// <summary>Behind the card check, the main menu's grammar button opens the grammar page of the primary band.</summary>
+        GrammarPanel OpenGrammarPage()
+        {
+            StartBehindTheCardCheck();
+            AppMain.Get.onGrammarButtonClicked();
+            var page = Get<GrammarPanel>();
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetGrammarExamIDUrl") && page.grammarExamData != null, 5));
+            RunFrames(() => false, 0.1f);
+            return page;
+        }
+
+        /// <summary>A take of a second of sound (or silence) fed to the sentence engine, as a recording would be.</summary>
+        static void Speak(string sentence, float amplitude)
+        {
+            var clip = AudioClip.Create("take", 16000, 1, 16000, false);
+            clip.SetData(Enumerable.Range(0, 16000).Select(i => amplitude * Mathf.Sin(2 * Mathf.PI * 220 * i / 16000f)).ToArray(), 0);
+            Chivox.SentText = sentence;
+            var engine = new AILayer.SSoundEngine();
+            engine.Run(sentence, AILayer.AiEngine.RecordType.SENTENCE, "w1");
+            engine.Feed(WavUtility.FromAudioClip(clip));
+            engine.Stop();
+        }
+
+        /// <summary>From the grammar page, a point's package is downloaded and the point opens its lesson.</summary>
+        Grammar OpenLesson(GrammarPanel page, string point)
+        {
+            var item = UnityEngine.Object.FindObjectsOfType<Sub2Item>(true).First(i => i.tagName == point && i.gameObject.activeSelf);
+            item.onButtonClicked();
+            if (CoreEngine.Get.confirmDialog != null && CoreEngine.Get.confirmDialog.activeSelf)
+            {
+                Yes();
+                Assert.True(RunFrames(() => ServerLog.ToString().Contains("GET /DownloadURL/pgm01.ab -> 200"), 5));
+                RunFrames(() => false, 0.5f);
+                item.onButtonClicked();
+            }
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Grammar", 2));
+            RunFrames(() => false, 0.2f);
+            return Get<Grammar>();
+        }
+
+        [Fact]
+        public void TheGrammarPageFollowsTheGradeBandItsListsMapAndScores()
+        {
+            // Kept scores of both bands; the junior band (chosen by the books page's tab) reads its own (mold 2).
+            Directory.CreateDirectory(Path.Combine(DataFolder, "accounts", "student1"));
+            File.WriteAllText(Path.Combine(DataFolder, "accounts", "student1", "grammar_exams.json"),
+                "[{\"points\":\"PGM01-01-01\",\"score\":\"85\",\"mold\":\"1\"},{\"points\":\"GM01-01-01\",\"score\":\"95\",\"mold\":\"2\"}]");
+            StartBehindTheCardCheck();
+            Data.gradeType = Constants.GradeType.JuniorHigh;
+            AppMain.Get.onGrammarButtonClicked();
+            var page = Get<GrammarPanel>();
+            Assert.True(RunFrames(() => page.grammarExamData != null, 5));
+            RunFrames(() => false, 0.1f);
+            Assert.Contains("POST /GetGrammarExamIDUrl {account=student1, mold=2}", ServerLog.ToString());
+            Assert.Equal(new[] { "时态" }, page.treeView.treeViewItems.Values.Where(i => i.gameObject.activeSelf).Select(i => i.Data.Name));
+            Assert.True(page.mapImage.gameObject.activeSelf);
+            Assert.False(page.primaryMapImage.gameObject.activeSelf);
+            Assert.Equal("A", page.mapImage.transform.Find("01-01-01").GetComponent<MapButton>().scoreText.text);
+            Assert.Equal("A", page.mapImage.transform.Find("01").GetComponent<MapButton>().scoreText.text);
+            var point = UnityEngine.Object.FindObjectsOfType<Sub2Item>(true).Single(i => i.gameObject.activeSelf && i.transform.parent == page.mapListPane);
+            Assert.Equal(("GM01-01-01", "A"), (point.grammarName, point.scoreText.text));
+        }
+
+        [Fact]
+        public void TheLessonPlaysItsVideoAndGradesEachPageThenGoesToTheExercise()
+        {
+            var grammar = OpenLesson(OpenGrammarPage(), "一般现在时的构成");
+            var bar = (GameTopBarCtrl)Field(grammar, "gameTopBar");
+            Assert.Equal("一般现在时的构成", bar.titleText.text);
+
+            // Page 1, the video: like it; seek to the middle; at its end its watch time is posted and page 2 comes.
+            Assert.True(grammar.videoTimeTest.isPlaying);
+            Assert.True(RunFrames(() => bar.praiseImage.activeSelf, 2));
+            Assert.False(bar.isPraiseImage.activeSelf);
+            bar.praiseImage.GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => bar.isPraiseImage.activeSelf, 2));
+            Assert.Contains("\"PGM01-01-01_Wang\": \"up\"", Kept("grammar_video_votes.json"));
+            var slider = grammar.videoTimeTest.videoTimeSlider;
+            slider.value = 0.5f;
+            slider.GetComponent<VideoSlider>().OnPointerDown(null);
+            Assert.False(grammar.videoTimeTest.isPlaying);
+            Assert.Equal(5, grammar.videoTimeTest.GetComponent<UnityEngine.Video.VideoPlayer>().time, 2);
+            slider.GetComponent<VideoSlider>().OnPointerUp(null);
+            Assert.True(grammar.videoTimeTest.isPlaying);
+            Assert.True(RunFrames(() => grammar.explainItem.page == "2", 6));
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SaveGrammarVideoTimeUrl"), 2));
+            Assert.Contains("\"vid\": \"PGM01-01-01_1\"", Kept("grammar_video_times.json"));
+
+            // Page 2, a choice: a wrong option shows the analysis and next buttons; the right one goes on.
+            var topic = grammar.topicPanel;
+            Assert.True(topic.gameObject.activeSelf);
+            string Letter(string option) => "ABCD"[grammar.explainChoose.options.FindIndex(o => o.option == option)].ToString();
+            topic.onOptionClicked(Letter("go"));
+            Assert.True(grammar.analysisButton.activeSelf && grammar.nextGrammarButton.activeSelf);
+            grammar.onAnalysisButtonButtonCilcked();
+            Assert.Equal("主语是第三人称单数，动词加 -s。", grammar.analysisPanel.GetComponentInChildren<TextMeshProUGUI>().text);
+            grammar.onAnalysisQuitButtonButtonCilcked();
+            topic.onOptionClicked(Letter("goes"));
+            Assert.Equal("3", grammar.explainItem.page);
+
+            // Page 3, a blank: a wrong word is marked, the right one goes on.
+            Assert.True(grammar.fillingPanel.gameObject.activeSelf && grammar.okButton.activeSelf);
+            RunFrames(() => false, 0.1f);
+            var blank = grammar.fillingPanel.GetComponentsInChildren<TMP_InputField>().Single();
+            blank.text = "like";
+            grammar.onExplainOkButtonCilcked();
+            Assert.Equal("3", grammar.explainItem.page);
+            Assert.True(grammar.nextGrammarButton.activeSelf);
+            blank.text = "likes";
+            grammar.onExplainOkButtonCilcked();
+            Assert.Equal("4", grammar.explainItem.page);
+
+            // Page 4, a correction: the sentence unchanged is wrong; "go" replaced by "goes" is right.
+            var alter = grammar.alterPanel;
+            Assert.True(alter.gameObject.activeSelf);
+            grammar.onExplainOkButtonCilcked();
+            Assert.Equal("4", grammar.explainItem.page);
+            grammar.onTextClicked("1", "go", Vector3.zero);
+            Assert.True(alter.buttonImage.activeSelf);
+            alter.onButtonClicked(0);
+            alter.inputField.text = "goes";
+            alter.onOkButtonClicked();
+            Assert.Contains("<link=\"1\">goes</link>", alter.titltText.text);
+            grammar.onExplainOkButtonCilcked();
+            Assert.Equal("5", grammar.explainItem.page);
+
+            // Page 5, spoken. Its record button meets the speech-evaluation count, which this account lacks: that check
+            // stays in force. Behind it, the test feeds the engine itself, whose result comes to the page as the
+            // engine's would: a silent take asks for another; a spoken one above the page's bar (60) ends the lesson,
+            // which takes the point's questions to the exercise.
+            var sf = grammar.sfPanel;
+            Assert.True(sf.gameObject.activeSelf);
+            Assert.Equal("Read it aloud:", sf.topicText.text);
+            RunFrames(() => false, 0.1f);
+            sf.onRecordButtonClicked();
+            Assert.Equal("账号的口语评测次数已用完", Dialog);
+            Yes();
+            Speak("She likes apples.", 0f);
+            Assert.True(RunFrames(() => sf.titText.text == "Try again", 1));
+            Speak("She likes apples.", 0.5f);
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 3));
+            Assert.Contains("POST /GetGrammarChoiseProblemUrl {gmPointsName=一般现在时的构成, grade=0}", ServerLog.ToString());
+            Assert.Equal(new[] { "PG1", "PG2" }, ExplainManager.grammar_ChoiseProblemDataList.Select(q => q.ID));
+        }
+
+        [Fact]
+        public void TheGrammarPageShowsTheTreeTheMapAndTheScoresAndAPointOpensItsLessonAfterItsDownload()
+        {
+            // A score the server kept from an earlier exercise of one point.
+            Directory.CreateDirectory(Path.Combine(DataFolder, "accounts", "student1"));
+            File.WriteAllText(Path.Combine(DataFolder, "accounts", "student1", "grammar_exams.json"),
+                "[{\"points\":\"PGM01-01-01\",\"score\":\"85\",\"mold\":\"1\"}]");
+            var page = OpenGrammarPage();
+
+            // The tree shows its parts; the list holds the points; the map's badges show the kept score and its roll-ups.
+            var roots = page.treeView.treeViewItems.Values.Where(i => i.gameObject.activeSelf).Select(i => i.Data.Name).ToList();
+            Assert.Equal(new[] { "动词时态", "名词" }, roots);
+            var items = UnityEngine.Object.FindObjectsOfType<Sub2Item>(true).Where(i => i.transform.parent == page.mapListPane && i.gameObject.activeSelf).ToList();
+            Assert.Equal(4, items.Count);
+            var scored = items.Single(i => i.grammarName == "PGM01-01-01");
+            Assert.Equal("B", scored.scoreText.text);
+            // The list is sorted by score: points without one first.
+            Assert.Equal(items.Max(i => i.transform.GetSiblingIndex()), scored.transform.GetSiblingIndex());
+            var map = page.primaryMapImage.transform;
+            Assert.True(page.primaryMapImage.gameObject.activeSelf);
+            Assert.Equal("B", map.Find("01-01-01").GetComponent<MapButton>().scoreText.text);
+            Assert.Equal("?", map.Find("01-01").GetComponent<MapButton>().scoreText.text);
+
+            // Search: the tree gives way to the points that hold the text.
+            page.inputField.text = "复数";
+            Assert.False(page.treeView.gameObject.activeSelf);
+            Assert.Equal(new[] { "名词复数" }, items.Where(i => i.gameObject.activeSelf).Select(i => i.tagName));
+            page.inputField.text = "";
+            Assert.True(page.treeView.gameObject.activeSelf);
+
+            // Zoom and reset.
+            var mapPanel = Get<MapPanel>();
+            mapPanel.onMagnifyButtonClicked();
+            Assert.Equal(1.2f, map.localScale.x, 3);
+            page.primaryMapImage.GetComponent<RectTransform>().anchoredPosition = new Vector2(40, 20);
+            mapPanel.onResetButtonClicked();
+            Assert.Equal(Vector2.zero, page.primaryMapImage.GetComponent<RectTransform>().anchoredPosition);
+
+            // A part of the map opens its overlay with its topics and points.
+            map.Find("01").GetComponent<MapButton>().OnPointerClick(null);
+            Assert.True(page.allMapPanel.gameObject.activeSelf);
+            Assert.Equal("动词时态", page.allMapPanel.nameText.text);
+
+            // The point's package is not here yet: the download is offered, and after it the point opens its lesson.
+            var point = items.Single(i => i.tagName == "一般现在时的构成");
+            point.onButtonClicked();
+            Assert.Equal("请先下载教程内容", Dialog);
+            Yes();
+            var package = Path.Combine(Application.persistentDataPath, "AI", "pgm01.ab");
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("GET /DownloadURL/pgm01.ab -> 200") && new FileInfo(package).Exists && new FileInfo(package).Length > 0, 5));
+            RunFrames(() => false, 0.5f);
+            Assert.Equal("1", Data.FindVersion("pgm01").version);
+            point.onButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Grammar", 2));
+            Assert.Equal("一般现在时的构成", ExplainManager.grammarTag);
+            Assert.Equal("PGM01-01-01", ExplainManager.grammarName);
+        }
+        [Fact]
+        public void ATranslationPageTakesEachBlankAndAReadAloudPageColoursTheWordsBeforeGoingOn()
+        {
+            var grammar = OpenLesson(OpenGrammarPage(), "一般现在时的用法");
+            // A translation: the Chinese line above the English one, a blank per answer.
+            Assert.Equal("他每天都读书。\nHe ___ books every ___.", grammar.fillingPanel.titltText.text);
+            RunFrames(() => false, 0.1f);
+            var blanks = grammar.fillingPanel.GetComponentsInChildren<TMP_InputField>();
+            Assert.Equal(2, blanks.Length);
+            blanks[0].text = "reads";
+            grammar.onExplainOkButtonCilcked();
+            Assert.Equal("1", grammar.explainItem.page);
+            blanks[1].text = "day";
+            grammar.onExplainOkButtonCilcked();
+
+            // Read aloud: the score colours the words and the next button goes on by the score (above 60: the end).
+            Assert.Equal("2", grammar.explainItem.page);
+            RunFrames(() => false, 0.1f);
+            Speak("He reads books every day.", 0.5f);
+            Assert.True(RunFrames(() => grammar.sfPanel.nextButton.activeSelf, 1));
+            Assert.Contains("<color", grammar.sfPanel.topicText.text);
+            grammar.sfPanel.onNextButton();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 3));
+            Assert.Equal(new[] { "PG3" }, ExplainManager.grammar_ChoiseProblemDataList.Select(q => q.ID));
+        }
+
+        [Fact]
+        public void TheExerciseTimesEachQuestionThenPostsItsScoreWhichTheGrammarPageShows()
+        {
+            // The lesson's exercise button: the point's questions (a choice and a blank) come from the server.
+            OpenLesson(OpenGrammarPage(), "一般现在时的构成").onGrammatButtonClcked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 3));
+            RunFrames(() => false, 0.1f);
+            var exercise = Get<Exercise_Grammar>();
+            Assert.Equal("<color=#3BC621>1</color>/2", exercise.numText.text);
+            Assert.Equal("They ___ football on Sundays.", exercise.exercisePanel.topicText.text);
+
+            // The choice, answered right; the blank, answered wrong with Enter.
+            var buttons = new[] { exercise.exercisePanel.A, exercise.exercisePanel.B, exercise.exercisePanel.C };
+            buttons.Single(b => b.GetComponentInChildren<TextMeshProUGUI>().text == "play").onClick.Invoke();
+            Assert.Equal("<color=#3BC621>2</color>/2", exercise.numText.text);
+            Assert.True(exercise.fillingPanel.gameObject.activeSelf);
+            RunFrames(() => false, 0.1f);
+            exercise.fillingPanel.GetComponentsInChildren<TMP_InputField>().Single().text = "read";
+            Input.Press(KeyCode.Return);
+            Assert.True(RunFrames(() => exercise.scorePanel.gameObject.activeSelf, 1));
+
+            // The score panel lists both questions, scores 50 and posts it as the point's exam and the task.
+            var score = exercise.scorePanel;
+            Assert.Equal("F", score.scoreText.text);
+            var choiceRow = Shown<ScoreItem_Exercise>("ScoreItem(Clone)");
+            Assert.Equal("<color=#28D648>1.They ___ football on Sundays.</color>", choiceRow.topText.text);
+            var blankRow = Shown<ScoreItem_FiLLing>("ScoreItemFilling(Clone)");
+            Assert.Equal("<color=#28D648>正确答案：reads</color>", blankRow.rightText.text);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SaveGrammarExamUrl") && ServerLog.ToString().Contains("POST /SavePlanUrl"), 2));
+            Assert.Contains("\"points\": \"PGM01-01-01\"", Kept("grammar_exams.json"));
+            Assert.Contains("\"score\": \"50\"", Kept("grammar_exams.json"));
+
+            // Back on the grammar page, the point's badge shows the kept score.
+            score.onQuitButton();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && Get<GrammarPanel>() != null && Get<GrammarPanel>().gameObject.activeSelf, 3));
+            var page = Get<GrammarPanel>();
+            Assert.True(RunFrames(() => page.grammarExamData != null && page.grammarExamData.Count == 1, 3));
+            RunFrames(() => false, 0.2f);
+            Assert.Equal("F", UnityEngine.Object.FindObjectsOfType<Sub2Item>(true).Single(i => i.grammarName == "PGM01-01-01" && i.gameObject.activeSelf).scoreText.text);
+        }
+        /// <summary>
+        /// Behind the card check, the PEP grade-3 book's first unit is open, as the units page leaves it (the books, their
+        /// packages and the units page are issue 9's part): the course, the book's units and its package loaded.
+        /// </summary>
+        void OpenUnit()
+        {
+            StartBehindTheCardCheck();
+            Data.courseObj = new StudentData.CourseObj
+            {
+                courseid = "SCHOOL", chosenversion = "PEP",
+                versions = new System.Collections.Generic.List<StudentData.CourseObj.VersionObj> { new StudentData.CourseObj.VersionObj { versionid = "PEP", chosengrade = 3 } }
+            };
+            Data.bookWordData = new BookWordData { units = new System.Collections.Generic.List<BookWordData.UnitWordStruct> { new BookWordData.UnitWordStruct { unitname = "Unit 1 Hello" } } };
+            Data.currentUnit = 0;
+            File.Copy(Path.Combine(DataFolder, "DownloadURL", "school_pep_3.ab"), Path.Combine(Data.filePath, "school_pep_3.ab"));
+            AssetbundleManager.LoadBookBundle("school_pep_3");
+        }
+
+        [Fact]
+        public void TheExplainLessonBranchesOnItsQuestionGoesBackAndPostsTheScoresAtItsEnd()
+        {
+            OpenUnit();
+            // The unit's grammar-study tile (UnitItem, case 5).
+            ExplainManager.startPage = "1";
+            Director.InitGer();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Explain", 2));
+            RunFrames(() => false, 0.1f);
+            var explain = Get<Explain>();
+            Assert.Equal("Unit1_1", explain.videoTimeTest.GetComponent<UnityEngine.Video.VideoPlayer>().clip.name);
+
+            // The first video ends on the question, whose options lead to other pages.
+            Assert.True(RunFrames(() => explain.explainItem.page == "2", 6));
+            Assert.True(explain.topicPanel.gameObject.activeSelf);
+            Assert.Equal("This is ___ apple.", explain.topicPanel.topicOne.GetComponentInChildren<TextMeshProUGUI>().text);
+            string Letter(string option) => "AB"[explain.explainChoose.options.FindIndex(o => o.option == option)].ToString();
+
+            // Back: the last video again, then the question; "a" leads back to the video too.
+            explain.onBackButtonClicked();
+            Assert.Equal("1", explain.explainItem.page);
+            Assert.False(explain.topicPanel.gameObject.activeSelf);
+            Assert.True(RunFrames(() => explain.explainItem.page == "2", 6));
+            explain.topicPanel.onOptionClicked(Letter("a"));
+            Assert.Equal("1", explain.explainItem.page);
+            Assert.True(RunFrames(() => explain.explainItem.page == "2", 6));
+
+            // "an" leads to the last video, whose end posts the task and the course score (100, ended) and goes back.
+            explain.topicPanel.onOptionClicked(Letter("an"));
+            Assert.Equal("3", explain.explainItem.page);
+            Assert.Equal("Unit1_2", explain.videoTimeTest.GetComponent<UnityEngine.Video.VideoPlayer>().clip.name);
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain", 8));
+            var log = ServerLog.ToString();
+            Assert.True(log.IndexOf("POST /SavePlanUrl") < log.IndexOf("POST /UpdateVideoScoreURL"));
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("course_video_scores.json")).Single();
+            Assert.Equal(("SCHOOL_PEP_3", "Unit 1 Hello", "100", "1", "3"), ((string)kept["grade"], (string)kept["mold"], (string)kept["score"], (string)kept["is_end"], (string)kept["schedule"]));
+        }
+
+        /// <summary>The unit's grammar-exercise tile (UnitItem, case 6): the quiz of 20 questions.</summary>
+        Exercise_Explain OpenQuiz()
+        {
+            OpenUnit();
+            Data.isGERExam = false;
+            Data.InitExplainScoreData(true);
+            Data.InitTaskScoreData(1, UnitType.EVALUATION);
+            Director.InitGerExam();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Explain", 2));
+            RunFrames(() => false, 0.1f);
+            return Get<Exercise_Explain>();
+        }
+
+        static void Answer(Exercise_Explain quiz, string letter) =>
+            ((Button)typeof(ExercisePanel_Explain).GetField(letter).GetValue(quiz.exercisePanel)).onClick.Invoke();
+
+        [Fact]
+        public void TheExplainQuizPutsAWrongAnswerBackAndPostsTheScoreAtItsEnd()
+        {
+            var quiz = OpenQuiz();
+            Assert.Equal(20, quiz.choiseProblemObjList.Count);
+            Assert.Equal("<color=#3BC621>1</color>/20", quiz.numText.text);
+
+            // A wrong answer: the question comes again two places later; the rest are answered right ("B").
+            var first = quiz.choiseProblemObjList[0];
+            Answer(quiz, "A");
+            Assert.Equal(21, quiz.choiseProblemObjList.Count);
+            Assert.Same(first, quiz.choiseProblemObjList[2]);
+            for (int i = 1; i < 21; i++) Answer(quiz, "B");
+
+            // The score panel lists each question once (the first answer counts) and posts the task and the score.
+            Assert.True(quiz.scorePanel.gameObject.activeSelf);
+            Assert.Equal(20, quiz.scorePanel.exercise_ChoiseProblemObjList.Count);
+            Assert.Equal(19, quiz.scorePanel.rightNum);
+            Assert.Equal("A", quiz.scorePanel.scoreText.text);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /UpdateTopicScoreURL"), 2));
+            Assert.Contains("POST /SavePlanUrl", ServerLog.ToString());
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("course_topic_scores.json")).Single();
+            Assert.Equal(("Unit 1 Hello", "95", "1", "100"), ((string)kept["mold"], (string)kept["score"], (string)kept["is_end"], (string)kept["rate"]));
+        }
+        /// <summary>A node of the grammar tree clicked (it opens, and a part takes its points' questions to the exercise).</summary>
+        Exercise_Grammar PracticeFromTheTree(GrammarPanel page, string node)
+        {
+            page.treeView.treeViewItems.Values.Single(i => i.Data.Name == node).ClickItem();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 3));
+            RunFrames(() => false, 0.1f);
+            return Get<Exercise_Grammar>();
+        }
+
+        [Fact]
+        public void TheExerciseGivesEachQuestionThirtySecondsItsBarTurningOrangeThenRedThenTakesTheAnswerAsItIs()
+        {
+            var exercise = PracticeFromTheTree(OpenGrammarPage(), "动词时态");
+            Assert.Contains("POST /GetGrammarChoiseProblemUrl {gmPointsName=一般现在时的构成_一般现在时的用法_现在进行时, grade=0}", ServerLog.ToString());
+            Assert.Equal("<color=#3BC621>1</color>/4", exercise.numText.text);
+            var blue = new Color(0.1019608f, 0.5490196f, 0.9960784f);
+            RunFrames(() => false, 10);
+            Assert.Equal(blue, exercise.timeImage1.color);
+            Assert.Equal(2f / 3, exercise.timeImage1.fillAmount, 1);
+            RunFrames(() => false, 10);
+            Assert.Equal(new Color(1f, 0.5764706f, 0.1490196f), exercise.timeImage1.color);
+            RunFrames(() => false, 5);
+            Assert.Equal(new Color(1f, 0.1490196f, 0.1490196f), exercise.timeImage2.color);
+            // At 0 the question is taken unanswered and the next one gets its full 30 s.
+            Assert.True(RunFrames(() => exercise.numText.text == "<color=#3BC621>2</color>/4", 5.5f));
+            Assert.Equal("", exercise.choiseProblemObjList[0].firstAnswer);
+            RunFrames(() => false, 0.05f);
+            Assert.Equal(blue, exercise.timeImage1.color);
+            Assert.True(exercise.fillingPanel.gameObject.activeSelf);
+            // The blank, typed in but not sent, is sent as it is when its time is up.
+            exercise.fillingPanel.GetComponentsInChildren<TMP_InputField>().Single().text = "reads";
+            Assert.True(RunFrames(() => exercise.numText.text == "<color=#3BC621>3</color>/4", 31));
+            Assert.Equal(100f, exercise.choiseProblemObjList[1].score);
+            Assert.Equal("reads", exercise.choiseProblemObjList[1].selfAnswer);
+            // The correction, then a choice again in its own panel.
+            Assert.True(exercise.alterPanel.gameObject.activeSelf);
+            Assert.True(RunFrames(() => exercise.numText.text == "<color=#3BC621>4</color>/4", 31));
+            Assert.False(exercise.alterPanel.gameObject.activeSelf);
+            Assert.True(exercise.exercisePanel.gameObject.activeSelf);
+            Assert.Equal("Look! The boys ___ now.", exercise.exercisePanel.topicText.text);
+        }
+
+        [Fact]
+        public void TheQuizGivesEachQuestionTwentySecondsAndAtZeroTakesItWrongAndPutsItBackOrAtTheEnd()
+        {
+            var quiz = OpenQuiz();
+            var first = quiz.choiseProblemObjList[0];
+            RunFrames(() => false, 13);
+            Assert.Equal((Color)new Color32(255, 147, 38, 255), quiz.timeImage1.color);
+            RunFrames(() => false, 3);
+            Assert.Equal((Color)new Color32(255, 38, 38, 255), quiz.timeImage1.color);
+            // At 0 the question is taken as unanswered: wrong, so it comes again two places later.
+            Assert.True(RunFrames(() => quiz.choiseProblemObjList.Count == 21, 4.5f));
+            Assert.Same(first, quiz.choiseProblemObjList[2]);
+            RunFrames(() => false, 0.05f);
+            Assert.Equal((Color)new Color32(26, 140, 254, 255), quiz.timeImage1.color);
+            // Near the end there are fewer than two places left: a wrong answer goes to the end.
+            for (int i = 1; i < 20; i++) Answer(quiz, "B");
+            var last = quiz.choiseProblemObjList[20];
+            Answer(quiz, "C");
+            Assert.Equal(22, quiz.choiseProblemObjList.Count);
+            Assert.Same(last, quiz.choiseProblemObjList[21]);
+            Answer(quiz, "B");
+            Assert.True(quiz.scorePanel.gameObject.activeSelf);
+            Assert.Equal(19, quiz.scorePanel.rightNum);
+        }
+
+        [Fact]
+        public void TheScorePanelPostsToTheExamOrToTheMistakesAndNothingForPracticeFromTheTree()
+        {
+            var page = OpenGrammarPage();
+            // Practice of a tree part (all its points): the score is shown, not posted.
+            var exercise = PracticeFromTheTree(page, "名词");
+            Answer(exercise, "boxes");
+            Assert.True(exercise.scorePanel.gameObject.activeSelf);
+            Assert.Equal("A", exercise.scorePanel.scoreText.text);
+            RunFrames(() => false, 1);
+            Assert.DoesNotContain("POST /SaveGrammarExamUrl", ServerLog.ToString());
+            Assert.DoesNotContain("POST /Set_Gm_Errors_ScoreUrl", ServerLog.ToString());
+
+            // A review of grammar mistakes (the mistakes page redoes them through Director.InitGeammarExam): the score
+            // goes to the mistakes, not to the exam.
+            Director.inExaminationMistakes = true;
+            ExplainManager.beginDate = DateTime.Now;
+            bool got = false;
+            CoreEngine.Get.StartCoroutine(WebTools.GetGrammarChoiseProblem("名词复数", 0, b => got = b));
+            Assert.True(RunFrames(() => got, 2));
+            Director.InitGeammarExam("名词复数");
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar" && Get<Exercise_Grammar>() != exercise, 3));
+            RunFrames(() => false, 0.1f);
+            exercise = Get<Exercise_Grammar>();
+            Answer(exercise, "boxs");
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /Set_Gm_Errors_ScoreUrl"), 2));
+            Assert.DoesNotContain("POST /SaveGrammarExamUrl", ServerLog.ToString());
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("grammar_mistakes_scores.json")).Single();
+            Assert.Equal("0", (string)kept["score"]);
+            Assert.Contains("\"tid\": \"PG5\"", (string)kept["details"]);
+        }
+
+        static void Answer(Exercise_Grammar exercise, string option) =>
+            new[] { exercise.exercisePanel.A, exercise.exercisePanel.B, exercise.exercisePanel.C, exercise.exercisePanel.D }
+                .Single(b => b.gameObject.activeInHierarchy && b.GetComponentInChildren<TextMeshProUGUI>().text == option).onClick.Invoke();
+    }
+}
