@@ -299,6 +299,7 @@ namespace UnityEngine
             Physics2DTriggers.Reset();
             QuitRequested = false;
             Input.Reset();
+            Time.timeScale = 1;
             Application.ResetQuit();
             SceneManagement.SceneManager.Reset();
         }

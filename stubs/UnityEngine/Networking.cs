@@ -63,6 +63,9 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
+        static int inFlight;
+        /// <summary>For the host or a test: how many requests are still on the network (not yet answered).</summary>
+        public static int InFlight => inFlight;
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true }) { Timeout = Timeout.InfiniteTimeSpan };
         public const string kHttpVerbGET = "GET", kHttpVerbHEAD = "HEAD", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbCREATE = "CREATE", kHttpVerbDELETE = "DELETE";
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
@@ -140,7 +143,8 @@ namespace UnityEngine.Networking
             cancel = new CancellationTokenSource();
             if (timeout > 0) cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
             var target = Redirect(url);
-            Task.Run(() => Run(target, cancel.Token));
+            System.Threading.Interlocked.Increment(ref inFlight);
+            Task.Run(async () => { try { await Run(target, cancel.Token); } finally { System.Threading.Interlocked.Decrement(ref inFlight); } });
             return operation;
         }
         public UnityWebRequestAsyncOperation Send() => SendWebRequest();

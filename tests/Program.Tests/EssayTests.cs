@@ -80,7 +80,9 @@ namespace Program.Tests
             Assert.Equal(new[] { "100", "90", "80", "100", "100" }, pane.scoreItems.Select(i => i.scoreText.text));
             Assert.Equal("用时", ctrl.timeTitleText.text);
             Assert.True(ctrl.okBtn.activeSelf);
-            Assert.Equal(1, Singleton<SingsoundEssayEvaluteManager>.Instance.EngineCount);
+            // The marking used is posted and kept; the count left is the server's: the shipped account was granted none.
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "speechuses.json")), 10));
+            Assert.True(RunFrames(() => Singleton<SingsoundEssayEvaluteManager>.Instance.EngineCount == 0, 10));
 
             // Back: the essay page lists it; a row opens it for review, with its score.
             ctrl.OnBackButtonClicked();

@@ -303,7 +303,7 @@ namespace Program.Tests
             var exam = Get<MyExamination>();
             exam.Show();
             Assert.Equal(new[] { "英语", "数学" }, exam.subjectDp.options.Select(o => o.text));
-            var calendar = Get<MyCalendar>();
+            var calendar = info.GetComponentInChildren<MyCalendar>(true);   // the exam report's own (the mistakes page has one too)
             calendar.Set(false, DateTime.Today.AddDays(-7), DateTime.Today);
 
             var tags = exam.GetComponentsInChildren<TagButton>();

@@ -28,7 +28,8 @@ namespace Program.Tests
 
         /// <summary>
         /// Runs frames of 1/60 s of game time until the condition holds or the time is spent; each frame also lets a
-        /// millisecond of real time pass, for the web requests that run on their own threads.
+        /// millisecond of real time pass, and waits (up to 10 s) for the web requests on the network to be answered,
+        /// so that a loaded machine's slow answers do not cost game time.
         /// </summary>
         protected static bool RunFrames(Func<bool> until, float seconds = 60)
         {
@@ -37,6 +38,7 @@ namespace Program.Tests
                 if (until()) return true;
                 EngineLoop.Frame(1f / 60f);
                 System.Threading.Thread.Sleep(1);
+                for (int w = 0; w < 2000 && UnityEngine.Networking.UnityWebRequest.InFlight > 0; w++) System.Threading.Thread.Sleep(5);
             }
             return until();
         }

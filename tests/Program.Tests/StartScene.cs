@@ -32,9 +32,9 @@ namespace Program.Tests
             Environment.SetEnvironmentVariable("PROGRAM_SERVER_URL", server.BaseUrl);
             Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", server.BaseUrl);
             Environment.SetEnvironmentVariable("UNITY_RESOURCES_DIR", Path.Combine(AppContext.BaseDirectory, "Resources"));
-            // A fresh start: the flags a scene leaves for AppMain to route on are down, as in a new process.
-            foreach (var flag in typeof(Director).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-                if (flag.FieldType == typeof(bool) && !flag.IsLiteral && !flag.IsInitOnly) flag.SetValue(null, flag.Name == "keyboardEnter");
+            // A fresh start: the flags and values that scenes leave in the app's statics for the next one (AppMain routes
+            // on them) are as a new process has them: as they were when the first test began.
+            foreach (var (field, value) in FirstValues) field.SetValue(null, value);
             Photon.Pun.PhotonNetwork.Reset();
             PKManager.Instance = null;
             foreach (var bundle in typeof(AssetbundleManager).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
@@ -42,6 +42,12 @@ namespace Program.Tests
             Data.loginData = null;
             SceneManager.SceneBuilder = SceneParts.BuildScene;
         }
+
+        /// <summary>The value-type and text statics of Director and Data as the process began.</summary>
+        static readonly System.Collections.Generic.List<(System.Reflection.FieldInfo, object)> FirstValues =
+            new[] { typeof(Director), typeof(Data) }.SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly && (f.FieldType.IsValueType || f.FieldType == typeof(string)))
+                .Select(f => (f, f.GetValue(null))).ToList();
 
         static void Copy(string from, string to)
         {
@@ -79,7 +85,7 @@ namespace Program.Tests
             Data.InitCardDic();
             typeof(LoginTools).GetMethod("LoginSuccess", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(Get<LoginTools>(), new object[] { false });
-            Xunit.Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 10));
+            Xunit.Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 10), "page: " + PageManager.Get.CurrentPage);
             RunFrames(() => false, 1);
         }
 
