@@ -436,7 +436,7 @@ public class BooksPanel : MonoBehaviour
     public void onDownButtonClicked()
     {
         bookType = BookType.DOWN;
-        yesButton.GetComponentInChildren<TextMeshProUGUI>().text = "下载";
+        yesButton.GetComponentInChildren<TextMeshProUGUI>(true).text = "下载";
         yesButton.GetComponent<Image>().color = new Color(18.0f / 255.0f, 206.0f / 255.0f, 55.0f / 255.0f);
         ButtonChange(false);
         Init();
@@ -446,7 +446,7 @@ public class BooksPanel : MonoBehaviour
     //删除按钮
     public void onDeleteButtonClicked()
     {
-        yesButton.GetComponentInChildren<TextMeshProUGUI>().text = "删除";
+        yesButton.GetComponentInChildren<TextMeshProUGUI>(true).text = "删除";
         yesButton.GetComponent<Image>().color = new Color(255.0f / 255.0f, 84.0f / 255.0f, 30.0f / 255.0f);
         bookType = BookType.DELETE;
         ButtonChange(false);

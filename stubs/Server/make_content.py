@@ -1,6 +1,10 @@
 # Makes the server stand-in's downloads from stubs/Server/content: AI.db from AI.sql, and each folder as a bundle
-# (a zip file, the plain form that the AssetBundle stand-in reads). Run by the build: make_content.py <content> <out>.
-import os, sqlite3, sys, zipfile, zlib, struct
+# (a zip file, the plain form that the AssetBundle stand-in reads); the word bundle gets a short tone per word of the
+# master list, and each book of books/ (<courseid_version_grade>.json) a package <courseid_version_grade>.ab holding
+# a blank picture per word and a tone per dialogue line and passage sentence its units name (clips named as the app
+# asks for them: the id of the first line or sentence, its last two digits counting on). Run by the build:
+# make_content.py <content> <out>.
+import json, math, os, sqlite3, sys, zipfile, zlib, struct
 
 content, out = sys.argv[1], sys.argv[2]
 os.makedirs(out, exist_ok=True)
@@ -16,6 +20,37 @@ def blank_png():
     return b"\x89PNG\r\n\x1a\n" + chunk(b"IHDR", struct.pack(">IIBBBBB", 1, 1, 8, 6, 0, 0, 0)) + \
         chunk(b"IDAT", zlib.compress(b"\x00\xff\xff\xff\xff")) + chunk(b"IEND", b"")
 
+def tone(seconds=0.3, rate=16000):
+    # A short 440 Hz tone as 16-bit mono WAV, for audio the project lacks.
+    n = int(seconds * rate)
+    pcm = b"".join(struct.pack("<h", int(8000 * math.sin(2 * math.pi * 440 * i / rate))) for i in range(n))
+    return b"RIFF" + struct.pack("<I", 36 + len(pcm)) + b"WAVEfmt " + struct.pack("<IHHIIHH", 16, 1, 1, rate, rate * 2, 2, 16) + \
+        b"data" + struct.pack("<I", len(pcm)) + pcm
+
+def numbered(first, count):
+    # The ids of a dialogue's lines or a passage's sentences: the first id, then its last two digits counting on.
+    head, start = first[:-2], int(first[-2:])
+    return [first] + ["%s%02d" % (head, start + i) for i in range(1, count)]
+
+with sqlite3.connect(db) as c:
+    words = [r[0] for r in c.execute("SELECT word FROM MasterWordList")]
+    dialogues = {r[0]: len(r[1].split("|")) for r in c.execute("SELECT id, lines FROM MasterDialogueList")}
+    paragraphs = {r[0]: len(r[1].split("|")) for r in c.execute("SELECT id, sentences FROM MasterParagraphList")}
+
+books = os.path.join(content, "books")
+for f in sorted(os.listdir(books)):
+    if f == "CourseData.json" or not f.endswith(".json"):
+        continue
+    book = json.load(open(os.path.join(books, f), encoding="utf-8"))
+    with zipfile.ZipFile(os.path.join(out, f[:-5].lower() + ".ab"), "w") as z:
+        for unit in book["units"]:
+            for word in unit.get("words") or []:
+                z.writestr(word + ".png", blank_png())
+            for ids, counts in ((unit.get("dialogueids") or [], dialogues), (unit.get("paragraphids") or [], paragraphs)):
+                for first in ids:
+                    for clip in numbered(first, counts[first]):
+                        z.writestr(clip + ".wav", tone())
+
 for name in ("books", "word"):
     with zipfile.ZipFile(os.path.join(out, name + ".ab"), "w") as z:
         folder = os.path.join(content, name)
@@ -24,3 +59,6 @@ for name in ("books", "word"):
                 path = os.path.join(root, f)
                 z.write(path, os.path.relpath(path, folder))
         z.writestr("null.png", blank_png())
+        if name == "word":
+            for word in words:
+                z.writestr(word + ".wav", tone())

@@ -1,0 +1,103 @@
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The books, courses and units pages. Each test begins behind the login's card check (StartBehindTheCardCheck);
+    /// the main menu's book button checks the same card, which the shipped account lacks, so the tests open the books
+    /// page by their own call, as a player session does with `call PageManager.ChangePage Books True False`.
+    /// </summary>
+    public class BooksTests : StartScene
+    {
+        BooksPanel OpenBooks()
+        {
+            StartBehindTheCardCheck();
+            PageManager.Get.ChangePage(Constants.AppPage.Books, true, false);
+            var books = Get<BooksPanel>();
+            Assert.True(RunFrames(() => books.gameObjects != null && books.gameObjects.Count > 0, 2));
+            return books;
+        }
+
+        static string Dialog => CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TextMeshProUGUI>().text;
+
+        static string Package(string name) => Path.Combine(Data.filePath, name + ".ab");
+
+        /// <summary>Ticks a version's toggle and confirms the batch download or delete.</summary>
+        void Batch(BooksPanel books, string version)
+        {
+            books.transform.Find(version + "/Toggle").GetComponent<Toggle>().isOn = true;
+            books.onYesButtonClicked();
+            var download = books.downloadImage;
+            Assert.True(RunFrames(() => download.endButton.activeSelf, 5));
+        }
+
+        [Fact]
+        public void TheGradeTabsListTheShelfBooksAndABookOpensItsUnits()
+        {
+            var books = OpenBooks();
+            var item = Assert.Single(books.gameObjects);
+            Assert.Equal("school_pep_3", item.name);
+            Assert.Equal("人教版三年级上册", item.nameText.text);
+            Assert.True(item.shadeImage.gameObject.activeSelf);
+
+            books.onGradeTypeButtonClicked(1);
+            Assert.True(RunFrames(() => books.gameObjects.Count == 1 && books.gameObjects[0] != null && books.gameObjects[0].name == "school_rj_7", 2));
+            Assert.Equal("人教新目标七年级上册", books.gameObjects[0].nameText.text);
+            Assert.Equal("人教新目标", books.transform.Find("人教新目标").GetComponentInChildren<TextMeshProUGUI>().text);
+        }
+
+        [Fact]
+        public void TheBatchDownloadWritesThePackageAndItsVersionAndTheDeleteRemovesIt()
+        {
+            var books = OpenBooks();
+            books.onDownButtonClicked();
+            Batch(books, "人教版");
+            Assert.Equal("已下载", books.downloadImage.hintText.text);
+            Assert.Equal("100%", books.downloadImage.planText.text);
+            Assert.True(File.Exists(Package("school_pep_3")));
+            Assert.Equal("1", Data.FindVersion("school_pep_3").version);
+            Assert.Contains("\"school_pep_3\"", File.ReadAllText(Path.Combine(Data.filePath, "VersionData.json")));
+            Assert.Contains("GET /DownloadURL/school_pep_3.ab", ServerLog.ToString());
+
+            // Back on the grid the book is no longer shaded and shows its progress.
+            books.onOKButtonCilcked();
+            Assert.True(RunFrames(() => books.gameObjects.Count == 1 && books.gameObjects[0] != null && books.gameObjects[0].planText.text == "0%", 2));
+            Assert.False(books.gameObjects[0].shadeImage.gameObject.activeSelf);
+
+            books.onDeleteButtonClicked();
+            Batch(books, "人教版");
+            Assert.Equal("已删除", books.downloadImage.hintText.text);
+            Assert.False(File.Exists(Package("school_pep_3")));
+        }
+
+        [Fact]
+        public void APackageMissingOnTheServerAnswersTheErrorAndLeavesNoFile()
+        {
+            var books = OpenBooks();
+            File.Delete(Path.Combine(DataFolder, "DownloadURL", "school_pep_3.ab"));
+            books.onDownButtonClicked();
+            books.transform.Find("人教版/Toggle").GetComponent<Toggle>().isOn = true;
+            books.onYesButtonClicked();
+            Assert.True(RunFrames(() => CoreEngine.Get.confirmDialog != null && CoreEngine.Get.confirmDialog.activeSelf, 5));
+            Assert.Equal("下载出错，请重试", Dialog);
+            Assert.False(books.downloadImage.gameObject.activeSelf);
+            Assert.False(File.Exists(Package("school_pep_3")));
+        }
+
+        [Fact]
+        public void ADownloadStartsAgainOverAPartlyDownloadedPackage()
+        {
+            var books = OpenBooks();
+            Directory.CreateDirectory(Data.filePath);
+            File.WriteAllBytes(Package("school_pep_3"), new byte[] { 1, 2, 3 });
+            books.downloadImage.DownAb("school_pep_3");
+            Assert.True(RunFrames(() => books.downloadImage.endButton.activeSelf, 5));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(DataFolder, "DownloadURL", "school_pep_3.ab")), File.ReadAllBytes(Package("school_pep_3")));
+        }
+    }
+}
