@@ -8,6 +8,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using static Player.SceneParts;
+using Object = UnityEngine.Object;
 
 namespace Player
 {
@@ -23,6 +24,59 @@ namespace Player
             pages.downloadImage.SetActive(true);
 
             BuildBooks(pages.booksPanel.GetComponent<BooksPanel>(), download);
+            BuildUnits(pages.unitPanel.GetComponent<UnitPanel>());
+
+            // The exam loader the unit and course papers start from, found by its path under the root canvas.
+            var canvas = pages.transform.root;
+            if (canvas.Find("DownLoadImage") == null) Wire(Add<Exam_DownLoadAssetsCtrl>("DownLoadImage", canvas, false));
+        }
+
+        /// <summary>Serialized string fields read "" where nothing is set, as Unity's serialization gives them.</summary>
+        static void Strings(Component c)
+        {
+            foreach (var f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                if (f.FieldType == typeof(string) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(c) == null) f.SetValue(c, "");
+        }
+
+        /// <summary>A unit tile as UnitItem and BasicUnitItem read it: the score under a badge, the rate under a bar.</summary>
+        static T Tile<T>(string name, Transform parent, UnitPanel panel) where T : Component
+        {
+            var go = Go(name, parent);
+            go.AddComponent<Image>();
+            go.AddComponent<Button>();
+            var badge = Go("ScoreBadge", go.transform);
+            var back = Add<Image>("ScoreBack", badge.transform);
+            Set(go.AddComponent<T>(), "scoreText", Add<TextMeshProUGUI>("scoreText", back.transform));
+            var tile = go.GetComponent<T>();
+            Set(tile, "scoreImage", Add<Image>("scoreImage", Go("ScoreMark", go.transform, false).transform));
+            Set(tile, "rateImage", Add<Image>("rateImage", Go("Rate", go.transform, false).transform));
+            Set(tile, "unitPanel", panel);
+            Wire(tile);
+            Strings(tile);
+            Set(tile, "numText", null);
+            Object.DestroyImmediate(go.transform.Find("numText").gameObject);
+            return tile;
+        }
+
+        static void BuildUnits(UnitPanel units)
+        {
+            var items = Go("UnitItems", units.unitItemsScrollViewl.transform).transform;
+            units.unitItem = Tile<UnitItem>("UnitItem", items, units);
+            units.unitItem.gameObject.SetActive(false);
+            var extra = Go("ExtraItems", units.unitItemsScrollViewl.transform).transform;
+            foreach (var item in new[] { units.ipaItem, units.alphabetItem, units.nullItem }) item.transform.SetParent(extra, false);
+            units.extendUnitItem = Tile<UnitItem>("extendUnitItem", units.extendImage.transform, units);
+            units.extendUnitItem.gameObject.SetActive(false);
+            units.emphasisButton = Tile<BasicUnitItem>("emphasisButton", items, units);
+            units.examButton = Tile<BasicUnitItem>("examButton", items, units);
+            var courseItem = Add<CourseUnitItem>("CourseUnitItem", Go("CourseUnitItems", units.unitItemsScrollViewl.transform).transform, false);
+            Add<Image>("ScoreBack", Go("ScoreBadge", courseItem.transform).transform);
+            courseItem.scoreText = Add<TextMeshProUGUI>("scoreText", courseItem.transform.Find("ScoreBadge/ScoreBack"));
+            courseItem.gameObject.AddComponent<Button>();
+            Wire(courseItem);
+            units.highUnitItem = courseItem;
+            units.unitsPane.SetActive(false);
+            units.unitItemsScrollViewl.SetActive(false);
         }
 
         /// <summary>A hidden template with the given components, under the parent.</summary>

@@ -11,12 +11,13 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
-        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        readonly List<(string name, float time, float repeat)> invokes = new List<(string, float, float)>();
+        internal List<Coroutine> coroutines = new List<Coroutine>();
+        List<(string name, float time, float repeat)> invokes = new List<(string, float, float)>();
 
         public static void print(object message) => Debug.Log(message);
 
-        internal void ResetLifecycle() { awoken = false; started = false; coroutines.Clear(); invokes.Clear(); }
+        // A clone gets lists of its own (a copied component would share the original's).
+        internal void ResetLifecycle() { awoken = false; started = false; coroutines = new List<Coroutine>(); invokes = new List<(string, float, float)>(); }
 
         internal void OnHierarchyActivated()
         {

@@ -49,6 +49,56 @@ namespace Program.Tests
             Assert.True(RunFrames(() => books.gameObjects.Count == 1 && books.gameObjects[0] != null && books.gameObjects[0].name == "school_rj_7", 2));
             Assert.Equal("人教新目标七年级上册", books.gameObjects[0].nameText.text);
             Assert.Equal("人教新目标", books.transform.Find("人教新目标").GetComponentInChildren<TextMeshProUGUI>().text);
+
+            books.gameObjects[0].onButtonCilcked();
+            Assert.Equal(Constants.AppPage.Unit, PageManager.Get.CurrentPage);
+            Assert.Equal("人教新目标七年级上册", Get<UnitPanel>().titText.text);
+            Assert.Equal("RJ", Data.courseObj.chosenversion);
+        }
+
+        UnitPanel OpenUnits()
+        {
+            var books = OpenBooks();
+            books.downloadImage.DownAb("school_pep_3");
+            Assert.True(RunFrames(() => books.downloadImage.endButton.activeSelf, 5));
+            books.gameObjects[0].onButtonCilcked();
+            return Get<UnitPanel>();
+        }
+
+        static string[] Tiles(UnitPanel units) =>
+            units.unitItemList.Where(i => i.gameObject.activeSelf).Select(i => i.typeText.text).ToArray();
+
+        [Fact]
+        public void TheUnitPageListsTheUnitsAndTheirTilesFiltersThemAndATileStartsItsGame()
+        {
+            var units = OpenUnits();
+            Assert.Equal("人教版三年级上册", units.titText.text);
+            Assert.Equal("Unit 1 Hello", units.onUnitText.text);
+            Assert.Equal(new[] { "Unit 1 Hello", "Unit 2 Colours" }, units.unitButtonList.Select(b => b.GetComponentInChildren<TextMeshProUGUI>().text));
+            Assert.Equal("掌握度：0%", units.scoreText.text);
+            Assert.True(units.unitsPane.activeSelf);
+
+            units.InitGameTypeButtonClick(3);
+            Assert.Equal(new[] { "WORD SPEAKING", "WORD LISTENING", "WORD READING" }, Tiles(units));
+            units.InitGameTypeButtonClick(4);
+            Assert.Equal(new[] { "DIALOGUE SPEAKING", "DIALOGUE LISTENING", "DIALOGUE READING", "PASSAGE SPEAKING", "PASSAGE LISTENING", "PASSAGE READING" }, Tiles(units));
+
+            // The second unit has words and a dialogue but no passage.
+            units.unitButtonList[1].onClick.Invoke();
+            Assert.Equal("Unit 2 Colours", units.onUnitText.text);
+            Assert.Equal(new[] { "DIALOGUE SPEAKING", "DIALOGUE LISTENING", "DIALOGUE READING" }, Tiles(units));
+
+            // The dialogue reading tile starts the reading game Director picks for a primary book's dialogue.
+            units.unitItemList.Single(i => i.unitType == UnitType.DIALOGUEREADING).onButtonClicked();
+            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "AppMain", 3));
+            Assert.Contains(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, new[] { "DialougeSort_Reading", "DialogueReading" });
+            Assert.Equal("school_pep_3", AssetbundleManager.BookName);
+
+            // Quitting the game comes back to the unit page.
+            Director.QuitGame();
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 3));
+            Assert.False(Director.inGame);
+            Assert.True(RunFrames(() => Get<UnitPanel>().onUnitText.text == "Unit 2 Colours", 2));
         }
 
         [Fact]
