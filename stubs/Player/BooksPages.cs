@@ -25,10 +25,24 @@ namespace Player
 
             BuildBooks(pages.booksPanel.GetComponent<BooksPanel>(), download);
             BuildUnits(pages.unitPanel.GetComponent<UnitPanel>());
+            BuildShelf(pages.bookshlefPanel.GetComponent<BooksShelfPanel>());
 
             // The exam loader the unit and course papers start from, found by its path under the root canvas.
             var canvas = pages.transform.root;
             if (canvas.Find("DownLoadImage") == null) Wire(Add<Exam_DownLoadAssetsCtrl>("DownLoadImage", canvas, false));
+        }
+
+        static void BuildShelf(BooksShelfPanel shelf)
+        {
+            var item = Template("BookShelfItem", Go("Books", shelf.transform).transform).AddComponent<BookShelfItem>();
+            Wire(item);
+            item.newUpdateImage.SetActive(false);
+            shelf.bookItem = item;
+            shelf.versionObj.SetActive(false);
+            Labelled(shelf.versionObj);
+            Add<Button>("AddButton", shelf.versionObj.transform).gameObject.AddComponent<Image>();
+            Add<Button>("MinusButton", shelf.versionObj.transform, false).gameObject.AddComponent<Image>();
+            shelf.GradeTypeButtons = System.Enum.GetNames(typeof(Constants.GradeType)).Select(n => { var b = Go(n + "Button", shelf.transform); Labelled(b); return b; }).ToArray();
         }
 
         /// <summary>Serialized string fields read "" where nothing is set, as Unity's serialization gives them.</summary>

@@ -56,6 +56,58 @@ namespace Program.Tests
             Assert.Equal("RJ", Data.courseObj.chosenversion);
         }
 
+        BooksShelfPanel OpenShelf(BooksPanel books)
+        {
+            books.OnBookshelfButtonClicked();
+            Assert.Equal(Constants.AppPage.Bookshelf, PageManager.Get.CurrentPage);
+            return Get<BooksShelfPanel>();
+        }
+
+        [Fact]
+        public void TheBookshelfKeepsItsBooksWhenLeftAndTheNextLoadingReadsThemBack()
+        {
+            var shelf = OpenShelf(OpenBooks());
+            var item = Assert.Single(shelf.gameObjects);
+            Assert.Equal("人教版三年级上册", item.nameText.text);
+            Assert.False(item.shadeImage.gameObject.activeSelf);
+
+            shelf.transform.Find("人教版/MinusButton").GetComponent<Button>().onClick.Invoke();
+            Assert.True(item.shadeImage.gameObject.activeSelf);
+            Assert.True(shelf.transform.Find("人教版/AddButton").gameObject.activeSelf);
+            shelf.onBackButtonCliked();
+            Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.Books, 3));
+            Assert.Contains("POST /SetBookShelfUrl", ServerLog.ToString());
+            Assert.Equal("[{\"gradeType\":\"1\",\"name\":\"人教新目标\"}]", File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "bookshelf.json")));
+            var books = Get<BooksPanel>();
+            Assert.True(RunFrames(() => books.gameObjects.Count == 0, 1));
+
+            // The next loading answers the kept shelf.
+            Data.bookShelfList = null;
+            PageManager.Get.ChangePage(Constants.AppPage.Loading, false, false);
+            Assert.True(RunFrames(() => Data.bookShelfList != null && PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 10));
+            var kept = Assert.Single(Data.bookShelfList);
+            Assert.Equal(("1", "人教新目标"), (kept.gradeType, kept.name));
+        }
+
+        [Fact]
+        public void TheBookshelfIsSavedOnlyWhenLeftAfterAChange()
+        {
+            var books = OpenBooks();
+            var shelf = OpenShelf(books);
+            shelf.onGradeTypeButtonClicked(1);
+            shelf.transform.Find("人教新目标/MinusButton").GetComponent<Button>().onClick.Invoke();
+            shelf.transform.Find("人教新目标/AddButton").GetComponent<Button>().onClick.Invoke();
+            RunFrames(() => false, 0.5f);
+            Assert.DoesNotContain("SetBookShelfUrl", ServerLog.ToString());
+            Assert.Equal(2, Data.bookShelfList.Count);
+
+            // Leaving without a change posts nothing.
+            shelf = OpenShelf(books);
+            shelf.onBackButtonCliked();
+            RunFrames(() => false, 0.5f);
+            Assert.DoesNotContain("SetBookShelfUrl", ServerLog.ToString());
+        }
+
         UnitPanel OpenUnits()
         {
             var books = OpenBooks();
