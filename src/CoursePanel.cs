@@ -211,16 +211,16 @@ public class CoursePanel : MonoBehaviour
                 {
                     if (bookObj.grades == "3")
                     {
-                        BookDownButton.GetComponentInChildren<TextMeshProUGUI>().text = "小学";
+                        BookDownButton.GetComponentInChildren<TextMeshProUGUI>(true).text = "小学";
                     }
                     else
                     {
-                        BookDownButton.GetComponentInChildren<TextMeshProUGUI>().text = "初中";
+                        BookDownButton.GetComponentInChildren<TextMeshProUGUI>(true).text = "初中";
                     }
                 }
                 else
                 {
-                    BookDownButton.GetComponentInChildren<TextMeshProUGUI>().text = bookObj.grades;
+                    BookDownButton.GetComponentInChildren<TextMeshProUGUI>(true).text = bookObj.grades;
                 }
                 BookDownButton.SetActive(true);
                 bookDownButtonList.Add(BookDownButton);
@@ -400,7 +400,7 @@ public class CoursePanel : MonoBehaviour
     {
         // bookType must be set before ToggleChange, which reads it.
         bookType = BookType.DOWN;
-        yesButton.GetComponentInChildren<TextMeshProUGUI>().text = "下载";
+        yesButton.GetComponentInChildren<TextMeshProUGUI>(true).text = "下载";
         yesButton.GetComponent<Image>().color = new Color(0.07058824f,0.8078431f,0.2156863f);
         ToggleChange();
         ButtonChange(false);
@@ -408,14 +408,14 @@ public class CoursePanel : MonoBehaviour
     public void onUpdateButtonClicked()
     {
         bookType = BookType.UPDATE;
-        yesButton.GetComponentInChildren<TextMeshProUGUI>().text = "更新";
+        yesButton.GetComponentInChildren<TextMeshProUGUI>(true).text = "更新";
         yesButton.GetComponent<Image>().color = new Color(0.07058824f, 0.8078431f, 0.2156863f);
         ToggleChange();
         ButtonChange(false);
     }
     public void onDeleteButtonClicked()
     {
-        yesButton.GetComponentInChildren<TextMeshProUGUI>().text = "删除";
+        yesButton.GetComponentInChildren<TextMeshProUGUI>(true).text = "删除";
         yesButton.GetComponent<Image>().color = new Color(1f,0.3294118f,0.1176471f);
         bookType = BookType.DELETE;
         ToggleChange();

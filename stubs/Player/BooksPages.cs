@@ -26,6 +26,8 @@ namespace Player
             BuildBooks(pages.booksPanel.GetComponent<BooksPanel>(), download);
             BuildUnits(pages.unitPanel.GetComponent<UnitPanel>());
             BuildShelf(pages.bookshlefPanel.GetComponent<BooksShelfPanel>());
+            BuildCourseBooks(pages.courseBooksPanel.GetComponent<CourseBooksPanel>());
+            BuildCourse(pages.coursePanel.GetComponent<CoursePanel>(), download);
 
             // The exam loader the unit and course papers start from, found by its path under the root canvas.
             var canvas = pages.transform.root;
@@ -43,6 +45,52 @@ namespace Player
             Add<Button>("AddButton", shelf.versionObj.transform).gameObject.AddComponent<Image>();
             Add<Button>("MinusButton", shelf.versionObj.transform, false).gameObject.AddComponent<Image>();
             shelf.GradeTypeButtons = System.Enum.GetNames(typeof(Constants.GradeType)).Select(n => { var b = Go(n + "Button", shelf.transform); Labelled(b); return b; }).ToArray();
+        }
+
+        /// <summary>The courses of the course-book page, in the order the page lists them (WitRead first).</summary>
+        public static readonly string[] Courses = { "WitRead", "FENG", "NCV", "Grammar", "Cloze", "ReadCQ", "Essay" };
+
+        static void BuildCourseBooks(CourseBooksPanel courseBooks)
+        {
+            // Each course button: its image, its text, its icon and the lock ("ClassImage", the third child).
+            foreach (var name in Courses)
+            {
+                var course = Go(name, courseBooks.CoursesObj.transform);
+                course.AddComponent<Image>();
+                course.AddComponent<Button>();
+                Add<TextMeshProUGUI>("Label", course.transform).text = name;
+                Add<Image>("Icon", course.transform);
+                Go("ClassImage", course.transform, false);
+                course.GetComponent<Button>().onClick.AddListener(() => courseBooks.onCourseButtonClicked(course));
+            }
+            // The grammar levels: each button with its lock, the lock handed to the button's handler.
+            courseBooks.GMclassObjList = new[] { "Primary", "Junior", "Grammar" }.Select(n => Go(n + "ClassImage", courseBooks.grammarImage.transform, false)).ToArray();
+            var primary = Add<Button>("PrimaryButton", courseBooks.grammarImage.transform);
+            primary.onClick.AddListener(() => courseBooks.onPrimaryButtonClicked(courseBooks.GMclassObjList[0]));
+            var junior = Add<Button>("JuniorHighButton", courseBooks.grammarImage.transform);
+            junior.onClick.AddListener(() => courseBooks.onJuniorHighButtonClicked(courseBooks.GMclassObjList[1]));
+            courseBooks.dotweenList = Enumerable.Range(0, 2).Select(i => Go("Tween" + i, courseBooks.transform).transform).ToArray();
+            foreach (var dropdown in new[] { courseBooks.gradeDropdown, courseBooks.gradeDropdown_essay, courseBooks.typeDropdown_essay })
+                dropdown.captionText = dropdown.GetComponentInChildren<TextMeshProUGUI>(true);
+            courseBooks.typeToggle.gameObject.SetActive(false);
+            foreach (var hidden in new[] { courseBooks.grammarImage, courseBooks.clozeImage, courseBooks.readCQImage, courseBooks.essayImage }) hidden.SetActive(false);
+        }
+
+        static void BuildCourse(CoursePanel course, DownloadImage download)
+        {
+            course.downloadImage = download;
+            // The book buttons and the download toggles of a course, each a template (shown, as the code reads its copies'
+            // texts before showing them) in a list of its own.
+            course.bookButton.transform.SetParent(Go("BookButtons", course.transform).transform, false);
+            Labelled(course.bookButton);
+            course.bookButton.AddComponent<Button>();
+            course.bookDownButton.transform.SetParent(Go("BookDownButtons", course.transform).transform, false);
+            Add<TextMeshProUGUI>("Label", course.bookDownButton.transform);
+            var toggle = Add<Toggle>("Toggle", course.bookDownButton.transform);
+            Add<Image>("Background", toggle.transform);
+            Add<Image>("Image", toggle.transform);
+            foreach (var button in new[] { course.okButton, course.downButton, course.deletlButton, course.updateButton, course.yesButton, course.noButton }) Labelled(button);
+            course.dotweenList = Enumerable.Range(0, 8).Select(i => i == 0 || i == 7 ? Add<TextMeshProUGUI>("TweenText" + i, course.transform).transform : Go("Tween" + i, course.transform).transform).ToArray();
         }
 
         /// <summary>Serialized string fields read "" where nothing is set, as Unity's serialization gives them.</summary>
@@ -89,6 +137,7 @@ namespace Player
             courseItem.gameObject.AddComponent<Button>();
             Wire(courseItem);
             units.highUnitItem = courseItem;
+            units.ncvContent.AddComponent<GridLayoutGroup>();
             units.unitsPane.SetActive(false);
             units.unitItemsScrollViewl.SetActive(false);
         }

@@ -2,7 +2,8 @@
 // (SetBookShelfUrl) is kept per account and read back in the plan-course answer (GetPlanCourseUrl), whose course list
 // is content (the file of that path); the grades and types chosen for cloze, reading and essay exams are kept and read
 // back by their grade-list reads, whose grade lists are content; the basic-book exam scores are kept and each unit's
-// accuracy answered from them; the task time of the cyclopedia is kept.
+// accuracy answered from them; the task time of the cyclopedia is kept. A course's sections and a section's papers
+// and videos are content, by the id asked for.
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -37,5 +38,45 @@ namespace Server
             if (kept != null) answer["data"]["bookshelf"] = JArray.Parse(kept);
             return answer.ToString(Formatting.None);
         }
+    
+        /// <summary>The grade (and, for reading and essays, the question types) chosen for an exam kind, kept per account.</summary>
+        static string SaveGrade(Request request, string kind)
+        {
+            if (request.Account == null || request["gradeId"] == null) return null;
+            request.Keep(kind + "grade.json", new JObject { ["gradeId"] = request["gradeId"], ["titleType"] = request["titleType"] ?? "" }.ToString(Formatting.None));
+            return Ok();
+        }
+
+        [Route("SaveClozeGardeUrl")] static string SaveClozeGrade(Request request) => SaveGrade(request, "cloze");
+        [Route("SaveReadCQGardeUrl")] static string SaveReadCQGrade(Request request) => SaveGrade(request, "readcq");
+        [Route("SaveEssayGardeListUrl")] static string SaveEssayGrade(Request request) => SaveGrade(request, "essay");
+
+        /// <summary>The grade list and question types (content, the file of the path), the kept choice selected.</summary>
+        static string GradeList(Request request, string path, string kind)
+        {
+            var answer = JObject.Parse(request.Content(path));
+            var kept = request.Kept(kind + "grade.json");
+            if (kept == null) return answer.ToString(Formatting.None);
+            var chosen = JObject.Parse(kept);
+            foreach (var grade in answer["data"].SelectMany(phase => phase["list"]))
+                grade["select"] = (string)grade["id"] == (string)chosen["gradeId"] ? 1 : 0;
+            var types = ((string)chosen["titleType"]).Split('_');
+            if (kind != "cloze")
+                foreach (var type in answer["type"])
+                    type["select"] = types.Contains((string)type["typeSubID"]) ? 1 : 0;
+            return answer.ToString(Formatting.None);
+        }
+
+        [Route("GetClozeGardeListUrl")] static string GetClozeGrades(Request request) => GradeList(request, "GetClozeGardeListUrl", "cloze");
+        [Route("GetReadCQGardeListUrl")] static string GetReadCQGrades(Request request) => GradeList(request, "GetReadCQGardeListUrl", "readcq");
+        [Route("GetEssayGardeListUrl")] static string GetEssayGrades(Request request) => GradeList(request, "GetEssayGardeListUrl", "essay");
+    
+        /// <summary>A course's sections (content: CourseSection/<cid>.json); a 404 for a course without them.</summary>
+        [Route("GetCourseSectionURL")]
+        static string GetCourseSection(Request request) => int.TryParse(request["cid"], out var cid) ? request.Content("CourseSection/" + cid + ".json") : null;
+
+        /// <summary>A section's papers and videos (content: CourseDesc/<sid>.json).</summary>
+        [Route("GetCourseDescURL")]
+        static string GetCourseDesc(Request request) => int.TryParse(request["sid"], out var sid) ? request.Content("CourseDesc/" + sid + ".json") : null;
     }
 }

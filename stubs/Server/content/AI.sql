@@ -24,3 +24,5 @@ INSERT INTO MasterParagraphList VALUES ('pep3p101', '0', 'I have an apple.|I hav
 INSERT INTO MasterParagraphList VALUES ('rj7p101', '1', 'My name is Gina.|Nice to meet you.', '我叫吉娜。|很高兴见到你。');
 INSERT INTO CourseData VALUES ('0', 'PEP', '3', '人教版', '人教版三年级上册', '2020-09-01');
 INSERT INTO CourseData VALUES ('1', 'RJ', '7', '人教新目标', '人教新目标七年级上册', '2020-09-01');
+INSERT INTO CourseData VALUES ('3', 'NCV', '1', '新概念英语', '新概念英语第一册', '2020-09-01');
+INSERT INTO CourseData VALUES ('3', 'FENG', '1', '名师课堂', '名师课堂', '2020-09-01');

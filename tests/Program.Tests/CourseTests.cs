@@ -1,0 +1,130 @@
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The course-book page, the course page and the course and unit videos, behind the login's card check
+    /// (StartBehindTheCardCheck); the main menu's course button checks no card.
+    /// </summary>
+    public class CourseTests : StartScene
+    {
+        static string Dialog => CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TextMeshProUGUI>().text;
+
+        CourseBooksPanel OpenCourseBooks()
+        {
+            StartBehindTheCardCheck();
+            Get<MainPanelCtrl>().OnCourseButtonClicked();
+            Assert.Equal(Constants.AppPage.CourseBook, PageManager.Get.CurrentPage);
+            RunFrames(() => false, 0.2f);
+            return Get<CourseBooksPanel>();
+        }
+
+        static void Choose(CourseBooksPanel courseBooks, string course) =>
+            courseBooks.CoursesObj.transform.Find(course).GetComponent<Button>().onClick.Invoke();
+
+        [Fact]
+        public void EachCourseButtonOpensItsPageAndTheLockedOnesAnswerTheCardCheck()
+        {
+            var courseBooks = OpenCourseBooks();
+            Choose(courseBooks, "Grammar");
+            Assert.Equal("纳米级语法", courseBooks.titText.text);
+            courseBooks.onOkButtonClicked();
+            Assert.Equal("此课程未开通，或课程卡已过期", Dialog);
+            Assert.False(courseBooks.grammarImage.activeSelf);
+
+            Choose(courseBooks, "Cloze");
+            Assert.True(courseBooks.clozeImage.activeSelf);
+            Assert.Equal(new[] { "无", "七年级", "八年级" }, courseBooks.gradeDropdown.options.Select(o => o.text));
+            courseBooks.onClozeButtonClicked();
+            Assert.Equal(Constants.AppPage.Cloze, PageManager.Get.CurrentPage);
+
+            PageManager.Get.ChangePage(Constants.AppPage.CourseBook);
+            Choose(courseBooks, "NCV");
+            courseBooks.onOkButtonClicked();
+            Assert.Equal(Constants.AppPage.Course, PageManager.Get.CurrentPage);
+            Assert.Equal("新概念英语", Get<CoursePanel>().titText.text);
+            Assert.Equal("NCV", Data.courseObj.chosenversion);
+        }
+
+        [Fact]
+        public void TheChosenReadingGradeAndTypesAreKeptAndReadBackAtTheNextLogin()
+        {
+            var courseBooks = OpenCourseBooks();
+            Choose(courseBooks, "ReadCQ");
+            Assert.Equal(Data.CourseExam.ReadCQ, Data.courseExam);
+            courseBooks.gradeDropdown.value = 2;
+            // Only the first question type stays ticked.
+            courseBooks.typeToggle.transform.parent.GetComponentsInChildren<Toggle>().Where(t => t.name == "typeToggle(Clone)").Last().isOn = false;
+            courseBooks.onClozeExamButtonClicked();
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SaveReadCQGardeUrl"), 3));
+            Assert.True(RunFrames(() => Data.OnClozeGradeData != null, 3));
+            Assert.Equal("{\"gradeId\":\"8\",\"titleType\":\"1\"}", File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "readcqgrade.json")));
+
+            // The next login's reads answer the kept choice.
+            Director.IsLogin = false;
+            var top = Get<TopPanleCtrl>().gameObject;
+            top.SetActive(false);
+            top.SetActive(true);
+            Assert.True(RunFrames(() => Data.ClozeGradeDataList.Any(g => g.select == 1), 3));
+            Assert.Equal("八年级", Data.ClozeGradeDataList.Single(g => g.select == 1).grade);
+            Assert.Equal("1", Data.readingTypeStr);
+            Assert.Equal("八年级", Data.OnClozeGradeData.grade);
+        }
+
+        [Fact]
+        public void TheSectionsOfACourseOpenItsPapersAndVideosAndAVideoGoesBack()
+        {
+            var courseBooks = OpenCourseBooks();
+            Choose(courseBooks, "FENG");
+            courseBooks.onOkButtonClicked();
+            var course = Get<CoursePanel>();
+            Assert.True(RunFrames(() => course.buttonText.text == "名师课堂 第一讲", 3));
+            Assert.Contains("POST /GetCourseSectionURL {cid=14}", ServerLog.ToString());
+
+            course.onOkButtonClicked();
+            var units = Get<UnitPanel>();
+            Assert.Equal("名师课堂 第一讲", units.titText.text);
+            Assert.Equal("一般现在时", units.onUnitText.text);
+            Assert.True(RunFrames(() => units.highUnitItem.transform.parent.GetComponentsInChildren<CourseUnitItem>().Length == 2, 3));
+            var items = units.highUnitItem.transform.parent.GetComponentsInChildren<CourseUnitItem>();
+            Assert.Equal(new[] { "一般现在时讲解", "一般现在时练习" }, items.Select(i => i.nameText.text));
+            Assert.True(items[0].videoImage.activeSelf);
+            Assert.True(items[1].examImage.activeSelf);
+
+            items[0].onButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "VideoGame", 2));
+            RunFrames(() => false, 0.1f);
+            var video = Get<VideoGame>();
+            Assert.Equal("Video/FENGVideo/101.mp4", video.player.url);
+            video.onQuitButtonClicked();
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 3));
+        }
+
+        [Fact]
+        public void AVideoCourseUnitPlaysItsUnitsVideoFromTheServersVideoFolder()
+        {
+            var courseBooks = OpenCourseBooks();
+            Choose(courseBooks, "NCV");
+            courseBooks.onOkButtonClicked();
+            Get<CoursePanel>().onOkButtonClicked();
+            var units = Get<UnitPanel>();
+            var tiles = units.unitItemList.Where(i => i.gameObject.activeSelf).ToArray();
+            Assert.Equal(new[] { "Unit 1", "Unit 2" }, tiles.Select(t => t.nameText.text));
+
+            tiles[0].onButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "VideoGame", 2));
+            Assert.Equal(Constants.Video + "NCVVideo/1/Lesson%201.mp4", Singleton<VideoManager>.Instance.url);
+            RunFrames(() => false, 0.1f);
+            var video = Get<VideoGame>();
+            Assert.Equal(Singleton<VideoManager>.Instance.url, video.player.url);
+            video.onQuitButtonClicked();
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 3));
+        }
+    }
+}
