@@ -28,6 +28,11 @@ namespace Player
             BuildShelf(pages.bookshlefPanel.GetComponent<BooksShelfPanel>());
             BuildCourseBooks(pages.courseBooksPanel.GetComponent<CourseBooksPanel>());
             BuildCourse(pages.coursePanel.GetComponent<CoursePanel>(), download);
+            BuildCyclopedia(pages.cyclopediaPanel.GetComponent<CyclopediaPanel>());
+
+            // The app's sounds play through the AudioController on the CoreEngine object.
+            var engine = pages.transform.parent.GetComponentInChildren<CoreEngine>(true);
+            if (engine.GetComponent<AudioController>() == null) engine.gameObject.AddComponent<AudioController>();
 
             // The exam loader the unit and course papers start from, found by its path under the root canvas.
             var canvas = pages.transform.root;
@@ -91,6 +96,56 @@ namespace Player
             Add<Image>("Image", toggle.transform);
             foreach (var button in new[] { course.okButton, course.downButton, course.deletlButton, course.updateButton, course.yesButton, course.noButton }) Labelled(button);
             course.dotweenList = Enumerable.Range(0, 8).Select(i => i == 0 || i == 7 ? Add<TextMeshProUGUI>("TweenText" + i, course.transform).transform : Go("Tween" + i, course.transform).transform).ToArray();
+        }
+
+        /// <summary>A number button of the dialogue and passage lists: its image and its (legacy) text.</summary>
+        static Button NumButton(Component panel)
+        {
+            var button = Add<Button>("numButton", panel.transform);
+            button.gameObject.AddComponent<Image>();
+            Add<Text>("Text", button.transform);
+            return button;
+        }
+
+        static void BuildCyclopedia(CyclopediaPanel cyclopedia)
+        {
+            // The unit's three counts, each on a button with its picture.
+            foreach (var (text, name) in new[] { (cyclopedia.wordText, "WordButton"), (cyclopedia.diaText, "DialogueButton"), (cyclopedia.parText, "ParagraphButton") })
+            {
+                var button = Add<Button>(name, cyclopedia.unitPanel.transform);
+                Add<Image>("Image", button.transform);
+                text.transform.SetParent(button.transform, false);
+            }
+            cyclopedia.unitButton.transform.SetParent(cyclopedia.unitScrollViewl.transform, false);
+            foreach (var panel in new[] { cyclopedia.unitPanel, cyclopedia.wordPanel, cyclopedia.dialoguePanel, cyclopedia.paragraphPanel }) panel.SetActive(false);
+
+            var words = cyclopedia.wordPanel.AddComponent<CycWordPanel>();
+            Wire(words);
+            words.onImage = null;
+            words.wordPane.SetActive(false);
+            Add<TextMeshProUGUI>("Title", words.wordPane.transform);
+            Go("Items", words.wordPane.transform);
+            var word = Go("CycWordItem", words.transform, false).AddComponent<CycWordItem>();
+            Wire(word);
+            word.wordImage.transform.SetParent(word.A.transform, false);
+            word.chineseText.transform.SetParent(word.B.transform, false);
+            words.wordItem = word;
+
+            var dialogues = cyclopedia.dialoguePanel.AddComponent<CycDialoguePanel>();
+            dialogues.numButton = NumButton(dialogues);
+            Wire(dialogues);
+            var sentence = Go("CycSentenceItme", Go("Sentences", dialogues.transform).transform, false).AddComponent<CycSentenceItme>();
+            var bubble = Go("Bubble", Go("Line", sentence.transform).transform);
+            sentence.sentenceText = Add<TextMeshProUGUI>("sentenceText", bubble.transform);
+            Wire(sentence);
+            sentence.gameObject.AddComponent<Button>().onClick.AddListener(sentence.onButtonClicked);
+            dialogues.sentenceItem = sentence;
+
+            var paragraphs = cyclopedia.paragraphPanel.AddComponent<CycParagraphPanel>();
+            paragraphs.numButton = NumButton(paragraphs);
+            Wire(paragraphs);
+            paragraphs.titleText.gameObject.AddComponent<TMPro.Examples.TMP_TextSelector_B>();
+            paragraphs.text.gameObject.AddComponent<TMPro.Examples.TMP_TextSelector_B>();
         }
 
         /// <summary>Serialized string fields read "" where nothing is set, as Unity's serialization gives them.</summary>

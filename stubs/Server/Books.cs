@@ -78,5 +78,16 @@ namespace Server
         /// <summary>A section's papers and videos (content: CourseDesc/<sid>.json).</summary>
         [Route("GetCourseDescURL")]
         static string GetCourseDesc(Request request) => int.TryParse(request["sid"], out var sid) ? request.Content("CourseDesc/" + sid + ".json") : null;
+    
+        /// <summary>A task's score and time, kept per task id (taskscores.json: {taskId: {score, duration}}).</summary>
+        [Route("SetNewTaskScore")]
+        static string SetNewTaskScore(Request request)
+        {
+            if (request.Account == null || request["taskId"] == null) return null;
+            var scores = JObject.Parse(request.Kept("taskscores.json") ?? "{}");
+            scores[request["taskId"]] = new JObject { ["score"] = int.Parse(request["score"]), ["duration"] = int.Parse(request["duration"]) };
+            request.Keep("taskscores.json", scores.ToString(Formatting.None));
+            return Ok();
+        }
     }
 }

@@ -201,5 +201,80 @@ namespace Program.Tests
             Assert.True(RunFrames(() => books.downloadImage.endButton.activeSelf, 5));
             Assert.Equal(File.ReadAllBytes(Path.Combine(DataFolder, "DownloadURL", "school_pep_3.ab")), File.ReadAllBytes(Package("school_pep_3")));
         }
+    
+        CyclopediaPanel OpenCyclopedia()
+        {
+            var units = OpenUnits();
+            units.onBookButtonCilcked();
+            Assert.Equal(Constants.AppPage.Cyclopedia, PageManager.Get.CurrentPage);
+            return Get<CyclopediaPanel>();
+        }
+
+        static AudioSource Sound => CoreEngine.Get.GetComponent<AudioSource>();
+
+        [Fact]
+        public void TheCyclopediaShowsAUnitsWordsDialoguesAndPassagesAndPlaysThem()
+        {
+            var cyclopedia = OpenCyclopedia();
+            Assert.Equal("Unit 1 Hello", cyclopedia.onUnitText.text);
+            Assert.Equal(("3", "1", "1"), (cyclopedia.wordText.text, cyclopedia.diaText.text, cyclopedia.parText.text));
+
+            cyclopedia.onUnitButtonClicked(0);
+            var words = Get<CycWordPanel>();
+            Assert.True(RunFrames(() => words.gameObject.activeInHierarchy, 2));
+            var cards = words.GetComponentsInChildren<CycWordItem>();
+            Assert.Equal(new[] { "apple", "book", "cat" }, cards.Select(c => c.wordText.text));
+            Assert.Equal("n.\u00A0苹果", cards[0].chineseText.text);
+            Assert.NotNull(cards[0].wordImage.sprite);
+            // A card flips to its meaning and back; a tap plays the word.
+            words.onChineseButtonClicked();
+            Assert.True(RunFrames(() => cards.All(c => !c.bol), 3));
+            words.onPictureButtonClicked();
+            Assert.True(RunFrames(() => cards.All(c => c.bol), 3));
+            cards[1].OnPointerClick(null);
+            Assert.Equal("book", Sound.clip.name);
+            Assert.True(Sound.isPlaying);
+
+            cyclopedia.onQuitButtonClicked();
+            cyclopedia.onUnitButtonClicked(1);
+            var dialogue = Get<CycDialoguePanel>();
+            Assert.True(RunFrames(() => dialogue.gameObject.activeInHierarchy, 2));
+            var lines = dialogue.GetComponentsInChildren<CycSentenceItme>();
+            Assert.Equal(new[] { "Hello! I'm Mike.", "Hi, I'm Sarah." }, lines.Select(l => l.sentenceText.text));
+            Assert.Equal(new[] { "Mike", "Sarah" }, lines.Select(l => l.nameText.text));
+            lines[1].onButtonClicked();
+            Assert.Equal("pep3d102", Sound.clip.name);
+
+            cyclopedia.onQuitButtonClicked();
+            cyclopedia.onUnitButtonClicked(2);
+            var passage = Get<CycParagraphPanel>();
+            Assert.True(RunFrames(() => passage.gameObject.activeInHierarchy, 2));
+            RunFrames(() => false, 0.1f);
+            Assert.Equal("<link=\"0\">I have an apple. </link><link=\"1\">I have a book. </link>", passage.text.text);
+            passage.onTextClicked("1", "I have a book.", Vector3.zero);
+            Assert.Equal("pep3p102", Sound.clip.name);
+        }
+
+        [Theory]
+        [InlineData(301, 100)]
+        [InlineData(20, 50)]
+        public void LeavingTheCyclopediaDuringATaskPostsTheTaskScoreByItsTime(int seconds, int score)
+        {
+            var cyclopedia = OpenCyclopedia();
+            // The task page starts a task so (issue 10): the task flag and the task's score record.
+            Director.isTask = true;
+            Data.newTaskScoreObj = new NewTaskScoreObj { taskId = "7", prc_date = int.Parse(Tools.GetTimeStamp(true)) - seconds };
+            try
+            {
+                cyclopedia.onQuitButtonClicked();
+                Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SetNewTaskScore"), 3));
+                // During a task, back leads to the task page.
+                Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.Task, 2));
+                var kept = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "taskscores.json")));
+                Assert.Equal(score, (int)kept["7"]["score"]);
+                Assert.InRange((int)kept["7"]["duration"], seconds - 1, seconds + 5);
+            }
+            finally { Director.isTask = false; }
+        }
     }
 }

@@ -19,9 +19,9 @@ INSERT INTO MasterWordList VALUES ('nice', 'naɪs', 'adj. 令人愉快的', '', 
 INSERT INTO MasterWordList VALUES ('meet', 'miːt', 'v. 遇见', '', '', 'people');
 INSERT INTO MasterDialogueList VALUES ('pep3d101', 'Mike|Sarah', '0_Hello! I''m Mike._你好！我是迈克。|1_Hi, I''m Sarah._嗨，我是萨拉。');
 INSERT INTO MasterDialogueList VALUES ('pep3d201', 'Mike|Sarah', '0_I see red._我看见红色。|1_I see blue._我看见蓝色。');
-INSERT INTO MasterDialogueList VALUES ('rj7d101', 'Gina|Jenny', '0_What''s your name?_你叫什么名字？|1_My name''s Jenny. Nice to meet you!_我叫珍妮。很高兴见到你！');
+INSERT INTO MasterDialogueList VALUES ('rj7d0101', 'Gina|Jenny', '0_What''s your name?_你叫什么名字？|1_My name''s Jenny. Nice to meet you!_我叫珍妮。很高兴见到你！');
 INSERT INTO MasterParagraphList VALUES ('pep3p101', '0', 'I have an apple.|I have a book.', '我有一个苹果。|我有一本书。');
-INSERT INTO MasterParagraphList VALUES ('rj7p101', '1', 'My name is Gina.|Nice to meet you.', '我叫吉娜。|很高兴见到你。');
+INSERT INTO MasterParagraphList VALUES ('rj7p0101', '1', 'My name is Gina.|Nice to meet you.', '我叫吉娜。|很高兴见到你。');
 INSERT INTO CourseData VALUES ('0', 'PEP', '3', '人教版', '人教版三年级上册', '2020-09-01');
 INSERT INTO CourseData VALUES ('1', 'RJ', '7', '人教新目标', '人教新目标七年级上册', '2020-09-01');
 INSERT INTO CourseData VALUES ('3', 'NCV', '1', '新概念英语', '新概念英语第一册', '2020-09-01');
