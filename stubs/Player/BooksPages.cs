@@ -29,6 +29,7 @@ namespace Player
             BuildCourseBooks(pages.courseBooksPanel.GetComponent<CourseBooksPanel>());
             BuildCourse(pages.coursePanel.GetComponent<CoursePanel>(), download);
             BuildCyclopedia(pages.cyclopediaPanel.GetComponent<CyclopediaPanel>());
+            BuildBasicUnits(pages.basicUnitPanel.GetComponent<BasicUnitPanel>());
 
             // The app's sounds play through the AudioController on the CoreEngine object.
             var engine = pages.transform.parent.GetComponentInChildren<CoreEngine>(true);
@@ -96,6 +97,14 @@ namespace Player
             Add<Image>("Image", toggle.transform);
             foreach (var button in new[] { course.okButton, course.downButton, course.deletlButton, course.updateButton, course.yesButton, course.noButton }) Labelled(button);
             course.dotweenList = Enumerable.Range(0, 8).Select(i => i == 0 || i == 7 ? Add<TextMeshProUGUI>("TweenText" + i, course.transform).transform : Go("Tween" + i, course.transform).transform).ToArray();
+        }
+
+        static void BuildBasicUnits(BasicUnitPanel basic)
+        {
+            basic.extendUnitItem = Tile<UnitItem>("extendUnitItem", Go("Items", basic.extendImage.transform).transform, null);
+            basic.extendUnitItem.gameObject.SetActive(false);
+            basic.unitButton.transform.SetParent(basic.unitScrollViewl.transform, false);
+            basic.extendImage.SetActive(false);
         }
 
         /// <summary>A number button of the dialogue and passage lists: its image and its (legacy) text.</summary>

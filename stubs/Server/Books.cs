@@ -89,5 +89,29 @@ namespace Server
             request.Keep("taskscores.json", scores.ToString(Formatting.None));
             return Ok();
         }
+    
+        static string BasicUnit(Request request) => request["vid"] + "_" + request["gid"] + "_" + request["unit"];
+
+        /// <summary>A basic-book unit's exam score by part (2 the key points, 3 the unit test), kept per unit.</summary>
+        [Route("SaveBasicBookExamScoreUrl")]
+        static string SaveBasicBookExamScore(Request request)
+        {
+            if (request.Account == null || !int.TryParse(request["part"], out var part) || !float.TryParse(request["score"], out var score)) return null;
+            var scores = JObject.Parse(request.Kept("basicbookscores.json") ?? "{}");
+            var unit = scores[BasicUnit(request)] as JObject ?? new JObject();
+            unit["part" + part + "Score"] = (int)System.Math.Round(score);
+            scores[BasicUnit(request)] = unit;
+            request.Keep("basicbookscores.json", scores.ToString(Formatting.None));
+            return Ok();
+        }
+
+        /// <summary>A basic-book unit's kept scores; -1 for a part not yet taken.</summary>
+        [Route("GetBasicBookUnitScoreUrl")]
+        static string GetBasicBookUnitScore(Request request)
+        {
+            if (request.Account == null) return null;
+            var unit = JObject.Parse(request.Kept("basicbookscores.json") ?? "{}")[BasicUnit(request)];
+            return Ok(new JObject { ["part2Score"] = unit?["part2Score"] ?? -1, ["part3Score"] = unit?["part3Score"] ?? -1 });
+        }
     }
 }

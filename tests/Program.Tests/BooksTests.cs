@@ -276,5 +276,42 @@ namespace Program.Tests
             }
             finally { Director.isTask = false; }
         }
+    
+        [Fact]
+        public void ABasicBookUnitShowsTheAccuracyOfItsKeptExamScoresAndItsButtonsStartThePapers()
+        {
+            var books = OpenBooks();
+            Assert.True(books.gameObjects[0].newImage.activeSelf);
+            books.gameObjects[0].onButtonCilcked();
+            var units = Get<UnitPanel>();
+            Assert.True(units.isBasicBook);
+            Assert.DoesNotContain(units.unitItemList, i => i.unitType == UnitType.PRETEST || i.unitType == UnitType.EVALUATION);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetBasicBookUnitScoreUrl {account=student1, vid=1, gid=31, unit=Unit 1 Hello}"), 3));
+            RunFrames(() => false, 0.2f);
+            Assert.False(units.examButton.rateImage.transform.parent.gameObject.activeSelf);
+
+            // The unit test's paper saves its score so (part 3 the unit test, 2 the key points).
+            Data.InitTaskScoreData(0, UnitType.UNITTESTING);
+            bool saved = false;
+            units.StartCoroutine(WebTools.SaveBasicBookExamScore(3, 80, 120, new ExaminationScoreDetail(), () => saved = true));
+            Assert.True(RunFrames(() => saved, 3));
+
+            PageManager.Get.ChangePage(Constants.AppPage.Books);
+            books.gameObjects[0].onButtonCilcked();
+            Assert.True(RunFrames(() => units.examButton.rateText.text == "正确率：80%", 3));
+            Assert.Equal("", units.emphasisButton.rateText.text);
+
+            var basic = Get<BasicUnitPanel>();
+            PageManager.Get.ChangePage(Constants.AppPage.BasicUnit);
+            Assert.True(RunFrames(() => basic.examScoreText.text == "正确率：80%", 3));
+            Assert.Equal("Unit 1 Hello", basic.onUnitText.text);
+            Assert.Equal("", basic.emphasisScoreText.text);
+
+            // The buttons start the unit test and the key points through the paper loader.
+            basic.onExamButtonClicked();
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetBasicBookExamUrl {vid=1, gid=31, unit=Unit 1 Hello}"), 3));
+            units.emphasisButton.onEmphasisButtonClicked();
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("unit=Unit 1 Hello, word=apple_book_cat") || ServerLog.ToString().Contains("apple_book_cat"), 3));
+        }
     }
 }
