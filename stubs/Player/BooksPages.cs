@@ -30,6 +30,7 @@ namespace Player
             BuildCourse(pages.coursePanel.GetComponent<CoursePanel>(), download);
             BuildCyclopedia(pages.cyclopediaPanel.GetComponent<CyclopediaPanel>());
             BuildBasicUnits(pages.basicUnitPanel.GetComponent<BasicUnitPanel>());
+            BuildIPA(pages);
 
             // The app's sounds play through the AudioController on the CoreEngine object.
             var engine = pages.transform.parent.GetComponentInChildren<CoreEngine>(true);
@@ -105,6 +106,36 @@ namespace Player
             basic.extendUnitItem.gameObject.SetActive(false);
             basic.unitButton.transform.SetParent(basic.unitScrollViewl.transform, false);
             basic.extendImage.SetActive(false);
+        }
+
+        static void BuildIPA(PageManager pages)
+        {
+            // The IPA page lists the symbols (IPAExamPanel); a symbol's video and the webcam mirror are on the IPA video
+            // page (IPAPanel), which the list opens.
+            var ipa = pages.ipaPanel;
+            var wrong = ipa.GetComponent<IPAPanel>();
+            foreach (Transform child in ipa.transform.Cast<Transform>().ToList()) Object.DestroyImmediate(child.gameObject);
+            Object.DestroyImmediate(wrong);
+            var symbols = ipa.AddComponent<IPAExamPanel>();
+            Wire(symbols);
+
+            var page = pages.ipaVideoPanel.AddComponent<IPAPanel>();
+            var video = Go("ipaVideo", page.transform);
+            video.AddComponent<RawImage>();
+            page.ipaVideo = video.AddComponent<UnitVideo>();
+            page.ipaVideo.player = video.AddComponent<UnityEngine.Video.VideoPlayer>();
+            Wire(page.ipaVideo);
+            page.cameraRawParent = Go("cameraRawParent", page.transform, false);
+            var camera = Go("cameraRaw", page.cameraRawParent.transform);
+            camera.AddComponent<RawImage>();
+            page.cameraRaw = camera.AddComponent<CameraCtrl>();
+            Wire(page);
+            page.rotateButton.SetActive(false);
+            page.CameraSlider.SetActive(false);
+            page.cameraRaw.cameraRawParent = page.cameraRawParent;
+            page.cameraRaw.rotateButton = page.rotateButton;
+            page.cameraRaw.CameraSlider = page.CameraSlider;
+            Wire(page.cameraRaw);
         }
 
         /// <summary>A number button of the dialogue and passage lists: its image and its (legacy) text.</summary>

@@ -313,5 +313,50 @@ namespace Program.Tests
             units.emphasisButton.onEmphasisButtonClicked();
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("unit=Unit 1 Hello, word=apple_book_cat") || ServerLog.ToString().Contains("apple_book_cat"), 3));
         }
+    
+        [Fact]
+        public void AnIPASymbolPlaysItsSoundOrOpensItsVideoBesideTheWebcamMirror()
+        {
+            string shot = Path.Combine(RunFolder, "face.png");
+            Directory.CreateDirectory(RunFolder);
+            File.WriteAllBytes(shot, new Texture2D(4, 3).EncodeToPNG());
+            System.Environment.SetEnvironmentVariable("UNITY_WEBCAM", shot);
+            try
+            {
+                var units = OpenUnits();
+                units.onIPAButtonCilcked(true);
+                Assert.Equal(Constants.AppPage.IPA, PageManager.Get.CurrentPage);
+                var symbols = Get<IPAExamPanel>();
+                Assert.Equal("国际音标示范", symbols.titText.text);
+
+                // With the sound toggle on, a symbol plays its sound.
+                symbols.audioToggle.isOn = true;
+                symbols.onIPAButtonCilcked(1);
+                Assert.Equal("ih", AudioController.Instance.AudioSource.clip.name);
+                Assert.True(AudioController.Instance.AudioSource.isPlaying);
+
+                // Else it opens its video, with its symbol and how it is said, and the webcam beside it.
+                symbols.audioToggle.isOn = false;
+                symbols.onIPAButtonCilcked(0);
+                var video = Get<IPAPanel>();
+                Assert.True(video.gameObject.activeInHierarchy);
+                Assert.Equal("[iː]", video.ipaTitle.text);
+                Assert.Equal("长元音，舌尖抵下齿，嘴角向两边拉开。", video.explainText.text);
+                RunFrames(() => false, 0.1f);
+                video.playButton.onClick.Invoke();
+                Assert.True(RunFrames(() => video.ipaVideo.player.time > 0, 1));
+                video.SwitchToWebcam();
+                var mirror = (WebCamTexture)video.cameraRaw.GetComponent<RawImage>().texture;
+                Assert.True(mirror.isPlaying);
+                Assert.Equal((4, 3), (mirror.width, mirror.height));
+                video.OnQuitbuttoncCilck();
+                Assert.False(mirror.isPlaying);
+
+                // Past the 44 symbols there is nothing yet.
+                symbols.onIPAButtonCilcked(44);
+                Assert.Equal("内容暂未上架", Dialog);
+            }
+            finally { System.Environment.SetEnvironmentVariable("UNITY_WEBCAM", null); }
+        }
     }
 }
