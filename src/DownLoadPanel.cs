@@ -142,11 +142,9 @@ public class DownloadPanel : MonoBehaviour
             gameObjects.Add(tObj);
             tObj.GetComponentInChildren<TextMeshProUGUI>().text =
                 Tools.GetBookName(tBookObj.version, tGrade);
-            // The existence check uses the item name's original case, but delete and download use
-            // the lowercased name, so they can refer to different files on a case-sensitive file
-            // system.
-            var fileInfo = new FileInfo(Data.filePath + "/" + Data.courseObj.courseid + "_" + tBookObj.version + "_" +
-                                        tGrade + ".ab");
+            // The existence check uses the lowercased name, as delete and download do.
+            var fileInfo = new FileInfo(Data.filePath + "/" + Tools.ToLower(Data.courseObj.courseid + "_" + tBookObj.version + "_" +
+                                        tGrade) + ".ab");
 
             tObj.name = Data.courseObj.courseid + "_" + tBookObj.version + "_" + tGrade;
 
@@ -220,7 +218,7 @@ public class DownloadPanel : MonoBehaviour
         // ones first, in their original order.
         for (int i = 0; i < gameObjects.Count; i++)
         {
-            var fileInfo = new FileInfo(Data.filePath + "/" + gameObjects[i].name + ".ab");
+            var fileInfo = new FileInfo(Data.filePath + "/" + Tools.ToLower(gameObjects[i].name) + ".ab");
 
             UnityEngine.Debug.Log(Data.filePath + "/" + gameObjects[i].name + ".ab");
             if (!fileInfo.Exists)

@@ -267,6 +267,20 @@ namespace Player
             Add<Toggle>("Toggle", books.versionObj.transform, false).gameObject.AddComponent<Image>();
             books.GradeTypeButtons = System.Enum.GetNames(typeof(Constants.GradeType)).Select(n => { var b = Go(n + "Button", books.transform); Labelled(b); return b; }).ToArray();
             books.dotweenList = Enumerable.Range(0, 8).Select(i => Go("Tween" + i, books.transform).transform).ToArray();
+
+            // The download page over the books page, opened by the page's download button; its tabs are the grade types.
+            var panel = Go("DownloadPanel", books.transform, false).AddComponent<DownloadPanel>();
+            books.button.AddComponent<Button>().onClick.AddListener(() => panel.gameObject.SetActive(true));
+            Wire(panel);
+            panel.buttons = new[] { "Primary", "JuniorHigh", "SeniorHigh", "Choiceness", "Course" }.Select(n => { var b = Add<Button>(n + "Tab", panel.transform); Labelled(b.gameObject); return b; }).ToArray();
+            for (int i = 0; i < panel.buttons.Length; i++) { int tab = i; panel.buttons[i].onClick.AddListener(() => panel.onButtonClicked(tab)); }
+            Labelled(panel.bookItem);
+            Add<Image>("Button", panel.bookItem.transform);
+            Add<Button>("DeleteButton", panel.bookItem.transform, false).gameObject.AddComponent<Image>();
+            Add<Button>("DownloadButton", panel.bookItem.transform, false).gameObject.AddComponent<Image>();
+            panel.versionObj.SetActive(false);
+            Labelled(panel.versionObj);
+            panel.versionObj.AddComponent<Button>();
         }
     }
 }

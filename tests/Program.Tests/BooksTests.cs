@@ -358,5 +358,33 @@ namespace Program.Tests
             }
             finally { System.Environment.SetEnvironmentVariable("UNITY_WEBCAM", null); }
         }
+    
+        [Fact]
+        public void TheDownloadPagesTabsListTheBandsBooksToDownloadAndDelete()
+        {
+            var books = OpenBooks();
+            books.button.GetComponent<Button>().onClick.Invoke();
+            var panel = Get<DownloadPanel>();
+            Assert.True(panel.gameObject.activeInHierarchy);
+            panel.buttons[1].onClick.Invoke();
+            Assert.Equal(Constants.GradeType.JuniorHigh, Data.gradeType);
+            var item = panel.content.Find("SCHOOL_RJ_7");
+            Assert.Equal("人教新目标七年级上册", item.GetComponentInChildren<TextMeshProUGUI>().text);
+
+            item.Find("DownloadButton").GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => panel.text.text == "100%", 5));
+            Assert.True(File.Exists(Package("school_rj_7")));
+            Assert.Equal("1", Data.FindVersion("school_rj_7").version);
+
+            panel.onDownloadButtonClicked();
+            RunFrames(() => false, 0.1f);
+            item = panel.content.Find("SCHOOL_RJ_7");
+            Assert.True(item.Find("DeleteButton").gameObject.activeSelf);
+            item.Find("DeleteButton").GetComponent<Button>().onClick.Invoke();
+            Assert.False(File.Exists(Package("school_rj_7")));
+
+            panel.onBackButtonClicked();
+            Assert.False(panel.gameObject.activeSelf);
+        }
     }
 }
