@@ -3,8 +3,9 @@
 # master list, and each book of books/ (<courseid_version_grade>.json) a package <courseid_version_grade>.ab holding
 # a blank picture per word and a tone per dialogue line and passage sentence its units name (clips named as the app
 # asks for them: the id of the first line or sentence, its last two digits counting on). Run by the build:
-# make_content.py <content> <out>.
-import json, math, os, sqlite3, sys, zipfile, zlib, struct
+# make_content.py <content> <out>. The other files of books/ (the course list, the words sorted by IPA symbol) go into
+# books.ab only.
+import json, math, os, re, sqlite3, sys, zipfile, zlib, struct
 
 content, out = sys.argv[1], sys.argv[2]
 os.makedirs(out, exist_ok=True)
@@ -39,7 +40,7 @@ with sqlite3.connect(db) as c:
 
 books = os.path.join(content, "books")
 for f in sorted(os.listdir(books)):
-    if f == "CourseData.json" or not f.endswith(".json"):
+    if not re.match(r"^[A-Z0-9]+_[A-Z0-9]+_\d+\.json$", f):
         continue
     book = json.load(open(os.path.join(books, f), encoding="utf-8"))
     with zipfile.ZipFile(os.path.join(out, f[:-5].lower() + ".ab"), "w") as z:

@@ -355,6 +355,18 @@ namespace Program.Tests
                 // Past the 44 symbols there is nothing yet.
                 symbols.onIPAButtonCilcked(44);
                 Assert.Equal("内容暂未上架", Dialog);
+
+                // From the unit's IPA button (no video), a symbol opens its unit.
+                CoreEngine.Get.confirmDialog.SetActive(false);
+                PageManager.Get.ChangePage(Constants.AppPage.Unit);
+                units.onIPAButtonCilcked(false);
+                Assert.Equal("发音全球通", symbols.titText.text);
+                symbols.onIPAButtonCilcked(2);
+                Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Constants.SceneAiChat, 3));
+                Assert.Equal(2, Director.currentIPAUnit);
+                Assert.Equal("IPA_eh", Data.bookWordData_AIMS.units[2].scenename);
+                Director.QuitGame();
+                Assert.True(RunFrames(() => PageManager.Get != null && !Director.inGame, 3));
             }
             finally { System.Environment.SetEnvironmentVariable("UNITY_WEBCAM", null); }
         }
