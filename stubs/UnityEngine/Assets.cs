@@ -220,9 +220,23 @@ namespace UnityEngine
                 o = type == typeof(Sprite) ? Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f)) : t;
             }
             else if (ext == ".wav" && type.IsAssignableFrom(typeof(AudioClip))) o = AudioClip.FromWav(bytes);
+            else if (ext == ".mp4" && type.IsAssignableFrom(typeof(Video.VideoClip))) o = VideoFile(bytes);
             else if ((ext == ".txt" || ext == ".json" || ext == ".bytes" || ext == ".xml" || ext == ".csv") && type.IsAssignableFrom(typeof(TextAsset))) o = new TextAsset(bytes);
             if (o != null) o.name = Path.GetFileNameWithoutExtension(file);
             return o;
+        }
+
+        /// <summary>A video clip as the import reads it: its length from the movie header (mvhd) of the MP4 file.</summary>
+        static Video.VideoClip VideoFile(byte[] bytes)
+        {
+            var clip = new Video.VideoClip();
+            int at = System.Text.Encoding.ASCII.GetString(bytes).IndexOf("mvhd", StringComparison.Ordinal);
+            if (at < 0 || at + 24 > bytes.Length || bytes[at + 4] != 0) return clip;
+            uint Read(int i) => (uint)(bytes[i] << 24 | bytes[i + 1] << 16 | bytes[i + 2] << 8 | bytes[i + 3]);
+            uint timescale = Read(at + 16), duration = Read(at + 20);
+            if (timescale > 0) clip.length = (double)duration / timescale;
+            clip.frameCount = (ulong)(clip.length * clip.frameRate);
+            return clip;
         }
     }
 

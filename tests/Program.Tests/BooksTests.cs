@@ -342,9 +342,12 @@ namespace Program.Tests
                 Assert.True(video.gameObject.activeInHierarchy);
                 Assert.Equal("[iː]", video.ipaTitle.text);
                 Assert.Equal("长元音，舌尖抵下齿，嘴角向两边拉开。", video.explainText.text);
+                // The symbol's clip of Resources (a blank 1 s placeholder) plays for its length.
+                Assert.Equal(("iy", 1.0), (video.ipaVideo.player.clip.name, video.ipaVideo.player.clip.length));
                 RunFrames(() => false, 0.1f);
                 video.playButton.onClick.Invoke();
-                Assert.True(RunFrames(() => video.ipaVideo.player.time > 0, 1));
+                Assert.True(video.ipaVideo.player.isPlaying);
+                Assert.True(RunFrames(() => !video.ipaVideo.player.isPlaying, 2));
                 video.SwitchToWebcam();
                 var mirror = (WebCamTexture)video.cameraRaw.GetComponent<RawImage>().texture;
                 Assert.True(mirror.isPlaying);
