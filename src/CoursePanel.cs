@@ -330,7 +330,7 @@ public class CoursePanel : MonoBehaviour
             // The "SCHOOL_" prefix here must match courseid in onYesButtonClicked, or the toggles
             // would look at different files from those acted on.
             string pName = Tools.ToLower("SCHOOL_" + course + "_" + obj.name);
-            Toggle toggle = obj.GetComponentInChildren<Toggle>();
+            Toggle toggle = obj.GetComponentInChildren<Toggle>(true);
             toggle.isOn = false;
             Image bg = toggle.transform.Find("Background").GetComponent<Image>();
             GameObject image = toggle.transform.Find("Image").gameObject;

@@ -126,5 +126,49 @@ namespace Program.Tests
             video.onQuitButtonClicked();
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 3));
         }
+    
+        [Fact]
+        public void ACoursesPackagesAreDownloadedAndDeletedFromTheCoursePageAndItsVideoUnitsPlay()
+        {
+            var courseBooks = OpenCourseBooks();
+            Choose(courseBooks, "MD3");
+            courseBooks.onOkButtonClicked();
+            var course = Get<CoursePanel>();
+            Assert.Equal("视频课程 第一册", course.buttonText.text);
+            var package = Path.Combine(Data.filePath, "school_md3_2.ab");
+
+            course.onDownButtonClicked();
+            course.bookDownButton.transform.parent.Find("2/Toggle").GetComponent<Toggle>().isOn = true;
+            course.onYesButtonClicked();
+            Assert.True(RunFrames(() => course.downloadImage.endButton.activeSelf, 5));
+            Assert.True(File.Exists(package));
+            Assert.Equal("1", Data.FindVersion("school_md3_2").version);
+            Get<BooksPanel>().onOKButtonCilcked();
+            RunFrames(() => false, 0.1f);
+
+            // The second book opens its unit page: its video plays in the VideoGame scene.
+            course.bookButton.transform.parent.Find("2").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("视频课程 第二册", course.buttonText.text);
+            course.onOkButtonClicked();
+            Assert.Equal(Constants.AppPage.Unit, PageManager.Get.CurrentPage);
+            var units = Get<UnitPanel>();
+            var video = units.unitItemList.Single(i => i.powerbadgesNum == 7);
+            Assert.Equal("视频1", video.nameText.text);
+            video.onButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "VideoGame", 2));
+            Assert.Equal(Constants.Video + "MD3Video/2/Video%202-1.mp4", Singleton<VideoManager>.Instance.url);
+            RunFrames(() => false, 0.1f);
+            Get<VideoGame>().onQuitButtonClicked();
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 3));
+
+            PageManager.Get.ChangePage(Constants.AppPage.Course);
+            course = Get<CoursePanel>();
+            RunFrames(() => false, 0.1f);
+            course.onDeleteButtonClicked();
+            course.bookDownButton.transform.parent.Find("2/Toggle").GetComponent<Toggle>().isOn = true;
+            course.onYesButtonClicked();
+            Assert.True(RunFrames(() => course.downloadImage.endButton.activeSelf && course.downloadImage.hintText.text == "已删除", 5));
+            Assert.False(File.Exists(package));
+        }
     }
 }

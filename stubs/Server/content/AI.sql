@@ -26,3 +26,5 @@ INSERT INTO CourseData VALUES ('0', 'PEP', '3', '人教版', '人教版三年级
 INSERT INTO CourseData VALUES ('1', 'RJ', '7', '人教新目标', '人教新目标七年级上册', '2020-09-01');
 INSERT INTO CourseData VALUES ('3', 'NCV', '1', '新概念英语', '新概念英语第一册', '2020-09-01');
 INSERT INTO CourseData VALUES ('3', 'FENG', '1', '名师课堂', '名师课堂', '2020-09-01');
+INSERT INTO CourseData VALUES ('3', 'MD3', '1', '视频课程', '视频课程 第一册', '2020-09-01');
+INSERT INTO CourseData VALUES ('3', 'MD3', '2', '视频课程', '视频课程 第二册', '2020-09-01');
