@@ -151,6 +151,13 @@ namespace Program.Tests
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 3));
             Assert.False(Director.inGame);
             Assert.True(RunFrames(() => Get<UnitPanel>().onUnitText.text == "Unit 2 Colours", 2));
+
+            // The ABC button opens the alphabet unit (the AIMS book of Resources) in the AI chat scene.
+            Get<UnitPanel>().onALPHABETLIButtonCilcked();
+            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Constants.SceneAiChat, 3));
+            Assert.Equal("Aa Bb Cc", Data.bookWordData_AIMS.units[0].unitname);
+            Director.QuitGame();
+            Assert.True(RunFrames(() => PageManager.Get != null && !Director.inGame, 3));
         }
 
         [Fact]
