@@ -96,12 +96,21 @@ namespace Program.Tests
             Assert.Equal(new[] { "一般现在时讲解", "一般现在时练习" }, items.Select(i => i.nameText.text));
             Assert.True(items[0].videoImage.activeSelf);
             Assert.True(items[1].examImage.activeSelf);
+            // A paper is loaded by the exam loader, by its id.
+            items[1].onButtonClicked();
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetExaminationDataURL {paperID=9001}"), 3));
+            Assert.Equal("一般现在时练习", ExaminationManager.Get.examinationPaperData.tpName);
+            // The second section lists its own.
+            units.unitButtonList[1].onClick.Invoke();
+            Assert.Equal("一般过去时", units.onUnitText.text);
+            Assert.True(RunFrames(() => units.highUnitItem.transform.parent.GetComponentsInChildren<CourseUnitItem>().Select(i => i.nameText.text).SequenceEqual(new[] { "一般过去时讲解" }), 3));
+            items = units.highUnitItem.transform.parent.GetComponentsInChildren<CourseUnitItem>();
 
             items[0].onButtonClicked();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "VideoGame", 2));
             RunFrames(() => false, 0.1f);
             var video = Get<VideoGame>();
-            Assert.Equal("Video/FENGVideo/101.mp4", video.player.url);
+            Assert.Equal("Video/FENGVideo/102.mp4", video.player.url);
             video.onQuitButtonClicked();
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 3));
         }
