@@ -112,20 +112,13 @@ namespace Player
         {
             // The IPA page lists the symbols (IPAExamPanel); a symbol's video and the webcam mirror are on the IPA video
             // page (IPAPanel), which the list opens.
-            var ipa = pages.ipaPanel;
-            var wrong = ipa.GetComponent<IPAPanel>();
-            foreach (Transform child in ipa.transform.Cast<Transform>().ToList()) Object.DestroyImmediate(child.gameObject);
-            Object.DestroyImmediate(wrong);
-            var symbols = ipa.AddComponent<IPAExamPanel>();
-            Wire(symbols);
-
-            var page = pages.ipaVideoPanel.AddComponent<IPAPanel>();
+            var page = pages.ipaVideoPanel.GetComponent<IPAPanel>();
             var video = Go("ipaVideo", page.transform);
             video.AddComponent<RawImage>();
             page.ipaVideo = video.AddComponent<UnitVideo>();
             page.ipaVideo.player = video.AddComponent<UnityEngine.Video.VideoPlayer>();
             Wire(page.ipaVideo);
-            page.cameraRawParent = Go("cameraRawParent", page.transform, false);
+            page.cameraRawParent.SetActive(false);
             var camera = Go("cameraRaw", page.cameraRawParent.transform);
             camera.AddComponent<RawImage>();
             page.cameraRaw = camera.AddComponent<CameraCtrl>();

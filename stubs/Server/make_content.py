@@ -1,8 +1,9 @@
 # Makes the server stand-in's downloads from stubs/Server/content: AI.db from AI.sql, and each folder as a bundle
-# (a zip file, the plain form that the AssetBundle stand-in reads); the word bundle gets a short tone per word of the
-# master list, and each book of books/ (<courseid_version_grade>.json) a package <courseid_version_grade>.ab holding
-# a blank picture per word and a tone per dialogue line and passage sentence its units name (clips named as the app
-# asks for them: the id of the first line or sentence, its last two digits counting on). Run by the build:
+# of its name (books.ab, word.ab, a book's school_pep_3.ab: a zip file, the plain form that the AssetBundle stand-in
+# reads); the word bundle gets a short tone per word of the master list that its folder lacks, and each book of books/
+# (<courseid_version_grade>.json) a package <courseid_version_grade>.ab holding, beside its folder's files, a blank
+# picture per word and a tone per dialogue line and passage sentence its units name (clips named as the app asks for
+# them: the id of the first line or sentence, its last two digits counting on). Run by the build:
 # make_content.py <content> <out>. The other files of books/ (the course list, the words sorted by IPA symbol) go into
 # books.ab only.
 import json, math, os, re, sqlite3, sys, zipfile, zlib, struct
@@ -38,21 +39,23 @@ with sqlite3.connect(db) as c:
     dialogues = {r[0]: len(r[1].split("|")) for r in c.execute("SELECT id, lines FROM MasterDialogueList")}
     paragraphs = {r[0]: len(r[1].split("|")) for r in c.execute("SELECT id, sentences FROM MasterParagraphList")}
 
+made = {"word": {word + ".wav": tone for word in words}}
 books = os.path.join(content, "books")
 for f in sorted(os.listdir(books)):
     if not re.match(r"^[A-Z0-9]+_[A-Z0-9]+_\d+\.json$", f):
         continue
     book = json.load(open(os.path.join(books, f), encoding="utf-8"))
-    with zipfile.ZipFile(os.path.join(out, f[:-5].lower() + ".ab"), "w") as z:
-        for unit in book["units"]:
-            for word in unit.get("words") or []:
-                z.writestr(word + ".png", blank_png())
-            for ids, counts in ((unit.get("dialogueids") or [], dialogues), (unit.get("paragraphids") or [], paragraphs)):
-                for first in ids:
-                    for clip in numbered(first, counts[first]):
-                        z.writestr(clip + ".wav", tone())
+    package = made.setdefault(f[:-5].lower(), {})
+    for unit in book["units"]:
+        for word in unit.get("words") or []:
+            package[word + ".png"] = blank_png
+        for ids, counts in ((unit.get("dialogueids") or [], dialogues), (unit.get("paragraphids") or [], paragraphs)):
+            for first in ids:
+                for clip in numbered(first, counts[first]):
+                    package[clip + ".wav"] = tone
 
-for name in ("books", "word"):
+folders = [d for d in os.listdir(content) if os.path.isdir(os.path.join(content, d))]
+for name in sorted(set(folders) | set(made)):
     with zipfile.ZipFile(os.path.join(out, name + ".ab"), "w") as z:
         folder = os.path.join(content, name)
         for root, _, files in os.walk(folder):
@@ -60,6 +63,6 @@ for name in ("books", "word"):
                 path = os.path.join(root, f)
                 z.write(path, os.path.relpath(path, folder))
         z.writestr("null.png", blank_png())
-        if name == "word":
-            for word in words:
-                z.writestr(word + ".wav", tone())
+        for entry, make in sorted(made.get(name, {}).items()):
+            if entry not in z.namelist():
+                z.writestr(entry, make())

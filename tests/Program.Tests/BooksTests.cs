@@ -132,13 +132,14 @@ namespace Program.Tests
 
             units.InitGameTypeButtonClick(3);
             Assert.Equal(new[] { "WORD SPEAKING", "WORD LISTENING", "WORD READING" }, Tiles(units));
+            // The first unit has words only: no dialogue or passage tiles.
             units.InitGameTypeButtonClick(4);
-            Assert.Equal(new[] { "DIALOGUE SPEAKING", "DIALOGUE LISTENING", "DIALOGUE READING", "PASSAGE SPEAKING", "PASSAGE LISTENING", "PASSAGE READING" }, Tiles(units));
+            Assert.Empty(Tiles(units));
 
-            // The second unit has words and a dialogue but no passage.
+            // The second unit has a dialogue and a passage.
             units.unitButtonList[1].onClick.Invoke();
             Assert.Equal("Unit 2 Colours", units.onUnitText.text);
-            Assert.Equal(new[] { "DIALOGUE SPEAKING", "DIALOGUE LISTENING", "DIALOGUE READING" }, Tiles(units));
+            Assert.Equal(new[] { "DIALOGUE SPEAKING", "DIALOGUE LISTENING", "DIALOGUE READING", "PASSAGE SPEAKING", "PASSAGE LISTENING", "PASSAGE READING" }, Tiles(units));
 
             // The dialogue reading tile starts the reading game Director picks for a primary book's dialogue.
             units.unitItemList.Single(i => i.unitType == UnitType.DIALOGUEREADING).onButtonClicked();
@@ -209,9 +210,10 @@ namespace Program.Tests
             Assert.Equal(File.ReadAllBytes(Path.Combine(DataFolder, "DownloadURL", "school_pep_3.ab")), File.ReadAllBytes(Package("school_pep_3")));
         }
     
-        CyclopediaPanel OpenCyclopedia()
+        CyclopediaPanel OpenCyclopedia(int unit = 0)
         {
             var units = OpenUnits();
+            units.unitButtonList[unit].onClick.Invoke();
             units.onBookButtonCilcked();
             Assert.Equal(Constants.AppPage.Cyclopedia, PageManager.Get.CurrentPage);
             return Get<CyclopediaPanel>();
@@ -222,16 +224,16 @@ namespace Program.Tests
         [Fact]
         public void TheCyclopediaShowsAUnitsWordsDialoguesAndPassagesAndPlaysThem()
         {
-            var cyclopedia = OpenCyclopedia();
-            Assert.Equal("Unit 1 Hello", cyclopedia.onUnitText.text);
-            Assert.Equal(("3", "1", "1"), (cyclopedia.wordText.text, cyclopedia.diaText.text, cyclopedia.parText.text));
+            var cyclopedia = OpenCyclopedia(1);
+            Assert.Equal("Unit 2 Colours", cyclopedia.onUnitText.text);
+            Assert.Equal(("2", "1", "1"), (cyclopedia.wordText.text, cyclopedia.diaText.text, cyclopedia.parText.text));
 
             cyclopedia.onUnitButtonClicked(0);
             var words = Get<CycWordPanel>();
             Assert.True(RunFrames(() => words.gameObject.activeInHierarchy, 2));
             var cards = words.GetComponentsInChildren<CycWordItem>();
-            Assert.Equal(new[] { "apple", "book", "cat" }, cards.Select(c => c.wordText.text));
-            Assert.Equal("n.\u00A0苹果", cards[0].chineseText.text);
+            Assert.Equal(new[] { "red", "blue" }, cards.Select(c => c.wordText.text));
+            Assert.Equal("adj.\u00A0红色的", cards[0].chineseText.text);
             Assert.NotNull(cards[0].wordImage.sprite);
             // A card flips to its meaning and back; a tap plays the word.
             words.onChineseButtonClicked();
@@ -239,7 +241,7 @@ namespace Program.Tests
             words.onPictureButtonClicked();
             Assert.True(RunFrames(() => cards.All(c => c.bol), 3));
             cards[1].OnPointerClick(null);
-            Assert.Equal("book", Sound.clip.name);
+            Assert.Equal("blue", Sound.clip.name);
             Assert.True(Sound.isPlaying);
 
             cyclopedia.onQuitButtonClicked();
@@ -247,19 +249,19 @@ namespace Program.Tests
             var dialogue = Get<CycDialoguePanel>();
             Assert.True(RunFrames(() => dialogue.gameObject.activeInHierarchy, 2));
             var lines = dialogue.GetComponentsInChildren<CycSentenceItme>();
-            Assert.Equal(new[] { "Hello! I'm Mike.", "Hi, I'm Sarah." }, lines.Select(l => l.sentenceText.text));
+            Assert.Equal(new[] { "I see red.", "I see blue." }, lines.Select(l => l.sentenceText.text));
             Assert.Equal(new[] { "Mike", "Sarah" }, lines.Select(l => l.nameText.text));
             lines[1].onButtonClicked();
-            Assert.Equal("pep3d102", Sound.clip.name);
+            Assert.Equal("pep3d202", Sound.clip.name);
 
             cyclopedia.onQuitButtonClicked();
             cyclopedia.onUnitButtonClicked(2);
             var passage = Get<CycParagraphPanel>();
             Assert.True(RunFrames(() => passage.gameObject.activeInHierarchy, 2));
             RunFrames(() => false, 0.1f);
-            Assert.Equal("<link=\"0\">I have an apple. </link><link=\"1\">I have a book. </link>", passage.text.text);
-            passage.onTextClicked("1", "I have a book.", Vector3.zero);
-            Assert.Equal("pep3p102", Sound.clip.name);
+            Assert.Equal("<link=\"0\">I like red. </link><link=\"1\">I like blue. </link>", passage.text.text);
+            passage.onTextClicked("1", "I like blue.", Vector3.zero);
+            Assert.Equal("pep3p202", Sound.clip.name);
         }
 
         [Theory]
