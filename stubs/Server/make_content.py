@@ -66,3 +66,9 @@ for name in sorted(set(folders) | set(made)):
         for entry, make in sorted(made.get(name, {}).items()):
             if entry not in z.namelist():
                 z.writestr(entry, make())
+
+# The master word list as JSON, which the server's word translation answers from.
+with sqlite3.connect(db) as c:
+    rows = c.execute("SELECT word, ipa, sense, sensetwo, sensethree FROM MasterWordList").fetchall()
+with open(os.path.join(out, "MasterWordList.json"), "w", encoding="utf-8") as f:
+    json.dump([{"word": w, "ipa": i, "senses": [s for s in (s1, s2, s3) if s]} for w, i, s1, s2, s3 in rows], f, ensure_ascii=False)

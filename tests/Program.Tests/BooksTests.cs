@@ -125,8 +125,8 @@ namespace Program.Tests
         {
             var units = OpenUnits();
             Assert.Equal("人教版三年级上册", units.titText.text);
-            Assert.Equal("Unit 1 Hello", units.onUnitText.text);
-            Assert.Equal(new[] { "Unit 1 Hello", "Unit 2 Colours" }, units.unitButtonList.Select(b => b.GetComponentInChildren<TextMeshProUGUI>().text));
+            Assert.Equal("Unit 1", units.onUnitText.text);
+            Assert.Equal(new[] { "Unit 1", "Unit 2 Colours" }, units.unitButtonList.Select(b => b.GetComponentInChildren<TextMeshProUGUI>().text));
             Assert.Equal("掌握度：0%", units.scoreText.text);
             Assert.True(units.unitsPane.activeSelf);
 
@@ -295,7 +295,7 @@ namespace Program.Tests
             var units = Get<UnitPanel>();
             Assert.True(units.isBasicBook);
             Assert.DoesNotContain(units.unitItemList, i => i.unitType == UnitType.PRETEST || i.unitType == UnitType.EVALUATION);
-            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetBasicBookUnitScoreUrl {account=student1, vid=1, gid=31, unit=Unit 1 Hello}"), 3));
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetBasicBookUnitScoreUrl {account=student1, vid=1, gid=31, unit=Unit 1}"), 3));
             RunFrames(() => false, 0.2f);
             Assert.False(units.examButton.rateImage.transform.parent.gameObject.activeSelf);
 
@@ -313,14 +313,14 @@ namespace Program.Tests
             var basic = Get<BasicUnitPanel>();
             PageManager.Get.ChangePage(Constants.AppPage.BasicUnit);
             Assert.True(RunFrames(() => basic.examScoreText.text == "正确率：80%", 3));
-            Assert.Equal("Unit 1 Hello", basic.onUnitText.text);
+            Assert.Equal("Unit 1", basic.onUnitText.text);
             Assert.Equal("", basic.emphasisScoreText.text);
 
             // The buttons start the unit test and the key points through the paper loader.
             basic.onExamButtonClicked();
-            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetBasicBookExamUrl {vid=1, gid=31, unit=Unit 1 Hello}"), 3));
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetBasicBookExamUrl {vid=1, gid=31, unit=Unit 1}"), 3));
             units.emphasisButton.onEmphasisButtonClicked();
-            Assert.True(RunFrames(() => ServerLog.ToString().Contains("unit=Unit 1 Hello, word=apple_book_cat") || ServerLog.ToString().Contains("apple_book_cat"), 3));
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("unit=Unit 1, word=apple_book_cat") || ServerLog.ToString().Contains("apple_book_cat"), 3));
         }
     
         [Fact]

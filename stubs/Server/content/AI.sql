@@ -29,6 +29,10 @@ INSERT INTO CourseData VALUES ('3', 'NCV', '1', '新概念英语', '新概念英
 INSERT INTO CourseData VALUES ('3', 'FENG', '1', '名师课堂', '名师课堂', '2020-09-01');
 INSERT INTO CourseData VALUES ('3', 'MD3', '1', '视频课程', '视频课程 第一册', '2020-09-01');
 INSERT INTO CourseData VALUES ('3', 'MD3', '2', '视频课程', '视频课程 第二册', '2020-09-01');
+INSERT INTO MasterParagraphList VALUES ('PEP3U2P01', '0', 'This is an apple.|I like apples.', '这是一个苹果。|我喜欢苹果。');
+INSERT INTO MasterDialogueList VALUES ('PEP3U1DS01', 'Amy|Sam', '0_Hello, Sam._你好，萨姆。|1_Hi, Amy. I have a book._你好，埃米。我有一本书。');
+INSERT INTO MasterDialogueList VALUES ('PEP3U2DS01', 'Amy|Sam', '0_Is it a cat?_它是猫吗？|1_Yes, it is._是的。');
+INSERT INTO MasterWordList VALUES ('hello', 'həˈləʊ', 'int. 你好', '', '', 'greetings');
 INSERT INTO MasterParagraphList VALUES ('PEP3U1P01', '0', 'This is my book.|I like apples.', '这是我的书。|我喜欢苹果。');
 INSERT INTO MasterDialogueList VALUES ('PEP3U1D01', 'Amy|John', '0_Hello!_你好！|1_Hi, Amy._嗨，艾米。');
 INSERT INTO MasterParagraphList VALUES ('PEP9A01', '1', 'We went to the park.|It was fun.', '我们去了公园。|很好玩。');
