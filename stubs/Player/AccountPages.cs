@@ -21,7 +21,7 @@ namespace Player
             BuildPortrait(pages.HeadportraitPanel.GetComponent<HeadportraitPanelCtrl>());
             BuildSetting(pages.settingPanel.GetComponent<SettingPanel>());
             Wire(Add<GradeBooksPanel>("GradeBooksPanel", pages.mainPanel.transform));
-            BuildTutorial(pages.ipaPanel.GetComponent<IPAPanel>());
+            BuildTutorial(pages.ipaVideoPanel.GetComponent<IPAPanel>());
             Add<GlobalSetTools>("GlobalSetTools", pages.transform.parent);
         }
 
@@ -94,8 +94,8 @@ namespace Player
         }
 
         /// <summary>
-        /// The IPA page's tutorial (its first picture, a button over it going on) and the page's video, which its
-        /// opening loads.
+        /// The IPA video page's tutorial (its first picture, a button over it going on); the page's video is issue 9's
+        /// (BooksPages).
         /// </summary>
         static void BuildTutorial(IPAPanel ipa)
         {
@@ -103,9 +103,6 @@ namespace Player
             ipa.tutorialPanel.gameObject.AddComponent<Image>().sprite = Resources.Load<Sprite>("Games/App/TutorialShowns02");
             var next = ipa.tutorialPanel.gameObject.AddComponent<Button>();
             next.onClick.AddListener(ipa.tutorialPanel.onButtonClicked);
-            ipa.ipaVideo = Add<UnitVideo>("ipaVideo", ipa.transform);
-            ipa.ipaVideo.gameObject.AddComponent<RawImage>();
-            ipa.ipaVideo.player = ipa.ipaVideo.gameObject.AddComponent<VideoPlayer>();
         }
 
         static void BuildSetting(SettingPanel setting)

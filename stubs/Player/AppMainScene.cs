@@ -74,7 +74,7 @@ namespace Player
             ["mistakesPanel"] = (typeof(MistakesPanel), false), ["examinationMistakesPanel"] = (typeof(ExaminationMistakesPanel), false),
             ["examPanel"] = (typeof(ExamPanel), false), ["examinationPanel"] = (typeof(ExaminationPanel), false),
             ["basicUnitPanel"] = (typeof(BasicUnitPanel), false), ["privacyPanel"] = (typeof(PrivacyPanel), false),
-            ["exercisesPanel"] = (typeof(ExercisesPanel), false), ["ipaPanel"] = (typeof(IPAPanel), false),
+            ["exercisesPanel"] = (typeof(ExercisesPanel), false), ["ipaPanel"] = (typeof(IPAExamPanel), false), ["ipaVideoPanel"] = (typeof(IPAPanel), false),
             ["clozePanel"] = (typeof(ClozePanel), false), ["essayPanel"] = (typeof(EssayPanel), false),
             ["taskPanel"] = (typeof(TaskManager), false), ["grammarPanel"] = (typeof(GrammarPanel), false),
             ["downloadImage"] = (typeof(DownloadImage), true), ["witRead"] = (typeof(WitRMainBar), true),

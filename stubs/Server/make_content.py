@@ -1,7 +1,12 @@
 # Makes the server stand-in's downloads from stubs/Server/content: AI.db from AI.sql, and each folder as a bundle
 # of its name (books.ab, word.ab, a book's school_pep_3.ab: a zip file, the plain form that the AssetBundle stand-in
-# reads). Run by the build: make_content.py <content> <out>.
-import os, sqlite3, sys, zipfile, zlib, struct
+# reads); the word bundle gets a short tone per word of the master list that its folder lacks, and each book of books/
+# (<courseid_version_grade>.json) a package <courseid_version_grade>.ab holding, beside its folder's files, a blank
+# picture per word and a tone per dialogue line and passage sentence its units name (clips named as the app asks for
+# them: the id of the first line or sentence, its last two digits counting on). Run by the build:
+# make_content.py <content> <out>. The other files of books/ (the course list, the words sorted by IPA symbol) go into
+# books.ab only.
+import json, math, os, re, sqlite3, sys, zipfile, zlib, struct
 
 content, out = sys.argv[1], sys.argv[2]
 os.makedirs(out, exist_ok=True)
@@ -21,7 +26,40 @@ def blank_png():
         chunk(b"IDAT", zlib.compress(b"\x00\xff\xff\xff\xff")) + chunk(b"IEND", b"")
 
 # books and word, and each book package (courseid_version_grade, lower case); the grammar folder is made below.
-for name in sorted(d for d in os.listdir(content) if os.path.isdir(os.path.join(content, d)) and d != "grammar"):
+def tone(seconds=0.3, rate=16000):
+    # A short 440 Hz tone as 16-bit mono WAV, for audio the project lacks.
+    n = int(seconds * rate)
+    pcm = b"".join(struct.pack("<h", int(8000 * math.sin(2 * math.pi * 440 * i / rate))) for i in range(n))
+    return b"RIFF" + struct.pack("<I", 36 + len(pcm)) + b"WAVEfmt " + struct.pack("<IHHIIHH", 16, 1, 1, rate, rate * 2, 2, 16) + \
+        b"data" + struct.pack("<I", len(pcm)) + pcm
+
+def numbered(first, count):
+    # The ids of a dialogue's lines or a passage's sentences: the first id, then its last two digits counting on.
+    head, start = first[:-2], int(first[-2:])
+    return [first] + ["%s%02d" % (head, start + i) for i in range(1, count)]
+
+with sqlite3.connect(db) as c:
+    words = [r[0] for r in c.execute("SELECT word FROM MasterWordList")]
+    dialogues = {r[0]: len(r[1].split("|")) for r in c.execute("SELECT id, lines FROM MasterDialogueList")}
+    paragraphs = {r[0]: len(r[1].split("|")) for r in c.execute("SELECT id, sentences FROM MasterParagraphList")}
+
+made = {"word": {word + ".wav": tone for word in words}}
+books = os.path.join(content, "books")
+for f in sorted(os.listdir(books)):
+    if not re.match(r"^[A-Z0-9]+_[A-Z0-9]+_\d+\.json$", f):
+        continue
+    book = json.load(open(os.path.join(books, f), encoding="utf-8"))
+    package = made.setdefault(f[:-5].lower(), {})
+    for unit in book["units"]:
+        for word in unit.get("words") or []:
+            package[word + ".png"] = blank_png
+        for ids, counts in ((unit.get("dialogueids") or [], dialogues), (unit.get("paragraphids") or [], paragraphs)):
+            for first in ids:
+                for clip in numbered(first, counts[first]):
+                    package[clip + ".wav"] = tone
+
+folders = [d for d in os.listdir(content) if os.path.isdir(os.path.join(content, d)) and d != "grammar"]
+for name in sorted(set(folders) | set(made)):
     with zipfile.ZipFile(os.path.join(out, name + ".ab"), "w") as z:
         folder = os.path.join(content, name)
         for root, _, files in os.walk(folder):
@@ -29,9 +67,11 @@ for name in sorted(d for d in os.listdir(content) if os.path.isdir(os.path.join(
                 path = os.path.join(root, f)
                 z.write(path, os.path.relpath(path, folder))
         z.writestr("null.png", blank_png())
+        for entry, make in sorted(made.get(name, {}).items()):
+            if entry not in z.namelist():
+                z.writestr(entry, make())
 
 # The master word list as JSON, which the server's word translation answers from.
-import json
 with sqlite3.connect(db) as c:
     rows = c.execute("SELECT word, ipa, sense, sensetwo, sensethree FROM MasterWordList").fetchall()
 with open(os.path.join(out, "MasterWordList.json"), "w", encoding="utf-8") as f:
@@ -51,7 +91,7 @@ grammar = os.path.join(content, "grammar")
 with zipfile.ZipFile(os.path.join(out, "books.ab"), "a") as z:
     for f in sorted(os.listdir(os.path.join(grammar, "books"))):
         z.write(os.path.join(grammar, "books", f), f)
-books_made = [d for d in os.listdir(content) if os.path.isdir(os.path.join(content, d)) and d != "grammar"]
+books_made = set(folders) | set(made)
 for name in sorted(os.listdir(os.path.join(grammar, "packages"))):
     # A book's package, made above from its folder (e.g. school_pep_3), gets the clips added; else it is made anew.
     with zipfile.ZipFile(os.path.join(out, name + ".ab"), "a" if name in books_made else "w") as z:

@@ -179,11 +179,11 @@ namespace Program.Tests
         public void ATutorialShowsTheFirstTimeItsPageOpensThenIsRemembered()
         {
             StartBehindTheCardCheck();
-            // The IPA page shows the symbol that the unit's IPA button leaves in Tools.loadedFilename.
-            Tools.loadedFilename = "iy";
-            if (!Data.masterWords.ipalist.Any(i => i.ipacode == "iy"))
-                Data.masterWords.ipalist.Add(new WordData.IPAStruct { ipacode = "iy", description = "long i" });
+            // The IPA page lists the symbols (as the unit's IPA video button opens it); a symbol opens its video page,
+            // which shows the tutorial.
+            Director.isIpaVideo = true;
             PageManager.Get.ChangePage(Constants.AppPage.IPA);
+            Get<IPAExamPanel>().onIPAButtonCilcked(0);
             var tutorial = Get<TutorialPanel>();
             Assert.True(tutorial.gameObject.activeInHierarchy);
             var image = tutorial.GetComponent<Image>();
@@ -198,9 +198,11 @@ namespace Program.Tests
             Assert.All(saved["tutorialShowns"].Where(t => (string)t["name"] == "TutorialShowns02" || (string)t["name"] == "TutorialShowns03"),
                 t => Assert.Equal(1, (int)t["tutorialShown"]));
 
+            Get<IPAPanel>().OnQuitbuttoncCilck();
             PageManager.Get.ChangePage(Constants.AppPage.MainMenu);
             PageManager.Get.ChangePage(Constants.AppPage.IPA);
-            Assert.True(PageManager.Get.ipaPanel.activeSelf);
+            Get<IPAExamPanel>().onIPAButtonCilcked(0);
+            Assert.True(PageManager.Get.ipaVideoPanel.activeSelf);
             Assert.False(tutorial.gameObject.activeSelf);
         }
     }
