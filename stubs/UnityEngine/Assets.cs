@@ -341,7 +341,7 @@ namespace UnityEngine
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }
-    public class CanvasRenderer : Component { public void SetAlpha(float a) { } public float GetAlpha() => 1; }
+    public class CanvasRenderer : Component { float alpha = 1; public void SetAlpha(float a) { alpha = a; } public float GetAlpha() => alpha; }
     public static class RectTransformUtility
     {
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)

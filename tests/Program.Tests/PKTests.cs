@@ -312,5 +312,134 @@ namespace Program.Tests
             for (int i = 0; i < 100 && !File.Exists(log); i++) System.Threading.Thread.Sleep(50);
             Assert.True(File.Exists(log));
         }
-    }
+    
+        /// <summary>A WAV for the microphone setting: a 220 Hz tone (speech-like sound) of that loudness.</summary>
+        void Microphone(float amplitude, float seconds)
+        {
+            int n = (int)(16000 * seconds);
+            var clip = AudioClip.Create("speech", n, 1, 16000, false);
+            var samples = new float[n];
+            for (int i = 0; i < n; i++) samples[i] = amplitude * Mathf.Sin(2 * Mathf.PI * 220 * i / 16000f);
+            clip.SetData(samples, 0);
+            var path = Path.Combine(DataFolder, "speech.wav");
+            File.WriteAllBytes(path, WavUtility.FromAudioClip(clip));
+            System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", path);
+        }
+
+        /// <summary>
+        /// Goes on behind the speech checks by the test's own calls: evaluations left (the count the server gives an
+        /// account that has them) and a warrant that has not expired (the one the cloud's authorization gives).
+        /// </summary>
+        static void BehindTheSpeechChecks()
+        {
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 10;
+            Singleton<SingsoundEngineManager>.Instance.WarrantId = "warrant";
+            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(Singleton<SingsoundEngineManager>.Instance, "");
+        }
+
+        /// <summary>The speech checks as a new process has them (the test's process goes on to other tests), and no
+        /// microphone setting.</summary>
+        static void SpeechChecksBack()
+        {
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 0;
+            Singleton<SingsoundEngineManager>.Instance.WarrantId = null;
+            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(Singleton<SingsoundEngineManager>.Instance, null);
+            System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
+        }
+
+        /// <summary>Game time in steps of a quarter second, for the games that run for minutes.</summary>
+        static bool RunMinutes(System.Func<bool> until, float seconds)
+        {
+            for (int i = 0; i < (int)(seconds * 4); i++)
+            {
+                if (until()) return true;
+                EngineLoop.Frame(0.25f);
+                System.Threading.Thread.Sleep(1);
+            }
+            return until();
+        }
+
+        [Fact]
+        public void MissileDefenseScoresASpokenMissileWordAndSavesTheTeamRankAfterTheTime()
+        {
+            try
+            {
+                StartGameWithBob("Missile Defense");
+                var game = Get<MDGameManager>();
+                Assert.True(RunFrames(() => game.TimeBar.text == "4:59", 10));
+                var missile = Object.FindObjectsOfType<MDmissile>().Single(m => m.gameObject.activeInHierarchy);
+                Assert.Equal(MDTeam.Blue, missile.state);
+                Assert.Contains(missile.Que.text, new[] { "apple", "book" });
+
+                // The team's player clicks the missile and says its word, behind the speech checks.
+                Microphone(0.5f, 4);
+                BehindTheSpeechChecks();
+                missile.GetComponent<Button>().onClick.Invoke();
+                Assert.True(game.BTape.activeSelf);
+                Assert.Equal("true", Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties["Recording"]);
+                Assert.True(RunFrames(() => missile.WinBar.activeSelf, 10));
+                Assert.StartsWith("0|", Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties["RecordScore"].ToString());
+                Assert.Equal("1", MDTools.Get._score.BScore.text);
+
+                // After the five minutes the team's rank is saved, then the result.
+                Assert.True(RunMinutes(() => SceneManager.GetActiveScene().name == "GameOver", 320));
+                var kept = JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "pk_team.json")));
+                Assert.Equal("蓝队", (string)kept[0]["team_name"]);
+                Assert.Equal("Missile Defense", (string)kept[0]["gameID"]);
+            }
+            finally { SpeechChecksBack(); }
+        }
+
+        /// <summary>Bob's client in a Trade War round: it says it is ready once the local player has, with what it sets
+        /// beside; the host goes on to the next step as everyone is.</summary>
+        void BobReady(params object[] pairs)
+        {
+            Assert.True(RunFrames(() => TWData.SelfAtt.Ready, 30));
+            Bob.SetCustomProperties(Properties(pairs.Concat(new object[] { "Ready", "1" }).ToArray()));
+            Assert.True(RunFrames(() => !TWData.SelfAtt.Ready, 2));
+        }
+
+        [Fact]
+        public void TradeWarTakesTheOtherTeamsLastAreaBySpeakingAndThatEndsTheGame()
+        {
+            try
+            {
+                StartGameWithBob("Trade War");
+                var game = Get<TWGame>();
+                var tool = TWTool.Get;
+                Assert.True(RunFrames(() => TWData.SelfAtt?.InitArea != null && game.AllAtt[Bob.UserId].InitArea != null, 10));
+                var own = TWData.SelfAtt.InitArea;
+                var bobs = game.AllAtt[Bob.UserId].InitArea;
+                Assert.Equal(TeamType.blue, own.type);
+                Assert.Equal(TeamType.red, bobs.type);
+                Assert.True(RunFrames(() => game.BScore.text == "1" && game.RScore.text == "1", 10));
+                Microphone(0.5f, 10);
+                BehindTheSpeechChecks();
+
+                // Bob's area is held at 100, less 2 a round after its first: the third round's 100 takes it.
+                for (int round = 1; round <= 3; round++)
+                {
+                    // The round's choice: the areas can be clicked for 5 seconds.
+                    Assert.True(RunFrames(() => game.TimeText.text == "5" && !tool.NoClick.activeSelf && game.RoundText.text == "回合：" + round + "/20", 20));
+                    own.GetComponent<Button>().onClick.Invoke();
+                    bobs.GetComponent<Button>().onClick.Invoke();
+                    Assert.Equal(bobs.ID + "", game.LootBar.Area_name.text.Substring(5));
+                    BobReady("LootArea", bobs.ID + "|" + bobs.ID);
+                    BobReady("GetArea", 0);
+                    Assert.Equal(100, TWData.SelfAtt.lootScore);
+                    if (round < 3) BobReady();
+                }
+                Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "GameOver", 20));
+                Assert.Equal(TeamType.blue, bobs.type);
+                Assert.Equal(0, TWData.GetRScore);
+                var kept = JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "pk_team.json")));
+                Assert.Equal("蓝队", (string)kept[0]["team_name"]);
+                Assert.Equal(2, (int)kept[0]["totalScore"]);
+                Assert.Equal(1, (int)kept[0]["results"]);
+            }
+            finally { SpeechChecksBack(); }
+        }
+}
 }
