@@ -349,13 +349,13 @@ namespace Program.Tests
             System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
         }
 
-        /// <summary>Game time in steps of a quarter second, for the games that run for minutes.</summary>
-        static bool RunMinutes(System.Func<bool> until, float seconds)
+        /// <summary>Game time in steps of a quarter second (or the step given), for the games that run for minutes.</summary>
+        static bool RunMinutes(System.Func<bool> until, float seconds, float step = 0.25f)
         {
-            for (int i = 0; i < (int)(seconds * 4); i++)
+            for (int i = 0; i < (int)(seconds / step); i++)
             {
                 if (until()) return true;
-                EngineLoop.Frame(0.25f);
+                EngineLoop.Frame(step);
                 System.Threading.Thread.Sleep(1);
             }
             return until();
@@ -396,9 +396,9 @@ namespace Program.Tests
         /// beside; the host goes on to the next step as everyone is.</summary>
         void BobReady(params object[] pairs)
         {
-            Assert.True(RunFrames(() => TWData.SelfAtt.Ready, 30));
+            Assert.True(RunMinutes(() => TWData.SelfAtt.Ready, 30, 0.05f));
             Bob.SetCustomProperties(Properties(pairs.Concat(new object[] { "Ready", "1" }).ToArray()));
-            Assert.True(RunFrames(() => !TWData.SelfAtt.Ready, 2));
+            Assert.True(RunMinutes(() => !TWData.SelfAtt.Ready, 2, 0.05f));
         }
 
         [Fact]
@@ -416,13 +416,13 @@ namespace Program.Tests
                 Assert.Equal(TeamType.red, bobs.type);
                 Assert.True(RunFrames(() => game.BScore.text == "1" && game.RScore.text == "1", 10));
                 Microphone(0.5f, 10);
-                BehindTheSpeechChecks();
 
                 // Bob's area is held at 100, less 2 a round after its first: the third round's 100 takes it.
                 for (int round = 1; round <= 3; round++)
                 {
                     // The round's choice: the areas can be clicked for 5 seconds.
                     Assert.True(RunFrames(() => game.TimeText.text == "5" && !tool.NoClick.activeSelf && game.RoundText.text == "回合：" + round + "/20", 20));
+                    BehindTheSpeechChecks();
                     own.GetComponent<Button>().onClick.Invoke();
                     bobs.GetComponent<Button>().onClick.Invoke();
                     Assert.Equal(bobs.ID + "", game.LootBar.Area_name.text.Substring(5));
@@ -438,6 +438,65 @@ namespace Program.Tests
                 Assert.Equal("蓝队", (string)kept[0]["team_name"]);
                 Assert.Equal(2, (int)kept[0]["totalScore"]);
                 Assert.Equal(1, (int)kept[0]["results"]);
+            }
+            finally { SpeechChecksBack(); }
+        }
+
+        [Fact]
+        public void TradeWarGivesAnAreaToItsHighestBidFrom70AndEndsAfterTwentyRounds()
+        {
+            try
+            {
+                StartGameWithBob("Trade War");
+                var game = Get<TWGame>();
+                var tool = TWTool.Get;
+                Assert.True(RunFrames(() => TWData.SelfAtt?.InitArea != null && game.AllAtt[Bob.UserId].InitArea != null, 10));
+                var own = TWData.SelfAtt.InitArea;
+                var bobs = game.AllAtt[Bob.UserId].InitArea;
+                var free = own.Round.Select(tool.GetArea).Where(a => a.type == TeamType.netural).Take(2).ToArray();
+                System.Func<int, bool> choosing = round => game.TimeText.text == "5" && !tool.NoClick.activeSelf && game.RoundText.text == "回合：" + round + "/20";
+
+                // Round 1: both bid for a free area; the own recording is silent (under 70), Bob's 80 takes it.
+                Assert.True(RunMinutes(() => choosing(1), 20, 0.05f));
+                System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
+                BehindTheSpeechChecks();
+                own.GetComponent<Button>().onClick.Invoke();
+                free[0].GetComponent<Button>().onClick.Invoke();
+                BobReady("LootArea", bobs.ID + "|" + free[0].ID);
+                Assert.Equal("2", game.LootBar.lootNum.text);
+                BobReady("GetArea", 80);
+                Assert.True(TWData.SelfAtt.lootScore < 70);
+                BobReady();
+                Assert.Equal(TeamType.red, free[0].type);
+                Assert.Equal(80, free[0].GetScore());
+
+                // Round 2: both bid for the other; the own word said (100) beats Bob's 90.
+                Assert.True(RunMinutes(() => choosing(2), 20, 0.05f));
+                Microphone(0.5f, 10);
+                BehindTheSpeechChecks();
+                own.GetComponent<Button>().onClick.Invoke();
+                free[1].GetComponent<Button>().onClick.Invoke();
+                BobReady("LootArea", bobs.ID + "|" + free[1].ID);
+                BobReady("GetArea", 90);
+                BobReady();
+                Assert.Equal(TeamType.blue, free[1].type);
+                Assert.Equal("2", game.BScore.text);
+                Assert.Equal("2", game.RScore.text);
+
+                // Rounds 3 to 20: the time picks the own weakest area, and each team holds its areas by speaking (an
+                // area not taken again loses 2 a round and is lost under 70); after the twentieth round it ends.
+                for (int round = 3; round <= 20; round++)
+                {
+                    Assert.True(RunMinutes(() => choosing(round), 20, 0.05f));
+                    BehindTheSpeechChecks();
+                    BobReady("LootArea", bobs.ID + "|" + bobs.ID);
+                    BobReady("GetArea", 100);
+                    if (round < 20) BobReady();
+                }
+                Assert.True(RunMinutes(() => SceneManager.GetActiveScene().name == "GameOver", 20, 0.05f));
+                var kept = JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "pk_team.json")));
+                Assert.Equal(TWData.GetBScore, (int)kept[0]["totalScore"]);
+                Assert.Equal(TWData.GetBScore > TWData.GetRScore ? 1 : TWData.GetBScore < TWData.GetRScore ? -1 : 0, (int)kept[0]["results"]);
             }
             finally { SpeechChecksBack(); }
         }
