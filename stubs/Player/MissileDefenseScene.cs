@@ -65,9 +65,9 @@ namespace Player
             // since the login).
             Go("SpeechEngine", at).AddComponent<SingsoundEngine>();
 
-            var area = Go("Animation", at).transform;
+            // A missile leaves its launch point for the object two levels above the point, where it falls.
             var tools = Add<MDTools>("MDTools", at);
-            tools._Bron = Add<MDBron>("MDBron", Go("Launchers", area).transform);
+            tools._Bron = Add<MDBron>("Animation", at);
             foreach (var team in new[] { "Blue", "Red" })
             {
                 var points = Go(team, tools._Bron.transform).transform;
