@@ -392,6 +392,38 @@ namespace Program.Tests
             finally { SpeechChecksBack(); }
         }
 
+        [Fact]
+        public void AMissileWordUnderThePassMarkScoresNothingAndAMissileThatFallsThroughCostsItsTeam()
+        {
+            try
+            {
+                StartGameWithBob("Missile Defense");
+                var game = Get<MDGameManager>();
+                Assert.True(RunFrames(() => game.TimeBar.text == "4:59", 10));
+                var missile = Object.FindObjectsOfType<MDmissile>().Single(m => m.gameObject.activeInHierarchy);
+
+                // A silent recording, behind the speech checks: under the pass mark (60 + 2 x level 1), no point.
+                BehindTheSpeechChecks();
+                missile.GetComponent<Button>().onClick.Invoke();
+                var local = Photon.Pun.PhotonNetwork.LocalPlayer;
+                Assert.True(RunFrames(() => local.CustomProperties["RecordScore"]?.ToString().StartsWith("1|") == true, 10));
+                Assert.Equal("0", MDTools.Get._score.BScore.text);
+                Assert.False(missile.WinBar.activeSelf);
+
+                // Bob's client: his first missile said right gives his team its level; his second falls through and
+                // costs the team 3 (not under 0), taken from the members' points.
+                Bob.SetCustomProperties(Properties("Bron", "book"));
+                RunFrames(() => false, 0.2f);
+                Bob.SetCustomProperties(Properties("Win", "2_1", "Add", (int)MDTeam.Red));
+                Assert.True(RunFrames(() => MDTools.Get._score.RScore.text == "1", 2));
+                Assert.Equal(1, MDTools.Get.GetAtt(Bob.UserId).score);
+                Bob.SetCustomProperties(Properties("Bron", "apple"));
+                Assert.True(RunMinutes(() => MDTools.Get._score.RScore.text == "0", 130));
+                Assert.Equal(0, MDTools.Get.GetAtt(Bob.UserId).score);
+            }
+            finally { SpeechChecksBack(); }
+        }
+
         /// <summary>Bob's client in a Trade War round: it says it is ready once the local player has, with what it sets
         /// beside; the host goes on to the next step as everyone is.</summary>
         void BobReady(params object[] pairs)
