@@ -79,6 +79,7 @@ namespace Player
             var phone = me.panes[1].AddComponent<PhonePane_MePanel>();
             Wire(phone);
             phone.Bar_Hint.AddComponent<TextMeshProUGUI>();
+            RecordPages.BuildMeRecords(me.panes[0].transform);
         }
 
         static void BuildPortrait(HeadportraitPanelCtrl portrait)
