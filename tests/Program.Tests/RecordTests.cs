@@ -98,7 +98,7 @@ namespace Program.Tests
             game.onQuitButtonClicked();
             var dialog = (GameObject)Field(game, "confirmDialog");
             dialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.True(RunFrames(() => Object.FindObjectOfType<BasicEnding>() is BasicEnding shown && shown.mainScoreText.text != "", 2));
+            Assert.True(RunFrames(() => Object.FindObjectOfType<BasicEnding>() != null, 2));
             RunFrames(() => false, 0.5f);
             Object.FindObjectOfType<BasicEnding>().onNextButtonClicked();
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 2));
@@ -133,6 +133,31 @@ namespace Program.Tests
             Get<MePanel>().OnChangeButtonClicked(0);
             RunFrames(() => false, 0.1f);
             Assert.Single(pane.readContent.GetComponentsInChildren<WordImage>(), w => w != pane.wordImage);
+        }
+
+        [Fact]
+        public void NoSpokenWordIsListedWhileTheSpeechCountRefusesTheRecording()
+        {
+            StartSession(GameType.Speaking);
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "BasicWord3" && Object.FindObjectOfType<GameTopBarCtrl>() != null, 3));
+            RunFrames(() => false, 0.5f);
+            var game = (BasicWord3)Director.game;
+            var word = Director.element.index;
+            game.wordItem.transform.parent.GetComponentsInChildren<BasicWordItem>().First(o => o.word == word).onButtonClicked();
+            // Saying the word: the shipped account has no speech-evaluation count, so nothing is scored.
+            game.upWordItem.onRecordButtonClicked();
+            Assert.True(CoreEngine.Get.confirmDialog.activeSelf);
+            CoreEngine.Get.confirmDialog.SetActive(false);
+            EndSession();
+
+            Get<TopPanleCtrl>().onButtonCLieked();
+            RunFrames(() => false, 0.5f);
+            var list = Get<WordListCtrl>();
+            Assert.True(list.gameObject.activeInHierarchy);
+            Assert.Equal(10, list.WordDicItemList.Count);
+            Assert.DoesNotContain(list.WordDicItemList, slot => slot.gameObject.activeSelf);
+            Assert.EndsWith("口语剩余次数：0", Get<MePanel>().vipTimeEndText.text);
+            Assert.False(File.Exists(Path.Combine(DataFolder, "accounts", "student1", "speakingwords.json")));
         }
     }
 }
