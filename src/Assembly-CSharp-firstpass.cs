@@ -17,8 +17,8 @@ public class ExercisePanel_Grammar : UnityEngine.MonoBehaviour
         topicText.text = problemObj.QUESTION;
         A.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = problemObj.A;
         B.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = problemObj.B;
-        C.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = problemObj.C;
-        D.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = problemObj.D;
+        C.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text = problemObj.C;
+        D.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text = problemObj.D;
         // An option that is null or empty hides the button's parent, so a two- or three-option
         // question shows only the slots it fills.
         if (problemObj.C == null || problemObj.C == "")
@@ -90,7 +90,7 @@ public class ExercisePanel_Grammar : UnityEngine.MonoBehaviour
         for (int i = 0; i < butonList.Length; i++)
         {
             butonList[i].color = new UnityEngine.Color(1f, 1f, 1f);
-            butonList[i].GetComponentInChildren<TMPro.TextMeshProUGUI>().color = new UnityEngine.Color(0f, 0f, 0f);
+            butonList[i].GetComponentInChildren<TMPro.TextMeshProUGUI>(true).color = new UnityEngine.Color(0f, 0f, 0f);
         }
     }
     /// <summary>
@@ -102,7 +102,7 @@ public class ExercisePanel_Grammar : UnityEngine.MonoBehaviour
         for (int i = 0; i < butonList.Length; i++)
         {
             butonList[i].color = new UnityEngine.Color(1f, 1f, 1f);
-            butonList[i].GetComponentInChildren<TMPro.TextMeshProUGUI>().color = new UnityEngine.Color(0f, 0f, 0f);
+            butonList[i].GetComponentInChildren<TMPro.TextMeshProUGUI>(true).color = new UnityEngine.Color(0f, 0f, 0f);
         }
         button.GetComponent<UnityEngine.UI.Image>().color = new UnityEngine.Color(0.1019608f, 0.5490196f, 0.9960784f);
         button.GetComponentInChildren<TMPro.TextMeshProUGUI>().color = new UnityEngine.Color(1f, 1f, 1f);
@@ -208,8 +208,8 @@ public class Exercise_Grammar : GameModule
             {
                 lastPanel.SetActive(false);
             }
-            exercisePanel.Init(choiseProblemObj, this);
             exercisePanel.gameObject.SetActive(true);
+            exercisePanel.Init(choiseProblemObj, this);
             lastPanel = exercisePanel.gameObject;
             hintButton.SetActive(false);
         }
@@ -219,8 +219,8 @@ public class Exercise_Grammar : GameModule
             {
                 lastPanel.SetActive(false);
             }
-            alterPanel.Init(this, choiseProblemObj);
             alterPanel.gameObject.SetActive(true);
+            alterPanel.Init(this, choiseProblemObj);
             lastPanel = alterPanel.gameObject;
             hintButton.SetActive(true);
         }
@@ -230,8 +230,8 @@ public class Exercise_Grammar : GameModule
             {
                 lastPanel.SetActive(false);
             }
-            fillingPanel.Init(this, choiseProblemObj);
             fillingPanel.gameObject.SetActive(true);
+            fillingPanel.Init(this, choiseProblemObj);
             lastPanel = fillingPanel.gameObject;
             hintButton.SetActive(false);
             // Focus goes to the first blank only after Init has rebuilt the input fields.
