@@ -159,5 +159,43 @@ namespace Program.Tests
             Assert.EndsWith("口语剩余次数：0", Get<MePanel>().vipTimeEndText.text);
             Assert.False(File.Exists(Path.Combine(DataFolder, "accounts", "student1", "speakingwords.json")));
         }
+
+        /// <summary>What an earlier run of the account posted (a homework paper's score, a practice mistake), through the server's route.</summary>
+        static void Posted(string path, System.Collections.Generic.Dictionary<string, string> fields)
+        {
+            using var client = new System.Net.Http.HttpClient();
+            fields["account"] = "student1";
+            client.PostAsync(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER_URL") + "/" + path, new System.Net.Http.FormUrlEncodedContent(fields)).Result.EnsureSuccessStatusCode();
+        }
+
+        static ZTools.ZCalendarDayItem DayItem(ZTools.ZCalendar calendar, System.DateTime day) =>
+            calendar.ZCalendarController.GetAllItem().SingleOrDefault(i => i.dateTime.Date == day.Date);
+
+        [Fact]
+        public void TheMonthlyCalendarMarksTheDaysOfTheKeptHomeworkAndMistakes()
+        {
+            StartBehindTheCardCheck();
+            var today = System.DateTime.Today;
+            var lastMonth = new System.DateTime(today.Year, today.Month, 1).AddMonths(-1).AddDays(2);
+            Posted("SaveExercisesHomeworkExamUrl", new() { ["pid"] = "1", ["did"] = "1", ["score"] = "80", ["spendTime"] = "60" });
+            Posted("SaveMistakesURL", new() { ["prcTs"] = new System.DateTimeOffset(lastMonth.AddHours(9)).ToUnixTimeMilliseconds().ToString(), ["type"] = "1", ["mold"] = "1" });
+
+            // The subject records are on (MyInfo, opened by the scene's button, marks them so); the mistakes page's calendar opens.
+            Get<MyInfo>().gameObject.SetActive(true);
+            PageManager.Get.ChangePage(Constants.AppPage.ExaminationMistakes);
+            var page = Get<ExaminationMistakesPanel>();
+            page.onTimeButtonClicked();
+            var month = page.Calendar.GetComponent<MyCalendar>().zCalendar_day;
+            Assert.True(RunFrames(() => DayItem(month, today)?.IsHaveHomeword == true, 5));
+            Assert.False(DayItem(month, today).IsHaveWrong);
+            Assert.False(DayItem(month, today).IsHaveExam);
+            Assert.DoesNotContain(month.ZCalendarController.GetAllItem(), i => i.dateTime.Date != today && (i.IsHaveHomeword || i.IsHaveWrong || i.IsHaveExam));
+
+            // The last month: the day of the mistake.
+            month.LastMonth();
+            Assert.True(RunFrames(() => DayItem(month, lastMonth)?.IsHaveWrong == true, 5));
+            Assert.False(DayItem(month, lastMonth).IsHaveHomeword);
+            Assert.Single(month.ZCalendarController.GetAllItem(), i => i.IsHaveWrong || i.IsHaveHomeword || i.IsHaveExam);
+        }
     }
 }
