@@ -11,12 +11,13 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
-        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        readonly List<(string name, float time, float repeat)> invokes = new List<(string, float, float)>();
+        internal List<Coroutine> coroutines = new List<Coroutine>();
+        List<(string name, float time, float repeat)> invokes = new List<(string, float, float)>();
 
         public static void print(object message) => Debug.Log(message);
 
-        internal void ResetLifecycle() { awoken = false; started = false; coroutines.Clear(); invokes.Clear(); }
+        // A clone gets lists of its own (a copied component would share the original's).
+        internal void ResetLifecycle() { awoken = false; started = false; coroutines = new List<Coroutine>(); invokes = new List<(string, float, float)>(); }
 
         internal void OnHierarchyActivated()
         {
@@ -207,6 +208,12 @@ namespace UnityEngine
         static readonly List<(Object obj, float time)> toDestroy = new List<(Object, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static readonly Queue<Action> mainThread = new Queue<Action>();
+        static readonly MainThreadContext context = new MainThreadContext();
+
+        sealed class MainThreadContext : System.Threading.SynchronizationContext
+        {
+            public override void Post(System.Threading.SendOrPostCallback d, object state) { lock (mainThread) mainThread.Enqueue(() => d(state)); }
+        }
 
         public static bool QuitRequested { get; internal set; }
         public static int FrameCount { get; private set; }
@@ -255,8 +262,13 @@ namespace UnityEngine
             Time.Advance(deltaTime);
             FrameCount++;
             Input.NextFrame();
-            // What arrives from other threads runs here; a handler that throws is logged, as Unity logs it.
-            for (;;) { Action a; lock (mainThread) { if (mainThread.Count == 0) break; a = mainThread.Dequeue(); } try { a(); } catch (Exception e) { Debug.LogException(e); } }
+            // As in Unity, what an await hands back to the main thread runs there, at the next frame.
+            if (System.Threading.SynchronizationContext.Current != context) System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+            for (;;)
+            {
+                Action a; lock (mainThread) { if (mainThread.Count == 0) break; a = mainThread.Dequeue(); }
+                try { a(); } catch (Exception e) { Debug.LogException(e); }
+            }
             behaviours.RemoveAll(b => b.destroyed);
             var snapshot = behaviours.ToList();
             foreach (var mb in snapshot) if (!mb.started && mb.awoken && Live(mb)) { mb.started = true; Send(mb, "Start"); }
@@ -288,6 +300,7 @@ namespace UnityEngine
             Physics2DTriggers.Reset();
             QuitRequested = false;
             Input.Reset();
+            Time.timeScale = 1;
             Application.ResetQuit();
             SceneManagement.SceneManager.Reset();
         }

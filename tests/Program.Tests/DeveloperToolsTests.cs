@@ -50,7 +50,7 @@ namespace Program.Tests
             Application.logMessageReceived += keep;
             tool.onTestClicked();
             Application.logMessageReceived -= keep;
-            // The shipped PEP 3 book has every word in the master list, with its audio and picture, and no dialogue.
+            // The shipped PEP 3 book has every word in the master list, with its audio and picture, and its dialogue's audio.
             Assert.Contains("[bookname]school_pep_3", log.ToString());
             Assert.Contains("W\n[MSound]\n", log.ToString().Replace("\r", ""));
             Assert.Equal(new[] { "" }, File.ReadAllLines(Streamed("wordAudio.txt")));
@@ -65,8 +65,9 @@ namespace Program.Tests
 
             tool.GetALLBookTime();
             var times = JObject.Parse(File.ReadAllText(Streamed("time.json")))["bookTimeList"];
-            // The shipped PEP 3 and GER books have no lines to record; PEP 5's passage and dialogue lines average 5 s.
-            Assert.Equal(new[] { "SCHOOL_PEP_3:0", "SCHOOL_PEP_5:5", "SCHOOL_GER_3_0:0", "SCHOOL_GER_7_0:0" },
+            // A book per CourseData row: the lines and sentences to record of PEP 3's second unit and RJ 7's first; the
+            // video courses' books have none.
+            Assert.Equal(new[] { "SCHOOL_PEP_3:3", "SCHOOL_PEP_5:5", "SCHOOL_RJ_7:4", "SCHOOL_NCV_1:0", "SCHOOL_FENG_1:0", "SCHOOL_MD3_1:0", "SCHOOL_MD3_2:0", "SCHOOL_GER_3_0:0", "SCHOOL_GER_7_0:0" },
                 times.Select(t => (string)t["book"] + ":" + (float)t["time"]));
         }
         [Fact]

@@ -450,7 +450,8 @@ namespace Program.Tests
             Assert.Equal("单词口语", Object.FindObjectOfType<GameTopBarCtrl>().titleText.text);
             Assert.Equal(word, game.upWordItem.text.text);
             var options = game.wordItem.transform.parent.GetComponentsInChildren<BasicWordItem>().ToList();
-            Assert.Equal(3, options.Count);
+            // Four meanings: the unit's three words and one of the book's next unit (a unit of fewer than four borrows).
+            Assert.Equal(4, options.Count);
             // A wrong meaning is marked; the right one opens the word to say.
             var wrong = options.First(o => o.word != word);
             wrong.onButtonClicked();

@@ -3,7 +3,7 @@
 CREATE TABLE MasterWordList (word TEXT, ipa TEXT, sense TEXT, sensetwo TEXT, sensethree TEXT, theme TEXT);
 CREATE TABLE MasterParagraphList (id TEXT, gradeType TEXT, sentences TEXT, chinese TEXT);
 CREATE TABLE MasterDialogueList (id TEXT, speakers TEXT, lines TEXT);
-CREATE TABLE CourseData (gradeType TEXT, version TEXT, grades TEXT, name TEXT, time TEXT);
+CREATE TABLE CourseData (gradeType TEXT, version TEXT, grades TEXT, name TEXT, bookname TEXT, time TEXT);
 CREATE TABLE BookTimeData (bookname TEXT, time TEXT);
 CREATE TABLE MsarerChoiseProblemList (id TEXT, type TEXT, grade TEXT, question TEXT, answer TEXT, A TEXT, B TEXT, C TEXT, D TEXT, types TEXT);
 CREATE TABLE MsarerGrammarChoiseProblemList (ID TEXT, TYPE TEXT, QUESTION TEXT, ANSWER TEXT, A TEXT, B TEXT, C TEXT, D TEXT, TAG TEXT, gradetype TEXT, analysis TEXT);
@@ -12,11 +12,25 @@ CREATE TABLE MasterGrammarExplainList (page TEXT, type TEXT, content TEXT, P TEX
 INSERT INTO MasterWordList VALUES ('apple', 'ˈæpl', 'n. 苹果', '', '', 'food');
 INSERT INTO MasterWordList VALUES ('book', 'bʊk', 'n. 书', '', '', 'school');
 INSERT INTO MasterWordList VALUES ('cat', 'kæt', 'n. 猫', '', '', 'animals');
+INSERT INTO MasterWordList VALUES ('red', 'red', 'adj. 红色的', '', '', 'colours');
+INSERT INTO MasterWordList VALUES ('blue', 'bluː', 'adj. 蓝色的', '', '', 'colours');
+INSERT INTO MasterWordList VALUES ('name', 'neɪm', 'n. 名字', '', '', 'people');
+INSERT INTO MasterWordList VALUES ('nice', 'naɪs', 'adj. 令人愉快的', '', '', 'people');
+INSERT INTO MasterWordList VALUES ('meet', 'miːt', 'v. 遇见', '', '', 'people');
 INSERT INTO MasterWordList VALUES ('dog', 'dɒg', 'n. 狗', '', '', 'animals');
 INSERT INTO MasterWordList VALUES ('egg', 'eg', 'n. 蛋', '', '', 'food');
-INSERT INTO CourseData VALUES ('0', 'PEP', '3', 'PEP3', '40');
+INSERT INTO MasterDialogueList VALUES ('pep3d201', 'Mike|Sarah', '0_I see red._我看见红色。|1_I see blue._我看见蓝色。');
+INSERT INTO MasterDialogueList VALUES ('rj7d0101', 'Gina|Jenny', '0_What''s your name?_你叫什么名字？|1_My name''s Jenny. Nice to meet you!_我叫珍妮。很高兴见到你！');
+INSERT INTO MasterParagraphList VALUES ('pep3p201', '0', 'I like red.|I like blue.', '我喜欢红色。|我喜欢蓝色。');
+INSERT INTO MasterParagraphList VALUES ('rj7p0101', '1', 'My name is Gina.|Nice to meet you.', '我叫吉娜。|很高兴见到你。');
+INSERT INTO CourseData VALUES ('0', 'PEP', '3', '人教版', '人教版三年级上册', '2020-09-01');
+INSERT INTO CourseData VALUES ('0', 'PEP', '5', '人教版', '人教版五年级上册', '2020-09-01');
+INSERT INTO CourseData VALUES ('1', 'RJ', '7', '人教新目标', '人教新目标七年级上册', '2020-09-01');
+INSERT INTO CourseData VALUES ('3', 'NCV', '1', '新概念英语', '新概念英语第一册', '2020-09-01');
+INSERT INTO CourseData VALUES ('3', 'FENG', '1', '名师课堂', '名师课堂', '2020-09-01');
+INSERT INTO CourseData VALUES ('3', 'MD3', '1', '视频课程', '视频课程 第一册', '2020-09-01');
+INSERT INTO CourseData VALUES ('3', 'MD3', '2', '视频课程', '视频课程 第二册', '2020-09-01');
 -- The passage and the dialogue of book SCHOOL_PEP_5, unit 1 (their audio is in the book package packages/school_pep_5).
-INSERT INTO CourseData VALUES ('0', 'PEP', '5', 'PEP5', '40');
 INSERT INTO MasterParagraphList VALUES ('PEP5U1P01', '0', 'I get up at six o''clock.|Then I eat breakfast with my mom.|\pWe walk to school together.', '我六点起床。|然后我和妈妈一起吃早饭。|我们一起走路去学校。');
 INSERT INTO MasterDialogueList VALUES ('PEP5U1D01', 'Amy|Tom', '0_Hello Tom, how are you?_你好汤姆，你好吗？|1_I am fine, thank you._我很好，谢谢。|0_Let us go to school._我们去上学吧。|1_OK, let us go._好的，我们走吧。');
 -- The dialogue of book BBC_BBC_1 (course BBC, in books/CourseData.json), unit 1; its audio (four-digit numbering) is in packages/bbc_bbc_1.
