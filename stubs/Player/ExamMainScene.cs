@@ -14,16 +14,6 @@ namespace Player
     {
         public const string Name = "ExamMain";
 
-        /// <summary>The camera and the canvas every scene has (AppMain.CallBack fits the canvas to the screen).</summary>
-        public static Transform Root()
-        {
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
-            var canvas = new GameObject("Canvas", typeof(RectTransform));
-            canvas.AddComponent<Canvas>();
-            return canvas.transform;
-        }
-
         /// <summary>A Dropdown with the caption text its code reads.</summary>
         public static void Captions(params Dropdown[] dropdowns)
         {

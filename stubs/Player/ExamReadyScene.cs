@@ -13,7 +13,7 @@ namespace Player
 
         public static void Build()
         {
-            var scene = Go("Scene", ExamMainScene.Root(), false);
+            var scene = Go("Scene", Root(), false);
             var at = scene.transform;
             // The speech engine that Chivox records and scores through stands beside CoreEngine.
             var core = Add<CoreEngine>("CoreEngine", at);

@@ -52,7 +52,7 @@ namespace Player
         public static void Build()
         {
             RegisterPrefabs();
-            var scene = Go("Scene", ExamMainScene.Root(), false);
+            var scene = Go("Scene", Root(), false);
             var at = scene.transform;
             Add<UnityEngine.EventSystems.EventSystem>("EventSystem", at);
             ExamScene.Speech(at);

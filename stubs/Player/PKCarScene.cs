@@ -53,7 +53,7 @@ namespace Player
 
         public static void Build()
         {
-            var scene = Go("Scene", PKLoginScene.Root(), false);
+            var scene = Go("Scene", Root(), false);
             var at = scene.transform;
             Sounds(at);
             Add<PKAiEngineManager>("PKAiEngineManager", at);

@@ -30,7 +30,7 @@ namespace Player
 
         public static void Build()
         {
-            var scene = Go("Scene", PKLoginScene.Root(), false);
+            var scene = Go("Scene", Root(), false);
             var at = scene.transform;
 
             var hall = Add<PKGameHallCtrl>("PKGameHallCtrl", at);

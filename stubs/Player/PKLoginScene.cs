@@ -12,16 +12,6 @@ namespace Player
     {
         public const string Name = "PKLogin";
 
-        /// <summary>The camera and the canvas every scene has (AppMain.CallBack fits the canvas to the screen).</summary>
-        public static Transform Root()
-        {
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
-            var canvas = new GameObject("Canvas", typeof(RectTransform));
-            canvas.AddComponent<Canvas>();
-            return canvas.transform;
-        }
-
         public static void Build()
         {
             var scene = Go("Scene", Root(), false);

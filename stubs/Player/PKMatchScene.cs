@@ -26,7 +26,7 @@ namespace Player
 
         public static void Build()
         {
-            var scene = Go("Scene", PKLoginScene.Root(), false);
+            var scene = Go("Scene", Root(), false);
             var at = scene.transform;
 
             var match = Add<PKMatchCtrl>("PKMatchCtrl", at);

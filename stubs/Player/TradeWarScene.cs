@@ -25,7 +25,7 @@ namespace Player
 
         public static void Build()
         {
-            var scene = Go("Scene", PKLoginScene.Root(), false);
+            var scene = Go("Scene", Root(), false);
             var at = scene.transform;
             PKCarScene.Sounds(at);
             Add<PKAiEngineManager>("PKAiEngineManager", at);
