@@ -165,6 +165,35 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AWordTilesMasteryFollowsTheScoresItsSessionKept()
+        {
+            var units = OpenUnits();
+            units.InitGameTypeButtonClick(3);
+            units.unitItemList.Single(i => i.gameObject.activeSelf && i.unitType == UnitType.WORDREADING).onButtonClicked();
+            // Each of the three words read right twice (60 -> 90 -> 100), in the reading games Director picks.
+            GameModule game = null;
+            for (int n = 0; n < 6; n++)
+            {
+                Assert.True(RunFrames(() => Director.game != null && Director.game != game, 5));
+                game = Director.game;
+                var word = Director.element.index;
+                if (game is WordSpellGame spell)
+                    foreach (var letter in word)
+                        spell.prefab2.parent.Cast<Transform>().First(t => t != spell.prefab2 && t.Find("Image").gameObject.activeSelf && t.Find("Image/Text").GetComponent<TextMeshProUGUI>().text == letter.ToString())
+                            .Find("Image").GetComponent<Button>().onClick.Invoke();
+                else { ((WordCard9_Reading)game).inputField.text = word; Input.Press(KeyCode.Return); }
+            }
+            // With every word mastered the session ends on its own: the results.
+            Assert.True(RunFrames(() => Object.FindObjectOfType<BasicEnding>() is BasicEnding shown && shown.mainScoreText.text != "", 3));
+            Object.FindObjectOfType<BasicEnding>().onNextButtonClicked();
+
+            // Back on the unit page, the reading tile counts the words mastered in the element scores the server kept.
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 3));
+            string Rate() => Get<UnitPanel>().unitItemList.FirstOrDefault(i => i.gameObject.activeSelf && i.unitType == UnitType.WORDREADING)?.transform.Find("rateText").GetComponent<TextMeshProUGUI>().text;
+            Assert.True(RunFrames(() => Rate() == "掌握量：3/3", 3), Rate());
+        }
+
+        [Fact]
         public void TheBatchDownloadWritesThePackageAndItsVersionAndTheDeleteRemovesIt()
         {
             var books = OpenBooks();
