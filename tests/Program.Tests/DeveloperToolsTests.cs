@@ -65,9 +65,9 @@ namespace Program.Tests
 
             tool.GetALLBookTime();
             var times = JObject.Parse(File.ReadAllText(Streamed("time.json")))["bookTimeList"];
-            // A book per CourseData row: the lines and sentences to record of PEP 3's second unit and RJ 7's first; the
-            // video courses' books have none.
-            Assert.Equal(new[] { "SCHOOL_PEP_3:3", "SCHOOL_PEP_5:5", "SCHOOL_RJ_7:4", "SCHOOL_NCV_1:0", "SCHOOL_FENG_1:0", "SCHOOL_MD3_1:0", "SCHOOL_MD3_2:0", "SCHOOL_GER_3_0:0", "SCHOOL_GER_7_0:0" },
+            // A book per CourseData row: the lines and sentences to record of PEP 3's second unit, RJ 7's first and the
+            // model essay of MD3's first book (PEP 5's passage); the other video courses' books have none.
+            Assert.Equal(new[] { "SCHOOL_PEP_3:3", "SCHOOL_PEP_5:5", "SCHOOL_RJ_7:4", "SCHOOL_NCV_1:0", "SCHOOL_FENG_1:0", "SCHOOL_MD3_1:5", "SCHOOL_MD3_2:0", "SCHOOL_MEQ_1:0", "SCHOOL_GER_3_0:0", "SCHOOL_GER_7_0:0" },
                 times.Select(t => (string)t["book"] + ":" + (float)t["time"]));
         }
         [Fact]

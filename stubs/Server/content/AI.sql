@@ -30,6 +30,7 @@ INSERT INTO CourseData VALUES ('3', 'NCV', '1', '新概念英语', '新概念英
 INSERT INTO CourseData VALUES ('3', 'FENG', '1', '名师课堂', '名师课堂', '2020-09-01');
 INSERT INTO CourseData VALUES ('3', 'MD3', '1', '视频课程', '视频课程 第一册', '2020-09-01');
 INSERT INTO CourseData VALUES ('3', 'MD3', '2', '视频课程', '视频课程 第二册', '2020-09-01');
+INSERT INTO CourseData VALUES ('3', 'MEQ', '1', 'MEQ', 'MEQ 1', '2020-09-01');
 -- The passage and the dialogue of book SCHOOL_PEP_5, unit 1 (their audio is in the book package packages/school_pep_5).
 INSERT INTO MasterParagraphList VALUES ('PEP5U1P01', '0', 'I get up at six o''clock.|Then I eat breakfast with my mom.|\pWe walk to school together.', '我六点起床。|然后我和妈妈一起吃早饭。|我们一起走路去学校。');
 INSERT INTO MasterDialogueList VALUES ('PEP5U1D01', 'Amy|Tom', '0_Hello Tom, how are you?_你好汤姆，你好吗？|1_I am fine, thank you._我很好，谢谢。|0_Let us go to school._我们去上学吧。|1_OK, let us go._好的，我们走吧。');
