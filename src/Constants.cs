@@ -392,12 +392,14 @@ public static class Constants
     #endregion
 
     #region Adventure Creator 全局变量 id
+    // Ids 2, 3, 5-8, 12-19 and 23-26 are the lesson variables that AIChat, AIChatDataMgr and ActionSetChoiceLabels
+    // set by number, so these take others.
     public const int VarChoice = 10;
     public const int VarChoiceId = 11;
-    public const int VarPaused = 12;
-    public const int VarSentText = 13;
-    public const int VarStop = 14;
-    public const int VarStrParameter0 = 15;
+    public const int VarPaused = 20;
+    public const int VarSentText = 21;
+    public const int VarStop = 22;
+    public const int VarStrParameter0 = 27;
     /// <summary>
     /// The person ids of the chat: the learner, and the narrator between the lines.
     /// </summary>

@@ -63,7 +63,12 @@ public class GameBase : MonoBehaviour
         isPaused = true;
         var scorePanel = FindObjectOfType<GameScorePanelCtrl>(true);
         if (scorePanel != null)
+        {
+            // The run's score goes into the unit's session record (version_grade_unit), where the panel reads the high score.
+            string unitId = Data.courseObj.chosenversion + "_" + Data.courseObj.Versions(Data.courseObj.chosenversion).chosengrade + "_" + Director.currentIPAUnit;
+            Data.AddGameScoreToSessionData(unitId, new SessionData.UnitData.RecordGame { gameid = gameID, highscore = hScore });
             scorePanel.gameObject.SetActive(true);
+        }
         else
             Director.QuitGame();
     }

@@ -74,9 +74,12 @@ namespace Player
         }
 
         /// <summary>The record/score widget, built inactive, then woken.</summary>
-        public static AILayer.VoiceModule VoiceModule(Transform parent)
+        public static AILayer.VoiceModule VoiceModule(Transform parent) => VoiceModule<AILayer.VoiceModule>(parent, true);
+
+        /// <summary>The record/score widget of that class (VoiceModuleFull in the AI chat lesson), built inactive, woken when asked.</summary>
+        public static T VoiceModule<T>(Transform parent, bool wake) where T : AILayer.VoiceModule
         {
-            var voice = Add<AILayer.VoiceModule>("VoiceModule", parent, false);
+            var voice = Add<T>("VoiceModule", parent, false);
             foreach (var name in new[] { "recordButton", "stopButton", "modelButton", "modelStopButton", "replayButton", "replayStopButton" })
             {
                 var pie = Add<PieChart>(name + "Pie", voice.transform);
@@ -101,7 +104,7 @@ namespace Player
             voice.iPAPanel = Go("IPAPanel", voice.transform, false);
             Add<Text>("Text", voice.iPAPanel.transform);
             Add<BarChart>("Bar", voice.iPAPanel.transform);
-            voice.gameObject.SetActive(true);
+            if (wake) voice.gameObject.SetActive(true);
             return voice;
         }
     }

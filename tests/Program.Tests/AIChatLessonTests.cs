@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using AILayer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The AI chat lesson (issue 17): the Unit page's ABC button opens the alphabet unit in the AIChat scene, whose
+    /// action list (Resources/ActionLists/MainScene.json) runs the coach's chat. Each test begins behind the card check
+    /// and opens the books page by its own call (the main menu's book button checks the same card), and goes behind the
+    /// speech checks by its own calls before each recording (the shipped account has no evaluation count and the
+    /// cloud refuses its authorization).
+    /// </summary>
+    [Collection("Speech")]
+    public class AIChatLessonTests : StartScene, IDisposable
+    {
+        public AIChatLessonTests()
+        {
+            typeof(Singleton<SingsoundEngineManager>).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+            Chivox.Charalist.Clear();
+        }
+
+        void IDisposable.Dispose()
+        {
+            Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
+            Dispose();
+        }
+
+        /// <summary>The microphone's WAV: a 220 Hz tone (speech-like sound) of that loudness, or silence at 0.</summary>
+        void Microphone(float amplitude)
+        {
+            int n = 16000 * 12;
+            var clip = AudioClip.Create("mic", n, 1, 16000, false);
+            var samples = new float[n];
+            for (int i = 0; i < n; i++) samples[i] = amplitude * Mathf.Sin(2 * Mathf.PI * 220 * i / 16000f);
+            clip.SetData(samples, 0);
+            var path = Path.Combine(RunFolder, "mic" + amplitude + ".wav");
+            File.WriteAllBytes(path, WavUtility.FromAudioClip(clip));
+            Environment.SetEnvironmentVariable("UNITY_MICROPHONE", path);
+        }
+
+        /// <summary>One evaluation left and a warrant that has not expired: what the count and the authorization give.</summary>
+        static void BehindTheSpeechChecks()
+        {
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 1;
+            Singleton<SingsoundEngineManager>.Instance.WarrantId = "warrant";
+            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(Singleton<SingsoundEngineManager>.Instance, "");
+        }
+
+        AIChat OpenTheAlphabetUnit()
+        {
+            StartBehindTheCardCheck();
+            PageManager.Get.ChangePage(Constants.AppPage.Books, true, false);
+            var books = Get<BooksPanel>();
+            Assert.True(RunFrames(() => books.gameObjects != null && books.gameObjects.Count > 0, 2));
+            books.gameObjects[0].onButtonCilcked();
+            Get<UnitPanel>().onALPHABETLIButtonCilcked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == Constants.SceneAiChat && Get<AIChat>() != null, 3));
+            return Get<AIChat>();
+        }
+
+        static string[] Bubbles(AIChat chat) => chat.mLoopListView.GetComponentsInChildren<AIChatItem>()
+            .Where(i => i.gameObject.activeSelf)
+            .Select(i => i.name.Replace("(Clone)", "") + ": " + (i.mMsgText.gameObject.activeSelf ? i.mMsgText.text : i.mMsgPic.sprite != null ? "picture" : "no picture")).ToArray();
+
+        /// <summary>Records from the record button behind the speech checks, and saves the result with the go button.</summary>
+        bool Record(AIChat chat)
+        {
+            var voice = chat.voiceModuleFull;
+            if (!RunFrames(() => voice.gameObject.activeSelf, 5)) return false;
+            BehindTheSpeechChecks();
+            voice.recordButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            if (!RunFrames(() => voice.goButton.activeSelf, 10)) return false;
+            voice.goButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            return RunFrames(() => !voice.gameObject.activeSelf, 1);
+        }
+
+        [Fact]
+        public void TheAlphabetLessonRunsFromTheCoachsGreetingToTheScorePanel()
+        {
+            var chat = OpenTheAlphabetUnit();
+            Assert.True(RunFrames(() => chat.voiceModuleFull.gameObject.activeSelf, 3));
+            Assert.Equal("Aa Bb Cc", GameObject.Find("GameTopBar/TitleText").GetComponent<UnityEngine.UI.Text>().text);
+            // The coach's greeting, emoji and picture (blank placeholders), then the first word of the unit to say.
+            Assert.Equal(new[] { "ChatBubbleLeft: Hello! Today we practise the letters Aa, Bb and Cc.", "ChatBubbleLeft: picture",
+                "ChatBubbleLeft: picture", "ChatBubbleLeft: Listen to the word, then say it." }, Bubbles(chat));
+            string word = Chivox.SentText;
+            Assert.Equal(word, chat.voiceModuleFull.wordText.text);
+
+            // The word said in silence scores low: its weakest sound, the minimal pair and the sound's sentence follow.
+            Microphone(0);
+            Assert.True(Record(chat));
+            Assert.True(RunFrames(() => Bubbles(chat).Any(b => b.StartsWith("ChatBubbleRight: ")), 1));
+            Assert.Contains(Data.wordSpeakingList, w => w.word == word);
+            var log = string.Join("\n", Bubbles(chat));
+            Assert.Contains("Your weakest sound in this word is ae, as in adult, map, active.", log);
+
+            Microphone(0.5f);
+            Assert.True(Record(chat));    // the minimal pair of the weakest sound (ae)
+            Assert.True(RunFrames(() => Bubbles(chat).Contains("ChatBubbleLeft: bad: 100."), 1));
+            Assert.Contains("ChatBubbleLeft: Minimal pairs: bad and bed sound nearly the same. Say bad.", Bubbles(chat));
+            Assert.True(Record(chat));    // the sound's sentence
+            Assert.True(RunFrames(() => Bubbles(chat).Contains("ChatBubbleLeft: That sentence scored 100."), 1));
+            Assert.Equal("The cat has a black hat.", chat.voiceModuleFull.sentenceText.text.Replace("<color=#33ff33>", "").Replace("</color>", ""));
+            Assert.True(Record(chat));    // the lesson's sentence
+            Assert.True(RunFrames(() => Bubbles(chat).Any(b => b.StartsWith("ChatBubbleLeft: Your sentence scored 100")), 1));
+
+            // The four-way word quiz: the options are the unit's words; the learner picks one.
+            var selector = chat.fourSelector;
+            Assert.True(RunFrames(() => selector.options.All(o => !string.IsNullOrEmpty(o.label)), 3));
+            Assert.Equal(new[] { "apple", "book", "cat", "dog" }, selector.options.Select(o => o.label).OrderBy(l => l));
+            selector.RunOption(0);
+
+            // The end: the coach's goodbye, then the score panel, which saves the spoken words on the server.
+            var panel = Get<GameScorePanelCtrl>();
+            Assert.True(RunFrames(() => panel.gameObject.activeSelf, 5));
+            // Two words said (the unit's word in silence, the minimal pair's well), one of them learnt; four recordings.
+            Assert.True(RunFrames(() => panel.resultText.text == "单元单词量：1/2\n口语练习次数:4", 1));
+            Assert.Contains("ChatBubbleLeft: Well done. See you next time!", Bubbles(chat));
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("SaveSpeakingWordScoreUrl"), 3));
+            var kept = File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "speakingwords.json"));
+            Assert.Contains("\"" + word + "\"", kept);
+        }
+    }
+}
