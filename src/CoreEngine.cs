@@ -1020,6 +1020,8 @@ public class CoreEngine : MonoBehaviour
         }
         else
         {
+            isUpdateUserAiEngine = false;
+            UpdateUserAiEngine();
             UpdateUserCardTime();
             Logout();
         }

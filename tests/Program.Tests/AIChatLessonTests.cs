@@ -87,7 +87,7 @@ namespace Program.Tests
             Assert.True(RunFrames(() => chat.voiceModuleFull.gameObject.activeSelf, 3));
             Assert.Equal("Aa Bb Cc", GameObject.Find("GameTopBar/TitleText").GetComponent<UnityEngine.UI.Text>().text);
             // The coach's greeting, emoji and picture (blank placeholders), then the first word of the unit to say.
-            Assert.Equal(new[] { "ChatBubbleLeft: Hello! Today we practise the letters Aa, Bb and Cc.", "ChatBubbleLeft: picture",
+            Assert.Equal(new[] { "ChatBubbleLeft: Hello! Today we practise the words of this unit.", "ChatBubbleLeft: picture",
                 "ChatBubbleLeft: picture", "ChatBubbleLeft: Listen to the word, then say it." }, Bubbles(chat));
             string word = Chivox.SentText;
             Assert.Equal(word, chat.voiceModuleFull.wordText.text);

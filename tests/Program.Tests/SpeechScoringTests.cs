@@ -125,6 +125,39 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AtTheQuitAStudentAccountReportsItsSessionsEngineEvaluationsButNoCardCount()
+        {
+            StartBehindTheCardCheck();
+            var manager = Singleton<AiEngineManager>.Instance;
+            CoreEngine.Get.voiceModule.LoadWord("apple");
+            try
+            {
+                // A word scored through the Chivox engine (the engine switch), whose results CoreEngine counts.
+                Constants.isAiEngine = true;
+                manager.Init();
+                Microphone("take", 0.5f, 3);
+                Chivox.WordGrade = -1;
+                manager.StartRecordInWin("apple", AiEngine.RecordType.WORD, 2);
+                RunFrames(() => false, 2);
+                manager.StopRecordInWin("apple", AiEngine.RecordType.WORD);
+                Assert.True(RunFrames(() => Chivox.WordGrade >= 0, 5));
+            }
+            finally
+            {
+                Constants.isAiEngine = false;
+                manager.DeleteAllEngin();
+            }
+
+            // The window's close button: the quit waits for the session's reports, UpdateAiEngineTimes among them.
+            Application.Quit();
+            Assert.True(RunFrames(() => Application.QuitRequested, 10));
+            Assert.Contains("POST /UpdateAiEngineTimes", ServerLog.ToString());
+            Assert.Equal(1, (int)Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "aienginetimes.json")))["times"]);
+            // The card count (UpdateUserCardCount) goes with each call record, which only sales accounts keep.
+            Assert.DoesNotContain("UpdateUserCardCount", ServerLog.ToString());
+        }
+
+        [Fact]
         public void WithoutAnEvaluationCountOrTheCloudsAuthorizationNothingIsScored()
         {
             StartBehindTheCardCheck();
