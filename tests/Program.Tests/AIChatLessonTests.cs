@@ -126,5 +126,19 @@ namespace Program.Tests
             var kept = File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "speakingwords.json"));
             Assert.Contains("\"" + word + "\"", kept);
         }
+
+        [Fact]
+        public void AWordSaidWellSkipsTheSoundPracticeAndGoesOnToTheSentence()
+        {
+            var chat = OpenTheAlphabetUnit();
+            Microphone(0.5f);
+            Assert.True(Record(chat));
+            // No sound of the word scores under the mark: the lesson's check skips the weakest sound and its practice.
+            Assert.True(RunFrames(() => Bubbles(chat).Contains("ChatBubbleLeft: Now read this sentence."), 2));
+            Assert.Contains("ChatBubbleLeft: You scored 100.", Bubbles(chat));
+            Assert.DoesNotContain(Bubbles(chat), b => b.Contains("weakest sound"));
+            Assert.Equal(AiEngine.RecordType.SENTENCE, Field(chat.voiceModuleFull, "_recordType"));
+            Assert.Equal("I can see a cat and a book.", chat.voiceModuleFull.sentenceText.text);
+        }
     }
 }
