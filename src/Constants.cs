@@ -501,12 +501,12 @@ public static class Constants
     public static readonly Dictionary<string, string> CourseBookTitDic = new Dictionary<string, string>
     {
         { "Grammar", "纳米级语法" }, { "Cloze", "完形填空" }, { "ReadCQ", "阅读理解" }, { "Essay", "作文" },
-        { "FENG", "名师课堂" }, { "NCV", "新概念英语" }, { "MD3", "视频课程" }
+        { "FENG", "名师课堂" }, { "NCV", "新概念英语" }, { "MD3", "视频课程" }, { "GER", "语法课程" }
     };
     public static readonly Dictionary<string, string> CourseBookDic = new Dictionary<string, string>
     {
         { "Grammar", "Grammar" }, { "Cloze", "Cloze" }, { "ReadCQ", "ReadCQ" }, { "Essay", "Essay" },
-        { "FENG", "FENG" }, { "NCV", "NCV" }, { "MD3", "MD3" }
+        { "FENG", "FENG" }, { "NCV", "NCV" }, { "MD3", "MD3" }, { "GER", "GER" }
     };
     public static readonly Dictionary<string, List<string>> CourseBookCardDic = new Dictionary<string, List<string>>
     {

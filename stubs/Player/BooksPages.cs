@@ -55,7 +55,7 @@ namespace Player
         }
 
         /// <summary>The courses of the course-book page, in the order the page lists them (WitRead first).</summary>
-        public static readonly string[] Courses = { "WitRead", "FENG", "NCV", "MD3", "Grammar", "Cloze", "ReadCQ", "Essay" };
+        public static readonly string[] Courses = { "WitRead", "FENG", "NCV", "MD3", "GER", "Grammar", "Cloze", "ReadCQ", "Essay" };
 
         static void BuildCourseBooks(CourseBooksPanel courseBooks)
         {

@@ -2,7 +2,8 @@
 // the scene holds it: the grammar tree (TreeViewControl), the list of points (a Sub2Item template), the maps of the
 // two grade bands (MapImage with their MapButtons, zoomed and reset by MapPanel) and the overlay of a map's part
 // (AllMapPanel with its SubItem template). The map is art drawn for the grammar content: its buttons are named after
-// the points of the shipped grammar lists ("01" a part, "01-02" a topic, "01-01-02" a point of a topic).
+// the points of the shipped grammar lists ("01" a part, "01-02" a topic, "01-01-02" a point of a topic). And the
+// unit page's hint that a grammar course unit's lesson was left before its end, with its two buttons.
 using System.Collections.Generic;
 using Assets.TreeView.Script;
 using TMPro;
@@ -70,6 +71,12 @@ namespace Player
             Wire(subItem);
             all.subItem = subItem;
             Wire(all);
+
+            // The unit page's hint for a grammar course lesson left before its end: go on from where it was left (Yes)
+            // or start again (No).
+            var units = pages.unitPanel.GetComponent<UnitPanel>();
+            Add<Button>("YesButton", units.hintObj.transform).onClick.AddListener(units.onYesButtonClicked);
+            Add<Button>("NoButton", units.hintObj.transform).onClick.AddListener(units.onNoButtonClicked);
         }
     }
 }

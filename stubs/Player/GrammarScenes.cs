@@ -50,7 +50,10 @@ namespace Player
             // The speech results come to the CoreEngine beside the game class, which it calls back.
             var controller = Add<CoreEngine>(Constants.objGameController, root.transform).gameObject;
             controller.AddComponent<AudioSource>();
-            return controller.AddComponent<T>();
+            var game = controller.AddComponent<T>();
+            // Unity's serializer gives the game's serialized element (a [Serializable] class) an instance of its own.
+            if (game is GameModule module) module.element = new ElementData();
+            return game;
         }
 
         /// <summary>An option's text as the panels find it: Row/Button (with its image)/Text.</summary>
@@ -62,7 +65,10 @@ namespace Player
             return Add<TextMeshProUGUI>("Text", button.transform);
         }
 
-        /// <summary>A choice question's text (topicOne/topicTwo) and its options (Options_Explain).</summary>
+        /// <summary>
+        /// A choice question's text (topicOne/topicTwo) and its options (Options_Explain): the layout of fewer than four
+        /// options (One) has no D.
+        /// </summary>
         public static (GameObject topic, Options_Explain options) Topic(string name, Transform parent)
         {
             var topic = Go("Topic" + name, parent);
@@ -71,7 +77,7 @@ namespace Player
             options.A = OptionText("A", options.transform);
             options.B = OptionText("B", options.transform);
             options.C = OptionText("C", options.transform);
-            options.D = OptionText("D", options.transform);
+            if (name == "Two") options.D = OptionText("D", options.transform);
             return (topic, options);
         }
 
@@ -146,7 +152,10 @@ namespace Player
             Wire(sf);
             grammar.sfPanel = sf;
             Resources.RegisterPrefab(Constants.pathPrefabRes + "WaitCover", () => new GameObject("WaitCover", typeof(RectTransform)));
-            grammar.GetComponent<CoreEngine>().voiceModule = Add<VoiceModule>("VoiceModule", sf.transform);
+            var voice = grammar.GetComponent<CoreEngine>().voiceModule = Add<VoiceModule>("VoiceModule", sf.transform);
+            // The record button records the page's sentence; the stop button ends the recording before its time is up.
+            sf.recordButton.GetComponent<Button>().onClick.AddListener(sf.onRecordButtonClicked);
+            sf.stopButton.GetComponent<Button>().onClick.AddListener(voice.onStopButtonClicked);
 
             grammar.analysisPanel = Go("AnalysisPanel", at, false);
             Add<TextMeshProUGUI>("Text", grammar.analysisPanel.transform);

@@ -1,7 +1,7 @@
 // Part of the stand-in for the app's own web server: the grammar course. The practice questions of grammar points are
 // content (grammar/ChoiseProblems.json of the data folder); what the app posts (exercise scores, mistakes-review
 // scores, video watch times, likes and dislikes of videos, the course scores of explain lessons) is kept per account
-// and read back: the score badges of the grammar map, the likes and play counts of a video.
+// and read back: the score badges of the grammar map, the likes and play counts of a video, a course unit's scores.
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
@@ -96,5 +96,29 @@ namespace Server
 
         [Route("UpdateTopicScoreURL")]
         static string TopicScore(Request request) => Append(request, "course_topic_scores.json");
+
+        /// <summary>
+        /// A course unit's scores (grade: the book, mold: the unit) from what the account posted last for it: the tests
+        /// before and after (the course exam scores, genre 0 and 1), the explain lesson (its score, the page it was left
+        /// on and whether it was ended) and the quiz; nothing posted answers 0.
+        /// </summary>
+        [Route("GetCourseScoreURL")]
+        static string CourseScore(Request request)
+        {
+            if (request.Account == null) return Code(400);
+            JToken Last(string name, string genre = null) => List(request, request.Account, name).LastOrDefault(e =>
+                (string)e["grade"] == request["grade"] && (string)e["mold"] == request["mold"] && (genre == null || (string)e["genre"] == genre));
+            JObject Stage(JToken kept) => new JObject
+            {
+                ["score"] = kept == null ? 0 : float.Parse((string)kept["score"]), ["schedule"] = (string)kept?["schedule"] ?? "",
+                ["is_end"] = kept == null || kept["is_end"] == null ? 0 : int.Parse((string)kept["is_end"]), ["study"] = 0
+            };
+            var record = new JObject
+            {
+                ["first_test"] = Stage(Last("courseexamscores.json", "0")), ["interactive_video"] = Stage(Last("course_video_scores.json")),
+                ["topic_practice"] = Stage(Last("course_topic_scores.json")), ["last_test"] = Stage(Last("courseexamscores.json", "1"))
+            };
+            return new JObject { ["code"] = 200, ["info"] = "ok", ["data"] = new JObject { ["record"] = record } }.ToString(Formatting.None);
+        }
     }
 }

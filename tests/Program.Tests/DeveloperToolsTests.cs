@@ -36,6 +36,7 @@ namespace Program.Tests
         {
             StartBehindTheCardCheck();
             HaveTheBook("school_pep_3.ab");
+            HaveTheBook("school_ger_3.ab");
             var tool = AddTool<ChivoxTest>();
             // Start: the IPA words without audio in the word bundle are fetched from the audio host (the server).
             RunFrames(() => false, 0.2f);
@@ -66,8 +67,9 @@ namespace Program.Tests
             tool.GetALLBookTime();
             var times = JObject.Parse(File.ReadAllText(Streamed("time.json")))["bookTimeList"];
             // A book per CourseData row: the lines and sentences to record of PEP 3's second unit and RJ 7's first; the
-            // video courses' books have none.
-            Assert.Equal(new[] { "SCHOOL_PEP_3:3", "SCHOOL_PEP_5:5", "SCHOOL_RJ_7:4", "SCHOOL_NCV_1:0", "SCHOOL_FENG_1:0", "SCHOOL_MD3_1:0", "SCHOOL_MD3_2:0", "SCHOOL_GER_3_0:0", "SCHOOL_GER_7_0:0" },
+            // video courses' books have none. Then the grammar course's units: their explain lessons' videos (GER 3's
+            // first unit has two of 4 s).
+            Assert.Equal(new[] { "SCHOOL_PEP_3:3", "SCHOOL_PEP_5:5", "SCHOOL_RJ_7:4", "SCHOOL_NCV_1:0", "SCHOOL_FENG_1:0", "SCHOOL_MD3_1:0", "SCHOOL_MD3_2:0", "SCHOOL_GER_3:0", "SCHOOL_GER_7:0", "SCHOOL_GER_3_0:8", "SCHOOL_GER_7_0:0" },
                 times.Select(t => (string)t["book"] + ":" + (float)t["time"]));
         }
         [Fact]

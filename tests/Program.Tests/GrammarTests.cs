@@ -22,6 +22,7 @@ namespace Program.Tests
             Data.courseObj = null;
             Data.bookWordData = null;
             Data.currentUnit = -1;
+            Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
             Dispose();
         }
 
@@ -65,7 +66,8 @@ namespace Program.Tests
             if (CoreEngine.Get.confirmDialog != null && CoreEngine.Get.confirmDialog.activeSelf)
             {
                 Yes();
-                Assert.True(RunFrames(() => ServerLog.ToString().Contains("GET /DownloadURL/pgm01.ab -> 200"), 5));
+                var package = item.grammarName.Substring(0, Data.gradeType == Constants.GradeType.Primary ? 5 : 4).ToLower() + ".ab";
+                Assert.True(RunFrames(() => ServerLog.ToString().Contains("GET /DownloadURL/" + package + " -> 200"), 5));
                 RunFrames(() => false, 0.5f);
                 item.onButtonClicked();
             }
@@ -177,6 +179,80 @@ namespace Program.Tests
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 3));
             Assert.Contains("POST /GetGrammarChoiseProblemUrl {gmPointsName=一般现在时的构成, grade=0}", ServerLog.ToString());
             Assert.Equal(new[] { "PG1", "PG2" }, ExplainManager.grammar_ChoiseProblemDataList.Select(q => q.ID));
+        }
+
+        /// <summary>
+        /// Goes on behind the speech checks by the test's own calls: the evaluation count an account with a bought count
+        /// would have (granted to the account in this test's server data, which answers the count left after each use)
+        /// and the speech cloud's authorization as granted (the shipped account has neither).
+        /// </summary>
+        void BehindTheSpeechChecks()
+        {
+            var file = Path.Combine(DataFolder, "accounts", "student1", "account.json");
+            var account = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file));
+            account["speechcount"] = 10;
+            File.WriteAllText(file, account.ToString());
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 10;
+            Singleton<SingsoundEngineManager>.Instance.WarrantId = "warrant";
+            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(Singleton<SingsoundEngineManager>.Instance, "");
+        }
+
+        /// <summary>What the microphone hears from now on: speech (a tone) for that many seconds, then silence.</summary>
+        void Microphone(float seconds)
+        {
+            var clip = AudioClip.Create("voice", (int)(16000 * seconds), 1, 16000, false);
+            clip.SetData(Enumerable.Range(0, (int)(16000 * seconds)).Select(i => 0.5f * Mathf.Sin(2 * Mathf.PI * 220 * i / 16000f)).ToArray(), 0);
+            var file = Path.Combine(RunFolder, "voice" + Guid.NewGuid().ToString("N") + ".wav");
+            File.WriteAllBytes(file, WavUtility.FromAudioClip(clip));
+            Environment.SetEnvironmentVariable("UNITY_MICROPHONE", file);
+        }
+
+        [Fact]
+        public void TheJuniorLessonsSpokenChoiceIsScoredFromTheMicrophoneAndGoesOnByTheSentenceSaid()
+        {
+            // The junior band's grammar page (the books page's junior tab chooses the band); its point's package is
+            // downloaded and its lesson opens on its video.
+            StartBehindTheCardCheck();
+            Data.gradeType = Constants.GradeType.JuniorHigh;
+            AppMain.Get.onGrammarButtonClicked();
+            var page = Get<GrammarPanel>();
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetGrammarExamIDUrl {account=student1, mold=2}"), 5));
+            RunFrames(() => false, 0.2f);
+            var grammar = OpenLesson(page, "现在完成时的构成");
+            Assert.Equal("GM01-01-01_1", grammar.videoTimeTest.GetComponent<UnityEngine.Video.VideoPlayer>().clip.name);
+            Assert.True(RunFrames(() => grammar.explainItem.page == "2", 8));
+
+            // The spoken choice: its record button meets the speech-evaluation count, which this account lacks.
+            var sf = grammar.sfPanel;
+            Assert.Equal("Say the sentence in the present perfect:", sf.topicText.text);
+            RunFrames(() => false, 0.1f);
+            sf.recordButton.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("账号的口语评测次数已用完", Dialog);
+            Yes();
+            sf.stopButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => sf.recordButton.activeSelf, 2));
+
+            // Behind the speech checks, the microphone's take is scored by the speech cloud, which takes the sentence
+            // said for the one of the page's sentences its length fits: a second of speech is "I finish it.", whose
+            // page is the video again.
+            BehindTheSpeechChecks();
+            Microphone(1);
+            sf.recordButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(sf.stopButton.activeSelf);
+            Assert.True(RunFrames(() => grammar.explainItem.page == "1", 8));
+            Assert.Equal("I finish it.", Chivox.SentRec);
+            Assert.True(RunFrames(() => grammar.explainItem.page == "2", 8));
+
+            // Three seconds of speech are "I have already finished my homework.": the lesson ends, and the point's
+            // junior questions go to the exercise.
+            Microphone(3);
+            RunFrames(() => false, 0.1f);
+            sf.recordButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 8));
+            Assert.Equal("I have already finished my homework.", Chivox.SentRec);
+            Assert.Contains("POST /GetGrammarChoiseProblemUrl {gmPointsName=现在完成时的构成, grade=1}", ServerLog.ToString());
+            Assert.Equal(new[] { "GM1", "GM2" }, ExplainManager.grammar_ChoiseProblemDataList.Select(q => q.ID));
         }
 
         [Fact]
@@ -303,30 +379,39 @@ namespace Program.Tests
             Assert.Equal("F", UnityEngine.Object.FindObjectsOfType<Sub2Item>(true).Single(i => i.grammarName == "PGM01-01-01" && i.gameObject.activeSelf).scoreText.text);
         }
         /// <summary>
-        /// Behind the card check, the PEP grade-3 book's first unit is open, as the units page leaves it (the books, their
-        /// packages and the units page are issue 9's part): the course, the book's units and its package loaded.
+        /// Behind the card check, the course books page's grammar course (GER): its primary book's package downloaded from
+        /// the course page, then its first unit's tiles on the unit page (the pre-test, the explain lesson, the quiz and
+        /// the post-test).
         /// </summary>
-        void OpenUnit()
+        UnitItem[] OpenGrammarCourseUnit()
         {
             StartBehindTheCardCheck();
-            Data.courseObj = new StudentData.CourseObj
-            {
-                courseid = "SCHOOL", chosenversion = "PEP",
-                versions = new System.Collections.Generic.List<StudentData.CourseObj.VersionObj> { new StudentData.CourseObj.VersionObj { versionid = "PEP", chosengrade = 3 } }
-            };
-            Data.bookWordData = new BookWordData { units = new System.Collections.Generic.List<BookWordData.UnitWordStruct> { new BookWordData.UnitWordStruct { unitname = "Unit 1 Hello" } } };
-            Data.currentUnit = 0;
-            File.Copy(Path.Combine(DataFolder, "DownloadURL", "school_pep_3.ab"), Path.Combine(Data.filePath, "school_pep_3.ab"));
-            AssetbundleManager.LoadBookBundle("school_pep_3");
+            Get<MainPanelCtrl>().OnCourseButtonClicked();
+            RunFrames(() => false, 0.2f);
+            var courseBooks = Get<CourseBooksPanel>();
+            courseBooks.CoursesObj.transform.Find("GER").GetComponent<Button>().onClick.Invoke();
+            courseBooks.onOkButtonClicked();
+            var course = Get<CoursePanel>();
+            Assert.Equal("小学", course.bookButton.transform.parent.Find("3").GetComponentInChildren<TextMeshProUGUI>().text);
+            course.onOkButtonClicked();
+            Assert.Equal("请先下载教程内容", Dialog);
+            Yes();
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(Data.filePath, "school_ger_3.ab")) && course.downloadImage.endButton.activeSelf, 5));
+            Get<BooksPanel>().onOKButtonCilcked();
+            course.onOkButtonClicked();
+            Assert.Equal(Constants.AppPage.Unit, PageManager.Get.CurrentPage);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetCourseScoreURL {account=student1, grade=SCHOOL_GER_3, mold=GER3Unit1}"), 2));
+            RunFrames(() => false, 0.1f);
+            var tiles = Get<UnitPanel>().unitItemList.Where(i => i.gameObject.activeSelf).ToArray();
+            Assert.Equal(new[] { "课前测验", "互动视频", "题目练习", "课后测验" }, tiles.Select(t => t.nameText.text));
+            return tiles;
         }
 
         [Fact]
-        public void TheExplainLessonBranchesOnItsQuestionGoesBackAndPostsTheScoresAtItsEnd()
+        public void TheExplainLessonOfItsUnitTileBranchesGoesBackResumesAfterAQuitAndPostsTheScores()
         {
-            OpenUnit();
-            // The unit's grammar-study tile (UnitItem, case 5).
-            ExplainManager.startPage = "1";
-            Director.InitGer();
+            var tiles = OpenGrammarCourseUnit();
+            tiles[1].onButtonClicked();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Explain", 2));
             RunFrames(() => false, 0.1f);
             var explain = Get<Explain>();
@@ -347,25 +432,44 @@ namespace Program.Tests
             Assert.Equal("1", explain.explainItem.page);
             Assert.True(RunFrames(() => explain.explainItem.page == "2", 6));
 
-            // "an" leads to the last video, whose end posts the task and the course score (100, ended) and goes back.
+            // Quit on the question: the task and the course score (the page left, not ended) are posted, then the unit
+            // page; its tile asks whether to go on, and goes on at the question.
+            ((GameTopBarCtrl)Field(explain, "gameTopBar")).quitButton.onClick.Invoke();
+            ((GameObject)Field(explain, "confirmDialog")).transform.Find("ConfirmDialog/YesButton").GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 5));
+            var log = ServerLog.ToString();
+            Assert.True(log.IndexOf("POST /SavePlanUrl") < log.IndexOf("POST /UpdateVideoScoreURL"));
+            Assert.Contains("mold=互动视频", log);
+            Assert.Contains("score=0, schedule=2, rate=2, is_end=0", log);
+            RunFrames(() => false, 0.5f);
+            var units = Get<UnitPanel>();
+            Tile(1).onButtonClicked();
+            Assert.True(RunFrames(() => units.hintObj.activeSelf, 2));
+            units.hintObj.transform.Find("YesButton").GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Explain", 2));
+            RunFrames(() => false, 0.1f);
+            explain = Get<Explain>();
+            Assert.Equal("2", explain.explainItem.page);
+
+            // "an" leads to the last video, whose end posts the course score (100, ended) and goes back.
             explain.topicPanel.onOptionClicked(Letter("an"));
             Assert.Equal("3", explain.explainItem.page);
             Assert.Equal("Unit1_2", explain.videoTimeTest.GetComponent<UnityEngine.Video.VideoPlayer>().clip.name);
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain", 8));
-            var log = ServerLog.ToString();
-            Assert.True(log.IndexOf("POST /SavePlanUrl") < log.IndexOf("POST /UpdateVideoScoreURL"));
-            var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("course_video_scores.json")).Single();
-            Assert.Equal(("SCHOOL_PEP_3", "Unit 1 Hello", "100", "1", "3"), ((string)kept["grade"], (string)kept["mold"], (string)kept["score"], (string)kept["is_end"], (string)kept["schedule"]));
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("course_video_scores.json")).Last();
+            Assert.Equal(("SCHOOL_GER_3", "GER3Unit1", "100", "1", "3"), ((string)kept["grade"], (string)kept["mold"], (string)kept["score"], (string)kept["is_end"], (string)kept["schedule"]));
+            // The unit page's tile shows the score the server answers from what it kept.
+            Assert.True(RunFrames(() => Tile(1)?.scoreText.text == "100", 3));
         }
 
-        /// <summary>The unit's grammar-exercise tile (UnitItem, case 6): the quiz of 20 questions.</summary>
+        /// <summary>A tile of the unit page as shown (none while the page is not).</summary>
+        static UnitItem Tile(int index) =>
+            Get<UnitPanel>() == null ? null : Get<UnitPanel>().unitItemList.Where(i => i.gameObject.activeSelf).ElementAtOrDefault(index);
+
+        /// <summary>The unit's quiz tile (题目练习): the quiz of 20 questions.</summary>
         Exercise_Explain OpenQuiz()
         {
-            OpenUnit();
-            Data.isGERExam = false;
-            Data.InitExplainScoreData(true);
-            Data.InitTaskScoreData(1, UnitType.EVALUATION);
-            Director.InitGerExam();
+            OpenGrammarCourseUnit()[2].onButtonClicked();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Explain", 2));
             RunFrames(() => false, 0.1f);
             return Get<Exercise_Explain>();
@@ -396,7 +500,11 @@ namespace Program.Tests
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /UpdateTopicScoreURL"), 2));
             Assert.Contains("POST /SavePlanUrl", ServerLog.ToString());
             var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("course_topic_scores.json")).Single();
-            Assert.Equal(("Unit 1 Hello", "95", "1", "100"), ((string)kept["mold"], (string)kept["score"], (string)kept["is_end"], (string)kept["rate"]));
+            Assert.Equal(("GER3Unit1", "95", "1", "100"), ((string)kept["mold"], (string)kept["score"], (string)kept["is_end"], (string)kept["rate"]));
+
+            // Back on the unit page, the quiz's tile shows the kept score.
+            quiz.scorePanel.onQuitButton();
+            Assert.True(RunFrames(() => Tile(2)?.scoreText.text == "95", 5));
         }
         /// <summary>A node of the grammar tree clicked (it opens, and a part takes its points' questions to the exercise).</summary>
         Exercise_Grammar PracticeFromTheTree(GrammarPanel page, string node)
