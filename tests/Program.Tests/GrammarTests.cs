@@ -13,7 +13,10 @@ namespace Program.Tests
     /// <summary>The grammar course: its page and map, the grammar lesson, the exercise, the explain lesson and quiz.</summary>
     public class GrammarTests : StartScene, IDisposable
     {
-        /// <summary>The flags the grammar scenes leave for the way back and the open unit, which the next test must not see.</summary>
+        /// <summary>
+        /// The flags the grammar scenes leave for the way back, the open unit and the speech checks passed, which the
+        /// next test must not see.
+        /// </summary>
         void IDisposable.Dispose()
         {
             Director.inGrammar = false;
@@ -23,6 +26,11 @@ namespace Program.Tests
             Data.bookWordData = null;
             Data.currentUnit = -1;
             Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
+            // The speech checks as a new process finds them: no count, no authorization.
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 0;
+            Singleton<SingsoundEngineManager>.Instance.WarrantId = null;
+            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(Singleton<SingsoundEngineManager>.Instance, null);
             Dispose();
         }
 
@@ -44,18 +52,6 @@ namespace Program.Tests
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetGrammarExamIDUrl") && page.grammarExamData != null, 5));
             RunFrames(() => false, 0.1f);
             return page;
-        }
-
-        /// <summary>A take of a second of sound (or silence) fed to the sentence engine, as a recording would be.</summary>
-        static void Speak(string sentence, float amplitude)
-        {
-            var clip = AudioClip.Create("take", 16000, 1, 16000, false);
-            clip.SetData(Enumerable.Range(0, 16000).Select(i => amplitude * Mathf.Sin(2 * Mathf.PI * 220 * i / 16000f)).ToArray(), 0);
-            Chivox.SentText = sentence;
-            var engine = new AILayer.SSoundEngine();
-            engine.Run(sentence, AILayer.AiEngine.RecordType.SENTENCE, "w1");
-            engine.Feed(WavUtility.FromAudioClip(clip));
-            engine.Stop();
         }
 
         /// <summary>From the grammar page, a point's package is downloaded and the point opens its lesson.</summary>
@@ -163,20 +159,26 @@ namespace Program.Tests
             Assert.Equal("5", grammar.explainItem.page);
 
             // Page 5, spoken. Its record button meets the speech-evaluation count, which this account lacks: that check
-            // stays in force. Behind it, the test feeds the engine itself, whose result comes to the page as the
-            // engine's would: a silent take asks for another; a spoken one above the page's bar (60) ends the lesson,
-            // which takes the point's questions to the exercise.
+            // stays in force. Behind the speech checks, the microphone's take is scored by the speech cloud: a silent take
+            // asks for another; a spoken one above the page's bar (60) ends the lesson, which takes the point's questions
+            // to the exercise.
             var sf = grammar.sfPanel;
             Assert.True(sf.gameObject.activeSelf);
             Assert.Equal("Read it aloud:", sf.topicText.text);
             RunFrames(() => false, 0.1f);
-            sf.onRecordButtonClicked();
+            sf.recordButton.GetComponent<Button>().onClick.Invoke();
             Assert.Equal("账号的口语评测次数已用完", Dialog);
             Yes();
-            Speak("She likes apples.", 0f);
-            Assert.True(RunFrames(() => sf.titText.text == "Try again", 1));
-            Speak("She likes apples.", 0.5f);
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 3));
+            sf.stopButton.GetComponent<Button>().onClick.Invoke();
+            BehindTheSpeechChecks();
+            Microphone(0);
+            RunFrames(() => false, 0.1f);
+            sf.recordButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => sf.titText.text == "Try again", 5));
+            Microphone(2);
+            RunFrames(() => false, 0.1f);
+            sf.recordButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 8));
             Assert.Contains("POST /GetGrammarChoiseProblemUrl {gmPointsName=一般现在时的构成, grade=0}", ServerLog.ToString());
             Assert.Equal(new[] { "PG1", "PG2" }, ExplainManager.grammar_ChoiseProblemDataList.Select(q => q.ID));
         }
@@ -330,8 +332,10 @@ namespace Program.Tests
             // Read aloud: the score colours the words and the next button goes on by the score (above 60: the end).
             Assert.Equal("2", grammar.explainItem.page);
             RunFrames(() => false, 0.1f);
-            Speak("He reads books every day.", 0.5f);
-            Assert.True(RunFrames(() => grammar.sfPanel.nextButton.activeSelf, 1));
+            BehindTheSpeechChecks();
+            Microphone(2);
+            grammar.sfPanel.recordButton.GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => grammar.sfPanel.nextButton.activeSelf, 8));
             Assert.Contains("<color", grammar.sfPanel.topicText.text);
             grammar.sfPanel.onNextButton();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 3));
