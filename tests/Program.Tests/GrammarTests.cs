@@ -22,6 +22,8 @@ namespace Program.Tests
             Director.inGrammar = false;
             Director.inGame = false;
             Director.inExaminationMistakes = false;
+            Director.isTask = false;
+            Data.cardObj = null;
             Data.courseObj = null;
             Data.bookWordData = null;
             Data.currentUnit = -1;
@@ -464,6 +466,53 @@ namespace Program.Tests
             Assert.Equal(("SCHOOL_GER_3", "GER3Unit1", "100", "1", "3"), ((string)kept["grade"], (string)kept["mold"], (string)kept["score"], (string)kept["is_end"], (string)kept["schedule"]));
             // The unit page's tile shows the score the server answers from what it kept.
             Assert.True(RunFrames(() => Tile(1)?.scoreText.text == "100", 3));
+        }
+
+        [Fact]
+        public void APlanTaskOfTheGrammarCourseStartsTheExplainLessonBehindItsCardAndShowsItsResult()
+        {
+            // The teacher's plan for the account holds, on its first day, the grammar course unit's explain lesson.
+            var planFile = Path.Combine(DataFolder, "plans", "student1.json");
+            var plan = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(planFile));
+            ((Newtonsoft.Json.Linq.JArray)plan["plan"][0]["list"]["plan"]).Add(Newtonsoft.Json.Linq.JObject.Parse(
+                "{\"id\": 18, \"tag\": \"课程\", \"book_name\": \"语法\", \"book_id\": \"SCHOOL_GER_3\", \"grade\": \"3\", \"unit\": \"GER3Unit1\", " +
+                "\"mold\": \"互动视频\", \"mold2\": \"互动视频\", \"dialogue_index\": -1, \"uniqueID\": \"d1-explain\", \"estimated_time\": 300}"));
+            File.WriteAllText(planFile, plan.ToString());
+            Data.taskConfig = -1;
+            Data.taskCourseList = null;
+            Data.cardObj = null;
+            Director.isTaskTag = false;
+            StartBehindTheCardCheck();
+            Get<MainPanelCtrl>().onTaskButtonClicked();
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
+            RunFrames(() => false, 0.5f);
+            var task = panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == "d1-explain");
+            task.onButtonClicked();
+            Assert.Equal("此课程未开通，或课程卡已过期", Dialog);
+            Yes();
+
+            // Behind the card check (the test opens the primary course card the shipped account lacks): the book's
+            // package is downloaded, then the task opens the explain lesson at its first page.
+            Data.CardDic[Constants.CardList[3]] = true;
+            task.DownloadButton.onClick.Invoke();
+            Assert.True(RunFrames(() => task.hintText.text == "已下载", 5));
+            task.onButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Explain", 3));
+            RunFrames(() => false, 0.1f);
+            var explain = Get<Explain>();
+            Assert.Equal("1", explain.explainItem.page);
+            Assert.True(RunFrames(() => explain.explainItem.page == "2", 6));
+            explain.topicPanel.onOptionClicked("AB"[explain.explainChoose.options.FindIndex(o => o.option == "an")].ToString());
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain", 8));
+
+            // The task's result is kept by its id and the task page shows it done.
+            Assert.Contains("\"uniqueID\": \"d1-explain\"", Kept("planresults.json"));
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task, 5));
+            panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2 && panel.dayItems[0].taskItems.Count == 8, 5));
+            RunFrames(() => false, 0.5f);
+            Assert.Equal("100", panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == "d1-explain").scoreText.text);
         }
 
         /// <summary>A tile of the unit page as shown (none while the page is not).</summary>
