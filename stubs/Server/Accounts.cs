@@ -42,6 +42,7 @@ namespace Server
             var record = Find(request, request.Account);
             if (record == null || (string)record["password"] != request["password"]) return Error(21, "account or password");
             if (request.KeptBytes(request.Account, "avatar.png") != null) record["login"]["avatar"] = AvatarUrl(request.Account);
+            LoginStatus.OpenSession(request, request.Account);
             var answer = new JObject { ["data"] = record["login"], ["errorinfo"] = new JObject { ["errorid"] = 1, ["errordesc"] = "ok" } };
             return answer.ToString(Newtonsoft.Json.Formatting.None);
         }

@@ -56,7 +56,10 @@ namespace Server
             if (Routes.Has(path))
             {
                 object computed;
-                lock (dataFolder) computed = Routes.Answer(new Request(request.HttpMethod, path, request.Url.Query, request.ContentType, body, dataFolder));
+                var asked = new Request(request.HttpMethod, path, request.Url.Query, request.ContentType, body, dataFolder);
+                foreach (Cookie cookie in request.Cookies) asked.Cookies[cookie.Name] = cookie.Value;
+                lock (dataFolder) computed = Routes.Answer(asked);
+                foreach (var cookie in asked.SetCookies) context.Response.AppendCookie(new Cookie(cookie.Key, cookie.Value, "/"));
                 answer = computed is string text ? Encoding.UTF8.GetBytes(text) : (byte[])computed;
             }
             else if (file.StartsWith(dataFolder) && File.Exists(file)) answer = File.ReadAllBytes(file);

@@ -62,6 +62,10 @@ namespace Server
 
         public string this[string field] => Form.TryGetValue(field, out var v) ? v : null;
 
+        /// <summary>The cookies the client sent, and those the answer sets (a login's session).</summary>
+        public Dictionary<string, string> Cookies { get; } = new Dictionary<string, string>();
+        public Dictionary<string, string> SetCookies { get; } = new Dictionary<string, string>();
+
         /// <summary>The account the request is made for.</summary>
         public string Account => this["account"] ?? this["username"] ?? this["user_id"];
 

@@ -55,6 +55,40 @@ namespace Program.Tests
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 3));
         }
 
+        /// <summary>A sales account's login status, asked as the PK login does past the card and count checks (here
+        /// by the test's own call: the shipped sales account has no card and no count).</summary>
+        void AskLoginStatus(PKLogin login)
+        {
+            var ask = (System.Collections.IEnumerator)typeof(PKLogin).GetMethod("LoginCtrl", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(login, new object[] { (System.Action<bool, string>)((allowed, hint) =>
+                {
+                    if (allowed) typeof(PKLogin).GetMethod("BeginGame", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(login, null);
+                    else login.SetHint(hint);
+                }) });
+            login.StartCoroutine(ask);
+        }
+
+        [Fact]
+        public void ASalesAccountPassesThePKLoginByTheLoginStatusOfItsSession()
+        {
+            var login = OpenPKLogin();
+            var hint = login.Bar_Hint.GetComponent<Text>();
+            AskLoginStatus(login);
+            Assert.True(RunFrames(() => hint.text == "该账号不允许登录", 20));
+
+            login.userName.text = "sales1";
+            login.passWord.text = "secret";
+            login.Click();
+            Assert.True(RunFrames(() => hint.text == "此账号没有登入权限", 20));
+            Assert.Equal("sales", Data.loginData.data.type);
+
+            AskLoginStatus(login);
+            Assert.True(RunFrames(() => Get<PKMainManager>() != null, 20));
+            RunFrames(() => false, 0.5f);
+            Assert.Equal("Wang Fang", Get<PKMainManager>().Head_Main.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal(2, ServerLog.ToString().Split('\n').Count(l => l.StartsWith("POST /GetLoginStatus {timestamp=")));
+        }
+
         [Fact]
         public void TheHomeShowsTheRanksAndRecordsKeptFromTheGamesResults()
         {
