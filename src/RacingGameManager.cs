@@ -458,7 +458,7 @@ public class RacingGameManager : PKGameManager_Base
         // blue 25, team 0 gets 1 and team 1 gets -1. Both uploads repeat the same expression.
         Debug.Log("【结果】" + (redAnswerCount == blueAnswerCount ? 0 : redAnswerCount > blueAnswerCount ? (SelfTeam == 0 ? 1 : -1) : (SelfTeam == 1 ? 1 : -1)));
         Debug.Log("【报告】" + JsonUtility.ToJson(GetReport()));
-        SaveTeamRank();
+        SaveSelfRank();
     }
 
     PKSelfReportData GetReport()

@@ -44,7 +44,7 @@ namespace Player
         /// <summary>A history row: rank, game, score and ranking texts, then the head (or the team's heads).</summary>
         static GameObject HistoryRow(string name, Transform parent, bool team)
         {
-            var row = Go(name, parent, false);
+            var row = Go(name, parent);
             foreach (var text in new[] { "Number", "Game", "Score", "Ranking" }) Add<Text>(text, row.transform);
             if (team) Head("Head", Go("Team", row.transform).transform);
             else Head("Head", row.transform);
@@ -66,7 +66,8 @@ namespace Player
             var hall = Add<PKHallManager>("PKHallManager", at);
             var games = Go("Games", hall.transform);
             hall.Pre_Game = Go("Pre_Game", games.transform);
-            hall.Pre_Game.AddComponent<Toggle>();
+            // One game is picked at a time: the games' toggles are in a group.
+            hall.Pre_Game.AddComponent<Toggle>().group = games.AddComponent<ToggleGroup>();
             Go("Icon", hall.Pre_Game.transform);
             Add<Text>("Name", hall.Pre_Game.transform);
             hall.Pre_Game.AddComponent<PKSelectBtn>();
@@ -77,8 +78,10 @@ namespace Player
             Add<Button>("Rank", Go("RankBar", icon.transform).transform);
 
             var grades = Add<PKSelfGradeBar>("PKSelfGradeBar", at, false);
-            grades.Obj_self = HistoryRow("Obj_self", grades.transform, false);
-            grades.Obj_Team = HistoryRow("Obj_Team", grades.transform, true);
+            // The row templates (prefabs) are not shown; the rows made from them are.
+            var rows = Go("Rows", grades.transform, false);
+            grades.Obj_self = HistoryRow("Obj_self", rows.transform, false);
+            grades.Obj_Team = HistoryRow("Obj_Team", rows.transform, true);
             grades.Obj_Par = Go("Obj_Par", grades.transform).transform;
 
             var self = Add<PKSelfDataBar>("PKSelfDataBar", at);

@@ -288,6 +288,10 @@ namespace Program.Tests
             Assert.Equal(-1, (int)kept[0]["results"]);
             Assert.Contains(next, (string)kept[0]["reports"]);
             Assert.Equal("1", (string)kept[0]["team_name"]);
+            // The player's own result goes first, then the team's.
+            var own = JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "pk_self.json")));
+            Assert.Equal(0, (int)own[0]["score"]);
+            Assert.Contains(next, (string)own[0]["reports"]);
         }
 
         [Fact]
