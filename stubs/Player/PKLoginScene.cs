@@ -18,6 +18,8 @@ namespace Player
             var at = scene.transform;
             if (GlobalControl.Get == null) Add<GlobalControl>("GlobalControl", null);
 
+            // The login's fields take the focus through the scene's event system (Select, Tab).
+            Add<UnityEngine.EventSystems.EventSystem>("EventSystem", at);
             var login = Add<PKLogin>("PKLogin", at);
             login.loadingPanelObj = Go("LoadPanel", at, false);
             var loading = login.loadingPanelObj.AddComponent<LoadPanelCtrl>();

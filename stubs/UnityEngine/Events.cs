@@ -134,8 +134,16 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject { get; private set; }
         protected override void OnEnable() { current ??= this; }
         protected override void OnDisable() { if (current == this) current = null; }
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => currentSelectedGameObject = selected;
+        /// <summary>As in Unity, the control that loses the selection is told (OnDeselect), then the one that gets it (OnSelect).</summary>
+        public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            if (selected == currentSelectedGameObject) return;
+            var old = currentSelectedGameObject;
+            currentSelectedGameObject = selected;
+            if (old != null) foreach (var h in old.GetComponents<IDeselectHandler>()) h.OnDeselect(pointer);
+            if (selected != null) foreach (var h in selected.GetComponents<ISelectHandler>()) h.OnSelect(pointer);
+        }
         /// <summary>No pointer here: it is over nothing.</summary>
         public bool IsPointerOverGameObject() => false;
         public bool IsPointerOverGameObject(int pointerId) => false;

@@ -35,6 +35,9 @@ namespace Program.Tests
         {
             var login = OpenPKLogin();
             var hint = login.Bar_Hint.GetComponent<Text>();
+            Assert.True(login.userName.isFocused);
+            Input.Press(KeyCode.Tab);
+            Assert.True(RunFrames(() => login.passWord.isFocused && !login.userName.isFocused, 1));
             login.userName.text = "student1";
             login.passWord.text = "wrong";
             Input.Press(KeyCode.Return);
@@ -123,6 +126,7 @@ namespace Program.Tests
             var grades = Get<PKSelfGradeBar>();
             grades.gameObject.SetActive(true);
             Assert.True(RunFrames(() => grades.Obj_Par.childCount == 2, 20));
+            Assert.True(grades.Obj_Par.GetChild(0).gameObject.activeInHierarchy);
             Assert.Equal(new[] { "30", "50" }, Enumerable.Range(0, 2).Select(i => grades.Obj_Par.GetChild(i).GetChild(2).GetComponent<Text>().text));
             Get<PKMainManager>().QuitPK();
             Assert.True(RunFrames(() => PageManager.Get != null, 20));
@@ -387,7 +391,8 @@ namespace Program.Tests
             System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
         }
 
-        /// <summary>Game time in steps of a quarter second (or the step given), for the games that run for minutes.</summary>
+        /// <summary>Game time in steps of a quarter second (or the step given), for the games that run for minutes; each step
+        /// waits for the requests on the network.</summary>
         static bool RunMinutes(System.Func<bool> until, float seconds, float step = 0.25f)
         {
             for (int i = 0; i < (int)(seconds / step); i++)
@@ -395,6 +400,8 @@ namespace Program.Tests
                 if (until()) return true;
                 EngineLoop.Frame(step);
                 System.Threading.Thread.Sleep(1);
+                // The network answers as the game goes on, however long the machine takes.
+                for (int w = 0; w < 2000 && UnityEngine.Networking.UnityWebRequest.InFlight > 0; w++) System.Threading.Thread.Sleep(5);
             }
             return until();
         }
