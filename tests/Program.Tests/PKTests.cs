@@ -35,6 +35,9 @@ namespace Program.Tests
         {
             var login = OpenPKLogin();
             var hint = login.Bar_Hint.GetComponent<Text>();
+            Assert.True(login.userName.isFocused);
+            Input.Press(KeyCode.Tab);
+            Assert.True(RunFrames(() => login.passWord.isFocused && !login.userName.isFocused, 1));
             login.userName.text = "student1";
             login.passWord.text = "wrong";
             Input.Press(KeyCode.Return);
@@ -53,6 +56,40 @@ namespace Program.Tests
 
             main.QuitPK();
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 3));
+        }
+
+        /// <summary>A sales account's login status, asked as the PK login does past the card and count checks (here
+        /// by the test's own call: the shipped sales account has no card and no count).</summary>
+        void AskLoginStatus(PKLogin login)
+        {
+            var ask = (System.Collections.IEnumerator)typeof(PKLogin).GetMethod("LoginCtrl", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(login, new object[] { (System.Action<bool, string>)((allowed, hint) =>
+                {
+                    if (allowed) typeof(PKLogin).GetMethod("BeginGame", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(login, null);
+                    else login.SetHint(hint);
+                }) });
+            login.StartCoroutine(ask);
+        }
+
+        [Fact]
+        public void ASalesAccountPassesThePKLoginByTheLoginStatusOfItsSession()
+        {
+            var login = OpenPKLogin();
+            var hint = login.Bar_Hint.GetComponent<Text>();
+            AskLoginStatus(login);
+            Assert.True(RunFrames(() => hint.text == "该账号不允许登录", 20));
+
+            login.userName.text = "sales1";
+            login.passWord.text = "secret";
+            login.Click();
+            Assert.True(RunFrames(() => hint.text == "此账号没有登入权限", 20));
+            Assert.Equal("sales", Data.loginData.data.type);
+
+            AskLoginStatus(login);
+            Assert.True(RunFrames(() => Get<PKMainManager>() != null, 20));
+            RunFrames(() => false, 0.5f);
+            Assert.Equal("Wang Fang", Get<PKMainManager>().Head_Main.transform.GetChild(1).GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal(2, ServerLog.ToString().Split('\n').Count(l => l.StartsWith("POST /GetLoginStatus {timestamp=")));
         }
 
         [Fact]
@@ -89,6 +126,7 @@ namespace Program.Tests
             var grades = Get<PKSelfGradeBar>();
             grades.gameObject.SetActive(true);
             Assert.True(RunFrames(() => grades.Obj_Par.childCount == 2, 20));
+            Assert.True(grades.Obj_Par.GetChild(0).gameObject.activeInHierarchy);
             Assert.Equal(new[] { "30", "50" }, Enumerable.Range(0, 2).Select(i => grades.Obj_Par.GetChild(i).GetChild(2).GetComponent<Text>().text));
             Get<PKMainManager>().QuitPK();
             Assert.True(RunFrames(() => PageManager.Get != null, 20));
@@ -254,6 +292,10 @@ namespace Program.Tests
             Assert.Equal(-1, (int)kept[0]["results"]);
             Assert.Contains(next, (string)kept[0]["reports"]);
             Assert.Equal("1", (string)kept[0]["team_name"]);
+            // The player's own result goes first, then the team's.
+            var own = JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "pk_self.json")));
+            Assert.Equal(0, (int)own[0]["score"]);
+            Assert.Contains(next, (string)own[0]["reports"]);
         }
 
         [Fact]
@@ -349,7 +391,8 @@ namespace Program.Tests
             System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
         }
 
-        /// <summary>Game time in steps of a quarter second (or the step given), for the games that run for minutes.</summary>
+        /// <summary>Game time in steps of a quarter second (or the step given), for the games that run for minutes; each step
+        /// waits for the requests on the network.</summary>
         static bool RunMinutes(System.Func<bool> until, float seconds, float step = 0.25f)
         {
             for (int i = 0; i < (int)(seconds / step); i++)
@@ -357,6 +400,8 @@ namespace Program.Tests
                 if (until()) return true;
                 EngineLoop.Frame(step);
                 System.Threading.Thread.Sleep(1);
+                // The network answers as the game goes on, however long the machine takes.
+                for (int w = 0; w < 2000 && UnityEngine.Networking.UnityWebRequest.InFlight > 0; w++) System.Threading.Thread.Sleep(5);
             }
             return until();
         }
