@@ -1,6 +1,8 @@
 // Part of the player, the stand-in for Unity's part of running the app: the AppMain page of the cloze and reading
 // records (ClozePanel: its two tabs, the record rows with retake and review, the sort buttons named by their column)
-// and its statistics pane (ClozeDataPane: the totals, the month rows that open on their days, and the bar chart).
+// and its statistics pane (ClozeDataPane: the totals, the month rows that open on their days, and the bar chart); and
+// the question prefabs of the cloze and reading papers the exam scene (ExaminationScene) makes by typeid: a passage
+// (ExaminationReadCQSingleMCTopic) with a choice row per question (ExaminationClozeCtrl).
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -23,6 +25,7 @@ namespace Player
 
         public static void BuildPages(PageManager pages)
         {
+            RegisterPaperPrefabs();
             var cloze = pages.clozePanel.GetComponent<ClozePanel>();
             Tabs(cloze);
             Add<TextMeshProUGUI>("Text", cloze.noImage.transform);
@@ -58,6 +61,28 @@ namespace Player
             month.dayItem = Go("dayItem", Go("Days", month.transform).transform, false);
             foreach (var column in new[] { "Date", "Count", "Rate" }) Add<TextMeshProUGUI>(column, month.dayItem.transform);
             data.clozeMonthItem = month;
+        }
+
+        /// <summary>The cloze and reading topics: the passage, its image, and the row template of the questions' choices.</summary>
+        static void RegisterPaperPrefabs()
+        {
+            foreach (var typeid in new[] { "Cloze-SingleMC", "ReadCQ-SingleMC" })
+                Resources.RegisterPrefab(Constants.ExaminationTypePrefabPath + typeid, () =>
+                {
+                    var go = new GameObject(typeid, typeof(RectTransform));
+                    var topic = go.AddComponent<ExaminationReadCQSingleMCTopic>();
+                    topic.buttonCtrl = Add<ExaminationListenButtonCtrl>("ListenButton", go.transform);
+                    Wire(topic.buttonCtrl);
+                    var item = Add<ExaminationClozeCtrl>("Item", Go("List", Go("Scroll", go.transform).transform).transform);
+                    item.questionTextPro = ExamScene.InParent<TextMeshProUGUI>("questionTextPro", item.transform);
+                    item.titleImage = ExamScene.InParent<Image>("titleImage", item.transform);
+                    item.textOptionsObj = ExamScene.TextOptions(item.transform);
+                    item.imageOptionObj = ExamScene.ImageOptions(item.transform);
+                    Wire(item);
+                    topic.examinationChoiseProblemBase = item;
+                    Wire(topic);
+                    return go;
+                });
         }
 
         static void Destroy(GameObject go) => Object.Destroy(go);

@@ -1,7 +1,8 @@
 // Part of the player, the stand-in for Unity's part of running the app: the subject statistics of the exam report
 // (MyInfo holding MyExamination, whose tags show ExaminationPane_Knowledge, the totals per unit, and
-// ExaminationPane_Progress, the list of tests, both over the dates of MyCalendar). MyInfo is opened by a button of
-// the scene that no code names; it starts hidden (its opening marks the subject mode).
+// ExaminationPane_Progress, the list of tests, both over the dates of MyCalendar, and MyHomework holding
+// HomeworkPane_Progress, the homework done over the same dates). MyInfo is opened by a button of the scene that no
+// code names; it starts hidden (its opening marks the subject mode).
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -60,8 +61,27 @@ namespace Player
             Row(row.transform, 4);
             Wire(progress);
 
-            Tag("knowledgeTag", exam.transform, knowledge);
-            Tag("progressTag", exam.transform, progress);
+            foreach (var tag in new[] { Tag("knowledgeTag", exam.transform, knowledge), Tag("progressTag", exam.transform, progress) })
+                tag.onClick.AddPersistentListener(exam, nameof(MyExamination.OnButtonClicked), tag);
+
+            // The homework report (MyHomework): the homework done in the calendar's dates, a row opens it for review.
+            var homework = Add<MyHomework>("MyHomework", info.transform, false);
+            Wire(homework);
+            var done = Add<HomeworkPane_Progress>("HomeworkPane_Progress", homework.transform, false);
+            done.calendar = calendar;
+            var doneRow = Go("prefab", Go("List", done.transform).transform);
+            done.prefab = doneRow.AddComponent<Button>();
+            doneRow.AddComponent<Image>();
+            Row(doneRow.transform, 1);
+            Wire(done);
+            var homeworkTag = Tag("homeworkProgressTag", homework.transform, done);
+            homeworkTag.onClick.AddPersistentListener(homework, nameof(MyHomework.OnButtonClicked), homeworkTag);
+
+            // MyInfo's own tags: the homework report and the subject tests' report.
+            info.wrongHomeworkTagButton = Tag("wrongHomeworkTagButton", info.transform, homework);
+            info.examTagButton = Tag("examTagButton", info.transform, exam);
+            foreach (var tag in new[] { info.wrongHomeworkTagButton, info.examTagButton })
+                tag.onClick.AddPersistentListener(info, nameof(MyInfo.OnTagButtonClicked), tag);
         }
     }
 }

@@ -1,8 +1,9 @@
 // Part of the stand-in for the app's own web server: the records of cloze (完形填空) and reading (阅读理解) papers. The
 // papers are content (cloze/Cloze/<topicID>.json, cloze/ReadCQ/<topicID>.json, each with its name, tpName); the scores
-// the exam scene posts (SaveClozeTitleScoreUrl, SaveReadCQTitleScoreUrl: spendTime, score, topicID, answers, mold) are
-// kept per account in cloze/Cloze.json and cloze/ReadCQ.json, an attempt per post with its id and time (ts), and the
-// records, their forms by month and day, a paper to retake and an attempt to review are read from there.
+// the exam scene posts (SaveClozeTitleScoreUrl, SaveReadCQTitleScoreUrl of ExamScorePosts.cs: spendTime, score,
+// topicID, answers, mold) are kept per account in cloze/Cloze.json and cloze/ReadCQ.json, an attempt per post with its
+// id and time (ts), and the records, their forms by month and day, the next paper to take, a paper to retake and an
+// attempt to review are read from there.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -60,6 +61,22 @@ namespace Server
 
         [Route("GetClozeRecordFormUrl")] static string ClozeForm(Request request) => Form(request, "Cloze");
         [Route("GetReadCQRecordFormUrl")] static string ReadCQForm(Request request) => Form(request, "ReadCQ");
+
+        /// <summary>A paper to take (the course books page's start): of the kind's papers, the one the account has taken least (201: none).</summary>
+        static string Next(Request request, string kind)
+        {
+            if (request.Account == null) return Answer(404);
+            var folder = System.IO.Path.Combine(request.DataFolder, "cloze", kind);
+            var ids = (System.IO.Directory.Exists(folder) ? System.IO.Directory.GetFiles(folder, "*.json") : new string[0])
+                .Select(f => int.TryParse(System.IO.Path.GetFileNameWithoutExtension(f), out var id) ? id : 0).Where(id => id > 0).OrderBy(id => id).ToList();
+            if (ids.Count == 0) return Answer(201);
+            var taken = Attempts(request, kind);
+            var next = ids.OrderBy(id => taken.Count(a => (int)a["topicID"] == id)).First();
+            return Answer(200, Paper(request, kind, next.ToString()));
+        }
+
+        [Route("GetClozeTitleUrl")] static string ClozeNext(Request request) => Next(request, "Cloze");
+        [Route("GetReadCQTitleUrl")] static string ReadCQNext(Request request) => Next(request, "ReadCQ");
 
         /// <summary>A paper taken before (titleid), to take again.</summary>
         static string Retake(Request request, string kind) => Paper(request, kind, request["titleid"]) is JObject paper ? Answer(200, paper) : Answer(404);

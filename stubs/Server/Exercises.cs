@@ -113,11 +113,61 @@ namespace Server
             var details = request["details"];
             scores.Add(new JObject
             {
-                ["pid"] = request["pid"], ["did"] = request["did"], ["score"] = score, ["spendTime"] = request["spendTime"],
+                ["id"] = scores.Count + 1, ["pid"] = request["pid"], ["did"] = request["did"], ["score"] = score, ["spendTime"] = request["spendTime"],
                 ["details"] = string.IsNullOrEmpty(details) ? null : JToken.Parse(details), ["ts"] = Now,
             });
             request.Keep("exercises/homework.json", scores.ToString());
             return Answer(1);
+        }
+
+        /// <summary>The homework papers the account did within the time asked (b_ts to e_ts, where given): each score's id and paper name.</summary>
+        [Route("GetExercisesHomeworkRecordListUrl")]
+        static string HomeworkRecords(Request request)
+        {
+            if (request.Account == null) return Answer(0);
+            long.TryParse(request["b_ts"], out var from);
+            long to = long.TryParse(request["e_ts"], out var end) ? end : long.MaxValue;
+            var names = request.Content("exercises/homework.json") is string text ? JArray.Parse(text) : new JArray();
+            var rows = KeptArray(request, "exercises/homework.json").OfType<JObject>().Where(s => (long)s["ts"] >= from && (long)s["ts"] <= to).Select(s => new JObject
+            {
+                ["id"] = s["id"], ["name"] = (string)names.FirstOrDefault(n => (string)n["paperID"] == (string)s["pid"])?["tpName"] ?? (string)s["pid"],
+            });
+            return Answer(1, new JArray(rows));
+        }
+
+        /// <summary>
+        /// A homework done (id, of the kept scores) to review: its paper's parts with the answers given, topic by topic in
+        /// order, each marked done and right or wrong.
+        /// </summary>
+        [Route("GetExercisesHomeworkPaperExamUrl")]
+        static string HomeworkReview(Request request)
+        {
+            var score = KeptArray(request, "exercises/homework.json").OfType<JObject>().FirstOrDefault(s => (string)s["id"] == request["id"]);
+            var id = (string)score?["pid"] ?? "";
+            if (id.Length == 0 || id.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0 || !(request.Content("papers/homework/" + id + ".json") is string paper))
+                return Answer("404");
+            var tp = (JArray)JObject.Parse(paper)["tp"];
+            var given = (score["details"]?["data"] as JArray ?? new JArray()).ToList();
+            var topics = tp.SelectMany(p => p["topic"]).OfType<JObject>().ToList();
+            // A question given its answers: done, and right where they are its answers.
+            static void Answered(JToken question, JToken answers)
+            {
+                var list = answers as JArray ?? new JArray();
+                question["userAnswers"] = list;
+                question["isDo"] = list.Any(a => ((string)a ?? "").Length > 0);
+                question["isRight"] = (bool)question["isDo"] && list.Select(a => (string)a).SequenceEqual(question["answers"].Select(a => (string)a));
+            }
+            for (int i = 0; i < topics.Count && i < given.Count; i++)
+            {
+                // A single question's answers are answers1; a complex one's, answers2 per question.
+                if ((int)topics[i]["type"] == 0) Answered(topics[i]["single"], given[i]["answers1"]);
+                else
+                {
+                    var lists = (given[i]["answers2"] as JArray ?? new JArray()).Select(x => x["answers"]).ToList();
+                    for (int q = 0; q < lists.Count && q < ((JArray)topics[i]["complex"]["questions"]).Count; q++) Answered(topics[i]["complex"]["questions"][q], lists[q]);
+                }
+            }
+            return Answer("1", tp);
         }
 
         /// <summary>

@@ -12,8 +12,10 @@ namespace Program.Tests
 {
     /// <summary>
     /// The cloze and reading records and their statistics (issue 15), behind the login's card check
-    /// (StartBehindTheCardCheck). The account's attempts are those the exam scene posted (SaveClozeTitleScoreUrl, kept
-    /// by the server in cloze/Cloze.json), given as the account's history before the app starts.
+    /// (StartBehindTheCardCheck). The account's attempts are made as a user makes them: the course books page starts a
+    /// cloze paper (the server gives the one taken least), the exam scene's submit posts its score
+    /// (SaveClozeTitleScoreUrl, kept by the server in cloze/Cloze.json), and back on the course books page the records
+    /// button opens the records.
     /// </summary>
     public class ClozeTests : StartScene, IDisposable
     {
@@ -22,8 +24,10 @@ namespace Program.Tests
         static void Reset()
         {
             Data.courseExam = Data.CourseExam.Cloze;
-            Director.inGame = Director.inColozForm = false;
+            Director.inGame = Director.inColoz = Director.inColozForm = false;
             ExaminationManager.Get = null;
+            // The exam scene's modes, which a paper left open keeps (the scene's back resets them).
+            ExaminationManagerBase.Instance = null;
         }
 
         public new void Dispose()
@@ -32,31 +36,52 @@ namespace Program.Tests
             base.Dispose();
         }
 
-        static long Ts(int year, int month, int day, int hour) => new DateTimeOffset(new DateTime(year, month, day, hour, 0, 0, DateTimeKind.Local)).ToUnixTimeSeconds();
+        JArray Kept() => JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "cloze", "Cloze.json")));
 
-        /// <summary>Three attempts: two in November (one each day), one in December.</summary>
-        void Attempts()
+        /// <summary>
+        /// Takes the next cloze paper from the course books page (grade 八年级): the options chosen, a question each, after
+        /// the seconds given; the submit's post is kept, and back on the course books page.
+        /// </summary>
+        void TakeCloze(float seconds, params string[] options)
         {
-            var folder = Path.Combine(DataFolder, "accounts", "student1", "cloze");
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "Cloze.json"), new JArray
-            {
-                new JObject { ["id"] = "1", ["topicID"] = 7001, ["score"] = 50, ["spendTime"] = 125, ["answers"] = "A_A_", ["mold"] = 1, ["ts"] = Ts(2026, 11, 3, 9) },
-                new JObject { ["id"] = "2", ["topicID"] = 7002, ["score"] = 100, ["spendTime"] = 61, ["answers"] = "A_A_", ["mold"] = 1, ["ts"] = Ts(2026, 11, 20, 9) },
-                new JObject { ["id"] = "3", ["topicID"] = 7001, ["score"] = 100, ["spendTime"] = 90, ["answers"] = "A_B_", ["mold"] = 1, ["ts"] = Ts(2026, 12, 1, 9) },
-            }.ToString());
+            var courseBooks = Get<CourseBooksPanel>();
+            int before = File.Exists(Path.Combine(DataFolder, "accounts", "student1", "cloze", "Cloze.json")) ? Kept().Count : 0;
+            courseBooks.CoursesObj.transform.Find("Cloze").GetComponent<Button>().onClick.Invoke();
+            courseBooks.gradeDropdown.value = 2;
+            courseBooks.onClozeExamButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene" && UnityEngine.Object.FindObjectOfType<ExaminationReadCQSingleMCTopic>() != null, 30));
+            var questions = UnityEngine.Object.FindObjectOfType<ExaminationReadCQSingleMCTopic>().GetComponentsInChildren<ExaminationClozeCtrl>();
+            for (int i = 0; i < options.Length; i++)
+                questions[i].GetComponentsInChildren<Toggle>().First(t => t.name == options[i]).isOn = true;
+            RunFrames(() => false, seconds);
+            var exam = ExaminationCtrl.Instance;
+            exam.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "cloze", "Cloze.json")) && Kept().Count == before + 1, 30));
+            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 30));
+            exam.OnBackButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get.CurrentPage == Constants.AppPage.CourseBook, 30));
+            RunFrames(() => false, 0.2f);
         }
 
+        /// <summary>Three attempts: A Day at the Zoo half right (5 s), My New School all right (1 s), A Day at the Zoo all right (3 s).</summary>
         ClozePanel OpenRecords()
         {
-            Attempts();
             StartBehindTheCardCheck();
-            // As the course books page does for cloze: the records page.
-            PageManager.Get.ChangePage(Constants.AppPage.Cloze, false, false);
+            Get<MainPanelCtrl>().OnCourseButtonClicked();
+            RunFrames(() => false, 0.2f);
+            TakeCloze(5, "A", "A");
+            TakeCloze(1, "A", "A");
+            TakeCloze(3, "A", "B");
+            Assert.Equal(new[] { (7001, 50, "A_A"), (7002, 100, "A_A"), (7001, 100, "A_B") },
+                Kept().Select(a => ((int)a["topicID"], (int)a["score"], (string)a["answers"])));
+            // The course books page's records button.
+            Get<CourseBooksPanel>().onClozeButtonClicked();
             var panel = Get<ClozePanel>();
             Assert.True(RunFrames(() => panel.GetComponentsInChildren<ClozeRexordItem>().Length == 3, 30));
             return panel;
         }
+
+        static string Today => DateTime.Now.ToString("yyyy-MM-dd");
 
         static string[][] Rows(ClozePanel panel) => panel.GetComponentsInChildren<ClozeRexordItem>()
             .Select(r => r.GetComponentsInChildren<TextMeshProUGUI>().Take(4).Select(t => t.text).ToArray()).ToArray();
@@ -71,18 +96,20 @@ namespace Program.Tests
             var panel = OpenRecords();
             Assert.Equal("完形填空", panel.titText.text);
             // By name, descending at first.
-            Assert.Equal(new[] { "My New School", "2026-11-20 09:00", "01分01秒", "100%" }, Rows(panel)[0]);
+            var first = Rows(panel)[0];
+            Assert.Equal(new[] { "My New School", "00分01秒", "100%" }, new[] { first[0], first[2], first[3] });
+            Assert.StartsWith(Today + " ", first[1]);
             Assert.Equal(new[] { "A Day at the Zoo", "A Day at the Zoo" }, Rows(panel).Skip(1).Select(r => r[0]));
 
             // Review the first attempt: its paper with the answers given, read-only.
-            var first = panel.GetComponentsInChildren<ClozeRexordItem>().Single(r => r.Record.id == 1);
-            first.recordButton.onClick.Invoke();
+            var attempt = panel.GetComponentsInChildren<ClozeRexordItem>().Single(r => r.Record.id == 1);
+            attempt.recordButton.onClick.Invoke();
             Assert.True(Loaded("ExaminationScene"));
             Assert.True(Director.inColozForm && ExaminationManagerBase.Instance.isClozeTest && ExaminationManagerBase.Instance.isLookAnswer);
             var questions = ExaminationManager.Get.GetExamNormalData().tp[0].topic[0].complex.questions;
             Assert.Equal(new[] { "A", "A" }, questions.Select(q => q.userAnswers[0]));
             Assert.Equal(new[] { true, false }, questions.Select(q => q.isRight));
-            Assert.Equal("02:05", ExaminationManager.Get.GetExamNormalData().self_time);
+            Assert.Equal("00:05", ExaminationManager.Get.GetExamNormalData().self_time);
         }
 
         [Fact]
@@ -106,11 +133,9 @@ namespace Program.Tests
             SortBy(panel, 3);
             Assert.Equal("50%", Rows(panel)[0][3]);
             SortBy(panel, 2);
-            Assert.Equal(new[] { "01分01秒", "01分30秒", "02分05秒" }, Rows(panel).Select(r => r[2]));
+            Assert.Equal(new[] { "00分01秒", "00分03秒", "00分05秒" }, Rows(panel).Select(r => r[2]));
             SortBy(panel, 1);
-            Assert.Equal(new[] { "2026-11-03 09:00", "2026-11-20 09:00", "2026-12-01 09:00" }, Rows(panel).Select(r => r[1]));
-            SortBy(panel, 1);
-            Assert.Equal("2026-12-01 09:00", Rows(panel)[0][1]);
+            Assert.All(Rows(panel), r => Assert.StartsWith(Today + " ", r[1]));
             var arrow = panel.scoreScroll.transform.Find("Sort/1/Image");
             Assert.True(arrow.gameObject.activeSelf);
             Assert.False(panel.scoreScroll.transform.Find("Sort/2/Image").gameObject.activeSelf);
@@ -124,19 +149,19 @@ namespace Program.Tests
             var data = panel.dataPane.GetComponent<ClozeDataPane>();
             Assert.True(RunFrames(() => data.countText.text == "3", 30));
             Assert.Equal("83.3%", data.rateText.text);
-            var months = data.GetComponentsInChildren<ClozeMonthItem>();
-            Assert.Equal(new[] { ("2026-12", "100%", "1"), ("2026-11", "75%", "2") }, months.Select(m => (m.dateText.text, m.rateText.text, m.countText.text)));
-            // A month opens on its days.
-            months[1].onButton.onClick.Invoke();
-            Assert.Equal(new[] { "2026-11-20 1 100%", "2026-11-03 1 50%" },
-                months[1].transform.Find("Days").GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).Chunk(3).Select(c => string.Join(" ", c)));
-            Assert.True(months[1].closeImage.activeSelf);
-            // The chart: a bar a month, in order, with the count and the rate.
+            var month = data.GetComponentsInChildren<ClozeMonthItem>().Single();
+            Assert.Equal((DateTime.Now.ToString("yyyy-MM"), "83.3%", "3"), (month.dateText.text, month.rateText.text, month.countText.text));
+            // The month opens on its days.
+            month.onButton.onClick.Invoke();
+            Assert.Equal(new[] { Today + " 3 83.3%" },
+                month.transform.Find("Days").GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).Chunk(3).Select(c => string.Join(" ", c)));
+            Assert.True(month.closeImage.activeSelf);
+            // The chart: a bar a month, with the count and the rate.
             data.onTitButtonClicked(1);
             Assert.True(data.chartImage.activeSelf);
-            Assert.Equal(new[] { "2026-11", "2026-12" }, data.chart.XAxisData);
-            Assert.Equal(new double[] { 2, 1 }, data.chart.SeriesData[0]);
-            Assert.Equal(new double[] { 75, 100 }, data.chart.SeriesData[1]);
+            Assert.Equal(new[] { DateTime.Now.ToString("yyyy-MM") }, data.chart.XAxisData);
+            Assert.Equal(new double[] { 3 }, data.chart.SeriesData[0]);
+            Assert.Equal(new double[] { 83.3 }, data.chart.SeriesData[1].Select(v => Math.Round(v, 1)));
         }
     }
 }

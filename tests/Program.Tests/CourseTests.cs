@@ -65,6 +65,10 @@ namespace Program.Tests
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SaveReadCQGardeUrl"), 3));
             Assert.True(RunFrames(() => Data.OnClozeGradeData != null, 3));
             Assert.Equal("{\"gradeId\":\"8\",\"titleType\":\"1\"}", File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "readcqgrade.json")));
+            // The paper starts (the exam scene); its back returns to the course books page.
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene" && Object.FindObjectOfType<ExaminationCtrl>() != null, 30));
+            Object.FindObjectOfType<ExaminationCtrl>().OnBackButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get.CurrentPage == Constants.AppPage.CourseBook, 30));
 
             // The next login's reads answer the kept choice.
             Director.IsLogin = false;

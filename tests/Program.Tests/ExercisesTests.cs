@@ -29,6 +29,7 @@ namespace Program.Tests
             foreach (var type in new[] { typeof(Singleton<ExercisesManager>), typeof(Singleton<OtherInfoManager>), typeof(Singleton<VideoManager>) })
                 type.GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
             ExaminationManager.Get = null;
+            ExaminationManagerBase.Instance = null;
             Director.isSubject = Director.inGame = Director.inExamination = false;
             Data.isSubjectExamination = Data.isExaminationScore = Data.isSubjectExaminationScore = false;
         }
@@ -243,7 +244,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void HomeworkIsListedSortedStartedAndItsScoreKept()
+        public void HomeworkIsListedSortedStartedItsScoreKeptAndReviewed()
         {
             var panel = OpenExercises();
             Assert.True(RunFrames(() => panel.homeworkButton.activeSelf, 30));
@@ -270,33 +271,68 @@ namespace Program.Tests
             Assert.Equal("hw-2026-01", ExaminationManager.Get.GetExamNormalData().paperID);
             Assert.Equal(2, ExaminationManager.Get.GetExamNormalData().tp[0].topic.Count);
 
-            // The scene's submit posts the score in subject mode (WebTools.SaveExaminationScore): it is kept, and the
-            // list reads the paper back as done.
-            var poster = Make<Image>("poster");
-            bool saved = false;
-            poster.StartCoroutine(WebTools.SaveExaminationScore(new ExaminationScoreData { did = "1", pid = "hw-2026-01", score = 10, spendTime = 95 }, () => saved = true));
-            Assert.True(RunFrames(() => saved, 30));
+            // Answer the first question right and the second wrong; the scene's submit posts the score in subject mode
+            // (SaveExercisesHomeworkExamUrl): it is kept, and the list reads the paper back as done.
+            Assert.True(RunFrames(() => ExaminationManager.Get.problemObjList.Count == 2, 30));
+            Choose(0, "A");
+            Choose(1, "B");
+            var exam = ExaminationCtrl.Instance;
+            exam.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "exercises", "homework.json")), 30));
             var kept = Kept("exercises/homework.json")[0];
-            Assert.Equal(("hw-2026-01", 10f, "95"), ((string)kept["pid"], (float)kept["score"], (string)kept["spendTime"]));
-            bool listed = false;
-            poster.StartCoroutine(WebTools.GetExercisesHomeworkList((b, list) => listed = b && list.data.Single(p => p.paperID == "hw-2026-01").status == "1"));
-            Assert.True(RunFrames(() => listed, 30));
+            Assert.Equal(("hw-2026-01", 10f, "A", "B"), ((string)kept["pid"], (float)kept["score"], (string)kept["details"]["data"][0]["answers1"][0], (string)kept["details"]["data"][1]["answers1"][0]));
+            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 30));
+            exam.OnBackButtonClicked();
+            Assert.True(Loaded("AppMain"));
+            panel = Shown();
+            var papers = (System.Collections.Generic.List<ExaminationPaperData>)Field(panel.homeworkPane, "examinationList");
+            Assert.True(RunFrames(() => papers != null && panel.homeworkPane.GetExaminationListCount() == 2 && ServerLog.ToString().Split("POST /GetExercisesHomeworkListUrl").Length == 3, 30));
+            papers = (System.Collections.Generic.List<ExaminationPaperData>)Field(panel.homeworkPane, "examinationList");
+            Assert.Equal("1", papers.Single(p => p.paperID == "hw-2026-01").status);
+
+            // The homework report (the exam report's homework tag, over today): the paper done opens for review, its
+            // questions with the answers given.
+            var info = Get<MyInfo>();
+            info.gameObject.SetActive(true);
+            info.wrongHomeworkTagButton.onClick.Invoke();
+            var homework = Get<MyHomework>();
+            homework.GetComponentsInChildren<TagButton>().Single().onClick.Invoke();
+            var done = Get<HomeworkPane_Progress>();
+            Assert.True(RunFrames(() => done.GetComponentsInChildren<Button>().Length == 1, 30));
+            var doneRow = done.GetComponentsInChildren<Button>().Single();
+            Assert.Equal("Unit 1 课后作业", doneRow.GetComponentInChildren<TextMeshProUGUI>().text);
+            doneRow.onClick.Invoke();
+            Assert.True(Loaded("ExaminationScene"));
+            Assert.Contains("POST /GetExercisesHomeworkPaperExamUrl {account=student1, id=1} -> 200", ServerLog.ToString());
+            Assert.True(Data.isExaminationScore && ExaminationManagerBase.Instance.isLookAnswer);
+            var topics = ExaminationManager.Get.GetExamNormalData().tp[0].topic;
+            Assert.Equal(new[] { "A", "B" }, topics.Select(t => t.single.userAnswers[0]));
+            Assert.Equal(new[] { true, false }, topics.Select(t => t.single.isRight));
         }
-    
+
+        /// <summary>Chooses an option of a question of the exam scene's paper.</summary>
+        static void Choose(int topic, string option) =>
+            ExaminationManager.Get.problemObjList[topic].GetComponentsInChildren<Toggle>().First(t => t.name == option).isOn = true;
+
         [Fact]
         public void TheSubjectStatisticsListTheKeptTestsAndTheirUnitsAndATestOpensForReview()
         {
-            // The account's English tests, as the exam scene posted them (SaveSubjectExaminationScoreUrl, kept by the
-            // server in subject/exams.json): a mid-term in range (one right, one wrong) and an older final out of it.
-            long ts = DateTimeOffset.Now.AddDays(-1).ToUnixTimeSeconds();
-            JObject Answers(params (int tid, string answer)[] given) => new JObject { ["data"] = new JArray(given.Select(g => new JObject { ["tid"] = g.tid, ["answers1"] = new JArray(g.answer) })) };
-            Directory.CreateDirectory(Path.Combine(DataFolder, "accounts", "student1", "subject"));
-            File.WriteAllText(Path.Combine(DataFolder, "accounts", "student1", "subject", "exams.json"), new JArray
-            {
-                new JObject { ["rid"] = 1, ["subjectId"] = 3, ["bookVerId"] = 301, ["gradeId"] = 3, ["mold"] = 1, ["score"] = 10, ["spendTime"] = 75, ["ts"] = ts, ["testResult"] = Answers((1, "A"), (2, "B")) },
-                new JObject { ["rid"] = 2, ["subjectId"] = 3, ["bookVerId"] = 301, ["gradeId"] = 3, ["mold"] = 2, ["score"] = 30, ["spendTime"] = 90, ["ts"] = ts - 40 * 86400, ["testResult"] = Answers((1, "A"), (2, "A"), (3, "A")) },
-            }.ToString());
-            OpenExercises();
+            // The English mid-term test taken in the exam scene (one right, one wrong): its submit posts the test
+            // (SaveSubjectExaminationScoreUrl), kept by the server in subject/exams.json.
+            OpenExercises().onExamButton(1);
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene" && ExaminationCtrl.Instance != null && ExaminationManager.Get.problemObjList.Count == 2, 30));
+            Choose(0, "A");
+            Choose(1, "B");
+            RunFrames(() => false, 1.5f);
+            var scene = ExaminationCtrl.Instance;
+            scene.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "subject", "exams.json")), 30));
+            var test = (JObject)Kept("subject/exams.json").Single();
+            Assert.Equal((3, 301, 3, 1, 10f), ((int)test["subjectId"], (int)test["bookVerId"], (int)test["gradeId"], (int)test["mold"], (float)test["score"]));
+            Assert.True(RunFrames(() => scene.uploadDataCtrl.uploadSuccessObj.activeSelf, 30));
+            scene.OnBackButtonClicked();
+            Assert.True(Loaded("AppMain"));
+            Shown();
             // The exam report opens (its button is the scene's), on the last week.
             var info = Get<MyInfo>();
             info.gameObject.SetActive(true);
@@ -315,8 +351,16 @@ namespace Program.Tests
             exam.subjectDp.value = 0;
             Assert.True(RunFrames(() => progress.GetComponentsInChildren<Button>().Length == 1, 30));
             var row = progress.GetComponentsInChildren<Button>().Single();
-            Assert.Equal(new[] { "英语人教版三年级期中测试", DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"), "01:15", "50%" },
-                row.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+            var columns = row.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).ToArray();
+            Assert.Equal(new[] { "英语人教版三年级期中测试", DateTime.Today.ToString("yyyy-MM-dd"), "50%" }, new[] { columns[0], columns[1], columns[3] });
+            Assert.Matches("^00:0[1-3]$", columns[2]);
+            // Dates that end yesterday hold no test.
+            calendar.Set(false, DateTime.Today.AddDays(-7), DateTime.Today.AddDays(-1));
+            exam.OnButtonClicked(tags.Single(t => t.name == "progressTag"));
+            Assert.True(RunFrames(() => ServerLog.ToString().Split("GetSubjectExaminationScoreUrl").Length == 4, 30));
+            RunFrames(() => false, 0.2f);
+            Assert.Empty(progress.GetComponentsInChildren<Button>());
+            calendar.Set(false, DateTime.Today.AddDays(-7), DateTime.Today);
 
             exam.OnButtonClicked(tags.Single(t => t.name == "knowledgeTag"));
             var knowledge = Get<ExaminationPane_Knowledge>();
@@ -327,7 +371,7 @@ namespace Program.Tests
 
             // A test opens for review: its questions with the answers given.
             exam.OnButtonClicked(tags.Single(t => t.name == "progressTag"));
-            Assert.True(RunFrames(() => progress.GetComponentsInChildren<Button>().Length == 1 && ServerLog.ToString().Split("GetSubjectExaminationScoreUrl").Length == 4, 30));
+            Assert.True(RunFrames(() => progress.GetComponentsInChildren<Button>().Length == 1 && ServerLog.ToString().Split("GetSubjectExaminationScoreUrl").Length == 5, 30));
             row = progress.GetComponentsInChildren<Button>().Single();
             row.onClick.Invoke();
             Assert.True(Loaded("ExaminationScene"));
