@@ -1,7 +1,10 @@
 // Part of the player, the stand-in for Unity's part of running the app: the records of the Me page's first tab
 // (MePanel.panes[0], the tab the page opens on): the mastery panes (IpaPane, the sounds' score out of 4400; MePane, the
 // weak words of listening, reading and speaking with their WordImage template) and the spoken words (WordListCtrl with
-// its ten WordDictItem slots, each with its ProChart bar).
+// its ten WordDictItem slots, each with its ProChart bar); and the reports of MyInfo (the subject records, built under it
+// by SubjectStatisticsPages): the learning record (MyLearnRecord with its tags and panes LearnRecord_Progress,
+// LearnRecord_Knowledge, LearnRecord_TopicCount and LearnRecord_ScoreStatistics with ScoreStatistics_All and
+// ScoreStatistics_OneDay). MyInfo's tag buttons open the reports as the scene's buttons do.
 using System.Linq;
 using CP.ProChart;
 using TMPro;
@@ -13,6 +16,95 @@ namespace Player
 {
     public static class RecordPages
     {
+        /// <summary>A row template: its columns (each a child named for what it shows, with its text), hidden unless shown.</summary>
+        static Transform Row(Transform parent, bool active, params string[] columns)
+        {
+            var row = Go("prefab", Go("List", parent).transform, active).transform;
+            foreach (var column in columns) Add<TextMeshProUGUI>("Text", Go(column, row).transform);
+            return row;
+        }
+
+        /// <summary>A tag button of a report: its selection mark, its panel, and the click the scene gives it.</summary>
+        static TagButton Tag(string name, Transform parent, MyBase panel, UnityEngine.Events.UnityAction<TagButton> clicked)
+        {
+            var tag = Add<TagButton>(name, parent);
+            tag.gameObject.AddComponent<Image>();
+            tag.select = Go("select", tag.transform, false);
+            tag.panel = panel;
+            tag.onClick.AddListener(() => clicked(tag));
+            return tag;
+        }
+
+        /// <summary>A pane with no data of its own shows MyInfo's no-data view.</summary>
+        static void NoData(MyBase pane, MyInfo info)
+        {
+            pane.noDataEvent = new UIEvent.SimpleEvent();
+            pane.noDataEvent.AddListener(info.ShowNoData);
+            pane.hasDataEvent = new UIEvent.SimpleEvent();
+            pane.hasDataEvent.AddListener(info.CloseNoData);
+        }
+
+        public static void BuildPages(PageManager pages)
+        {
+            if (Object.FindObjectOfType<MyInfo>(true) == null) SubjectStatisticsPages.BuildPages(pages);
+            var info = Object.FindObjectOfType<MyInfo>(true);
+            info.examTagButton = Tag("examTagButton", info.transform, info.GetComponentInChildren<MyExamination>(true), info.OnTagButtonClicked);
+            info.learnRecordButton = Tag("learnRecordButton", info.transform, BuildLearnRecord(info), info.OnTagButtonClicked);
+        }
+
+        /// <summary>The learning record: the subject dropdown and the tags of its four panes.</summary>
+        static MyLearnRecord BuildLearnRecord(MyInfo info)
+        {
+            var record = Add<MyLearnRecord>("MyLearnRecord", info.transform, false);
+            Wire(record);
+            record.subjectDp.captionText = record.subjectDp.transform.Find("Label").GetComponent<TextMeshProUGUI>();
+
+            var progress = Add<LearnRecord_Progress>("LearnRecord_Progress", record.transform, false);
+            Wire(progress);
+            progress.prefab = Row(progress.transform, false, "Date", "Grade", "Book", "Knowledge", "Grammar", "Time");
+            foreach (var column in new[] { 3, 4 }) progress.prefab.GetChild(column).gameObject.AddComponent<PorgressEvent>();
+            foreach (var text in new[] { "AllText", "TrueText", "FalseText" }) Add<TextMeshProUGUI>(text, progress.winObj.transform);
+            progress.knowledge = Add<PorgressEvent>("knowledge", progress.transform);
+            progress.knowledge.isKnowlege = true;
+            progress.grammar = Add<PorgressEvent>("grammar", progress.transform);
+            foreach (var summary in new[] { progress.knowledge, progress.grammar }) (summary.winObj, summary.canvas) = (progress.winObj, progress.canvas);
+
+            var knowledge = Add<LearnRecord_Knowledge>("LearnRecord_Knowledge", record.transform, false);
+            Wire(knowledge);
+            knowledge.isKnowlege = true;
+            knowledge.prefab = Row(knowledge.transform, false, "Index", "Grade", "Book", "Name", "Total", "Rate");
+
+            var count = Add<LearnRecord_TopicCount>("LearnRecord_TopicCount", record.transform, false);
+            Wire(count);
+
+            var statistics = Add<LearnRecord_ScoreStatistics>("LearnRecord_ScoreStatistics", record.transform, false);
+            Wire(statistics);
+            var all = Add<ScoreStatistics_All>("ScoreStatistics_All", statistics.transform, false);
+            Wire(all);
+            // The days' rows and the day's are copies of their templates filled before they are shown: the templates
+            // are shown.
+            all.prefab = Row(all.transform, true, "Date", "Accuracy", "Total", "Right");
+            all.prefab.gameObject.AddComponent<Button>();
+            all.noDataEvent = new UIEvent.SimpleEvent();
+            all.noDataEvent.AddListener(info.ShowNoData);
+            all.hasDataEvent = new UIEvent.SimpleEvent();
+            all.hasDataEvent.AddListener(info.CloseNoData);
+            var day = Add<ScoreStatistics_OneDay>("ScoreStatistics_OneDay", statistics.transform, false);
+            Wire(day);
+            day.prefab = Row(day.transform, true, "Diff", "Accuracy", "Total", "Right");
+            (statistics.scoreStatistics_All, statistics.scoreStatistics_OneDay) = (all, day);
+
+            foreach (var pane in new MyBase[] { progress, knowledge, count, statistics }) NoData(pane, info);
+            var first = Tag("progressTag", record.transform, progress, record.OnButtonClicked);
+            Tag("knowledgeTag", record.transform, knowledge, record.OnButtonClicked);
+            Tag("topicCountTag", record.transform, count, record.OnButtonClicked);
+            Tag("scoreStatisticsTag", record.transform, statistics, record.OnButtonClicked);
+            // Shown with no tag chosen yet: the first tag's pane.
+            record.showEvent = new UIEvent.SimpleEvent();
+            record.showEvent.AddListener(() => record.OnButtonClicked(first));
+            return record;
+        }
+
         /// <summary>The records of the Me page's first tab (called by the Me page's builder once it made its tabs).</summary>
         public static void BuildMeRecords(Transform tab)
         {

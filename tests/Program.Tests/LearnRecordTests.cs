@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The reports of MyInfo (issue 16): the learning record, the homework and exam reports and the wrong-topic
+    /// notebook. They begin behind the login's card check and give the account the subject cards by their own call
+    /// (the shipped account has none), as the subject exercises' tests do; the data they show is kept by a homework
+    /// paper played and submitted in the exam scene before.
+    /// </summary>
+    public class LearnRecordTests : StartScene, IDisposable
+    {
+        public LearnRecordTests() => ExercisesTests.Reset();
+
+        public new void Dispose()
+        {
+            ExercisesTests.Reset();
+            base.Dispose();
+        }
+
+        static string Today => DateTime.Today.ToString("yyyy-MM-dd");
+
+        /// <summary>Behind the card check, with the English and maths cards, the exercises page.</summary>
+        ExercisesPanel OpenExercises()
+        {
+            StartBehindTheCardCheck();
+            long end = DateTimeOffset.Now.AddDays(30).ToUnixTimeSeconds();
+            Data.loginData.data.card = new[] { "Exam", "Math" }
+                .Select(id => new LoginData.DataObj.CardObj { id = id, endtime = end.ToString(), timeleft = 30 * 86400 }).ToList();
+            Data.InitCardDic();
+            Get<MainPanelCtrl>().OnExercisesClicked();
+            var panel = Get<ExercisesPanel>();
+            Assert.True(RunFrames(() => panel.isActiveAndEnabled && panel.homeworkButton.activeSelf, 30));
+            return panel;
+        }
+
+        /// <summary>
+        /// The homework paper "Unit 1 课后作业" played in the exam scene: its first question (Greetings) answered A, right,
+        /// its second (Colours) B, wrong; submitted (the score is kept), then back to the app.
+        /// </summary>
+        void PlayHomework()
+        {
+            var panel = OpenExercises();
+            panel.onHomeworkButtonClicked();
+            var pane = panel.homeworkPane;
+            Assert.True(RunFrames(() => !pane.exercisesExamItem.gameObject.activeSelf, 1));
+            pane.GetComponentsInChildren<ExaminationRecordItem>().First(r => r.GetComponentInChildren<TextMeshProUGUI>().text == "Unit 1 课后作业")
+                .GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene" && ExaminationCtrl.Instance != null, 30));
+            RunFrames(() => false, 0.1f);
+            var topics = ExaminationManager.Get.problemObjList.Select(o => o.GetComponent<ExaminationTopicBase>()).ToArray();
+            topics[0].GetComponentsInChildren<Toggle>().First(t => t.name == "A").isOn = true;
+            topics[1].GetComponentsInChildren<Toggle>().First(t => t.name == "B").isOn = true;
+            var exam = ExaminationCtrl.Instance;
+            exam.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 30));
+            Assert.Equal(new[] { "A", "B" }, Kept("exercises/homework.json")[0]["details"]["data"].Select(d => (string)d["answers1"][0]));
+            exam.OnBackButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null, 30));
+            RunFrames(() => false, 0.5f);
+        }
+
+        JToken Kept(string name) => JToken.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", name)));
+
+        /// <summary>The texts of each copy of a row template.</summary>
+        static string[][] Rows(Transform template) => template.parent.Cast<Transform>().Where(r => r != template && r.gameObject.activeSelf)
+            .Select(r => r.GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).ToArray()).ToArray();
+
+        [Fact]
+        public void TheLearningRecordShowsTheProgressWeakPointsCountsAndDaysOfAPlayedHomework()
+        {
+            PlayHomework();
+            // MyInfo opens (its button is the scene's), then its learning record's tag: the progress pane first.
+            var info = Get<MyInfo>();
+            info.gameObject.SetActive(true);
+            info.learnRecordButton.onClick.Invoke();
+            var record = Get<MyLearnRecord>();
+            Assert.Equal("英语", record.subjectDp.options[record.subjectDp.value].text);
+            var progress = Get<LearnRecord_Progress>();
+            Assert.True(RunFrames(() => Rows(progress.prefab).Length == 1, 30));
+            Assert.Contains("POST /GetLearnProgressUrl {account=student1, id=3} -> 200", ServerLog.ToString());
+            var row = Rows(progress.prefab)[0];
+            Assert.Equal(new[] { Today, "小学", "人教版 三年级", "1", "/" }, row.Take(5));
+            Assert.Matches(@"00 : 00 : \d\d", row[5]);
+
+            // The weak points: Colours, answered wrong; a click practises its mistakes in the exercise browser.
+            record.transform.Find("knowledgeTag").GetComponent<Button>().onClick.Invoke();
+            var knowledge = Get<LearnRecord_Knowledge>();
+            Assert.True(RunFrames(() => Rows(knowledge.prefab).Length == 1, 30));
+            Assert.Equal(new[] { "1", "小学", "人教版 三年级", "Colours", "1", "0%" }, Rows(knowledge.prefab)[0]);
+            Assert.False(progress.gameObject.activeSelf);
+
+            // The count of each day in the bar chart.
+            record.transform.Find("topicCountTag").GetComponent<Button>().onClick.Invoke();
+            var chart = Get<LearnRecord_TopicCount>().chart;
+            Assert.True(RunFrames(() => chart.XAxisData.Count == 1, 30));
+            Assert.Equal(Today, chart.XAxisData[0]);
+
+            // The score statistics: today's first, then the days, one of which opens its day.
+            record.transform.Find("scoreStatisticsTag").GetComponent<Button>().onClick.Invoke();
+            var day = Get<ScoreStatistics_OneDay>();
+            Assert.True(RunFrames(() => day.totalText.text == "2", 30));
+            Assert.Equal(("1", "50%"), (day.correct_numText.text, day.accuracyText.text));
+            var statistics = Get<LearnRecord_ScoreStatistics>();
+            statistics.OnMoreBtnEvent();
+            var all = Get<ScoreStatistics_All>();
+            Assert.True(RunFrames(() => Rows(all.prefab).Length == 1, 30));
+            Assert.Equal(new[] { Today, "50%", "2", "1" }, Rows(all.prefab)[0]);
+            all.prefab.parent.Cast<Transform>().Single(r => r != all.prefab).GetComponent<Button>().onClick.Invoke();
+            Assert.True(day.gameObject.activeSelf && !all.gameObject.activeSelf);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("GetTodaytopicsUrl {account=student1, ts="), 30));
+            Assert.True(RunFrames(() => day.totalText.text == "2", 30));
+
+            record.transform.Find("knowledgeTag").GetComponent<Button>().onClick.Invoke();
+            knowledge.prefab.parent.Cast<Transform>().Single(r => r != knowledge.prefab).Find("Name").GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExercisesScene", 30));
+            Assert.True(Singleton<ExercisesManager>.Instance.IsMistakes);
+            var browser = Get<ZenFulcrum.EmbeddedBrowser.Browser>();
+            Assert.True(RunFrames(() => browser.IsLoaded, 30));
+            Assert.EndsWith("/GetExercisesExamUrl?account=student1&treeid=1012&mold=2", browser.Url);
+        }
+    }
+}
