@@ -67,7 +67,7 @@ namespace Server
         }
 
         /// <summary>Each knowledge point of the books: its subject, edition, grade and node.</summary>
-        static Dictionary<string, (int subject, JToken edition, JToken grade, JObject point)> Places(Request request)
+        public static Dictionary<string, (int subject, JToken edition, JToken grade, JObject point)> Places(Request request)
         {
             var places = new Dictionary<string, (int, JToken, JToken, JObject)>();
             var courses = request.Content("GetExercisesCourseUrl") is string text ? (JArray)JObject.Parse(text)["data"] : new JArray();

@@ -127,5 +127,44 @@ namespace Program.Tests
             Assert.True(RunFrames(() => browser.IsLoaded, 30));
             Assert.EndsWith("/GetExercisesExamUrl?account=student1&treeid=1012&mold=2", browser.Url);
         }
+
+        [Fact]
+        public void TheHomeworkReportShowsTheTypesPapersScoresAndPointsOfAPlayedHomeworkAndAPaperOpensForReview()
+        {
+            PlayHomework();
+            var info = Get<MyInfo>();
+            info.gameObject.SetActive(true);
+            // The last week on the report's calendar, then its tag: the question types first.
+            info.GetComponentInChildren<MyCalendar>(true).Set(false, DateTime.Today.AddDays(-7), DateTime.Today);
+            info.wrongHomeworkTagButton.onClick.Invoke();
+            var types = Get<HomeworkPane_Knowledge>();
+            Assert.True(RunFrames(() => Rows(types.prefab).Length == 1, 30));
+            Assert.Equal(new[] { "单项选择", "1", "2", "50%" }, Rows(types.prefab)[0]);
+            Assert.Equal(("1", "2", "50%"), (types.correctText.text, types.totalText.text, types.rateText.text));
+            Assert.Contains("GetExercisesHomeworkTypeUrl {account=student1, b_ts=", ServerLog.ToString());
+
+            var homework = Get<MyHomework>();
+            homework.transform.Find("scoreTag").GetComponent<Button>().onClick.Invoke();
+            var scores = Get<HomeworkPane_ScoreStatistics>();
+            Assert.True(RunFrames(() => Rows(scores.prefab).Length == 1, 30));
+            Assert.Equal(new[] { "Unit 1 课后作业", "1", "2", "50%" }, Rows(scores.prefab)[0]);
+            Assert.False(types.gameObject.activeSelf);
+
+            homework.transform.Find("knowledgeTag").GetComponent<Button>().onClick.Invoke();
+            var points = Get<HomeworkPane_TopicCount>();
+            Assert.True(RunFrames(() => Rows(points.prefab).Length == 2, 30));
+            Assert.Equal(new[] { new[] { "Greetings", "1", "1", "100%" }, new[] { "Colours", "0", "1", "0%" } }, Rows(points.prefab));
+
+            // The papers done; one opens in review with the answers given.
+            homework.transform.Find("paperTag").GetComponent<Button>().onClick.Invoke();
+            var papers = Get<HomeworkPane_Progress>();
+            Assert.True(RunFrames(() => Rows(papers.prefab.transform).Length == 1, 30));
+            Assert.Equal(new[] { "Unit 1 课后作业" }, Rows(papers.prefab.transform)[0]);
+            papers.prefab.transform.parent.Cast<Transform>().Single(r => r != papers.prefab.transform).GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene" && ExaminationCtrl.Instance != null, 30));
+            Assert.Contains("POST /GetExercisesHomeworkPaperExamUrl {account=student1, id=1} -> 200", ServerLog.ToString());
+            Assert.True(Data.isExaminationScore);
+            Assert.Equal(new[] { "A", "B" }, ExaminationManager.Get.GetExamNormalData().tp[0].topic.Select(t => t.single.userAnswers[0]));
+        }
     }
 }
