@@ -4,7 +4,7 @@
 // its ten WordDictItem slots, each with its ProChart bar); and the reports of MyInfo (the subject records, built under it
 // by SubjectStatisticsPages): the learning record (MyLearnRecord with its tags and panes LearnRecord_Progress,
 // LearnRecord_Knowledge, LearnRecord_TopicCount and LearnRecord_ScoreStatistics with ScoreStatistics_All and
-// ScoreStatistics_OneDay) and the homework report (MyHomework with HomeworkPane_Knowledge, HomeworkPane_Progress,
+// ScoreStatistics_OneDay) and the homework report's panes (MyHomework with HomeworkPane_Knowledge,
 // HomeworkPane_ScoreStatistics and HomeworkPane_TopicCount over MyInfo's calendar). MyInfo's tag buttons open the reports as the scene's buttons do.
 using System.Linq;
 using CP.ProChart;
@@ -49,31 +49,26 @@ namespace Player
         {
             if (Object.FindObjectOfType<MyInfo>(true) == null) SubjectStatisticsPages.BuildPages(pages);
             var info = Object.FindObjectOfType<MyInfo>(true);
-            info.examTagButton = Tag("examTagButton", info.transform, info.GetComponentInChildren<MyExamination>(true), info.OnTagButtonClicked);
+            // The exam report's and homework report's tags may be made by SubjectStatisticsPages already.
+            info.examTagButton ??= Tag("examTagButton", info.transform, info.GetComponentInChildren<MyExamination>(true), info.OnTagButtonClicked);
             info.learnRecordButton = Tag("learnRecordButton", info.transform, BuildLearnRecord(info), info.OnTagButtonClicked);
-            info.wrongHomeworkTagButton = Tag("wrongHomeworkTagButton", info.transform, BuildHomework(info), info.OnTagButtonClicked);
+            var homework = BuildHomework(info);
+            info.wrongHomeworkTagButton ??= Tag("wrongHomeworkTagButton", info.transform, homework, info.OnTagButtonClicked);
         }
 
         /// <summary>
-        /// The homework report: the tags of its four panes over the dates of MyInfo's calendar (question types, papers
-        /// done, each a button to review it, scores by paper, knowledge points).
+        /// The homework report (MyHomework, or the one SubjectStatisticsPages made with its list of papers done): the
+        /// tags of its panes over the dates of MyInfo's calendar (question types, scores by paper, knowledge points).
         /// </summary>
         static MyHomework BuildHomework(MyInfo info)
         {
-            var homework = Add<MyHomework>("MyHomework", info.transform, false);
+            var homework = info.GetComponentInChildren<MyHomework>(true) ?? Add<MyHomework>("MyHomework", info.transform, false);
             var calendar = info.GetComponentInChildren<MyCalendar>(true);
 
             var types = Add<HomeworkPane_Knowledge>("HomeworkPane_Knowledge", homework.transform, false);
             types.calendar = calendar;
             Wire(types);
             types.prefab = Row(types.transform, false, "Type", "Right", "Total", "Rate");
-
-            var papers = Add<HomeworkPane_Progress>("HomeworkPane_Progress", homework.transform, false);
-            papers.calendar = calendar;
-            Wire(papers);
-            var paper = Row(papers.transform, false, "Name");
-            paper.gameObject.AddComponent<Image>();
-            papers.prefab = paper.gameObject.AddComponent<Button>();
 
             var scores = Add<HomeworkPane_ScoreStatistics>("HomeworkPane_ScoreStatistics", homework.transform, false);
             scores.calendar = calendar;
@@ -85,12 +80,11 @@ namespace Player
             Wire(points);
             points.prefab = Row(points.transform, false, "Knowledge", "Right", "Total", "Rate");
 
-            foreach (var pane in new MyBase[] { types, papers, scores, points }) NoData(pane, info);
+            foreach (var pane in new MyBase[] { types, scores, points }) NoData(pane, info);
             var first = Tag("typeTag", homework.transform, types, homework.OnButtonClicked);
-            Tag("paperTag", homework.transform, papers, homework.OnButtonClicked);
             Tag("scoreTag", homework.transform, scores, homework.OnButtonClicked);
             Tag("knowledgeTag", homework.transform, points, homework.OnButtonClicked);
-            homework.showEvent = new UIEvent.SimpleEvent();
+            homework.showEvent ??= new UIEvent.SimpleEvent();
             homework.showEvent.AddListener(() => homework.OnButtonClicked(first));
             return homework;
         }

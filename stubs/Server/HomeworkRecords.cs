@@ -1,7 +1,8 @@
 // Part of the server stand-in (the app server's record reads): the homework report (MyHomework's panes), computed from
 // the homework papers the account submitted (SaveExercisesHomeworkExamUrl keeps them in exercises/homework.json, each
 // with its answers in the order of the paper's questions, papers/homework/) within the time asked (b_ts to e_ts): the
-// papers done, a paper with its answers, and the questions right by question type, by knowledge point and by paper.
+// questions right by question type, by knowledge point and by paper. (The list of papers done and a paper to review,
+// GetExercisesHomeworkRecordListUrl and GetExercisesHomeworkPaperExamUrl, are issue 15's.)
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,8 +13,8 @@ namespace Server
 {
     public static class HomeworkRecords
     {
-        /// <summary>A homework submitted: its record id (its place among the account's), the post and the paper.</summary>
-        static IEnumerable<(int id, JObject post, JObject paper)> Submitted(Request request)
+        /// <summary>A homework submitted in the time asked: the post and the paper.</summary>
+        static IEnumerable<(JObject post, JObject paper)> Submitted(Request request)
         {
             var posts = request.Kept("exercises/homework.json") is string text ? JArray.Parse(text) : new JArray();
             long.TryParse(request["b_ts"], out var from);
@@ -23,7 +24,7 @@ namespace Server
                 var post = (JObject)posts[i];
                 var pid = (string)post["pid"] ?? "";
                 if ((long?)post["ts"] < from || (long?)post["ts"] > to || pid.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0) continue;
-                if (request.Content("papers/homework/" + pid + ".json") is string paper) yield return (i + 1, post, JObject.Parse(paper));
+                if (request.Content("papers/homework/" + pid + ".json") is string paper) yield return (post, JObject.Parse(paper));
             }
         }
 
@@ -46,7 +47,7 @@ namespace Server
         static int Rate(int right, int total) => total == 0 ? 0 : 100 * right / total;
 
         /// <summary>The totals of the questions and of each group of them (its name in type).</summary>
-        static string Totals(Request request, Func<(int id, JObject post, JObject paper), (string type, JObject topic, JToken given, bool right), string> group)
+        static string Totals(Request request, Func<(JObject post, JObject paper), (string type, JObject topic, JToken given, bool right), string> group)
         {
             if (request.Account == null) return new JObject { ["code"] = 0 }.ToString(Formatting.None);
             var questions = Submitted(request).SelectMany(s => Questions(s.post, s.paper).Select(q => (name: group(s, q), q.right))).Where(q => q.name != null).ToList();
@@ -55,27 +56,6 @@ namespace Server
             var data = Sum(questions, new JObject());
             data["list"] = new JArray(questions.GroupBy(q => q.name).Select(g => Sum(g, new JObject { ["type"] = g.Key })));
             return new JObject { ["code"] = 1, ["data"] = data }.ToString(Formatting.None);
-        }
-
-        /// <summary>The papers submitted in the time asked, each by its record id and name.</summary>
-        [Route("GetExercisesHomeworkRecordListUrl")]
-        static string RecordList(Request request) => request.Account == null ? new JObject { ["code"] = 0 }.ToString(Formatting.None)
-            : new JObject { ["code"] = 1, ["data"] = new JArray(Submitted(request).Select(s => new JObject { ["id"] = s.id, ["name"] = s.paper["tpName"] })) }.ToString(Formatting.None);
-
-        /// <summary>A submitted paper (its record id): the paper's parts with the answers given to each question.</summary>
-        [Route("GetExercisesHomeworkPaperExamUrl")]
-        static string PaperExam(Request request)
-        {
-            var record = Submitted(request).FirstOrDefault(s => s.id.ToString() == request["id"]);
-            if (request.Account == null || record.post == null) return new JObject { ["code"] = "404" }.ToString(Formatting.None);
-            var questions = Questions(record.post, record.paper).ToList();
-            foreach (var (_, topic, given, right) in questions)
-            {
-                topic["single"]["userAnswers"] = given as JArray ?? new JArray();
-                topic["single"]["isDo"] = given is JArray g && g.Count > 0;
-                topic["single"]["isRight"] = right;
-            }
-            return new JObject { ["code"] = "1", ["data"] = record.paper["tp"] }.ToString(Formatting.None);
         }
 
         /// <summary>The questions right of each question type.</summary>

@@ -129,7 +129,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheHomeworkReportShowsTheTypesPapersScoresAndPointsOfAPlayedHomeworkAndAPaperOpensForReview()
+        public void TheHomeworkReportShowsTheTypesScoresAndPointsOfAPlayedHomework()
         {
             PlayHomework();
             var info = Get<MyInfo>();
@@ -154,17 +154,6 @@ namespace Program.Tests
             var points = Get<HomeworkPane_TopicCount>();
             Assert.True(RunFrames(() => Rows(points.prefab).Length == 2, 30));
             Assert.Equal(new[] { new[] { "Greetings", "1", "1", "100%" }, new[] { "Colours", "0", "1", "0%" } }, Rows(points.prefab));
-
-            // The papers done; one opens in review with the answers given.
-            homework.transform.Find("paperTag").GetComponent<Button>().onClick.Invoke();
-            var papers = Get<HomeworkPane_Progress>();
-            Assert.True(RunFrames(() => Rows(papers.prefab.transform).Length == 1, 30));
-            Assert.Equal(new[] { "Unit 1 课后作业" }, Rows(papers.prefab.transform)[0]);
-            papers.prefab.transform.parent.Cast<Transform>().Single(r => r != papers.prefab.transform).GetComponent<Button>().onClick.Invoke();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene" && ExaminationCtrl.Instance != null, 30));
-            Assert.Contains("POST /GetExercisesHomeworkPaperExamUrl {account=student1, id=1} -> 200", ServerLog.ToString());
-            Assert.True(Data.isExaminationScore);
-            Assert.Equal(new[] { "A", "B" }, ExaminationManager.Get.GetExamNormalData().tp[0].topic.Select(t => t.single.userAnswers[0]));
         }
     }
 }
