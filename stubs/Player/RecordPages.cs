@@ -5,7 +5,8 @@
 // by SubjectStatisticsPages): the learning record (MyLearnRecord with its tags and panes LearnRecord_Progress,
 // LearnRecord_Knowledge, LearnRecord_TopicCount and LearnRecord_ScoreStatistics with ScoreStatistics_All and
 // ScoreStatistics_OneDay) and the homework report's panes (MyHomework with HomeworkPane_Knowledge,
-// HomeworkPane_ScoreStatistics and HomeworkPane_TopicCount over MyInfo's calendar). MyInfo's tag buttons open the reports as the scene's buttons do.
+// HomeworkPane_ScoreStatistics and HomeworkPane_TopicCount over MyInfo's calendar) and the exam report's panes of
+// the subject tests (the same two panes in subject mode, beside MyExamination's own). MyInfo's tag buttons open the reports as the scene's buttons do.
 using System.Linq;
 using CP.ProChart;
 using TMPro;
@@ -52,8 +53,36 @@ namespace Player
             // The exam report's and homework report's tags may be made by SubjectStatisticsPages already.
             info.examTagButton ??= Tag("examTagButton", info.transform, info.GetComponentInChildren<MyExamination>(true), info.OnTagButtonClicked);
             info.learnRecordButton = Tag("learnRecordButton", info.transform, BuildLearnRecord(info), info.OnTagButtonClicked);
+            BuildExamination(info);
             var homework = BuildHomework(info);
             info.wrongHomeworkTagButton ??= Tag("wrongHomeworkTagButton", info.transform, homework, info.OnTagButtonClicked);
+        }
+
+        /// <summary>
+        /// The exam report's panes of the subject tests beside SubjectStatisticsPages' (MyExamination): the knowledge
+        /// points (each name with its hover tip) and the question types, over MyInfo's calendar, each with its tag.
+        /// </summary>
+        static void BuildExamination(MyInfo info)
+        {
+            var exam = info.GetComponentInChildren<MyExamination>(true);
+            var calendar = info.GetComponentInChildren<MyCalendar>(true);
+
+            var points = Add<HomeworkPane_TopicCount>("HomeworkPane_TopicCount", exam.transform, false);
+            (points.calendar, points.isSubject) = (calendar, true);
+            Wire(points);
+            points.prefab = Row(points.transform, false, "Knowledge", "Right", "Total", "Rate");
+            Add<TextMeshProUGUI>("Text", points.winObj.transform);
+            var tip = points.prefab.GetChild(0).gameObject.AddComponent<TopicCountEvent_ExaminationPane>();
+            (tip.winObj, tip.obj, tip.canvas) = (points.winObj, points.obj, points.canvas);
+
+            var types = Add<HomeworkPane_ScoreStatistics>("HomeworkPane_ScoreStatistics", exam.transform, false);
+            (types.calendar, types.isSubject) = (calendar, true);
+            Wire(types);
+            types.prefab = Row(types.transform, false, "Type", "Right", "Total", "Rate");
+
+            foreach (var pane in new MyBase[] { points, types }) NoData(pane, info);
+            Tag("topicCountTag", exam.transform, points, exam.OnButtonClicked);
+            Tag("topicScoreTag", exam.transform, types, exam.OnButtonClicked);
         }
 
         /// <summary>

@@ -137,23 +137,70 @@ namespace Program.Tests
             // The last week on the report's calendar, then its tag: the question types first.
             info.GetComponentInChildren<MyCalendar>(true).Set(false, DateTime.Today.AddDays(-7), DateTime.Today);
             info.wrongHomeworkTagButton.onClick.Invoke();
+            var homework = Get<MyHomework>();
             var types = Get<HomeworkPane_Knowledge>();
             Assert.True(RunFrames(() => Rows(types.prefab).Length == 1, 30));
             Assert.Equal(new[] { "单项选择", "1", "2", "50%" }, Rows(types.prefab)[0]);
             Assert.Equal(("1", "2", "50%"), (types.correctText.text, types.totalText.text, types.rateText.text));
             Assert.Contains("GetExercisesHomeworkTypeUrl {account=student1, b_ts=", ServerLog.ToString());
 
-            var homework = Get<MyHomework>();
             homework.transform.Find("scoreTag").GetComponent<Button>().onClick.Invoke();
-            var scores = Get<HomeworkPane_ScoreStatistics>();
+            var scores = homework.GetComponentInChildren<HomeworkPane_ScoreStatistics>(true);
             Assert.True(RunFrames(() => Rows(scores.prefab).Length == 1, 30));
             Assert.Equal(new[] { "Unit 1 课后作业", "1", "2", "50%" }, Rows(scores.prefab)[0]);
             Assert.False(types.gameObject.activeSelf);
 
             homework.transform.Find("knowledgeTag").GetComponent<Button>().onClick.Invoke();
-            var points = Get<HomeworkPane_TopicCount>();
+            var points = homework.GetComponentInChildren<HomeworkPane_TopicCount>(true);
             Assert.True(RunFrames(() => Rows(points.prefab).Length == 2, 30));
             Assert.Equal(new[] { new[] { "Greetings", "1", "1", "100%" }, new[] { "Colours", "0", "1", "0%" } }, Rows(points.prefab));
+        }
+
+        /// <summary>Needs the subject test's post kept: SaveSubjectExaminationScoreUrl is issue 15's route (not in this branch yet).</summary>
+        [Fact(Skip = "SaveSubjectExaminationScoreUrl is issue 15's route; it runs once issue 15 is merged")]
+        public void TheExamReportShowsTheKnowledgePointsAndQuestionTypesOfAPlayedSubjectTest()
+        {
+            // The English mid-term test played in the exam scene: Greetings answered A, right; Colours B, wrong.
+            var panel = OpenExercises();
+            panel.onExamButton(1);
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene" && ExaminationCtrl.Instance != null, 30));
+            RunFrames(() => false, 0.1f);
+            var topics = ExaminationManager.Get.problemObjList.Select(o => o.GetComponent<ExaminationTopicBase>()).ToArray();
+            topics[0].GetComponentsInChildren<Toggle>().First(t => t.name == "A").isOn = true;
+            topics[1].GetComponentsInChildren<Toggle>().First(t => t.name == "B").isOn = true;
+            var exam = ExaminationCtrl.Instance;
+            exam.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 30));
+            Assert.Equal(new[] { "1", "2" }, Kept("subject/exams.json")[0]["testResult"]["data"].Select(d => (string)d["tid"]));
+            exam.OnBackButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null, 30));
+            RunFrames(() => false, 0.5f);
+
+            // The exam report (MyInfo's exam tag) on the last week: English, its knowledge points, then its question types.
+            var info = Get<MyInfo>();
+            info.gameObject.SetActive(true);
+            info.GetComponentInChildren<MyCalendar>(true).Set(false, DateTime.Today.AddDays(-7), DateTime.Today);
+            info.examTagButton.onClick.Invoke();
+            var report = Get<MyExamination>();
+            report.subjectDp.value = 0;
+            Assert.Equal("英语", report.subjectDp.options[0].text);
+            report.transform.Find("topicCountTag").GetComponent<Button>().onClick.Invoke();
+            var points = report.GetComponentInChildren<HomeworkPane_TopicCount>(true);
+            Assert.True(RunFrames(() => Rows(points.prefab).Length == 2, 30));
+            Assert.Contains("POST /GetSubjectExaminationKnowledgeUrl {account=student1, subjectId=3, b_ts=", ServerLog.ToString());
+            Assert.Equal(new[] { new[] { "Greetings", "1", "1", "100%" }, new[] { "Colours", "0", "1", "0%" } }, Rows(points.prefab));
+            Assert.Equal(("1", "2", "50%"), (points.correctText.text, points.totalText.text, points.rateText.text));
+
+            report.transform.Find("topicScoreTag").GetComponent<Button>().onClick.Invoke();
+            var types = report.GetComponentInChildren<HomeworkPane_ScoreStatistics>(true);
+            Assert.True(RunFrames(() => Rows(types.prefab).Length == 1, 30));
+            Assert.Equal(new[] { "MC-SingleMC", "1", "2", "50%" }, Rows(types.prefab)[0]);
+            Assert.False(points.gameObject.activeSelf);
+
+            // Maths has no test.
+            report.subjectDp.value = 1;
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("subjectId=2, b_ts="), 30));
+            Assert.True(RunFrames(() => Rows(types.prefab).Length == 0 && types.totalText.text == "0", 30));
         }
     }
 }
