@@ -516,7 +516,7 @@ public class MyWrongTopics : MyBase
         string url = WebTools.GetWrongHtml(subject_ids, knowledge_ids,beginTimeStamp,endTimeStamp,isAll);
         browserImage.gameObject.SetActive(true);
         browser.LoadURL(url, true);
-        Debug.Log("已加载网页：" + SpaceHomeManager.Get.Browser.Url);
+        Debug.Log("已加载网页：" + browser.Url);
         if (Constants.isBastUrl)
         {
             urlText.text = url;

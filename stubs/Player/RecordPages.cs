@@ -6,12 +6,14 @@
 // LearnRecord_Knowledge, LearnRecord_TopicCount and LearnRecord_ScoreStatistics with ScoreStatistics_All and
 // ScoreStatistics_OneDay) and the homework report's panes (MyHomework with HomeworkPane_Knowledge,
 // HomeworkPane_ScoreStatistics and HomeworkPane_TopicCount over MyInfo's calendar) and the exam report's panes of
-// the subject tests (the same two panes in subject mode, beside MyExamination's own). MyInfo's tag buttons open the reports as the scene's buttons do.
+// the subject tests (the same two panes in subject mode, beside MyExamination's own), and the wrong-topic notebook
+// (MyWrongTopics with its dropdowns and the browser stand-in). MyInfo's tag buttons open the reports as the scene's buttons do.
 using System.Linq;
 using CP.ProChart;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using ZenFulcrum.EmbeddedBrowser;
 using static Player.SceneParts;
 
 namespace Player
@@ -53,9 +55,33 @@ namespace Player
             // The exam report's and homework report's tags may be made by SubjectStatisticsPages already.
             info.examTagButton ??= Tag("examTagButton", info.transform, info.GetComponentInChildren<MyExamination>(true), info.OnTagButtonClicked);
             info.learnRecordButton = Tag("learnRecordButton", info.transform, BuildLearnRecord(info), info.OnTagButtonClicked);
+            info.wrongTopicTagButton = Tag("wrongTopicTagButton", info.transform, BuildWrongTopics(info), info.OnTagButtonClicked);
             BuildExamination(info);
             var homework = BuildHomework(info);
             info.wrongHomeworkTagButton ??= Tag("wrongHomeworkTagButton", info.transform, homework, info.OnTagButtonClicked);
+        }
+
+        /// <summary>
+        /// The wrong-topic notebook: the dropdowns of subject, book, grade, unit and the knowledge point template (in
+        /// its content list), MyInfo's calendar, and the browser (on its image) that shows the page of the topics.
+        /// </summary>
+        static MyWrongTopics BuildWrongTopics(MyInfo info)
+        {
+            var wrong = Add<MyWrongTopics>("MyWrongTopics", info.transform, false);
+            wrong.calendar = info.GetComponentInChildren<MyCalendar>(true);
+            wrong.content = Go("content", wrong.transform).transform;
+            foreach (var name in new[] { "subjectDp", "versionDp", "gradeDp", "unitDp", "knowledgeDp" })
+            {
+                var dropdown = (TMP_Dropdown)Make(typeof(TMP_Dropdown), name, wrong.content);
+                dropdown.captionText = dropdown.transform.Find("Label").GetComponent<TextMeshProUGUI>();
+                Set(wrong, name, dropdown);
+            }
+            wrong.browserImage = (RectTransform)Go("browserImage", wrong.transform).transform;
+            var browser = Go("Browser", wrong.browserImage);
+            browser.AddComponent<RawImage>();
+            browser.AddComponent<Browser>();
+            Wire(wrong);
+            return wrong;
         }
 
         /// <summary>

@@ -19,8 +19,9 @@ namespace Server
         {
             public int Subject;
             public JToken Edition, Grade;
-            public JObject Point;
+            public JObject Unit, Point;
             public JObject Topic;
+            public JToken Given;
             public bool Right;
             public DateTime Day;
             public JObject Post;
@@ -59,24 +60,25 @@ namespace Server
                 if (!places.TryGetValue((string)topic["nodeId"] ?? "", out var place) || !(Records.Day(post["ts"]) is DateTime day)) continue;
                 answered.Add(new Answer
                 {
-                    Subject = place.subject, Edition = place.edition, Grade = place.grade, Point = place.point,
-                    Topic = topic, Right = RightAnswer(topic, answers), Day = day, Post = post,
+                    Subject = place.subject, Edition = place.edition, Grade = place.grade, Unit = place.unit, Point = place.point,
+                    Topic = topic, Given = answers, Right = RightAnswer(topic, answers), Day = day, Post = post,
                 });
             }
             return answered;
         }
 
-        /// <summary>Each knowledge point of the books: its subject, edition, grade and node.</summary>
-        public static Dictionary<string, (int subject, JToken edition, JToken grade, JObject point)> Places(Request request)
+        /// <summary>Each knowledge point of the books: its subject, edition, grade, unit (the tree's top node) and node.</summary>
+        public static Dictionary<string, (int subject, JToken edition, JToken grade, JObject unit, JObject point)> Places(Request request)
         {
-            var places = new Dictionary<string, (int, JToken, JToken, JObject)>();
+            var places = new Dictionary<string, (int, JToken, JToken, JObject, JObject)>();
             var courses = request.Content("GetExercisesCourseUrl") is string text ? (JArray)JObject.Parse(text)["data"] : new JArray();
             foreach (var course in courses)
                 foreach (var edition in course["ver_list"] ?? new JArray())
                     foreach (var grade in edition["children"] ?? new JArray())
                     {
                         if (!(request.Content("exercises/books/" + (string)grade["baseId"] + ".json") is string tree)) continue;
-                        foreach (var node in Nodes(JArray.Parse(tree))) places[(string)node["id"]] = ((int)course["id"], edition, grade, node);
+                        foreach (var unit in JArray.Parse(tree).OfType<JObject>())
+                            foreach (var node in new[] { unit }.Concat(Nodes(unit["children"] as JArray ?? new JArray()))) places[(string)node["id"]] = ((int)course["id"], edition, grade, unit, node);
                     }
             return places;
         }

@@ -202,5 +202,41 @@ namespace Program.Tests
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("subjectId=2, b_ts="), 30));
             Assert.True(RunFrames(() => Rows(types.prefab).Length == 0 && types.totalText.text == "0", 30));
         }
+
+        [Fact]
+        public void TheWrongTopicNotebookListsTheSubjectBooksAndPointsOfAPlayedHomeworkAndShowsTheirPage()
+        {
+            PlayHomework();
+            // MyInfo opens on its wrong-topic notebook, over the last week.
+            var info = Get<MyInfo>();
+            info.gameObject.SetActive(true);
+            info.GetComponentInChildren<MyCalendar>(true).Set(false, DateTime.Today.AddDays(-7), DateTime.Today);
+            info.OnShow();
+            var wrong = Get<MyWrongTopics>();
+            Assert.True(RunFrames(() => wrong.subjectDp.options.Count == 1 && wrong.versionDp.gameObject.activeSelf, 30));
+            Assert.Equal("英语", wrong.subjectDp.options[0].text);
+            Assert.Equal(new[] { "全部", "小学 人教版" }, wrong.versionDp.options.Select(o => o.text));
+            var browser = wrong.browserImage.GetComponentInChildren<ZenFulcrum.EmbeddedBrowser.Browser>();
+            Assert.Contains("/GetWrongHtmlUrl?account=student1&subject_id=3&b_ts=", browser.Url);
+
+            // Down to the unit: its knowledge points; the page of one.
+            wrong.versionDp.value = 1;
+            Assert.Equal(new[] { "全部", "三年级" }, wrong.gradeDp.options.Select(o => o.text));
+            wrong.gradeDp.value = 1;
+            Assert.Equal(new[] { "全部", "Unit 1 Hello" }, wrong.unitDp.options.Select(o => o.text));
+            Assert.Contains("treeid=1012&", browser.Url);
+            wrong.unitDp.value = 1;
+            var points = wrong.content.GetComponentsInChildren<TMP_Dropdown>().Single(d => d.name == "6");
+            Assert.Equal(new[] { "全部", "Colours" }, points.options.Select(o => o.text));
+            points.value = 1;
+            Assert.True(RunFrames(() => browser.IsLoaded, 30));
+            Assert.Contains("treeid=1012&", browser.Url);
+            using var client = new System.Net.Http.HttpClient();
+            var page = client.GetStringAsync(browser.Url).Result;
+            Assert.Contains("Colours", page);
+            Assert.Contains("你的答案：B", page);
+            Assert.Contains("正确答案：A", page);
+            Assert.DoesNotContain("Good ____, Miss Wang.", page);
+        }
     }
 }
