@@ -44,11 +44,16 @@ namespace Program.Tests
 
         /// <summary>
         /// The homework paper "Unit 1 课后作业" played in the exam scene: its first question (Greetings) answered A, right,
-        /// its second (Colours) B, wrong; submitted (the score is kept), then back to the app.
+        /// its second (Colours) B, wrong (or the answer given); submitted (the score is kept), then back to the app.
         /// </summary>
-        void PlayHomework()
+        void PlayHomework(string second = "B", bool again = false)
         {
-            var panel = OpenExercises();
+            var panel = again ? Get<ExercisesPanel>() : OpenExercises();
+            if (again)
+            {
+                PageManager.Get.ChangePage(Constants.AppPage.Exercises, true, false);
+                Assert.True(RunFrames(() => panel.isActiveAndEnabled && panel.homeworkButton.activeSelf, 30));
+            }
             panel.onHomeworkButtonClicked();
             var pane = panel.homeworkPane;
             Assert.True(RunFrames(() => !pane.exercisesExamItem.gameObject.activeSelf, 1));
@@ -58,11 +63,11 @@ namespace Program.Tests
             RunFrames(() => false, 0.1f);
             var topics = ExaminationManager.Get.problemObjList.Select(o => o.GetComponent<ExaminationTopicBase>()).ToArray();
             topics[0].GetComponentsInChildren<Toggle>().First(t => t.name == "A").isOn = true;
-            topics[1].GetComponentsInChildren<Toggle>().First(t => t.name == "B").isOn = true;
+            topics[1].GetComponentsInChildren<Toggle>().First(t => t.name == second).isOn = true;
             var exam = ExaminationCtrl.Instance;
             exam.OnSubmitButtonClicked();
             Assert.True(RunFrames(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf, 30));
-            Assert.Equal(new[] { "A", "B" }, Kept("exercises/homework.json")[0]["details"]["data"].Select(d => (string)d["answers1"][0]));
+            Assert.Equal(new[] { "A", second }, Kept("exercises/homework.json").Last()["details"]["data"].Select(d => (string)d["answers1"][0]));
             exam.OnBackButtonClicked();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null, 30));
             RunFrames(() => false, 0.5f);
@@ -237,6 +242,42 @@ namespace Program.Tests
             Assert.Contains("你的答案：B", page);
             Assert.Contains("正确答案：A", page);
             Assert.DoesNotContain("Good ____, Miss Wang.", page);
+        }
+
+        [Fact]
+        public void APointIsMasteredWhenEveryAnswerWasRightWeakUnderSixtyPercentAndTheReportsKeepToTheirDates()
+        {
+            // The homework twice: Colours wrong, then right (1 of 2, 50%); Greetings right twice.
+            PlayHomework();
+            PlayHomework("A", again: true);
+            var info = Get<MyInfo>();
+            info.gameObject.SetActive(true);
+            info.learnRecordButton.onClick.Invoke();
+            var progress = Get<LearnRecord_Progress>();
+            Assert.True(RunFrames(() => Rows(progress.prefab).Length == 1, 30));
+            Assert.Equal("1", Rows(progress.prefab)[0][3]);
+            var record = Get<MyLearnRecord>();
+            record.transform.Find("knowledgeTag").GetComponent<Button>().onClick.Invoke();
+            var knowledge = Get<LearnRecord_Knowledge>();
+            Assert.True(RunFrames(() => Rows(knowledge.prefab).Length == 1, 30));
+            Assert.Equal(new[] { "Colours", "2", "50%" }, Rows(knowledge.prefab)[0].Skip(3));
+            // Both papers on the one day.
+            record.transform.Find("scoreStatisticsTag").GetComponent<Button>().onClick.Invoke();
+            var day = Get<ScoreStatistics_OneDay>();
+            Assert.True(RunFrames(() => day.totalText.text == "4", 30));
+            Assert.Equal(("3", "75%"), (day.correct_numText.text, day.accuracyText.text));
+
+            // The homework report of the week before today has none of them; today's has both.
+            var calendar = info.GetComponentInChildren<MyCalendar>(true);
+            calendar.Set(false, DateTime.Today.AddDays(-7), DateTime.Today.AddDays(-1));
+            info.wrongHomeworkTagButton.onClick.Invoke();
+            var types = Get<MyHomework>().GetComponentInChildren<HomeworkPane_Knowledge>(true);
+            Assert.True(RunFrames(() => types.totalText.text == "0", 30));
+            Assert.Empty(Rows(types.prefab));
+            calendar.Set(true, DateTime.Today, DateTime.Today);
+            types.Show();
+            Assert.True(RunFrames(() => types.totalText.text == "4", 30));
+            Assert.Equal(new[] { "单项选择", "3", "4", "75%" }, Rows(types.prefab)[0]);
         }
     }
 }
