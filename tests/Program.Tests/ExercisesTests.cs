@@ -296,7 +296,7 @@ namespace Program.Tests
             info.gameObject.SetActive(true);
             info.wrongHomeworkTagButton.onClick.Invoke();
             var homework = Get<MyHomework>();
-            homework.GetComponentsInChildren<TagButton>().Single().onClick.Invoke();
+            homework.GetComponentsInChildren<TagButton>().Single(t => t.name == "homeworkProgressTag").onClick.Invoke();
             var done = Get<HomeworkPane_Progress>();
             Assert.True(RunFrames(() => done.GetComponentsInChildren<Button>().Length == 1, 30));
             var doneRow = done.GetComponentsInChildren<Button>().Single();

@@ -161,8 +161,7 @@ namespace Program.Tests
             Assert.Equal(new[] { new[] { "Greetings", "1", "1", "100%" }, new[] { "Colours", "0", "1", "0%" } }, Rows(points.prefab));
         }
 
-        /// <summary>Needs the subject test's post kept: SaveSubjectExaminationScoreUrl is issue 15's route (not in this branch yet).</summary>
-        [Fact(Skip = "SaveSubjectExaminationScoreUrl is issue 15's route; it runs once issue 15 is merged")]
+        [Fact]
         public void TheExamReportShowsTheKnowledgePointsAndQuestionTypesOfAPlayedSubjectTest()
         {
             // The English mid-term test played in the exam scene: Greetings answered A, right; Colours B, wrong.
