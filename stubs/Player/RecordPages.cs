@@ -7,7 +7,8 @@
 // ScoreStatistics_OneDay) and the homework report's panes (MyHomework with HomeworkPane_Knowledge,
 // HomeworkPane_ScoreStatistics and HomeworkPane_TopicCount over MyInfo's calendar) and the exam report's panes of
 // the subject tests (the same two panes in subject mode, beside MyExamination's own), and the wrong-topic notebook
-// (MyWrongTopics with its dropdowns and the browser stand-in). MyInfo's tag buttons open the reports as the scene's buttons do.
+// (MyWrongTopics with its dropdowns and the browser stand-in). MyInfo's tag buttons open the reports as the scene's
+// buttons do.
 using System.Linq;
 using CP.ProChart;
 using TMPro;
@@ -52,13 +53,10 @@ namespace Player
         {
             if (Object.FindObjectOfType<MyInfo>(true) == null) SubjectStatisticsPages.BuildPages(pages);
             var info = Object.FindObjectOfType<MyInfo>(true);
-            // The exam report's and homework report's tags may be made by SubjectStatisticsPages already.
-            info.examTagButton ??= Tag("examTagButton", info.transform, info.GetComponentInChildren<MyExamination>(true), info.OnTagButtonClicked);
             info.learnRecordButton = Tag("learnRecordButton", info.transform, BuildLearnRecord(info), info.OnTagButtonClicked);
             info.wrongTopicTagButton = Tag("wrongTopicTagButton", info.transform, BuildWrongTopics(info), info.OnTagButtonClicked);
             BuildExamination(info);
-            var homework = BuildHomework(info);
-            info.wrongHomeworkTagButton ??= Tag("wrongHomeworkTagButton", info.transform, homework, info.OnTagButtonClicked);
+            BuildHomework(info);
         }
 
         /// <summary>
@@ -112,12 +110,12 @@ namespace Player
         }
 
         /// <summary>
-        /// The homework report (MyHomework, or the one SubjectStatisticsPages made with its list of papers done): the
-        /// tags of its panes over the dates of MyInfo's calendar (question types, scores by paper, knowledge points).
+        /// The homework report's panes beside the list of papers done (SubjectStatisticsPages' MyHomework): the tags of
+        /// its panes over the dates of MyInfo's calendar (question types, scores by paper, knowledge points).
         /// </summary>
-        static MyHomework BuildHomework(MyInfo info)
+        static void BuildHomework(MyInfo info)
         {
-            var homework = info.GetComponentInChildren<MyHomework>(true) ?? Add<MyHomework>("MyHomework", info.transform, false);
+            var homework = info.GetComponentInChildren<MyHomework>(true);
             var calendar = info.GetComponentInChildren<MyCalendar>(true);
 
             var types = Add<HomeworkPane_Knowledge>("HomeworkPane_Knowledge", homework.transform, false);
@@ -139,9 +137,8 @@ namespace Player
             var first = Tag("typeTag", homework.transform, types, homework.OnButtonClicked);
             Tag("scoreTag", homework.transform, scores, homework.OnButtonClicked);
             Tag("knowledgeTag", homework.transform, points, homework.OnButtonClicked);
-            homework.showEvent ??= new UIEvent.SimpleEvent();
+            homework.showEvent = new UIEvent.SimpleEvent();
             homework.showEvent.AddListener(() => homework.OnButtonClicked(first));
-            return homework;
         }
 
         /// <summary>The learning record: the subject dropdown and the tags of its four panes.</summary>
