@@ -1,6 +1,6 @@
 // Part of the player, the stand-in for Unity's part of running the app: the objects of the task page (学习计划) of
 // AppMain that its code touches: TaskManager's panes (the school plan TaskPanel with its day and task card templates,
-// the tag view's templates; the AI plan's NewTaskPane with its templates), named as the code names them. No art: the sprites are blank. The handlers the scene wires
+// the tag view's templates; the AI plan's NewTaskPane with its templates, the course pane TaskCoursePane), named as the code names them. No art: the sprites are blank. The handlers the scene wires
 // on the cloned templates (DayItem.onTagButton, TaskItem.onButtonClicked, TagItem.onActiveButtonClicked) are called
 // by the player's `call`.
 using System.Collections.Generic;
@@ -35,6 +35,14 @@ namespace Player
             newTask.nextButton = Go("nextButton", list.transform);
             Make(typeof(Button), "Button", newTask.nextButton.transform);
             Wire(newTask);
+
+            // The course pane (the AI plan's next course): textbook, grade and unit dropdowns and the hint line.
+            manager.bookPane.SetActive(false);
+            var coursePane = manager.bookPane.AddComponent<TaskCoursePane>();
+            coursePane.Bar_Hint = Add<TextMeshProUGUI>("Bar_Hint", manager.bookPane.transform, false).gameObject;
+            Wire(coursePane);
+            foreach (var drop in new[] { coursePane.courseDrop, coursePane.gradeDrop, coursePane.unitDrop })
+                drop.captionText = drop.GetComponentInChildren<TextMeshProUGUI>(true);
 
             // The paper loader that the exam, unit test, key points and cloze tasks find at Canvas/DownLoadImage.
             var canvas = pages.transform.parent.parent;

@@ -2,7 +2,10 @@
 // an account is content (newtask/<account>.json, NewTaskData's shape) as is the list of courses to choose from
 // (newtask/courses.json); whether the account opened the coach (SetCheckCourse) is kept per account, and each task's
 // score as SetNewTaskScore keeps it (taskscores.json, issue 9's route) is answered again: a task with a score is done,
-// a unit's rate follows.
+// a unit's rate follows. Choosing the next course (SetPlanCourseUrl) answers the chosen unit's start test (content:
+// newtask/startexam/<courseId>.json, by unit name) and keeps the choice (plancourse.json); its score
+// (SetPlanCourseScoreUrl) is kept with it, and from then on the plan is the chosen course from that unit on, its start
+// test done with the kept score.
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -42,6 +45,20 @@ namespace Server
             if (text == null) return null;
             var course = JObject.Parse(text);
             var scores = Scores(request);
+            var chosen = PlanCourse(request);
+            if (chosen?["score"] != null)
+            {
+                // The chosen course: its units from the chosen one on, its start test the one taken.
+                var units = (string)course["courseId"] == (string)chosen["courseId"]
+                    ? course["units"].SkipWhile(u => (string)u["unitName"] != (string)chosen["unitName"]) : Enumerable.Empty<JToken>();
+                course["units"] = new JArray(units);
+                course["startTest"] = new JArray(new JObject
+                {
+                    ["tagName"] = "单词教练", ["moduleId"] = "", ["moduleName"] = "入门测试", ["taskModuleName"] = "入门测试",
+                    ["esTime"] = chosen["esTime"], ["index"] = 0, ["taskId"] = chosen["id"], ["studyDate"] = "",
+                });
+                scores[(string)chosen["id"]] = new JObject { ["score"] = chosen["score"], ["duration"] = chosen["duration"] };
+            }
             var tasks = course["startTest"].Concat(course["units"].SelectMany(u => u["task"]));
             foreach (var task in tasks)
             {
@@ -77,5 +94,35 @@ namespace Server
         [Route("NewTaskResetUrl")]
         static string Reset(Request request) =>
             Code(200, new JObject { ["course"] = request.Content("newtask/courses.json") is string text ? JArray.Parse(text) : new JArray() });
+    
+        static JObject PlanCourse(Request request) => request.Kept("plancourse.json") is string kept ? JObject.Parse(kept) : null;
+
+        /// <summary>The start test of the chosen course, grade and unit; the choice is kept.</summary>
+        [Route("SetPlanCourseUrl")]
+        static string SetPlanCourse(Request request)
+        {
+            var text = request.Account == null || request["courseId"] == null ? null : request.Content("newtask/startexam/" + request["courseId"] + ".json");
+            var paper = text == null || request["unitName"] == null ? null : JObject.Parse(text)[request["unitName"]] as JObject;
+            if (paper == null) return Code(204, info: "no paper");
+            request.Keep("plancourse.json", new JObject
+            {
+                ["courseId"] = request["courseId"], ["gradeId"] = request["gradeId"], ["unitName"] = request["unitName"],
+                ["id"] = paper["id"], ["esTime"] = paper["es_time"],
+            }.ToString(Formatting.None));
+            return Code(200, paper);
+        }
+
+        /// <summary>The chosen course's start test score, kept with the choice.</summary>
+        [Route("SetPlanCourseScoreUrl")]
+        static string SetPlanCourseScore(Request request)
+        {
+            var chosen = PlanCourse(request);
+            if (chosen == null || (string)chosen["id"] != request["id"] || !float.TryParse(request["score"], out var score)) return Code(204, info: "no such test");
+            chosen["score"] = (int)score;
+            chosen["duration"] = int.TryParse(request["duration"], out var duration) ? duration : 0;
+            chosen["answers"] = request["answers"];
+            request.Keep("plancourse.json", chosen.ToString(Formatting.None));
+            return Code(200);
+        }
     }
 }

@@ -276,6 +276,55 @@ namespace Program.Tests
             Assert.Single(ServerLog.ToString().Split('\n'), l => l.StartsWith("POST /SetCheckCourse"));
         }
 
+        [Fact]
+        public void WhenAllUnitsAreDoneNextOffersTheCoursesAndTheChosenUnitsStartTestIsKeptAndListed()
+        {
+            var manager = OpenTaskPage();
+            manager.button.onClick.Invoke();
+            var pane = Get<NewTaskPane>();
+            Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 4, 5));
+            // Each task ends as the games' score panels end it: its score posted by SetNewTaskScore.
+            int posted = 0;
+            foreach (var item in pane.GetComponentsInChildren<NewTaskItem>())
+                pane.StartCoroutine(WebTools.SendData(Constants.SetNewTaskScore, new Dictionary<string, string>
+                    { { "account", "student1" }, { "score", "90" }, { "duration", "60" }, { "taskId", item.taskStructObj.taskId } }, _ => posted++));
+            Assert.True(RunFrames(() => posted == 4, 5));
+
+            // All units done: next answers 201 and the course list (NewTaskResetUrl) opens the course pane.
+            pane.onNextButton();
+            var course = Get<TaskCoursePane>();
+            Assert.True(RunFrames(() => course.gameObject.activeInHierarchy, 5));
+            Assert.Contains("POST /NewTaskResetUrl", ServerLog.ToString());
+            Assert.Equal(new[] { "空", "人教版" }, course.courseDrop.options.Select(o => o.text));
+            course.onButtonClicked();
+            Assert.Equal("请选择课本", course.Bar_Hint.GetComponent<TextMeshProUGUI>().text);
+            course.courseDrop.value = 1;
+            course.gradeDrop.value = 1;
+            course.unitDrop.value = 2;
+            course.onButtonClicked();
+            CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            // The chosen unit's start test (SetPlanCourseUrl) opens in the examination scene.
+            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ExaminationScene", 10));
+            Assert.Contains("POST /SetPlanCourseUrl {account=student1, courseId=SCHOOL_PEP_3, gradeId=3, unitName=Unit 2}", ServerLog.ToString());
+            var exam = Get<ExaminationCtrl>();
+            var options = new System.Func<ExamSelectTextOptionCtrl[]>(() => Object.FindObjectsOfType<ExamSelectTextOptionCtrl>());
+            Assert.True(RunFrames(() => options().Length == 6, 5));
+            options()[0].GetComponent<UnityEngine.UI.Toggle>().isOn = true;   // the first question's right answer, A
+            exam.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "plancourse.json")) && Kept("plancourse.json").Contains("score"), 5));
+            Assert.True(Kept("plancourse.json").Contains("\"score\":50"), Kept("plancourse.json"));
+
+            // Back on the task page the plan is the chosen course from Unit 2 on, its start test done with the kept score.
+            exam.OnBackButtonClicked();
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task, 5));
+            pane = Get<NewTaskPane>();
+            Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 2, 5));
+            var items = pane.GetComponentsInChildren<NewTaskItem>();
+            Assert.Equal("nt-start-pep3-u2", items[0].taskStructObj.taskId);
+            Assert.Equal("50", items[0].scoreText.text);
+            Assert.Equal("单词口语", items[1].taskStructObj.moduleName);
+        }
+
         static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, System.Action action)
         {
             yield return routine;
