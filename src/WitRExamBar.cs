@@ -649,7 +649,7 @@ public class WitRExamBar : MonoBehaviour
             str_sen += TranDis(_learnBar._Essay.Pars.Sens[_nowPa][j].content);
             str_mean += _learnBar._Essay.Pars.Sens[_nowPa][j].content_mean;
         }
-        RectTransform content = _SecTranBar.GetComponentInChildren<ScrollRect>().content;
+        RectTransform content = _SecTranBar.GetComponentInChildren<ScrollRect>(true).content;
         content.GetChild(0).GetComponent<Text>().text = str_sen;
         content.GetChild(1).GetComponent<Text>().text = str_mean;//给整句翻译的文字对象赋值
     }
@@ -705,7 +705,7 @@ public class WitRExamBar : MonoBehaviour
         _Video.GetChild(0).gameObject.SetActive(true);
         _Video.GetChild(1).gameObject.SetActive(true);
         _Video.GetChild(1).GetChild(0).GetComponent<Image>().sprite = _Vplay;
-        _Video.GetChild(1).GetComponentInChildren<Slider>().value = 0;//初始化使用的视频，与习题格式统一
+        _Video.GetChild(1).GetComponentInChildren<Slider>(true).value = 0;//初始化使用的视频，与习题格式统一
         _Video.GetComponent<WitRVideoBar>().VideoInit();
         _Video.gameObject.SetActive(true);
         isone = true;

@@ -134,13 +134,13 @@ public class WitRSpeakLink : MonoBehaviour
     }
     void Start()
     {
-        _OrgAudioPlay.GetComponentInChildren<Button>().onClick.AddListener(PlayOrg);
-        _RecordPlay.GetComponentInChildren<Button>().onClick.AddListener(() =>
+        _OrgAudioPlay.GetComponentInChildren<Button>(true).onClick.AddListener(PlayOrg);
+        _RecordPlay.GetComponentInChildren<Button>(true).onClick.AddListener(() =>
         {
             StartRecord();
         });
 
-        _SelfAudioPlay.GetComponentInChildren<Button>().onClick.AddListener(() =>
+        _SelfAudioPlay.GetComponentInChildren<Button>(true).onClick.AddListener(() =>
         {
             PlaySelfRecord();
         });
@@ -503,11 +503,11 @@ public class WitRSpeakLink : MonoBehaviour
         SelfRecordInit();
         if (_nowQue != _allque)
         {
-            _ReadScoreBar.GetChild(4).GetComponentInChildren<Text>().text = "下一题";
+            _ReadScoreBar.GetChild(4).GetComponentInChildren<Text>(true).text = "下一题";
         }
         else
         {
-            _ReadScoreBar.GetChild(4).GetComponentInChildren<Text>().text = "提交";
+            _ReadScoreBar.GetChild(4).GetComponentInChildren<Text>(true).text = "提交";
         }
         _ReadScoreBar.gameObject.SetActive(true);
     }

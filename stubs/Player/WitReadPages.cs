@@ -34,6 +34,14 @@ namespace Player
                 Text("Text", mark.transform);
                 return mark;
             });
+            // The icons the stages swap (stars, record, play and pause): blank sprites named after them.
+            foreach (var icon in new[] { "StarY", "StarG", "RecordPlay", "RecordStop", "SelfRecordPlay", "SelfRecordPause", "Play", "Pause" })
+                Resources.Register("Icon/" + icon, () =>
+                {
+                    var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+                    sprite.name = icon;
+                    return sprite;
+                });
             var learn = Add<WitRLearnBar>("WitRLearnBar", pages.witRead.transform);
             // Shown from the start, under the main bar, as Awake finds its lists among the shown objects.
             LearnBar(Go("LearnBar", learn.transform).transform);
@@ -57,7 +65,7 @@ namespace Player
             var questions = Go("Que", bar);
             var exam = Go("Exam", questions.transform, false);
             Go("Head", exam.transform);
-            Add<AudioSource>("QueAudio", exam.transform, false);
+            AudioButton("QueAudio", exam.transform).gameObject.SetActive(false);
             Add<Image>("QueImage", exam.transform, false);
             Text("QueText", exam.transform).gameObject.SetActive(false);
             var examBar = questions.AddComponent<WitRExamBar>();
@@ -69,32 +77,50 @@ namespace Player
                 {
                     var toggle = Add<Toggle>("Option" + i, options.transform, false);
                     toggle.group = group;
+                    // A picture option: 0 its frame with the picture; an audio option: 1 its play button, 2 its letter.
+                    if (kind == "AnsImage") Add<Image>("Image", Go("Frame", toggle.transform).transform);
                     toggle.graphic = Add<Image>("Checkmark", toggle.transform);
-                    if (kind == "AnsAudio") Add<AudioSource>("Audio", toggle.transform);
-                    else if (kind == "AnsImage") Add<Image>("Image", Go("Frame", toggle.transform).transform);
+                    if (kind == "AnsAudio") AudioButton("Audio", toggle.transform);
                     Text("Text", toggle.transform);
                     toggle.onValueChanged.AddListener(_ => examBar.SelectAnswer(toggle.transform));
                 }
             }
             var buttons = Go("Buttons", exam.transform);
             var learnButtons = Go("Learn", buttons.transform);
-            Go("Icon", learnButtons.transform);
+            AudioButton("Icon", learnButtons.transform);   // the paragraph's audio
             Button("Translation", learnButtons.transform);
             Button("Comment", learnButtons.transform);
             Go("Space", buttons.transform);
             Button("Last", buttons.transform);
             Button("Next", buttons.transform);
             var video = Go("Video", exam.transform, false);
-            Add<UnityEngine.Video.VideoPlayer>("Player", video.transform);
-            Button("Play", Go("Controls", video.transform).transform);
-            Go("Read", questions.transform, false);
-            Button("Close", Go("SecTran", questions.transform).transform);
+            var player = Add<UnityEngine.Video.VideoPlayer>("Player", video.transform);
+            player.gameObject.AddComponent<RawImage>();
+            var controls = Go("Controls", video.transform);
+            Button("Play", controls.transform);
+            Add<Slider>("Slider", controls.transform);
+            Text("Time", controls.transform);
+            var videoBar = video.AddComponent<WitRVideoBar>();
+            videoBar.EssayBar = essay.GetComponent<RectTransform>();
+            Wire(videoBar);
+            Read(Go("Read", questions.transform).transform);   // shown until WitRSpeakLink wakes, which hides it
+            var sentences = Go("SecTran", questions.transform);
+            var sentenceList = List("Scroll", sentences.transform, true);
+            Text("Sentence", sentenceList.content);
+            Text("Meaning", sentenceList.content);
+            Button("Close", sentences.transform);
             var words = Go("WordTran", questions.transform);
             var scroll = List("Scroll", words.transform, true);
             Text("Word", scroll.content);
             var sounds = Go("Sounds", scroll.content);
-            Button("UK", sounds.transform);
-            Button("US", sounds.transform);
+            foreach (var name in new[] { "UK", "US" })
+            {
+                var sound = Button(name, sounds.transform);
+                Text("Text", sound.transform);
+                sound.gameObject.AddComponent<AudioSource>();
+                sound.onClick.AddListener(() => sound.GetComponent<AudioSource>().Play());
+            }
+            Text("Sense", scroll.content);
             Button("Close", words.transform);
             Button("Close", Go("Comment", questions.transform).transform);
 
@@ -124,6 +150,48 @@ namespace Player
             Text("Text", hintContent.transform);
             Button("Yes", hintContent.transform);
             Button("No", hintContent.transform);
+            // The read-aloud stage's script, on the stage's bar (its children: 1 the article, 2/1 the read-aloud bar).
+            bar.gameObject.AddComponent<WitRSpeakLink>();
+        }
+
+        /// <summary>A play button for an audio (BtnAudioPlay: the filled image, its button and the AudioSource).</summary>
+        static Image AudioButton(string name, Transform parent)
+        {
+            var image = Add<Image>(name, parent);
+            Button("Play", image.transform);
+            image.gameObject.AddComponent<AudioSource>();
+            image.gameObject.AddComponent<BtnAudioPlay>();
+            return image;
+        }
+
+        /// <summary>
+        /// The read-aloud bar (WitRSpeakLink), with the AudioSource it records into: 0 the test (1 the record button's
+        /// ring and icon, 2 the 128 bars of the waveform, 3 the paragraph's audio: play, slider, time), 1 the score (0
+        /// the own recording's ring and play, 1 five stars, 3 again, 4 next, 5 the cover while scoring).
+        /// </summary>
+        static void Read(Transform read)
+        {
+            read.gameObject.AddComponent<AudioSource>();
+            var test = Go("Test", read);
+            Text("Title", test.transform);
+            var record = Add<Image>("Record", test.transform);
+            Button("Icon", record.transform);
+            var wave = Go("Wave", test.transform);
+            for (int i = 0; i < 128; i++) Go("Bar" + i, wave.transform);
+            var original = Go("Original", test.transform);
+            Button("Play", original.transform);
+            Add<Slider>("Slider", original.transform);
+            Text("Time", original.transform);
+            original.AddComponent<AudioSource>();
+            var score = Go("Score", read);
+            var own = Add<Image>("Own", score.transform);
+            Button("Icon", own.transform);
+            var stars = Go("Stars", score.transform);
+            for (int i = 0; i < 5; i++) Add<Image>("Star" + i, stars.transform);
+            Text("Title", score.transform);
+            Button("Again", score.transform);
+            Text("Text", Button("Next", score.transform).transform);
+            Text("Text", Go("Scoring", score.transform).transform).text = "评测中...";
         }
 
         static T Add<T>(string name, Transform parent, bool active = true) where T : Component => SceneParts.Add<T>(name, parent, active);
