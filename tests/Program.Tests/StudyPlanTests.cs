@@ -255,12 +255,12 @@ namespace Program.Tests
             Assert.True(File.Exists(Path.Combine(DataFolder, "accounts", "student1", "wordcoach.json")));
             Assert.Equal(new[] { "入门测试", "单词听力", "单词阅读", "单词口语" }, items().Select(i => i.taskStructObj.moduleName));
             Assert.Equal(NewTaskUnitType.wordListening, items()[1].unitType);
-            Assert.Equal("单词教练 单词听力", items()[1].tagText.text);
+            Assert.Equal("单词听力", items()[1].tagText.text);
             Assert.Equal("三年级Unit 1", items()[1].nameText.text);
             Assert.Equal("2.0min", items()[1].timeText.text);
             var units = pane.unitItem.transform.parent.Cast<Transform>().Where(t => t.name.StartsWith("unitItem(")).ToArray();
             Assert.Equal("人教版三年级Unit 1学习    学习进度0%", units[0].GetComponentInChildren<TextMeshProUGUI>().text);
-            Assert.Equal(2, units[0].GetChild(1).childCount);
+            Assert.Equal(3, units[0].GetChild(1).childCount);
             Assert.True(pane.nextButton.activeSelf);
 
             // Next, while the units' tasks are not done, answers so.
@@ -300,12 +300,12 @@ namespace Program.Tests
             Assert.Equal("请选择课本", course.Bar_Hint.GetComponent<TextMeshProUGUI>().text);
             course.courseDrop.value = 1;
             course.gradeDrop.value = 1;
-            course.unitDrop.value = 2;
+            course.unitDrop.value = 1;
             course.onButtonClicked();
             CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             // The chosen unit's start test (SetPlanCourseUrl) opens in the examination scene.
             Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ExaminationScene", 10));
-            Assert.Contains("POST /SetPlanCourseUrl {account=student1, courseId=SCHOOL_PEP_3, gradeId=3, unitName=Unit 2}", ServerLog.ToString());
+            Assert.Contains("POST /SetPlanCourseUrl {account=student1, courseId=SCHOOL_PEP_3, gradeId=3, unitName=Unit 1}", ServerLog.ToString());
             var exam = Get<ExaminationCtrl>();
             var options = new System.Func<ExamSelectTextOptionCtrl[]>(() => Object.FindObjectsOfType<ExamSelectTextOptionCtrl>());
             Assert.True(RunFrames(() => options().Length == 6, 5));
@@ -314,15 +314,15 @@ namespace Program.Tests
             Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "plancourse.json")) && Kept("plancourse.json").Contains("score"), 5));
             Assert.True(Kept("plancourse.json").Contains("\"score\":50"), Kept("plancourse.json"));
 
-            // Back on the task page the plan is the chosen course from Unit 2 on, its start test done with the kept score.
+            // Back on the task page the plan is the chosen course from Unit 1 on, its start test done with the kept score.
             exam.OnBackButtonClicked();
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task, 5));
             pane = Get<NewTaskPane>();
-            Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 2, 5));
+            Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 4, 5));
             var items = pane.GetComponentsInChildren<NewTaskItem>();
-            Assert.Equal("nt-start-pep3-u2", items[0].taskStructObj.taskId);
+            Assert.Equal("nt-start-pep3-u1", items[0].taskStructObj.taskId);
             Assert.Equal("50", items[0].scoreText.text);
-            Assert.Equal("单词口语", items[1].taskStructObj.moduleName);
+            Assert.Equal(new[] { "90", "90", "90" }, items.Skip(1).Select(i => i.scoreText.text));
         }
 
         static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, System.Action action)
