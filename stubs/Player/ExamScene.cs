@@ -114,6 +114,18 @@ namespace Player
             });
         }
 
+        /// <summary>A spoken question: the problem's record area (the voice module is moved there) and its item with the score texts and play button.</summary>
+        static void Spoken<TItem>(ExamSpokenProblemBase problem) where TItem : ExamSpokenChoiseProblemBase
+        {
+            problem.recordButtonArea = Go("recordButtonArea", problem.transform).transform;
+            ItemView<TItem>(problem, item =>
+            {
+                item.playButton = Add<Button>("playButton", item.transform);
+                item.playButton.gameObject.AddComponent<Image>();
+                Go("Image", item.playButton.transform);
+            });
+        }
+
         public static void RegisterPrefabs()
         {
             Register<ExamSelectTypeCtrl, ExamSelectTypeProblemCtrl>(Constants.ExamSelectTypePrefabPath, Select);
@@ -125,6 +137,10 @@ namespace Player
             Register<ExamJudgeTypeCtrl, ExamJudgeTypeProblemCtrl>(Constants.ExamJudgeTypePrefabPath, Judge);
             Register<ExamJudgeTypeCtrl, ExamJudgeTypeProblemCtrl>(Constants.ExamParagraphJudgeTypePath, Judge);
             Register<ExamClozeTestTypeCtrl, ExamClozeTestProblemCtrl>(Constants.ExamClozeTestTypePrefabPath, Cloze);
+            Register<ExamSpokenWordCtrl, ExamSpokenSentenceProblemCtrl>(Constants.ExamSpokenWordTypePath, Spoken<ExamSpokenSentenceChoiseProblemCtrl>);
+            Register<ExamSpokenSentence, ExamSpokenSentenceProblemCtrl>(Constants.ExamSpokenSentenceTypePath, Spoken<ExamSpokenSentenceChoiseProblemCtrl>);
+            Register<ExamSpokenParagraphCtrl, ExamSpokenParagraphProblemCtrl>(Constants.ExamSpokenParagraphTypePath, Spoken<ExamSpokenParagraphChoiseProblemCtrl>);
+            Register<ExamSpokenShortAnswerCtrl, ExamSpokenShortAnswerProblemCtrl>(Constants.ExamSpokenShortAnswerTypePath, Spoken<ExamSpokenShortAnswerChoiseProblemCtrl>);
             Resources.RegisterPrefab(Constants.pathPrefabRes + "WaitCover", () =>
             {
                 var go = new GameObject("WaitCover", typeof(RectTransform));
@@ -156,7 +172,10 @@ namespace Player
             return catalogue;
         }
 
-        /// <summary>The objects of a scene's speech: the game controller's audio, CoreEngine with its voice module and speech engine.</summary>
+        /// <summary>
+        /// The objects of a scene's speech: the game controller's audio, CoreEngine with its voice module (AppMain's, in a
+        /// record panel the spoken questions move to their record area) and speech engine.
+        /// </summary>
         public static void Speech(Transform at)
         {
             var controller = Go(Constants.objGameController, at);
@@ -164,8 +183,7 @@ namespace Player
             controller.AddComponent<AudioController>();
             var core = Add<CoreEngine>("CoreEngine", at);
             core.gameObject.AddComponent<SingsoundEngine>();
-            core.voiceModule = Add<AILayer.VoiceModule>("VoiceModule", at);
-            Wire(core.voiceModule);
+            core.voiceModule = SpeechPages.VoiceModule(Go("RecordPanel", at).transform);
         }
 
         public static void Build()

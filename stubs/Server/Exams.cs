@@ -227,5 +227,23 @@ namespace Server
             }));
             return Answer(200, new JObject { ["result"] = types });
         }
+
+        static bool Plain(string name) => !string.IsNullOrEmpty(name) && name.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) < 0;
+
+        /// <summary>
+        /// The recording of a spoken item (serial) of a paper (title_id), kept for the account beside the exams
+        /// (exam/spoken/); its link (SpokenAudio on the media host, which reaches this server) answers it back.
+        /// </summary>
+        [Route("SaveSpokenAudioURL")]
+        static string SaveSpokenAudio(Request request)
+        {
+            if (!Plain(request.Account) || !Plain(request["title_id"]) || !Plain(request["serial"]) || !request.Files.TryGetValue("audio", out var audio)) return Answer(400);
+            var name = request["title_id"] + "_" + request["serial"] + ".mp3";
+            request.KeepBytes("exam/spoken/" + name, audio);
+            return Answer(200, new JObject { ["audio_link"] = "https://media.learning-assets.example/SpokenAudio?account=" + Uri.EscapeDataString(request.Account) + "&name=" + Uri.EscapeDataString(name) });
+        }
+
+        [Route("SpokenAudio")]
+        static byte[] SpokenAudio(Request request) => Plain(request.Account) && Plain(request["name"]) ? request.KeptBytes(request.Account, "exam/spoken/" + request["name"]) : null;
     }
 }

@@ -97,7 +97,7 @@ namespace Program.Tests
         {
             var panel = OpenExamMain();
             var select = panel.selectPaperCtrl;
-            Assert.Equal("笔试,听力", Options(select.examTypeDropdown));
+            Assert.Equal("笔试,听力,口语", Options(select.examTypeDropdown));
             Assert.Equal("2021", Options(select.examYearDropdown));
             Assert.Equal("北京,上海", Options(select.examAreaDropdown));
             Assert.Contains("上海\n    相似度: 85%", select.similarityText.text);
