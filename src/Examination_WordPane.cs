@@ -122,7 +122,7 @@ public class ExaminationMistakesPanel_WordPane : ExaminationMistakesPanel_Pane
                                             var j_item = Instantiate(wordErrorItem, wordErrorItem.transform.parent);
                                             wordErrprItemList.Add(j_item);
 
-                                            var j_text = j_item.GetComponentsInChildren<TextMeshProUGUI>();
+                                            var j_text = j_item.GetComponentsInChildren<TextMeshProUGUI>(true);
 
                                             j_text[1].text = j.mold.ToString();
 

@@ -76,6 +76,7 @@ namespace Player
                 var tab = Go("Tab" + i, book.transform);
                 Add<TextMeshProUGUI>("Label", tab.transform);
                 Go("onImage", tab.transform, false);
+                tab.AddComponent<Button>().onClick.AddPersistentListener(book, nameof(ExaminationMistakesPanel.onButtonClicked), tab);
                 return tab;
             }).ToList();
             var exam = Add<ExaminationMistakesPanel_ExamPane>("ExamPane", book.transform, false);
@@ -93,7 +94,16 @@ namespace Player
             calendar.zCalendar_days = Day(book.Calendar.transform, "zCalendar_days", true);
             exam.calendar = calendar;
             book.wordPane = Add<ExaminationMistakesPanel_WordPane>("WordPane", book.transform, false);
+            // A word's row (number, word, meanings, count; its button opens the word's misses) and a miss's row (date, kind).
+            book.wordPane.wordItem = Go("wordItem", Go("Words", book.wordPane.transform).transform);
+            foreach (var n in new[] { "Number", "Word", "Sense", "Counts" }) Add<TextMeshProUGUI>(n, book.wordPane.wordItem.transform);
+            Add<Button>("Button", book.wordPane.wordItem.transform);
+            book.wordPane.wordListPane = Go("wordListPane", book.wordPane.transform);
+            book.wordPane.wordErrorItem = Go("wordErrorItem", book.wordPane.wordListPane.transform);
+            foreach (var n in new[] { "Date", "Mold" }) Add<TextMeshProUGUI>(n, book.wordPane.wordErrorItem.transform);
             Wire(book.wordPane);
+            book.wordPane.dropdown.captionText = Add<TextMeshProUGUI>("Caption", book.wordPane.dropdown.transform);
+            book.wordPane.calendar = calendar;
             book.gmPane = Add<ExaminationMistakesPanel_GmPane>("GmPane", book.transform, false);
             Wire(book.gmPane);
 

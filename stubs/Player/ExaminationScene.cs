@@ -14,28 +14,56 @@ namespace Player
     {
         public const string Name = "ExaminationScene";
 
-        /// <summary>A question prefab of a typeid: the topic view with its question item, the item built by the filling.</summary>
-        static void Register<TTopic, TItem>(string typeid, Action<TItem> fill) where TTopic : ExaminationTopicBase where TItem : ExaminationChoiseProblemBase =>
+        /// <summary>
+        /// A question prefab of a typeid: the topic view with its question item (the template a topic of several
+        /// questions clones), the item built by the filling; the listen buttons and options their classes hold.
+        /// </summary>
+        static void Register<TTopic, TItem>(string typeid, Action<TItem> fill = null, bool listens = true) where TTopic : ExaminationTopicBase where TItem : ExaminationChoiseProblemBase =>
             Resources.RegisterPrefab(Constants.ExaminationTypePrefabPath + typeid, () =>
             {
                 var go = new GameObject(typeid, typeof(RectTransform));
                 var topic = go.AddComponent<TTopic>();
-                var item = Add<TItem>("Item", go.transform);
+                var item = Add<TItem>("Item", Go("Items", go.transform).transform);
                 item.questionTextPro = ExamScene.InParent<TextMeshProUGUI>("questionTextPro", item.transform);
                 item.titleImage = ExamScene.InParent<Image>("titleImage", item.transform);
-                fill(item);
+                fill?.Invoke(item);
+                Parts(item, item, listens);
                 Wire(item);
-                SceneParts.Set(topic, "examinationChoiseProblemBase", item);
+                Buttons(item);
+                Parts(topic, item, listens);
                 Wire(topic);
+                Buttons(topic);
                 return go;
             });
 
-        static void Choice(ExaminationSelectListenQComMCCtrl item)
+        /// <summary>The parts of a view that are the project's own classes: its listen buttons, option lists and question item.</summary>
+        static void Parts(Component view, ExaminationChoiseProblemBase item, bool listens)
         {
-            item.textOptionsObj = ExamScene.TextOptions(item.transform);
-            item.imageOptionObj = ExamScene.ImageOptions(item.transform);
-            item.examinationListenButtonCtrl = Add<ExaminationListenButtonCtrl>("ListenButton", item.transform);
-            Wire(item.examinationListenButtonCtrl);
+            for (var t = view.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(view) != null) continue;
+                    if (f.FieldType == typeof(ExaminationListenButtonCtrl) && listens)
+                    {
+                        var listen = Add<ExaminationListenButtonCtrl>(f.Name, view.transform);
+                        Wire(listen);
+                        f.SetValue(view, listen);
+                    }
+                    else if (f.FieldType == typeof(ExaminationChoiseProblemBase)) f.SetValue(view, item);
+                    else if (f.Name == "textOptionsObj") f.SetValue(view, ExamScene.TextOptions(view.transform));
+                    else if (f.Name == "imageOptionObj") f.SetValue(view, ExamScene.ImageOptions(view.transform));
+                }
+        }
+
+        /// <summary>The buttons a view holds as objects (record, stop, replay): a button each.</summary>
+        static void Buttons(Component view)
+        {
+            foreach (var f in view.GetType().GetFields())
+                if (f.FieldType == typeof(GameObject) && f.Name.EndsWith("Button") && f.GetValue(view) is GameObject button && button.GetComponent<Button>() == null)
+                {
+                    button.AddComponent<Image>();
+                    button.AddComponent<Button>();
+                }
         }
 
         static void FillBlank(ExaminationSelectFillBlankFillBlankCtrl item) =>
@@ -44,9 +72,29 @@ namespace Player
         public static void RegisterPrefabs()
         {
             ExamScene.RegisterPrefabs();
-            Register<ExaminationSelectListenQComMCTopic, ExaminationSelectListenQComMCCtrl>("MC-SingleMC", Choice);
-            Register<ExaminationSelectListenQComMCTopic, ExaminationSelectListenQComMCCtrl>("ListenQ-ComMC", Choice);
+            foreach (var typeid in new[] { "MC-SingleMC", "ListenQ-ComMC" }) Register<ExaminationSelectListenQComMCTopic, ExaminationSelectListenQComMCCtrl>(typeid);
             Register<ExaminationSelectListenQComMCTopic, ExaminationSelectFillBlankFillBlankCtrl>("FillBlank-FillBlank", FillBlank);
+            foreach (var typeid in new[] { "TransQ-ChToEn", "TransQ-EnToCh" }) Register<ExaminationSelectListenQComMCTopic, ExaminationTransQCtrl>(typeid);
+            foreach (var typeid in new[] { "ListenQ-TF", "TF-FillBlank" }) Register<ExaminationSelectListenQComMCTopic, ExaminationTFTFCtrl>(typeid);
+            Register<ExaminationSelectListenQComMCTopic, ExaminationWordListenQCtrl>("listenWrite");
+            Register<ExaminationSelectListenQEssayMCTopic, ExaminationSelectListenQComMCCtrl>("ListenQ-EssayMC");
+            Register<ExaminationSelectListenQEssayMCTopic, ExaminationSelectSpeakSingleMCCtrl>("Speak-SingleMC");
+            Register<ExaminationReadCQSingleMCTopic, ExaminationSelectListenQComMCCtrl>("ReadCQ-SingleMC");
+            Register<ExaminationReadCQSingleMCTopic, ExaminationClozeCtrl>("Cloze-SingleMC");
+            foreach (var typeid in new[] { "ReadCQ-MB", "Cloze-MB", "ReadCQ-ReadingExpression" }) Register<ExaminationReadCQSingleMCTopic, ExaminationReadCQMBCtrl>(typeid);
+            foreach (var typeid in new[] { "ReadCQ-OptionMB", "Cloze-OptionMB", "FillBlank-OptionMB", "MC-OptionMB" }) Register<ExaminationReadCQSingleMCTopic, ExaminationReadCQOptionMBCtrl>(typeid);
+            Register<ExaminationReadCQSingleMCTopic, ExaminationReadCQTFCtrl>("ReadCQ-TF");
+            foreach (var typeid in new[] { "ListenQ-OptionMB2T", "ListenQ-EssayMB", "ListenQ-OptionMB", "ListenQ-MB", "ListenQ-Sort", "FillBlank-OptionAndMB" })
+                Register<ExaminationListenQOptionMBTopic, ExaminationListenQOptionMBCtrl>(typeid);
+            foreach (var typeid in new[] { "Writing-ReadWrite", "Writing-SummaryWriting", "Writing-ReadingExpression", "Writing-PracticalWriting" })
+                Register<ExaminationWritingPracticalWritingTopic, ExaminationWritingPracticalWritingCtrl>(typeid);
+            foreach (var typeid in new[] { "CorrectWQ-EssayCorrection", "CorrectWQ-SentenceCorrection" }) Register<ExaminationCorrectWQTopic, ExaminationCorrectWQCtrl>(typeid,
+                item => item.questionTextPro.gameObject.AddComponent<TMPro.Examples.TMP_TextSelector_B>());
+            // The word choices have no audio: no listen button.
+            foreach (var typeid in new[] { "Word-ChToEn", "Word-EnToCh" }) Register<ExaminationWordTopic, ExaminationSelectListenQComMCCtrl>(typeid, listens: false);
+            Register<ExaminationWordTopic, ExaminationWordListenQCtrl>("Word-ListenQ");
+            foreach (var typeid in new[] { "Speak-PassageReading", "speakWord", "speakSentence" }) Register<ExaminationSpeakPassageReadingTopic, ExaminationChoiseProblemBase>(typeid);
+            Register<ExaminationSpeakTopicExpressionTopic, ExaminationChoiseProblemBase>("Speak-TopicExpression");
         }
 
         public static void Build()
@@ -66,9 +114,13 @@ namespace Player
             exam.answerPanelCtrl = Add<ExamAnswerPanelCtrl>("AnswerPanel", at);
             Wire(exam.answerPanelCtrl);
             exam.wordScoreCtrl = Add<ExaminationWordScoreCtrl>("WordScore", at, false);
+            exam.wordScoreCtrl.wordText = Add<TextMeshProUGUI>("wordText", Go("Words", exam.wordScoreCtrl.transform).transform);
             Wire(exam.wordScoreCtrl);
             exam.basicBookScoreCtrl = Add<ExaminationBasicBookScoreCtrl>("BasicBookScore", at, false);
             Wire(exam.basicBookScoreCtrl);
+            // The rows of the key-points score (a row per word or grammar point, and the totals): type, right, all, rate.
+            foreach (var row in new[] { exam.basicBookScoreCtrl.wordObj, exam.basicBookScoreCtrl.wordObj2, exam.basicBookScoreCtrl.allTeXtObj1, exam.basicBookScoreCtrl.allTextObj2 })
+                for (int i = 0; i < 4; i++) Add<TextMeshProUGUI>("Text" + i, row.transform);
             exam.imagePanel = Add<ExaminationImagePanel>("ImagePanel", at, false);
             Wire(exam.imagePanel);
             var scroll = Add<ScrollViewNevigation>("Scroll", at);

@@ -175,8 +175,11 @@ namespace Server
             var words = List(request, "mistakewords.json");
             foreach (var word in request["word"].Split('_'))
             {
+                // Each time a word is missed is kept in its records (kind and time), which the word mistakes page lists.
+                var records = words.Where(w => (string)w["word"] == word).Select(w => w["records"]).FirstOrDefault() as JArray ?? new JArray();
+                records.Add(new JObject { ["mold"] = (int)Number(request, "mold"), ["date"] = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
                 foreach (var old in words.Where(w => (string)w["word"] == word).ToList()) old.Remove();
-                words.Add(new JObject { ["word"] = word, ["mold"] = (int)Number(request, "mold") });
+                words.Add(new JObject { ["word"] = word, ["mold"] = (int)Number(request, "mold"), ["records"] = records });
             }
             request.Keep("mistakewords.json", words.ToString());
             return Code(200);

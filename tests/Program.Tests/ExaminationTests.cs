@@ -21,7 +21,7 @@ namespace Program.Tests
             Get<ExamPanel>().onExaminationButtonClicked();
             Assert.Equal(Constants.AppPage.Examination, PageManager.Get.CurrentPage);
             var panel = Get<ExaminationPanel>();
-            Assert.True(Until(() => Rows(panel.examScroll).Length == 2));
+            Assert.True(Until(() => Rows(panel.examScroll).Length == 3));
             return panel;
         }
 
@@ -65,7 +65,7 @@ namespace Program.Tests
 
             // A paper opens: its audio is fetched first, then the scene.
             panel.onTitButtonClicked(0);
-            Assert.True(Until(() => Rows(panel.examScroll).Length == 2));
+            Assert.True(Until(() => Rows(panel.examScroll).Length == 3));
             Rows(panel.examScroll).First(r => r.GetPaperData().paperID == "101").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.True(Until(() => SceneManager.GetActiveScene().name == "ExaminationScene"));
             Assert.True(Director.inExamination);
@@ -152,7 +152,7 @@ namespace Program.Tests
             exam.OnBackButtonClicked();
             Assert.True(Until(() => Get<ExaminationPanel>() is ExaminationPanel p && p.gameObject.activeInHierarchy));
             panel = Get<ExaminationPanel>();
-            Assert.True(Until(() => Rows(panel.examScroll).Length == 2));
+            Assert.True(Until(() => Rows(panel.examScroll).Length == 3));
             Assert.Equal("<#12CE37>已完成</color>", Texts(Rows(panel.examScroll).Single(r => r.GetPaperData().paperID == "101"))[4]);
             panel.onTitButtonClicked(2);
             Assert.True(Until(() => Rows(panel.examScoreScroll).Length == 1));
