@@ -105,7 +105,14 @@ namespace Player
             book.wordPane.dropdown.captionText = Add<TextMeshProUGUI>("Caption", book.wordPane.dropdown.transform);
             book.wordPane.calendar = calendar;
             book.gmPane = Add<ExaminationMistakesPanel_GmPane>("GmPane", book.transform, false);
+            // The grammar pane: a tab per grammar point and the topic rows, as the exam pane's.
+            book.gmPane.titButton = Add<Button>("titButton", Go("TitButtons", book.gmPane.transform).transform);
+            Add<TextMeshProUGUI>("Label", book.gmPane.titButton.transform);
+            book.gmPane.topicItem = Add<ExaminationMistakesPanel_TopicItem>("topicItem", Go("Topics", book.gmPane.transform).transform);
+            Wire(book.gmPane.topicItem);
             Wire(book.gmPane);
+            book.gmPane.dropdown.captionText = Add<TextMeshProUGUI>("Caption", book.gmPane.dropdown.transform);
+            book.gmPane.calendar = calendar;
 
             // The mistakes list: a row template (shown, as the code reads the text of each copy before showing it).
             var mistakes = pages.mistakesPanel.GetComponent<MistakesPanel>();

@@ -18,7 +18,7 @@ namespace Player
         /// A question prefab of a typeid: the topic view with its question item (the template a topic of several
         /// questions clones), the item built by the filling; the listen buttons and options their classes hold.
         /// </summary>
-        static void Register<TTopic, TItem>(string typeid, Action<TItem> fill = null, bool listens = true) where TTopic : ExaminationTopicBase where TItem : ExaminationChoiseProblemBase =>
+        static void Register<TTopic, TItem>(string typeid, Action<TItem> fill = null, bool listens = true, Action<TTopic> shape = null) where TTopic : ExaminationTopicBase where TItem : ExaminationChoiseProblemBase =>
             Resources.RegisterPrefab(Constants.ExaminationTypePrefabPath + typeid, () =>
             {
                 var go = new GameObject(typeid, typeof(RectTransform));
@@ -33,6 +33,7 @@ namespace Player
                 Parts(topic, item, listens);
                 Wire(topic);
                 Buttons(topic);
+                shape?.Invoke(topic);
                 return go;
             });
 
@@ -55,7 +56,7 @@ namespace Player
                 }
         }
 
-        /// <summary>The buttons a view holds as objects (record, stop, replay): a button each.</summary>
+        /// <summary>The buttons a view holds as objects (record, stop, replay): a button each, under its pie timer.</summary>
         static void Buttons(Component view)
         {
             foreach (var f in view.GetType().GetFields())
@@ -63,6 +64,7 @@ namespace Player
                 {
                     button.AddComponent<Image>();
                     button.AddComponent<Button>();
+                    button.transform.SetParent(Add<CP.ProChart.PieChart>(f.Name + "Pie", view.transform).transform, false);
                 }
         }
 
@@ -93,7 +95,9 @@ namespace Player
             // The word choices have no audio: no listen button.
             foreach (var typeid in new[] { "Word-ChToEn", "Word-EnToCh" }) Register<ExaminationWordTopic, ExaminationSelectListenQComMCCtrl>(typeid, listens: false);
             Register<ExaminationWordTopic, ExaminationWordListenQCtrl>("Word-ListenQ");
-            foreach (var typeid in new[] { "Speak-PassageReading", "speakWord", "speakSentence" }) Register<ExaminationSpeakPassageReadingTopic, ExaminationChoiseProblemBase>(typeid);
+            // The read-aloud topics: a passage, a word, a sentence, each recorded as such.
+            foreach (var (typeid, record) in new[] { ("Speak-PassageReading", AILayer.AiEngine.RecordType.PARAGRAPH), ("speakWord", AILayer.AiEngine.RecordType.WORD), ("speakSentence", AILayer.AiEngine.RecordType.SENTENCE) })
+                Register<ExaminationSpeakPassageReadingTopic, ExaminationChoiseProblemBase>(typeid, shape: topic => topic.recordType = record);
             Register<ExaminationSpeakTopicExpressionTopic, ExaminationChoiseProblemBase>("Speak-TopicExpression");
         }
 

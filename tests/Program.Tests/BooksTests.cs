@@ -321,11 +321,9 @@ namespace Program.Tests
             Assert.Equal("Unit 1", basic.onUnitText.text);
             Assert.Equal("", basic.emphasisScoreText.text);
 
-            // The buttons start the unit test and the key points through the paper loader.
+            // The button starts the unit test through the paper loader (its paper and the key points' are ExamTests').
             basic.onExamButtonClicked();
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetBasicBookExamUrl {vid=1, gid=31, unit=Unit 1}"), 3));
-            units.emphasisButton.onEmphasisButtonClicked();
-            Assert.True(RunFrames(() => ServerLog.ToString().Contains("unit=Unit 1, word=apple_book_cat") || ServerLog.ToString().Contains("apple_book_cat"), 3));
         }
     
         [Fact]

@@ -86,5 +86,24 @@ namespace Program.Tests
             exam.basicBookScoreCtrl.lookScoreButton.onClick.Invoke();
             Assert.True(ExaminationManagerBase.Instance.isLookAnswer);
         }
+            [Fact]
+        public void ASpokenPassageIsRecordedBehindTheSpeechChecksAndItsGradeCountsInTheScore()
+        {
+            var exam = OpenPaper(OpenExaminationPanel(), "103");
+            Microphone(0.5f, 12);
+            BehindTheSpeechChecksOfTheServer();
+            var topic = (ExaminationSpeakPassageReadingTopic)Topics().First(t => t.topic.typeid == "Speak-PassageReading");
+            topic.recordButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            RunFrames(() => false, 4);
+            topic.stopButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(Until(() => topic.topic.single.isDo));
+            Assert.True(topic.topic.single.isRight);
+            float grade = float.Parse(topic.topic.single.userAnswers[0]);
+            exam.OnSubmitButtonClicked();
+            Assert.True(Until(() => File.Exists(Account("examination/records.json"))));
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Account("examination/records.json")));
+            // A spoken topic scores its grade's share of the topic's points.
+            Assert.Equal(grade / 100, (float)kept[0]["score"], 2);
+        }
     }
 }
