@@ -90,10 +90,10 @@ public class ExaminationMistakesPanel_GmPane : ExaminationMistakesPanel_Pane
             // loaded records.
             mistakeCount += topic.count;
             var button = Instantiate(titButton, titButton.transform.parent);
+            button.gameObject.SetActive(true);
             button.GetComponentInChildren<TextMeshProUGUI>().text = GetGmName(topic.points);
             button.GetComponentInChildren<TextMeshProUGUI>().text += "(" + topic.count + ")";
             button.gameObject.name = topic.points;
-            button.gameObject.SetActive(true);
             titButtonList.Add(button);
             button.onClick.AddListener(() => { onTitButtonClicked(button); });
         }

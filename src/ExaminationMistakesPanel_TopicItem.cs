@@ -67,9 +67,7 @@ public class ExaminationMistakesPanel_TopicItem : MonoBehaviour
         InitImage();
         recordText.text = "";
         titText.text = pExaminationTopicDate.title.QUESTION;
-        // Reads examinationTopicDate, which this overload never sets, so it holds whatever the
-        // other Init left there.
-        typeText.text = examinationTopicDate.typeSub;
+        typeText.text = pExaminationTopicDate.title.TYPE;
         button.onClick.AddListener(() =>
         {
         });

@@ -27,6 +27,7 @@ namespace Program.Tests
             Singleton<SingsoundEngineManager>.Instance.EngineCount = 0;
             Time.timeScale = 1;
             ExaminationMistakesPanel_Pane.isTime = false;
+            ExplainManager.moldId = 0;
         }
 
         /// <summary>Behind the card checks: the exam page, its mock-exam button, and the pre-download to the exam panel.</summary>

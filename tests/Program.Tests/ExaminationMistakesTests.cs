@@ -59,5 +59,35 @@ namespace Program.Tests
             Assert.Equal("book", (string)kept.Single()["word"]);
             Assert.Equal(new[] { 2, 4 }, kept[0]["records"].Select(r => (int)r["mold"]));
         }
+            [Fact]
+        public void TheGrammarQuestionsLastAnsweredWrongAreListedByPointAndRedoneInTheGrammarExercise()
+        {
+            StartBehindTheCardCheck();
+            // What a primary grammar exercise posts: PG1 answered wrong, PG2 right.
+            using (var client = new System.Net.Http.HttpClient())
+                client.PostAsync(Constants.SaveGrammarExamUrl, new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+                {
+                    ["account"] = "student1", ["beginDate"] = System.DateTimeOffset.Now.ToUnixTimeSeconds().ToString(), ["points"] = "一般现在时的构成",
+                    ["spendTime"] = "30", ["score"] = "50", ["mold"] = "1",
+                    ["details"] = "{\"details\":[{\"tid\":\"PG1\",\"answers\":\"plays\",\"mold\":\"MC\",\"right\":0},{\"tid\":\"PG2\",\"answers\":\"reads\",\"mold\":\"MB\",\"right\":1}]}",
+                })).Wait();
+            PageManager.Get.ChangePage(Constants.AppPage.ExaminationMistakes);
+            var page = Get<ExaminationMistakesPanel>();
+            page.buttons[2].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var pane = page.gmPane;
+            // A tab per point with its count; the point's questions with their answers, ✓ or ×.
+            Assert.True(Until(() => pane.topicItem.transform.parent.GetComponentsInChildren<ExaminationMistakesPanel_TopicItem>().Length == 1));
+            Assert.Equal("一般现在时的构成(1)", pane.titButton.transform.parent.GetComponentsInChildren<TextMeshProUGUI>().Single().text);
+            var row = pane.topicItem.transform.parent.GetComponentsInChildren<ExaminationMistakesPanel_TopicItem>().Single();
+            Assert.Equal("They ___ football on Sundays.", row.titText.text);
+            Assert.Contains("<color=red>× plays", row.recordText.text);
+
+            page.onExamButtonClicked();
+            Assert.Equal("预计时间：30秒\n共包含 1个题 ", pane.timeText.text);
+            page.onOkButtonCikcked();
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "Exercise_Grammar"));
+            Assert.Equal(new[] { "PG1" }, ExplainManager.grammar_ChoiseProblemDataList.Select(q => q.ID));
+            Assert.True(Director.inExaminationMistakes);
+        }
     }
 }
