@@ -28,6 +28,7 @@ namespace Program.Tests
             Time.timeScale = 1;
             ExaminationMistakesPanel_Pane.isTime = false;
             ExplainManager.moldId = 0;
+            WordCheckerManager.isLookAnswer = false;
         }
 
         /// <summary>Behind the card checks: the exam page, its mock-exam button, and the pre-download to the exam panel.</summary>

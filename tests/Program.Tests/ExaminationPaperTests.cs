@@ -24,16 +24,23 @@ namespace Program.Tests
             Assert.Equal(typeids, topics.Select(t => t.topic.typeid));
             ExaminationTopicBase Topic(string typeid) => topics.Single(t => t.topic.typeid == typeid);
 
-            // Right: a translation and a reading answer; wrong: a true/false statement.
+            // Right: a translation, a reading answer, a listening true/false, a cloze word, an option word, a reading and a
+            // word choice; wrong: a reading true/false and a cloze choice.
             TypeIn(Topic("TransQ-ChToEn").GetComponentInChildren<UnityEngine.UI.InputField>(), "I am a student.");
             TypeIn(Topic("ReadCQ-MB").GetComponentInChildren<UnityEngine.UI.InputField>(), "Beijing");
+            Topic("ListenQ-TF").GetComponentInChildren<ExaminationTFTFCtrl>().trueToggle.isOn = true;
+            TypeIn(Topic("Cloze-MB").GetComponentInChildren<UnityEngine.UI.InputField>(), "is");
+            TypeIn(Topic("MC-OptionMB").GetComponentInChildren<UnityEngine.UI.InputField>(), "am");
+            ChooseIn(Topic("ReadCQ-SingleMC"), "B");
+            ChooseIn(Topic("Word-EnToCh"), "A");
             Topic("ReadCQ-TF").GetComponentsInChildren<ExaminationReadCQTFCtrl>()[0].falseToggle.isOn = true;
+            ChooseIn(Topic("Cloze-SingleMC"), "B");
 
             exam.OnSubmitButtonClicked();
             Assert.True(Until(() => File.Exists(Account("examination/records.json"))));
             var kept = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Account("examination/records.json")));
             Assert.Equal("103", (string)kept[0]["pid"]);
-            Assert.Equal(2f, (float)kept[0]["score"]);
+            Assert.Equal(7f, (float)kept[0]["score"]);
             var details = kept[0]["details"]["data"].ToDictionary(d => (string)d["tid"]);
             Assert.Equal("F", (string)details[(string)Topic("ReadCQ-TF").topic.titleid]["answers2"][0]["answers"][0]);
         }
