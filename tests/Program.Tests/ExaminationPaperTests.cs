@@ -112,5 +112,20 @@ namespace Program.Tests
             // A spoken topic scores its grade's share of the topic's points.
             Assert.Equal(grade / 100, (float)kept[0]["score"], 2);
         }
+            [Fact]
+        public void AChoiceAnsweredByVoiceTicksTheOptionReadBehindTheSpeechChecks()
+        {
+            OpenPaper(OpenExaminationPanel(), "103");
+            Microphone(0.5f, 12);
+            BehindTheSpeechChecksOfTheServer();
+            var topic = Topics().First(t => t.topic.typeid == "Speak-SingleMC");
+            var item = topic.GetComponentInChildren<ExaminationSelectSpeakSingleMCCtrl>();
+            item.recordButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var question = topic.topic.complex.questions[0];
+            Assert.True(Until(() => question.isDo));
+            // The option the recording reads best is ticked as the answer.
+            Assert.Contains(question.userAnswers[0], new[] { "A", "B" });
+            Assert.Contains("POST /en.pcha.score", ServerLog.ToString());
+        }
     }
 }
