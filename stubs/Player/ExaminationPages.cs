@@ -76,6 +76,7 @@ namespace Player
                 var tab = Go("Tab" + i, book.transform);
                 Add<TextMeshProUGUI>("Label", tab.transform);
                 Go("onImage", tab.transform, false);
+                tab.AddComponent<Button>().onClick.AddPersistentListener(book, nameof(ExaminationMistakesPanel.onButtonClicked), tab);
                 return tab;
             }).ToList();
             var exam = Add<ExaminationMistakesPanel_ExamPane>("ExamPane", book.transform, false);
@@ -93,9 +94,25 @@ namespace Player
             calendar.zCalendar_days = Day(book.Calendar.transform, "zCalendar_days", true);
             exam.calendar = calendar;
             book.wordPane = Add<ExaminationMistakesPanel_WordPane>("WordPane", book.transform, false);
+            // A word's row (number, word, meanings, count; its button opens the word's misses) and a miss's row (date, kind).
+            book.wordPane.wordItem = Go("wordItem", Go("Words", book.wordPane.transform).transform);
+            foreach (var n in new[] { "Number", "Word", "Sense", "Counts" }) Add<TextMeshProUGUI>(n, book.wordPane.wordItem.transform);
+            Add<Button>("Button", book.wordPane.wordItem.transform);
+            book.wordPane.wordListPane = Go("wordListPane", book.wordPane.transform);
+            book.wordPane.wordErrorItem = Go("wordErrorItem", book.wordPane.wordListPane.transform);
+            foreach (var n in new[] { "Date", "Mold" }) Add<TextMeshProUGUI>(n, book.wordPane.wordErrorItem.transform);
             Wire(book.wordPane);
+            book.wordPane.dropdown.captionText = Add<TextMeshProUGUI>("Caption", book.wordPane.dropdown.transform);
+            book.wordPane.calendar = calendar;
             book.gmPane = Add<ExaminationMistakesPanel_GmPane>("GmPane", book.transform, false);
+            // The grammar pane: a tab per grammar point and the topic rows, as the exam pane's.
+            book.gmPane.titButton = Add<Button>("titButton", Go("TitButtons", book.gmPane.transform).transform);
+            Add<TextMeshProUGUI>("Label", book.gmPane.titButton.transform);
+            book.gmPane.topicItem = Add<ExaminationMistakesPanel_TopicItem>("topicItem", Go("Topics", book.gmPane.transform).transform);
+            Wire(book.gmPane.topicItem);
             Wire(book.gmPane);
+            book.gmPane.dropdown.captionText = Add<TextMeshProUGUI>("Caption", book.gmPane.dropdown.transform);
+            book.gmPane.calendar = calendar;
 
             // The mistakes list: a row template (shown, as the code reads the text of each copy before showing it).
             var mistakes = pages.mistakesPanel.GetComponent<MistakesPanel>();

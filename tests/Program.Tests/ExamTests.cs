@@ -27,6 +27,8 @@ namespace Program.Tests
             Singleton<SingsoundEngineManager>.Instance.EngineCount = 0;
             Time.timeScale = 1;
             ExaminationMistakesPanel_Pane.isTime = false;
+            ExplainManager.moldId = 0;
+            WordCheckerManager.isLookAnswer = false;
         }
 
         /// <summary>Behind the card checks: the exam page, its mock-exam button, and the pre-download to the exam panel.</summary>
@@ -97,7 +99,7 @@ namespace Program.Tests
         {
             var panel = OpenExamMain();
             var select = panel.selectPaperCtrl;
-            Assert.Equal("笔试,听力", Options(select.examTypeDropdown));
+            Assert.Equal("笔试,听力,口语", Options(select.examTypeDropdown));
             Assert.Equal("2021", Options(select.examYearDropdown));
             Assert.Equal("北京,上海", Options(select.examAreaDropdown));
             Assert.Contains("上海\n    相似度: 85%", select.similarityText.text);
