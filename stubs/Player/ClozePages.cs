@@ -25,7 +25,6 @@ namespace Player
 
         public static void BuildPages(PageManager pages)
         {
-            RegisterPaperPrefabs();
             var cloze = pages.clozePanel.GetComponent<ClozePanel>();
             Tabs(cloze);
             Add<TextMeshProUGUI>("Text", cloze.noImage.transform);
@@ -61,28 +60,6 @@ namespace Player
             month.dayItem = Go("dayItem", Go("Days", month.transform).transform, false);
             foreach (var column in new[] { "Date", "Count", "Rate" }) Add<TextMeshProUGUI>(column, month.dayItem.transform);
             data.clozeMonthItem = month;
-        }
-
-        /// <summary>The cloze and reading topics: the passage, its image, and the row template of the questions' choices.</summary>
-        static void RegisterPaperPrefabs()
-        {
-            foreach (var typeid in new[] { "Cloze-SingleMC", "ReadCQ-SingleMC" })
-                Resources.RegisterPrefab(Constants.ExaminationTypePrefabPath + typeid, () =>
-                {
-                    var go = new GameObject(typeid, typeof(RectTransform));
-                    var topic = go.AddComponent<ExaminationReadCQSingleMCTopic>();
-                    topic.buttonCtrl = Add<ExaminationListenButtonCtrl>("ListenButton", go.transform);
-                    Wire(topic.buttonCtrl);
-                    var item = Add<ExaminationClozeCtrl>("Item", Go("List", Go("Scroll", go.transform).transform).transform);
-                    item.questionTextPro = ExamScene.InParent<TextMeshProUGUI>("questionTextPro", item.transform);
-                    item.titleImage = ExamScene.InParent<Image>("titleImage", item.transform);
-                    item.textOptionsObj = ExamScene.TextOptions(item.transform);
-                    item.imageOptionObj = ExamScene.ImageOptions(item.transform);
-                    Wire(item);
-                    topic.examinationChoiseProblemBase = item;
-                    Wire(topic);
-                    return go;
-                });
         }
 
         static void Destroy(GameObject go) => Object.Destroy(go);
