@@ -1,8 +1,7 @@
 // Part of the player, the stand-in for Unity's part of running the app: the AppMain page of the cloze and reading
 // records (ClozePanel: its two tabs, the record rows with retake and review, the sort buttons named by their column)
-// and its statistics pane (ClozeDataPane: the totals, the month rows that open on their days, and the bar chart); and
-// the question prefabs of the cloze and reading papers the exam scene (ExaminationScene) makes by typeid: a passage
-// (ExaminationReadCQSingleMCTopic) with a choice row per question (ExaminationClozeCtrl).
+// and its statistics pane (ClozeDataPane: the totals, the month rows that open on their days, and the bar chart). The
+// cloze and reading papers' question prefabs are ExaminationScene's.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
