@@ -140,5 +140,75 @@ namespace Program.Tests
             Assert.Equal(AiEngine.RecordType.SENTENCE, Field(chat.voiceModuleFull, "_recordType"));
             Assert.Equal("I can see a cat and a book.", chat.voiceModuleFull.sentenceText.text);
         }
+
+        [Fact]
+        public void AnIPASymbolsLessonShowsAndPractisesTheWordsOfItsSymbol()
+        {
+            StartBehindTheCardCheck();
+            PageManager.Get.ChangePage(Constants.AppPage.Books, true, false);
+            var books = Get<BooksPanel>();
+            Assert.True(RunFrames(() => books.gameObjects != null && books.gameObjects.Count > 0, 2));
+            books.gameObjects[0].onButtonCilcked();
+            Get<UnitPanel>().onIPAButtonCilcked(false);
+            Get<IPAExamPanel>().onIPAButtonCilcked(0);
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == Constants.SceneAiChat && Get<AIChat>() != null, 3));
+            var chat = Get<AIChat>();
+            Assert.True(RunFrames(() => chat.voiceModuleFull.gameObject.activeSelf, 3));
+            // The symbol iː's unit: its word, as books.ab sorts the words by symbol (meet).
+            Assert.Equal("iː", GameObject.Find("GameTopBar/TitleText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("meet", chat.voiceModuleFull.wordText.text);
+            Assert.Equal(new[] { "meet" }, Data.gameData.wordlist.Select(w => w.word));
+
+            // Said in silence: the word's weakest sound is the symbol's own, and its minimal pair follows.
+            Microphone(0);
+            Assert.True(Record(chat));
+            Assert.True(RunFrames(() => Bubbles(chat).Contains("ChatBubbleLeft: Minimal pairs: sheep and ship sound nearly the same. Say sheep."), 2));
+            Assert.Contains("ChatBubbleLeft: Your weakest sound in this word is iy, as in key, sea, ceiling.", Bubbles(chat));
+            Assert.Equal("sheep", chat.voiceModuleFull.wordText.text);
+            Assert.Contains(Data.wordSpeakingList, w => w.word == "meet");
+        }
+
+        /// <summary>The chart's sounds (Constants.cs_ipaChart) in a word's IPA, longest symbol first.</summary>
+        static System.Collections.Generic.IEnumerable<string> ChartSounds(string ipa)
+        {
+            var symbols = Constants.cs_ipaChart.OrderByDescending(c => c.Value.Length).ToList();
+            for (int i = 0; i < ipa.Length;)
+            {
+                var found = symbols.FirstOrDefault(c => string.CompareOrdinal(ipa, i, c.Value, 0, c.Value.Length) == 0);
+                if (found.Key == null) { i++; continue; }
+                yield return found.Key;
+                i += found.Value.Length;
+            }
+        }
+
+        [Fact]
+        public void EverySoundTheLessonsWordsCanGiveHasItsMinimalPairAndSentence()
+        {
+            // The weakest sound of a lesson's word is one of the word's sounds: from its IPA in the master word list
+            // (AI.db), or from its spelling as the speech cloud here scores it.
+            StartBehindTheCardCheck();
+            var spelling = typeof(Server.SpeechCloud).GetMethod("Phones", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            var sounds = new System.Collections.Generic.SortedSet<string>();
+            foreach (var book in new[] { "ABC", "IPA" })
+            {
+                Data.LoadAIMSBookData("SCHOOL", book, 0);
+                foreach (var unit in Data.bookWordData_AIMS.units)
+                {
+                    Assert.NotEmpty(unit.words);
+                    foreach (var word in unit.words)
+                    {
+                        Assert.Equal(word, Data.FindMasterWord(word).word);
+                        sounds.UnionWith(ChartSounds(Data.FindMasterWord(word).IPA));
+                        sounds.UnionWith(((System.Collections.Generic.List<string>)spelling.Invoke(null, new object[] { word })).Where(Constants.cs_ipaChart.ContainsKey));
+                    }
+                }
+            }
+            Assert.Equal(new[] { "ae", "eh", "ey", "iy", "l", "oh", "r", "uh", "uw" }, sounds);
+            foreach (var sound in sounds)
+            {
+                Assert.NotNull(Resources.Load("Classes/IPA01/ActionLists/IPA/MinimalPairs/MP_" + sound) as AC.ActionListAsset);
+                Assert.NotNull(Resources.Load("Classes/IPA01/ActionLists/IPA/Sentences/sent_" + sound) as AC.ActionListAsset);
+            }
+        }
     }
 }
