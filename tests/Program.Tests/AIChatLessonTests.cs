@@ -166,6 +166,17 @@ namespace Program.Tests
             Assert.Contains("ChatBubbleLeft: Your weakest sound in this word is iy, as in key, sea, ceiling.", Bubbles(chat));
             Assert.Equal("sheep", chat.voiceModuleFull.wordText.text);
             Assert.Contains(Data.wordSpeakingList, w => w.word == "meet");
+
+            // The pair, the sound's sentence, the lesson's sentence, then the quiz on the unit's word and the end.
+            Microphone(0.5f);
+            Assert.True(Record(chat));
+            Assert.True(RunFrames(() => chat.voiceModuleFull.sentenceText.text.Contains("green"), 1));
+            Assert.Equal("We see three green trees.", chat.voiceModuleFull.sentenceText.text.Replace("<color=#33ff33>", "").Replace("</color>", ""));
+            Assert.True(Record(chat));
+            Assert.True(Record(chat));
+            Assert.True(RunFrames(() => chat.fourSelector.options.Any(o => o.label == "meet"), 3));
+            chat.fourSelector.RunOption(chat.fourSelector.options.FindIndex(o => o.label == "meet"));
+            Assert.True(RunFrames(() => Get<GameScorePanelCtrl>().gameObject.activeSelf, 5));
         }
 
         /// <summary>The chart's sounds (Constants.cs_ipaChart) in a word's IPA, longest symbol first.</summary>
