@@ -216,6 +216,12 @@ public class DialogueGame : GameModule
     public void OnRecordButtonClicked()
     {
         StopPlay();
+        // The word page (WordInfoCtrl) sets WORD and the word to say in Chivox.SentText.
+        if (recordType == AiEngine.RecordType.WORD)
+        {
+            CoreEngine.Get.voiceModule.onRecordButtonClicked();
+            return;
+        }
         // The scoring text has newlines removed so it matches what the learner sees as a single
         // sentence.
         Chivox.SentText = DialogueContent.GetDialogueLine().Replace("\n", "").Trim();
@@ -303,6 +309,8 @@ public class DialogueGame : GameModule
                 element.listSpeakingScore[DialogueContent.GetDialogueLineIndex()] = Chivox.WordGrade;
                 DialogueScoreCtrl.AddScore(Chivox.WordGrade, Chivox.FluencyOverall, Chivox.Accuracy, Chivox.Integrity, DialogueContent.GetDialogueLineIndex());
                 DialogueScoreCtrl.AddSentenceScoreInfo(str, Chivox.WordGrade, DialogueContent.GetDialogueLineIndex());
+                foreach (WordBankData.WordBankObj.CharaObj chara in Chivox.Charalist)
+                    DialogueScoreCtrl.AddWordScoreInfo(chara.chara, Tools.SetTextClor(chara.chara, chara.score), chara.score);
 
                 if (!Director.parAndDiaScoreDic.ContainsKey(DialogueContent.GetDialogueLineIndex()))
                 {

@@ -228,6 +228,7 @@ namespace Player
             var word = Add<WordItemCtrl>("WordItem", page.wordCtrl.transform, false);
             Wire(word);
             page.wordCtrl.wordItemPrefab = word.transform;
+            RecordPages.WordInfo(page, word);
 
             var report = Add<GradeReportCtrl>("GradeReport", page.transform, false);
             var item = Add<GradeReportItemCtrl>("ReportItem", Go("Items", report.transform).transform, false);

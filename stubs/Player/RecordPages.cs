@@ -49,6 +49,29 @@ namespace Player
             pane.hasDataEvent.AddListener(info.CloseNoData);
         }
 
+        /// <summary>
+        /// The word detail page of the dialogue's score page (WordInfoCtrl, hidden): a click on a weak word's text
+        /// (WordItemCtrl) opens it on that word, and the scene's speech panel (its VoiceModule) moves into its record
+        /// area while it is shown.
+        /// </summary>
+        public static void WordInfo(ScorePageCtrl page, WordItemCtrl word)
+        {
+            var info = Add<WordInfoCtrl>("WordInfo", page.transform, false);
+            var voice = page.transform.parent.GetComponentInChildren<AILayer.VoiceModule>(true);
+            info.voiceModule = voice.transform;
+            // The word's score shows in its badge (the code colours the text's parent image).
+            voice.wordScoreText.transform.SetParent(Add<Image>("ScoreBadge", voice.transform).transform);
+            // The word's sounds: a small bar chart each (iPAPanel's copies, a label and a bar) in the scroll view's content.
+            var scroll = Add<ScrollRect>("IpaScroll", voice.transform);
+            voice.content.transform.SetParent(Go("Viewport", scroll.transform).transform);
+            voice.content.AddComponent<ContentSizeFitter>();
+            Add<Text>("Text", voice.iPAPanel.transform);
+            Add<BarChart>("BarChart", voice.iPAPanel.transform);
+            Wire(info);
+            word.wordInfoCtrl = info;
+            word.wordText.gameObject.AddComponent<Button>().onClick.AddPersistentListener(word, nameof(WordItemCtrl.OnTextButtonClicked));
+        }
+
         public static void BuildPages(PageManager pages)
         {
             if (Object.FindObjectOfType<MyInfo>(true) == null) SubjectStatisticsPages.BuildPages(pages);

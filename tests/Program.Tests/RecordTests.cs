@@ -199,3 +199,79 @@ namespace Program.Tests
         }
     }
 }
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The word detail page (issue 16, job 6) on the score page of a BBC dialogue (issue 12's run, started as its unit
+    /// tile does), behind the login's card check and the speech checks by the test's own calls.
+    /// </summary>
+    public class WordDetailTests : PracticeSession
+    {
+        [Fact]
+        public void AWeakWordOfTheDialoguesScorePageOpensItsDetailPageWhichScoresItSaidAgain()
+        {
+            StartBehindTheCardCheck();
+            BehindTheSpeechChecks();
+            WebTools.UserPortrait = new Texture2D(1, 1);
+            Data.LoadCourse("BBC");
+            Data.courseObj.Versions("BBC").chosengrade = 1;
+            Data.LoadBookData("BBC", "BBC", 1);
+            Data.currentUnit = 0;
+            Directory.CreateDirectory(Data.filePath);
+            using (var http = new System.Net.Http.HttpClient())
+                File.WriteAllBytes(Path.Combine(Data.filePath, "bbc_bbc_1.ab"), http.GetByteArrayAsync(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER_URL") + "/DownloadURL/bbc_bbc_1.ab").Result);
+            Data.gameScoreDataList = new System.Collections.Generic.List<GameScoreDataStruct> { new GameScoreDataStruct { gameName = "Dialogue", gameLevel = Data.gameLevel, gameMaxTime = 60, spendTime = 1, gameScore = 0 } };
+            AssetbundleManager.LoadBookBundle("BBC_BBC_1");
+            Director.gameType = GameType.Speaking;
+            Data.InitTaskScoreData(1, UnitType.DIALOGUESPEAKING, 1);
+            Director.StartBBCRun("BBC1U1D0001");
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Dialogue" && Get<DialogueGame>() != null, 5));
+            RunFrames(() => false, 0.5f);
+            var game = Get<DialogueGame>();
+
+            // Both roles the learner's, the first line read aloud, the second in silence: its words are weak.
+            game.goButtonObj.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var voice = CoreEngine.Get.voiceModule;
+            Speak(20);
+            game.roleCtrl.OnAllSelectButtonClicked();
+            Assert.True(RunFrames(() =>
+            {
+                if (voice.IsRecording && voice.recordTime > 0.5f) voice.stopButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                return game.element.listSpeakingScore[0] == 100;
+            }, 15));
+            Speak(0, 20);
+            var page = game.interChangeModuleCtrl.scorePageCtrl;
+            Assert.True(RunFrames(() =>
+            {
+                if (voice.IsRecording && voice.recordTime > 0.5f) voice.stopButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                return page.gameObject.activeSelf;
+            }, 30));
+
+            // The score page lists the weak words of the second line in their colour.
+            var words = page.wordCtrl.GetComponentsInChildren<WordItemCtrl>().ToList();
+            Assert.Equal(new[] { "<color=#ff0033>Good</color>", "<color=#ff0033>morning</color>", "<color=#ff0033>Anna</color>" }, words.Select(w => w.wordText.text));
+
+            // A click on a word opens its page (the shipped master word list has no sounds or meanings for it); the speech
+            // panel moves into it.
+            words[1].wordText.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var info = Get<WordInfoCtrl>();
+            Assert.True(info.gameObject.activeInHierarchy);
+            Assert.Equal("morning", info.wordText.text);
+            Assert.Equal(info.recordArea, voice.transform.parent);
+
+            // Said again, aloud: the word is scored as a word and its new score shown.
+            Speak(20);
+            Record(voice);
+            Assert.Equal("A", voice.wordScoreText.text);
+            Assert.True(voice.wordScoreText.transform.parent.gameObject.activeInHierarchy);
+            Assert.Equal(5, voice.content.transform.childCount);
+            // Kept in the account's local word bank (the page posts no score to the server).
+            var kept = JObject.Parse(File.ReadAllText(Data.GetStudentDataPath() + Constants.fileStudentWordBankData + ".json"))["wordbank"]
+                .Single(w => (string)w["word"] == "morning");
+            Assert.Equal(100, (int)kept["score"]);
+            Assert.Equal(1, (int)kept["saidtimes"]);
+            Assert.DoesNotContain("SaveSpeakingWordScoreUrl", ServerLog.ToString());
+        }
+    }
+}
