@@ -97,6 +97,7 @@ namespace Player
                 Add<Text>("Text", button.transform);
                 Set(score.ipaCtrl, "ipaButton" + i, button);
             }
+            RecordPages.WeakSounds(score.ipaCtrl);
             Wire(score.ipaCtrl);
             score.starCtrl = Add<StarCtrl>("StarCtrl", score.transform);
             Wire(score.starCtrl);

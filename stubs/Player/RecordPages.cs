@@ -72,6 +72,42 @@ namespace Player
             word.wordText.gameObject.AddComponent<Button>().onClick.AddPersistentListener(word, nameof(WordItemCtrl.OnTextButtonClicked));
         }
 
+        /// <summary>
+        /// The weak sounds of a score panel (IpaCtrl, its four sound buttons made by the scene's builder): a click on a
+        /// button opens the sound's page (IPAPanel, hidden: the sound's video, its name and explanation, the webcam
+        /// mirror, its tutorial picture), as on the app's IPA video page.
+        /// </summary>
+        public static void WeakSounds(IpaCtrl ipa)
+        {
+            var buttons = new[] { ipa.ipaButton0, ipa.ipaButton1, ipa.ipaButton2, ipa.ipaButton3 };
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                int index = i;
+                buttons[i].gameObject.AddComponent<Button>().onClick.AddListener(() => ipa.onIpaButtonClicked(index));
+            }
+            var page = Add<IPAPanel>("IPAPanel", ipa.transform.parent, false);
+            var video = Go("ipaVideo", page.transform);
+            video.AddComponent<RawImage>();
+            page.ipaVideo = video.AddComponent<UnitVideo>();
+            page.ipaVideo.player = video.AddComponent<UnityEngine.Video.VideoPlayer>();
+            Wire(page.ipaVideo);
+            var camera = Go("cameraRaw", Go("cameraRawParent", page.transform, false).transform);
+            camera.AddComponent<RawImage>();
+            page.cameraRaw = camera.AddComponent<CameraCtrl>();
+            page.cameraRawParent = camera.transform.parent.gameObject;
+            page.tutorialPanel = Add<TutorialPanel>("TutorialPanel", page.transform);
+            page.tutorialPanel.gameObject.AddComponent<Image>().sprite = Resources.Load<Sprite>("Games/App/TutorialShowns02");
+            page.tutorialPanel.gameObject.AddComponent<Button>().onClick.AddListener(page.tutorialPanel.onButtonClicked);
+            Wire(page);
+            page.rotateButton.SetActive(false);
+            page.CameraSlider.SetActive(false);
+            page.cameraRaw.cameraRawParent = page.cameraRawParent;
+            page.cameraRaw.rotateButton = page.rotateButton;
+            page.cameraRaw.CameraSlider = page.CameraSlider;
+            Wire(page.cameraRaw);
+            ipa.IPAPanel = page.gameObject;
+        }
+
         public static void BuildPages(PageManager pages)
         {
             if (Object.FindObjectOfType<MyInfo>(true) == null) SubjectStatisticsPages.BuildPages(pages);

@@ -275,3 +275,98 @@ namespace Program.Tests
         }
     }
 }
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The weak sounds (issue 16, job 7) on the score panel at the end of the AI chat lesson (issue 17's AIChat scene,
+    /// opened from the Unit page's ABC button), behind the card check and, before each recording, the speech checks,
+    /// by the test's own calls.
+    /// </summary>
+    [Collection("Speech")]
+    public class WeakSoundTests : StartScene, System.IDisposable
+    {
+        public WeakSoundTests()
+        {
+            typeof(Singleton<SingsoundEngineManager>).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+            Chivox.Charalist.Clear();
+        }
+
+        void System.IDisposable.Dispose()
+        {
+            System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
+            Dispose();
+        }
+
+        /// <summary>The microphone's WAV: a 220 Hz tone of that loudness, or silence at 0.</summary>
+        void Microphone(float amplitude)
+        {
+            int n = 16000 * 12;
+            var clip = AudioClip.Create("mic", n, 1, 16000, false);
+            var samples = new float[n];
+            for (int i = 0; i < n; i++) samples[i] = amplitude * Mathf.Sin(2 * Mathf.PI * 220 * i / 16000f);
+            clip.SetData(samples, 0);
+            var path = Path.Combine(RunFolder, "mic" + amplitude + ".wav");
+            File.WriteAllBytes(path, WavUtility.FromAudioClip(clip));
+            System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", path);
+        }
+
+        /// <summary>Records from the record button behind the speech checks, and saves the result with the go button.</summary>
+        static bool Record(AILayer.AIChat chat)
+        {
+            var voice = chat.voiceModuleFull;
+            if (!RunFrames(() => voice.gameObject.activeSelf, 5)) return false;
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 1;
+            Singleton<SingsoundEngineManager>.Instance.WarrantId = "warrant";
+            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(Singleton<SingsoundEngineManager>.Instance, "");
+            voice.recordButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            if (!RunFrames(() => voice.goButton.activeSelf, 10)) return false;
+            voice.goButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            return RunFrames(() => !voice.gameObject.activeSelf, 1);
+        }
+
+        [Fact]
+        public void TheChatLessonsScorePanelShowsTheSoundsSaidBadlyAsWeakAndASoundsButtonOpensItsPage()
+        {
+            StartBehindTheCardCheck();
+            PageManager.Get.ChangePage(Constants.AppPage.Books, true, false);
+            var books = Get<BooksPanel>();
+            Assert.True(RunFrames(() => books.gameObjects != null && books.gameObjects.Count > 0, 2));
+            books.gameObjects[0].onButtonCilcked();
+            Get<UnitPanel>().onALPHABETLIButtonCilcked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == Constants.SceneAiChat && Get<AILayer.AIChat>() != null, 3));
+            var chat = Get<AILayer.AIChat>();
+
+            // The unit's word (apple) said in silence, then the minimal pair (bad), the sound's sentence and the lesson's
+            // sentence aloud.
+            Microphone(0);
+            Assert.True(Record(chat));
+            Microphone(0.5f);
+            for (int i = 0; i < 3; i++) Assert.True(Record(chat));
+            Assert.True(RunFrames(() => chat.fourSelector.options.All(o => !string.IsNullOrEmpty(o.label)), 3));
+            chat.fourSelector.RunOption(0);
+            var panel = Get<GameScorePanelCtrl>();
+            Assert.True(RunFrames(() => panel.gameObject.activeSelf, 5));
+            RunFrames(() => false, 0.5f);
+
+            // The lesson's score (the words' average, 50) gives no star.
+            Assert.Equal("50", panel.scoreText.text);
+            Assert.False(panel.starCtrl.star1.activeSelf);
+            // The weak sounds, weakest first: the silent word's (apple) sounds of the chart, and ae, said well in bad.
+            var ipa = panel.ipaCtrl;
+            var buttons = new[] { ipa.ipaButton0, ipa.ipaButton1, ipa.ipaButton2, ipa.ipaButton3 };
+            Assert.Equal(new[] { "eh", "l", "ae" }, buttons.Where(b => b.gameObject.activeSelf).Select(b => b.sprite.name));
+            Assert.False(ipa.ipaButton3.gameObject.activeSelf);
+            // They come from the lesson's spoken words, which the server kept.
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "speakingwords.json")), 3));
+            Assert.Contains("\"apple\"", File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "speakingwords.json")));
+
+            // A sound's button opens its page.
+            ipa.ipaButton1.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var page = ipa.IPAPanel.GetComponent<IPAPanel>();
+            Assert.True(page.gameObject.activeInHierarchy);
+            Assert.Equal("[" + Constants.ipaChart["l"] + "]", page.ipaTitle.text);
+        }
+    }
+}
