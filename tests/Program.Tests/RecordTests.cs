@@ -206,8 +206,15 @@ namespace Program.Tests
     /// The word detail page (issue 16, job 6) on the score page of a BBC dialogue (issue 12's run, started as its unit
     /// tile does), behind the login's card check and the speech checks by the test's own calls.
     /// </summary>
-    public class WordDetailTests : PracticeSession
+    public class WordDetailTests : PracticeSession, System.IDisposable
     {
+        /// <summary>The word page leaves its record type behind (WORD, or SENTENCE once hidden): a new process has PARAGRAPH.</summary>
+        void System.IDisposable.Dispose()
+        {
+            Dispose();
+            DialogueGame.recordType = AILayer.AiEngine.RecordType.PARAGRAPH;
+        }
+
         [Fact]
         public void AWeakWordOfTheDialoguesScorePageOpensItsDetailPageWhichScoresItSaidAgain()
         {
