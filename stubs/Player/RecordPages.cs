@@ -49,6 +49,65 @@ namespace Player
             pane.hasDataEvent.AddListener(info.CloseNoData);
         }
 
+        /// <summary>
+        /// The word detail page of the dialogue's score page (WordInfoCtrl, hidden): a click on a weak word's text
+        /// (WordItemCtrl) opens it on that word, and the scene's speech panel (its VoiceModule) moves into its record
+        /// area while it is shown.
+        /// </summary>
+        public static void WordInfo(ScorePageCtrl page, WordItemCtrl word)
+        {
+            var info = Add<WordInfoCtrl>("WordInfo", page.transform, false);
+            var voice = page.transform.parent.GetComponentInChildren<AILayer.VoiceModule>(true);
+            info.voiceModule = voice.transform;
+            // The word's score shows in its badge (the code colours the text's parent image).
+            voice.wordScoreText.transform.SetParent(Add<Image>("ScoreBadge", voice.transform).transform);
+            // The word's sounds: a small bar chart each (iPAPanel's copies, a label and a bar) in the scroll view's content.
+            var scroll = Add<ScrollRect>("IpaScroll", voice.transform);
+            voice.content.transform.SetParent(Go("Viewport", scroll.transform).transform);
+            voice.content.AddComponent<ContentSizeFitter>();
+            Add<Text>("Text", voice.iPAPanel.transform);
+            Add<BarChart>("BarChart", voice.iPAPanel.transform);
+            Wire(info);
+            word.wordInfoCtrl = info;
+            word.wordText.gameObject.AddComponent<Button>().onClick.AddPersistentListener(word, nameof(WordItemCtrl.OnTextButtonClicked));
+        }
+
+        /// <summary>
+        /// The weak sounds of a score panel (IpaCtrl, its four sound buttons made by the scene's builder): a click on a
+        /// button opens the sound's page (IPAPanel, hidden: the sound's video, its name and explanation, the webcam
+        /// mirror, its tutorial picture), as on the app's IPA video page.
+        /// </summary>
+        public static void WeakSounds(IpaCtrl ipa)
+        {
+            var buttons = new[] { ipa.ipaButton0, ipa.ipaButton1, ipa.ipaButton2, ipa.ipaButton3 };
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                int index = i;
+                buttons[i].gameObject.AddComponent<Button>().onClick.AddListener(() => ipa.onIpaButtonClicked(index));
+            }
+            var page = Add<IPAPanel>("IPAPanel", ipa.transform.parent, false);
+            var video = Go("ipaVideo", page.transform);
+            video.AddComponent<RawImage>();
+            page.ipaVideo = video.AddComponent<UnitVideo>();
+            page.ipaVideo.player = video.AddComponent<UnityEngine.Video.VideoPlayer>();
+            Wire(page.ipaVideo);
+            var camera = Go("cameraRaw", Go("cameraRawParent", page.transform, false).transform);
+            camera.AddComponent<RawImage>();
+            page.cameraRaw = camera.AddComponent<CameraCtrl>();
+            page.cameraRawParent = camera.transform.parent.gameObject;
+            page.tutorialPanel = Add<TutorialPanel>("TutorialPanel", page.transform);
+            page.tutorialPanel.gameObject.AddComponent<Image>().sprite = Resources.Load<Sprite>("Games/App/TutorialShowns02");
+            page.tutorialPanel.gameObject.AddComponent<Button>().onClick.AddListener(page.tutorialPanel.onButtonClicked);
+            Wire(page);
+            page.rotateButton.SetActive(false);
+            page.CameraSlider.SetActive(false);
+            page.cameraRaw.cameraRawParent = page.cameraRawParent;
+            page.cameraRaw.rotateButton = page.rotateButton;
+            page.cameraRaw.CameraSlider = page.CameraSlider;
+            Wire(page.cameraRaw);
+            ipa.IPAPanel = page.gameObject;
+        }
+
         public static void BuildPages(PageManager pages)
         {
             if (Object.FindObjectOfType<MyInfo>(true) == null) SubjectStatisticsPages.BuildPages(pages);

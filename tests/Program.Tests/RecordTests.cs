@@ -199,3 +199,181 @@ namespace Program.Tests
         }
     }
 }
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The word detail page (issue 16, job 6) on the score page of a BBC dialogue (issue 12's run, started as its unit
+    /// tile does), behind the login's card check and the speech checks by the test's own calls.
+    /// </summary>
+    public class WordDetailTests : PracticeSession, System.IDisposable
+    {
+        /// <summary>The word page leaves its record type behind (WORD, or SENTENCE once hidden): a new process has PARAGRAPH.</summary>
+        void System.IDisposable.Dispose()
+        {
+            Dispose();
+            DialogueGame.recordType = AILayer.AiEngine.RecordType.PARAGRAPH;
+        }
+
+        [Fact]
+        public void AWeakWordOfTheDialoguesScorePageOpensItsDetailPageWhichScoresItSaidAgain()
+        {
+            StartBehindTheCardCheck();
+            BehindTheSpeechChecks();
+            WebTools.UserPortrait = new Texture2D(1, 1);
+            Data.LoadCourse("BBC");
+            Data.courseObj.Versions("BBC").chosengrade = 1;
+            Data.LoadBookData("BBC", "BBC", 1);
+            Data.currentUnit = 0;
+            Directory.CreateDirectory(Data.filePath);
+            using (var http = new System.Net.Http.HttpClient())
+                File.WriteAllBytes(Path.Combine(Data.filePath, "bbc_bbc_1.ab"), http.GetByteArrayAsync(System.Environment.GetEnvironmentVariable("PROGRAM_SERVER_URL") + "/DownloadURL/bbc_bbc_1.ab").Result);
+            Data.gameScoreDataList = new System.Collections.Generic.List<GameScoreDataStruct> { new GameScoreDataStruct { gameName = "Dialogue", gameLevel = Data.gameLevel, gameMaxTime = 60, spendTime = 1, gameScore = 0 } };
+            AssetbundleManager.LoadBookBundle("BBC_BBC_1");
+            Director.gameType = GameType.Speaking;
+            Data.InitTaskScoreData(1, UnitType.DIALOGUESPEAKING, 1);
+            Director.StartBBCRun("BBC1U1D0001");
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Dialogue" && Get<DialogueGame>() != null, 5));
+            RunFrames(() => false, 0.5f);
+            var game = Get<DialogueGame>();
+
+            // Both roles the learner's, the first line read aloud, the second in silence: its words are weak.
+            game.goButtonObj.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var voice = CoreEngine.Get.voiceModule;
+            Speak(20);
+            game.roleCtrl.OnAllSelectButtonClicked();
+            Assert.True(RunFrames(() =>
+            {
+                if (voice.IsRecording && voice.recordTime > 0.5f) voice.stopButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                return game.element.listSpeakingScore[0] == 100;
+            }, 15));
+            Speak(0, 20);
+            var page = game.interChangeModuleCtrl.scorePageCtrl;
+            Assert.True(RunFrames(() =>
+            {
+                if (voice.IsRecording && voice.recordTime > 0.5f) voice.stopButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                return page.gameObject.activeSelf;
+            }, 30));
+
+            // The score page lists the weak words of the second line in their colour.
+            var words = page.wordCtrl.GetComponentsInChildren<WordItemCtrl>().ToList();
+            Assert.Equal(new[] { "<color=#ff0033>Good</color>", "<color=#ff0033>morning</color>", "<color=#ff0033>Anna</color>" }, words.Select(w => w.wordText.text));
+
+            // A click on a word opens its page (the shipped master word list has no sounds or meanings for it); the speech
+            // panel moves into it.
+            words[1].wordText.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var info = Get<WordInfoCtrl>();
+            Assert.True(info.gameObject.activeInHierarchy);
+            Assert.Equal("morning", info.wordText.text);
+            Assert.Equal(info.recordArea, voice.transform.parent);
+
+            // Said again, aloud: the word is scored as a word and its new score shown.
+            Speak(20);
+            Record(voice);
+            Assert.Equal("A", voice.wordScoreText.text);
+            Assert.True(voice.wordScoreText.transform.parent.gameObject.activeInHierarchy);
+            Assert.Equal(5, voice.content.transform.childCount);
+            // Kept in the account's local word bank (the page posts no score to the server).
+            var kept = JObject.Parse(File.ReadAllText(Data.GetStudentDataPath() + Constants.fileStudentWordBankData + ".json"))["wordbank"]
+                .Single(w => (string)w["word"] == "morning");
+            Assert.Equal(100, (int)kept["score"]);
+            Assert.Equal(1, (int)kept["saidtimes"]);
+            Assert.DoesNotContain("SaveSpeakingWordScoreUrl", ServerLog.ToString());
+        }
+    }
+}
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The weak sounds (issue 16, job 7) on the score panel at the end of the AI chat lesson (issue 17's AIChat scene,
+    /// opened from the Unit page's ABC button), behind the card check and, before each recording, the speech checks,
+    /// by the test's own calls.
+    /// </summary>
+    [Collection("Speech")]
+    public class WeakSoundTests : StartScene, System.IDisposable
+    {
+        public WeakSoundTests()
+        {
+            typeof(Singleton<SingsoundEngineManager>).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+            Chivox.Charalist.Clear();
+        }
+
+        void System.IDisposable.Dispose()
+        {
+            System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
+            Dispose();
+        }
+
+        /// <summary>The microphone's WAV: a 220 Hz tone of that loudness, or silence at 0.</summary>
+        void Microphone(float amplitude)
+        {
+            int n = 16000 * 12;
+            var clip = AudioClip.Create("mic", n, 1, 16000, false);
+            var samples = new float[n];
+            for (int i = 0; i < n; i++) samples[i] = amplitude * Mathf.Sin(2 * Mathf.PI * 220 * i / 16000f);
+            clip.SetData(samples, 0);
+            var path = Path.Combine(RunFolder, "mic" + amplitude + ".wav");
+            File.WriteAllBytes(path, WavUtility.FromAudioClip(clip));
+            System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", path);
+        }
+
+        /// <summary>Records from the record button behind the speech checks, and saves the result with the go button.</summary>
+        static bool Record(AILayer.AIChat chat)
+        {
+            var voice = chat.voiceModuleFull;
+            if (!RunFrames(() => voice.gameObject.activeSelf, 5)) return false;
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 1;
+            Singleton<SingsoundEngineManager>.Instance.WarrantId = "warrant";
+            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(Singleton<SingsoundEngineManager>.Instance, "");
+            voice.recordButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            if (!RunFrames(() => voice.goButton.activeSelf, 10)) return false;
+            voice.goButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            return RunFrames(() => !voice.gameObject.activeSelf, 1);
+        }
+
+        [Fact]
+        public void TheChatLessonsScorePanelShowsTheSoundsSaidBadlyAsWeakAndASoundsButtonOpensItsPage()
+        {
+            StartBehindTheCardCheck();
+            PageManager.Get.ChangePage(Constants.AppPage.Books, true, false);
+            var books = Get<BooksPanel>();
+            Assert.True(RunFrames(() => books.gameObjects != null && books.gameObjects.Count > 0, 2));
+            books.gameObjects[0].onButtonCilcked();
+            Get<UnitPanel>().onALPHABETLIButtonCilcked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == Constants.SceneAiChat && Get<AILayer.AIChat>() != null, 3));
+            var chat = Get<AILayer.AIChat>();
+
+            // The unit's word (apple) said in silence, then the minimal pair (bad), the sound's sentence and the lesson's
+            // sentence aloud.
+            Microphone(0);
+            Assert.True(Record(chat));
+            Microphone(0.5f);
+            for (int i = 0; i < 3; i++) Assert.True(Record(chat));
+            Assert.True(RunFrames(() => chat.fourSelector.options.All(o => !string.IsNullOrEmpty(o.label)), 3));
+            chat.fourSelector.RunOption(0);
+            var panel = Get<GameScorePanelCtrl>();
+            Assert.True(RunFrames(() => panel.gameObject.activeSelf, 5));
+            RunFrames(() => false, 0.5f);
+
+            // The lesson's score (the words' average, 50) gives no star.
+            Assert.Equal("50", panel.scoreText.text);
+            Assert.False(panel.starCtrl.star1.activeSelf);
+            // The weak sounds, weakest first: the silent word's (apple) sounds of the chart, and ae, said well in bad.
+            var ipa = panel.ipaCtrl;
+            var buttons = new[] { ipa.ipaButton0, ipa.ipaButton1, ipa.ipaButton2, ipa.ipaButton3 };
+            Assert.Equal(new[] { "eh", "l", "ae" }, buttons.Where(b => b.gameObject.activeSelf).Select(b => b.sprite.name));
+            Assert.False(ipa.ipaButton3.gameObject.activeSelf);
+            // They come from the lesson's spoken words, which the server kept.
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "speakingwords.json")), 3));
+            Assert.Contains("\"apple\"", File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "speakingwords.json")));
+
+            // A sound's button opens its page.
+            ipa.ipaButton1.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var page = ipa.IPAPanel.GetComponent<IPAPanel>();
+            Assert.True(page.gameObject.activeInHierarchy);
+            Assert.Equal("[" + Constants.ipaChart["l"] + "]", page.ipaTitle.text);
+        }
+    }
+}
