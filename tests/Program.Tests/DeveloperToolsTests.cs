@@ -37,6 +37,7 @@ namespace Program.Tests
             StartBehindTheCardCheck();
             HaveTheBook("school_pep_3.ab");
             HaveTheBook("school_ger_3.ab");
+            HaveTheBook("school_ger_7.ab");
             var tool = AddTool<ChivoxTest>();
             // Start: the IPA words without audio in the word bundle are fetched from the audio host (the server).
             RunFrames(() => false, 0.2f);
@@ -68,8 +69,8 @@ namespace Program.Tests
             var times = JObject.Parse(File.ReadAllText(Streamed("time.json")))["bookTimeList"];
             // A book per CourseData row: the lines and sentences to record of PEP 3's second unit, RJ 7's first and the
             // model essay of MD3's first book (PEP 5's passage); the other video courses' books have none. Then the
-            // grammar course's units: their explain lessons' videos (GER 3's first unit has two of 4 s).
-            Assert.Equal(new[] { "SCHOOL_PEP_3:3", "SCHOOL_PEP_5:5", "SCHOOL_RJ_7:4", "SCHOOL_NCV_1:0", "SCHOOL_FENG_1:0", "SCHOOL_MD3_1:5", "SCHOOL_MD3_2:0", "SCHOOL_MEQ_1:0", "SCHOOL_GER_3:0", "SCHOOL_GER_7:0", "SCHOOL_GER_3_0:8", "SCHOOL_GER_7_0:0" },
+            // grammar course's units: their explain lessons' videos (GER 3's first unit has two of 4 s, GER 7's of 5 and 7 s).
+            Assert.Equal(new[] { "SCHOOL_PEP_3:3", "SCHOOL_PEP_5:5", "SCHOOL_RJ_7:4", "SCHOOL_NCV_1:0", "SCHOOL_FENG_1:0", "SCHOOL_MD3_1:5", "SCHOOL_MD3_2:0", "SCHOOL_MEQ_1:0", "SCHOOL_GER_3:0", "SCHOOL_GER_7:0", "SCHOOL_GER_3_0:8", "SCHOOL_GER_7_0:12" },
                 times.Select(t => (string)t["book"] + ":" + (float)t["time"]));
         }
         [Fact]
@@ -118,7 +119,8 @@ namespace Program.Tests
 
             var explain = Data.GetGrammarExplainList("一般现在时", "0").Single();
             Assert.Equal(new[] { "1", "一般现在时表示经常发生的动作。", "Amy" }, new[] { explain.page, explain.content, explain.teacher });
-            Assert.Equal("Let's learn the words.", Data.GetExercise("GER7Unit1", "GER_7").Single().content);
+            // The page written from the JSON, beside the shipped pages of that unit (which have no TX page).
+            Assert.Equal("Let's learn the words.", Data.GetExercise("GER7Unit1", "GER_7").Single(e => e.type == "TX").content);
 
             var dialogue = Data.FindDialogue("PEP4U1D01");
             Assert.Equal(new[] { "Mike", "Sarah" }, dialogue.speakers);

@@ -16,6 +16,11 @@ INSERT INTO CourseData VALUES ('3', 'GER', '7', '语法课程', '语法课程 �
 INSERT INTO MsarerExplainList (page, unitname, bookname, type, content, P, A, AP, B, BP, C, CP, D, DP) VALUES ('1', 'GER3Unit1', 'GER_3', 'VI', 'Unit1_1.mp4', '2', '', '', '', '', '', '', '', '');
 INSERT INTO MsarerExplainList (page, unitname, bookname, type, content, P, A, AP, B, BP, C, CP, D, DP) VALUES ('2', 'GER3Unit1', 'GER_3', 'MC', 'This is ___ apple.', '', 'an', '3', 'a', '1', '', '', '', '');
 INSERT INTO MsarerExplainList (page, unitname, bookname, type, content, P, A, AP, B, BP, C, CP, D, DP) VALUES ('3', 'GER3Unit1', 'GER_3', 'VI', 'Unit1_2.mp4', '', '', '', '', '', '', '', '', '');
--- The unit's quiz draws 20 questions (Data.CreateRunGERData), by the unit's name and the grade.
+INSERT INTO MsarerExplainList (page, unitname, bookname, type, content, P, A, AP, B, BP, C, CP, D, DP) VALUES ('1', 'GER7Unit1', 'GER_7', 'VI', 'Unit1_1.mp4', '2', '', '', '', '', '', '', '', '');
+INSERT INTO MsarerExplainList (page, unitname, bookname, type, content, P, A, AP, B, BP, C, CP, D, DP) VALUES ('2', 'GER7Unit1', 'GER_7', 'MC', 'I ___ already finished my homework.', '', 'have', '3', 'has', '1', 'had', '1', '', '');
+INSERT INTO MsarerExplainList (page, unitname, bookname, type, content, P, A, AP, B, BP, C, CP, D, DP) VALUES ('3', 'GER7Unit1', 'GER_7', 'VI', 'Unit1_2.mp4', '', '', '', '', '', '', '', '', '');
+-- Each unit's quiz draws 20 questions (Data.CreateRunGERData), by the unit's name and the grade.
 WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 20)
 INSERT INTO MsarerChoiseProblemList SELECT 'E' || i, 'GER3Unit1', '3', i || ' + 1 = ?', 'B', i || '', (i + 1) || '', (i + 2) || '', '', 'MC' FROM n;
+WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 20)
+INSERT INTO MsarerChoiseProblemList SELECT 'J' || i, 'GER7Unit1', '7', 'I have lived here for ' || (i + 1) || ' ___.', 'B', 'year', 'years', 'yeares', '', 'MC' FROM n;
