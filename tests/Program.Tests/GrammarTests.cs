@@ -515,6 +515,59 @@ namespace Program.Tests
             Assert.Equal("100", panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == "d1-explain").scoreText.text);
         }
 
+        [Fact]
+        public void APlanTaskOfTheJuniorGrammarCourseStartsItsQuizBehindItsCardAndPostsTheScore()
+        {
+            // The teacher's plan for the account holds, on its first day, the junior grammar book's unit quiz.
+            var planFile = Path.Combine(DataFolder, "plans", "student1.json");
+            var plan = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(planFile));
+            ((Newtonsoft.Json.Linq.JArray)plan["plan"][0]["list"]["plan"]).Add(Newtonsoft.Json.Linq.JObject.Parse(
+                "{\"id\": 19, \"tag\": \"课程\", \"book_name\": \"语法\", \"book_id\": \"SCHOOL_GER_7\", \"grade\": \"7\", \"unit\": \"GER7Unit1\", " +
+                "\"mold\": \"题目练习\", \"mold2\": \"题目练习\", \"dialogue_index\": -1, \"uniqueID\": \"d1-quiz\", \"estimated_time\": 300}"));
+            File.WriteAllText(planFile, plan.ToString());
+            Data.taskConfig = -1;
+            Data.taskCourseList = null;
+            Data.cardObj = null;
+            Director.isTaskTag = false;
+            StartBehindTheCardCheck();
+            Get<MainPanelCtrl>().onTaskButtonClicked();
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
+            RunFrames(() => false, 0.5f);
+            var task = panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == "d1-quiz");
+            Assert.Equal("题目练习\nGER7Unit1", task.nameText.text);
+            task.onButtonClicked();
+            Assert.Equal("此课程未开通，或课程卡已过期", Dialog);
+            Yes();
+
+            // Behind the card check (the test opens the junior course card the shipped account lacks): the book's
+            // package is downloaded, then the task opens the unit's quiz of 20 questions (grade 7: the book's band).
+            Data.CardDic[Constants.CardList[4]] = true;
+            task.DownloadButton.onClick.Invoke();
+            Assert.True(RunFrames(() => task.hintText.text == "已下载", 5));
+            task.onButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Explain", 3));
+            RunFrames(() => false, 0.1f);
+            var quiz = Get<Exercise_Explain>();
+            Assert.Equal(20, quiz.choiseProblemObjList.Count);
+            Assert.StartsWith("I have lived here for ", quiz.choiseProblemObjList[0].question);
+            Answer(quiz, "A");
+            for (int i = 1; i < 21; i++) Answer(quiz, "B");
+
+            // The score panel posts the task's result by its id and the unit's course score; the task page shows it.
+            Assert.True(quiz.scorePanel.gameObject.activeSelf);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /UpdateTopicScoreURL"), 2));
+            Assert.Contains("\"uniqueID\": \"d1-quiz\"", Kept("planresults.json"));
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("course_topic_scores.json")).Single();
+            Assert.Equal(("SCHOOL_GER_7", "GER7Unit1", "95"), ((string)kept["grade"], (string)kept["mold"], (string)kept["score"]));
+            quiz.scorePanel.onQuitButton();
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task, 5));
+            panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2 && panel.dayItems[0].taskItems.Count == 8, 5));
+            RunFrames(() => false, 0.5f);
+            Assert.Equal("95", panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == "d1-quiz").scoreText.text);
+        }
+
         /// <summary>A tile of the unit page as shown (none while the page is not).</summary>
         static UnitItem Tile(int index) =>
             Get<UnitPanel>() == null ? null : Get<UnitPanel>().unitItemList.Where(i => i.gameObject.activeSelf).ElementAtOrDefault(index);
