@@ -143,7 +143,7 @@ public class BasicWord3 : GameModule
         base.Callback();
         ShowWrongGroup(true);
         CoreEngine.Get.voiceModule.replayButton.gameObject.SetActive(true);
-        scoreImage.GetComponentInChildren<TextMeshProUGUI>().text = Tools.GetScoreLevel(Chivox.WordGrade, true);
+        scoreImage.GetComponentInChildren<TextMeshProUGUI>(true).text = Tools.GetScoreLevel(Chivox.WordGrade, true);
         scoreImage.color = Tools.GetScoreColor(Chivox.WordGrade);
         scoreImage.gameObject.SetActive(true);
         // Keeps the pupil's own recording on the top item for replay.

@@ -250,17 +250,32 @@ namespace Player
     /// </summary>
     public static class SpeakingParts
     {
-        public static void Build(GameModule game) => Build(Add<CoreEngine>("CoreEngine", game.transform.parent));
+        /// <summary>CoreEngine stands on the game's object: the speech results go to the GameModule beside it.</summary>
+        public static void Build(GameModule game) => Build(game.gameObject.AddComponent<CoreEngine>());
 
         public static void Build(CoreEngine core)
         {
             var voice = Add<AILayer.VoiceModule>("VoiceModule", core.transform.parent, false);
             Wire(voice);
-            var pie = Add<CP.ProChart.PieChart>("RecordPie", voice.transform);
-            voice.stopButton.transform.SetParent(pie.transform, false);
+            // Each button stands on its timer pie (the record, model and replay times run on them).
+            foreach (var button in new[] { voice.recordButton, voice.stopButton, voice.modelButton, voice.replayButton })
+                button.transform.SetParent(Add<CP.ProChart.PieChart>(button.name + "Pie", voice.transform).transform, false);
+            voice.recordButton.AddComponent<Button>().onClick.AddListener(voice.onRecordButtonClicked);
+            voice.stopButton.AddComponent<Button>().onClick.AddListener(voice.onStopButtonClicked);
+            voice.modelButton.AddComponent<Button>().onClick.AddListener(voice.onModelButtonClicked);
+            voice.replayButton.AddComponent<Button>().onClick.AddListener(voice.onReplayButtonClicked);
             voice.stopButton.SetActive(false);
             Add<Image>("Badge", voice.transform).transform.SetParent(voice.transform, false);
             voice.wordScoreText.transform.SetParent(voice.transform.Find("Badge"), false);
+            // The word's sound bars: the inactive bar template (its label and ScoreImage) in the content of a scroll view
+            // (IPAScroll/Viewport/Content), which SetIpaBar fills with a bar per sound.
+            var scroll = Add<ScrollRect>("IPAScroll", voice.transform);
+            var content = Go("Content", Go("Viewport", scroll.transform).transform);
+            content.AddComponent<ContentSizeFitter>();
+            voice.iPAPanel.transform.SetParent(content.transform, false);
+            Add<TextMeshProUGUI>("Text", voice.iPAPanel.transform);
+            Add<Image>("ScoreImage", voice.iPAPanel.transform);
+            voice.iPAPanel.SetActive(false);
             core.voiceModule = voice;
             Go("SpeechEngine", core.transform.parent).AddComponent<SingsoundEngine>();
             voice.gameObject.SetActive(true);
@@ -277,6 +292,8 @@ namespace Player
             var game = GameScenes.Controller<BasicWord>();
             game.wordCard = Add<WordCard>("WordCard", game.transform);
             Wire(game.wordCard);
+            // The next button, shown once the word is scored: it scores the word (SpeakEvaluate) and goes on.
+            game.nextButton.AddComponent<Button>().onClick.AddListener(game.onNextButtonClicked);
             GameScenes.Wake(game);
             SpeakingParts.Build(game);
         }
@@ -294,6 +311,18 @@ namespace Player
             item.basicWord3 = game;
             Wire(item);
             item.spriteList = new Sprite[2];
+            // The item's own record buttons (in its button pane), which the shared VoiceModule takes over while it
+            // records; the stop, model and replay buttons stand on their timer pies as the VoiceModule's do.
+            item.recordButton.transform.SetParent(item.buttonPane.transform, false);
+            var pie = Add<CP.ProChart.PieChart>("RecordPie", item.buttonPane.transform);
+            item.stopButton.transform.SetParent(pie.transform, false);
+            item.replayButton.transform.SetParent(Add<CP.ProChart.PieChart>("ReplayPie", item.buttonPane.transform).transform, false);
+            item.modelButton.transform.SetParent(Add<CP.ProChart.PieChart>("ModelPie", item.buttonPane.transform).transform, false);
+            item.stopButton.gameObject.SetActive(false);
+            item.recordButton.onClick.AddListener(item.onRecordButtonClicked);
+            item.stopButton.onClick.AddListener(item.onStopButtonClicked);
+            item.modelButton.onClick.AddListener(item.onModelButtonClicked);
+            item.replayButton.onClick.AddListener(item.onReplayButtonClicked);
             return item;
         }
 
@@ -305,6 +334,8 @@ namespace Player
             game.wordItem = Item("wordItem", Go("Options", game.transform).transform, game, BasicWordItemType.DOWN);
             game.wordItem.gameObject.SetActive(false);
             Add<TextMeshProUGUI>("Text", game.scoreImage.transform);
+            // The button shown once the word is scored: OK scores it (SpeakEvaluate) and goes on.
+            game.nextButton.AddComponent<Button>().onClick.AddListener(game.onOkButtonClicked);
             GameScenes.Wake(game);
             SpeakingParts.Build(game);
         }

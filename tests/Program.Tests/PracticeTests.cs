@@ -21,7 +21,50 @@ namespace Program.Tests
         {
             Director.inGame = false;
             Time.timeScale = 1;
+            System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 0;
+            Singleton<SingsoundEngineManager>.Instance.WarrantId = null;
             Dispose();
+        }
+
+        /// <summary>
+        /// Goes on behind the speech checks by the test's own calls (the shipped account has no evaluation count and the
+        /// speech cloud refuses its authorization): a count granted to the account in this test's server data (the
+        /// server answers the count left after each use) and to the engine, and a warrant that has not expired.
+        /// </summary>
+        protected void BehindTheSpeechChecks()
+        {
+            var file = Path.Combine(DataFolder, "accounts", "student1", "account.json");
+            var account = JObject.Parse(File.ReadAllText(file));
+            account["speechcount"] = 10;
+            File.WriteAllText(file, account.ToString());
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 10;
+            Singleton<SingsoundEngineManager>.Instance.WarrantId = "warrant";
+            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(Singleton<SingsoundEngineManager>.Instance, "");
+        }
+
+        /// <summary>What the microphone records from now on: a tone (true) or silence, two seconds.</summary>
+        protected void Microphone(bool voice)
+        {
+            var samples = new float[32000];
+            if (voice) for (int i = 0; i < samples.Length; i++) samples[i] = 0.5f * Mathf.Sin(2 * Mathf.PI * 220 * i / 16000f);
+            var clip = AudioClip.Create("voice", samples.Length, 1, 16000, false);
+            clip.SetData(samples, 0);
+            var file = Path.Combine(DataFolder, "..", "voice" + (voice ? "1" : "0") + ".wav");
+            File.WriteAllBytes(file, WavUtility.FromAudioClip(clip));
+            System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", file);
+        }
+
+        /// <summary>Records, stops and waits for the speech cloud's score.</summary>
+        protected static void Record(System.Action record)
+        {
+            var voice = CoreEngine.Get.voiceModule;
+            record();
+            Assert.True(voice.stopButton.activeSelf);
+            RunFrames(() => false, 0.5f);
+            voice.stopButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => !voice.IsCalculating, 5));
         }
 
         /// <summary>Logs in behind the card check and starts a words session of unit 0 in the given mode.</summary>
@@ -469,6 +512,36 @@ namespace Program.Tests
             Assert.Equal(Director.element.index, basic.wordCard.cardText.text);
             basic.onRecordButtonClicked();
             Assert.Equal("账号的口语评测次数已用完", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+    
+        [Fact]
+        public void TheSpokenWordGamesScoreTheMicrophoneBehindTheSpeechChecks()
+        {
+            StartSession(GameType.Speaking);
+            var game = Playing<BasicWord3>();
+            BehindTheSpeechChecks();
+            // BasicWord3: the right meaning, then the word said (a tone for each of its sounds): a high score, 2 gold.
+            var word = Director.element.index;
+            game.wordItem.transform.parent.GetComponentsInChildren<BasicWordItem>().First(o => o.word == word).onButtonClicked();
+            Microphone(true);
+            Record(game.upWordItem.onRecordButtonClicked);
+            Assert.True(Chivox.WordGrade >= Constants.wordScoreHigh);
+            Assert.True(game.nextButton.activeSelf);
+            game.nextButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(122, Data.mastery.gold);
+            Assert.Equal(Chivox.WordGrade, Data.runTaskData.elementList.Find(e => e.index == word).speakingScore);
+            Assert.Contains(Data.wordSpeakingList, w => w.word == word);
+
+            // BasicWord: the word said in silence scores low and pays nothing.
+            var basic = Load<BasicWord>("BasicWord");
+            word = Director.element.index;
+            Microphone(false);
+            Record(basic.onRecordButtonClicked);
+            Assert.True(Chivox.WordGrade < Constants.wordScoreMid);
+            basic.nextButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(122, Data.mastery.gold);
+            Assert.Equal(Chivox.WordGrade, Data.runTaskData.elementList.Find(e => e.index == word).speakingScore);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("en.word.score"), 1));
         }
     }
 }
