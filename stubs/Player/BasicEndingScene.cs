@@ -1,7 +1,7 @@
 // Part of the player, the stand-in for Unity's part of running the app: the scene "BasicEnding", the results of a
 // practice session. It holds BasicEnding with its panes (listening, reading and speaking rows of words, dialogue lines
 // and paragraph sentences) in a scroll view, the row templates (BsaicWordItem: text, model and replay buttons, score
-// badge, stars, the syllable chart) and an AudioController for the model and replay audio.
+// badge, stars, the syllable chart), an AudioController for the model and replay audio and CoreEngine.
 using System.Collections.Generic;
 using System.Linq;
 using CP.ProChart;
@@ -26,7 +26,8 @@ namespace Player
         /// <summary>A result row template: its buttons in groups (the code hides a group), badge, stars and chart.</summary>
         static BsaicWordItem Row(string name, Transform parent)
         {
-            var row = Add<BsaicWordItem>(name, parent, false);
+            // Shown itself, in the hidden Templates: a copy put in a shown pane is shown when Init looks for its badge's text.
+            var row = Add<BsaicWordItem>(name, parent);
             var model = Go("ModelButtons", row.transform);
             var replay = Go("ReplayButtons", row.transform);
             row.modelPlayButtonObj = Add<Button>("ModelPlayButton", model.transform).gameObject;
@@ -62,6 +63,8 @@ namespace Player
             var sound = Go("Audio", scene.transform);
             sound.AddComponent<AudioSource>();
             sound.AddComponent<AudioController>();
+            // CoreEngine, whose helper sizes a spoken word's syllable chart.
+            Go("CoreEngine", scene.transform).AddComponent<CoreEngine>();
             var ending = Add<BasicEnding>("BasicEnding", scene.transform);
             ending.mainScore_StarsCtrl = Stars("mainScore_StarsCtrl", ending.transform);
             // The panes stand in the scroll view's content, hidden until a row is put in them.

@@ -319,6 +319,7 @@ namespace Player
             item.replayButton.transform.SetParent(Add<CP.ProChart.PieChart>("ReplayPie", item.buttonPane.transform).transform, false);
             item.modelButton.transform.SetParent(Add<CP.ProChart.PieChart>("ModelPie", item.buttonPane.transform).transform, false);
             item.stopButton.gameObject.SetActive(false);
+            item.button.onClick.AddListener(item.onButtonClicked);
             item.recordButton.onClick.AddListener(item.onRecordButtonClicked);
             item.stopButton.onClick.AddListener(item.onStopButtonClicked);
             item.modelButton.onClick.AddListener(item.onModelButtonClicked);

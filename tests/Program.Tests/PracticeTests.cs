@@ -542,6 +542,15 @@ namespace Program.Tests
             Assert.Equal(122, Data.mastery.gold);
             Assert.Equal(Chivox.WordGrade, Data.runTaskData.elementList.Find(e => e.index == word).speakingScore);
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("en.word.score"), 1));
+
+            // Leaving: the results list the spoken words with their score badges.
+            var next = Playing<GameModule>(basic);
+            next.onQuitButtonClicked();
+            ((GameObject)Field(next, "confirmDialog")).transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => Object.FindObjectOfType<BasicEnding>() is BasicEnding shown && shown.mainScoreText.text != "", 2));
+            var rows = Object.FindObjectOfType<BasicEnding>().speakWordPane.GetComponentsInChildren<BsaicWordItem>();
+            Assert.Equal(3, rows.Length);
+            Assert.Equal(Tools.GetScoreLevel(Chivox.WordGrade, true), rows.Single(r => r.wordText.text == word).scoreImage.GetComponentInChildren<UnityEngine.UI.Text>().text);
         }
     }
 }
