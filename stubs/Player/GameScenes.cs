@@ -319,11 +319,11 @@ namespace Player
             item.replayButton.transform.SetParent(Add<CP.ProChart.PieChart>("ReplayPie", item.buttonPane.transform).transform, false);
             item.modelButton.transform.SetParent(Add<CP.ProChart.PieChart>("ModelPie", item.buttonPane.transform).transform, false);
             item.stopButton.gameObject.SetActive(false);
-            item.button.onClick.AddListener(item.onButtonClicked);
-            item.recordButton.onClick.AddListener(item.onRecordButtonClicked);
-            item.stopButton.onClick.AddListener(item.onStopButtonClicked);
-            item.modelButton.onClick.AddListener(item.onModelButtonClicked);
-            item.replayButton.onClick.AddListener(item.onReplayButtonClicked);
+            item.button.onClick.AddPersistentListener(item, nameof(item.onButtonClicked));
+            item.recordButton.onClick.AddPersistentListener(item, nameof(item.onRecordButtonClicked));
+            item.stopButton.onClick.AddPersistentListener(item, nameof(item.onStopButtonClicked));
+            item.modelButton.onClick.AddPersistentListener(item, nameof(item.onModelButtonClicked));
+            item.replayButton.onClick.AddPersistentListener(item, nameof(item.onReplayButtonClicked));
             return item;
         }
 

@@ -42,6 +42,14 @@ namespace Player
             question.scorePanel.SetActive(false);
             Add<TextMeshProUGUI>("Text", question.scoreImage.transform);
             question.iPAPanel.SetActive(false);
+            // The record, stop and replay buttons of a question to say (the voice module takes them over while it
+            // records): the stop and replay buttons stand on their timer pies.
+            foreach (var button in new[] { question.stopButton, question.replayButton })
+                button.transform.SetParent(Add<CP.ProChart.PieChart>(button.name + "Pie", question.transform).transform, false);
+            question.recordButton.AddComponent<Button>().onClick.AddPersistentListener(question, nameof(question.onRecordButtonClicked));
+            question.stopButton.AddComponent<Button>().onClick.AddPersistentListener(question, nameof(question.onStopButtonClicked));
+            question.replayButton.AddComponent<Button>().onClick.AddPersistentListener(question, nameof(question.OnReplayButtonClicked));
+            question.stopButton.SetActive(false);
             return question.transform;
         }
 

@@ -18,7 +18,7 @@ namespace Program.Tests
             var game = Play<DialogueListenWrite>("DialogueListenWrite", GameType.Listening, UnitType.DIALOGUELISTENING, dialogue: true);
             var bar = (GameTopBarCtrl)Field(game, "gameTopBar");
             Assert.Equal("1/4", bar.teText.text);
-            Assert.Equal("PEP5U1D01", AudioController.Instance.AudioSource.clip.name);
+            Assert.Equal("PEP5U1DS01", AudioController.Instance.AudioSource.clip.name);
             Assert.Equal("Amy : ", game.sentenceItemList[0].sentenceText.text);
             int gold = Data.mastery.gold;
 
@@ -31,7 +31,7 @@ namespace Program.Tests
             // After the banner the next line is asked; a wrong word scores it 0 and the next button shows after a retry.
             Assert.True(RunFrames(() => game.inputNum == 1, 5));
             Assert.Equal("2/4", bar.teText.text);
-            Assert.Equal("PEP5U1D02", AudioController.Instance.AudioSource.clip.name);
+            Assert.Equal("PEP5U1DS02", AudioController.Instance.AudioSource.clip.name);
             game.setInputFields.onInputFields[0].text = "nothing";
             game.onOkButtonClicked();
             Assert.Equal(0, game.element.listListeningScore[1]);
@@ -53,7 +53,7 @@ namespace Program.Tests
             Assert.True(RunFrames(() => Get<DIaWrite>() != null && Get<DIaWrite>().Te.text == "1/4", 3));
             var game = Get<DIaWrite>();
             Assert.Equal("Amy", game.HName.text);
-            Assert.Equal("PEP5U1D01", game.QueAudio.clip.name);
+            Assert.Equal("PEP5U1DS01", game.QueAudio.clip.name);
 
             // Right: only the letters count.
             game._Input.text = "hello Tom how are you";
@@ -137,13 +137,13 @@ namespace Program.Tests
             Assert.Equal("<color=#4A78FF>Amy</color>", lines[0].nameText.text);
             // The first line is picked and its model plays.
             Assert.Same(lines[0], game.DialogueContent);
-            Assert.Equal("PEP5U1D01", AudioController.Instance.AudioSource.clip.name);
+            Assert.Equal("PEP5U1DS01", AudioController.Instance.AudioSource.clip.name);
             RunFrames(() => false, 1.5f);
 
             // Another line picked: its model plays; read aloud it scores 100 with green words and its stars.
             lines[1].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.Same(lines[1], game.DialogueContent);
-            Assert.Equal("PEP5U1D02", AudioController.Instance.AudioSource.clip.name);
+            Assert.Equal("PEP5U1DS02", AudioController.Instance.AudioSource.clip.name);
             RunFrames(() => false, 1.2f);
             Speak(20);
             Record(voice);
@@ -303,7 +303,7 @@ namespace Program.Tests
             Assert.Equal("Amy", game.roleName.text);
             Assert.Equal("<color=#4BC553>1</color>/4", index.indexText.text);
             game.OnModuleButton();
-            Assert.Equal("PEP5U1D01", AudioController.Instance.AudioSource.clip.name);
+            Assert.Equal("PEP5U1DS01", AudioController.Instance.AudioSource.clip.name);
             game.OnModuleButton();
 
             // Silence: 0, and next stays shut.
@@ -388,7 +388,7 @@ namespace Program.Tests
             var buttons = (List<UnityEngine.UI.Button>)Field(game, "wordButtonList");
             // Two of the book's other words are among the buttons.
             Assert.Equal(right.Count + 2, buttons.Count);
-            Assert.Equal("PEP5U1D01", AudioController.Instance.AudioSource.clip.name);
+            Assert.Equal("PEP5U1DS01", AudioController.Instance.AudioSource.clip.name);
             int gold = Data.mastery.gold;
             foreach (var word in right) buttons.First(b => b.GetComponentInChildren<TMPro.TextMeshProUGUI>().text == word && !b.GetComponentInChildren<UnityEngine.UI.Mask>().showMaskGraphic).onClick.Invoke();
             game.onOkButtonClicked();
@@ -418,7 +418,7 @@ namespace Program.Tests
             RunFrames(() => false, 0.1f);
             var buttons = (List<UnityEngine.UI.Button>)Field(game, "wordButtonList");
             Assert.Equal(5 + 2, buttons.Count);
-            Assert.Equal("PEP5U1D01", AudioController.Instance.AudioSource.clip.name);
+            Assert.Equal("PEP5U1DS01", AudioController.Instance.AudioSource.clip.name);
             int gold = Data.mastery.gold;
             UnityEngine.UI.Button Tile(string word) => buttons.First(b => b.name == word && !b.GetComponentInChildren<UnityEngine.UI.Mask>().showMaskGraphic);
             foreach (var word in "Hello Tom, how are you?".Split(' ')) Tile(word).onClick.Invoke();

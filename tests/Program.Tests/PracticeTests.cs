@@ -552,5 +552,97 @@ namespace Program.Tests
             Assert.Equal(3, rows.Length);
             Assert.Equal(Tools.GetScoreLevel(Chivox.WordGrade, true), rows.Single(r => r.wordText.text == word).scoreImage.GetComponentInChildren<UnityEngine.UI.Text>().text);
         }
+    
+        /// <summary>
+        /// A book's first unit as its unit page leaves it (issue 9's part, here by the test's own calls): the course, the
+        /// book and its units, the package in the books folder, the bundles loaded.
+        /// </summary>
+        void OpenUnit(string version, int grade)
+        {
+            Data.courseObj = new StudentData.CourseObj
+            {
+                courseid = "SCHOOL", chosenversion = version,
+                versions = new System.Collections.Generic.List<StudentData.CourseObj.VersionObj> { new StudentData.CourseObj.VersionObj { versionid = version, chosengrade = grade } },
+            };
+            Data.LoadBookData("SCHOOL", version, grade);
+            Data.currentUnit = 0;
+            var package = ("SCHOOL_" + version + "_" + grade).ToLower() + ".ab";
+            Directory.CreateDirectory(Data.filePath);
+            File.Copy(Path.Combine(DataFolder, "DownloadURL", package), Path.Combine(Data.filePath, package), true);
+            AssetbundleManager.LoadWordBundle();
+            AssetbundleManager.LoadBookBundle("SCHOOL_" + version + "_" + grade);
+        }
+
+        static System.Collections.Generic.List<WordCheckerQuestionCtrl> Questions()
+        {
+            Assert.True(RunFrames(() => Object.FindObjectOfType<WordCheckerQuestionCtrl>() is WordCheckerQuestionCtrl q && q.question != null && q.question.type >= 0, 3));
+            return (System.Collections.Generic.List<WordCheckerQuestionCtrl>)Field(Object.FindObjectOfType<WordCheckerCtrl>(), "questions");
+        }
+
+        [Fact]
+        public void TheWordTestHearsAndSaysTheUnitsSentencesAndTheGrammarTestPostsTheCourseExam()
+        {
+            StartBehindTheCardCheck();
+            BehindTheSpeechChecks();
+            // PEP 5's first unit has a passage and a dialogue: its word test (the word-test tile's calls) has sentences
+            // to hear and type (type 3) and sentences to say (type 5) besides its words.
+            OpenUnit("PEP", 5);
+            Data.isBefore = false;
+            Data.InitTaskScoreData(0, UnitType.EVALUATION);
+            Director.InitWordCheckerData(Data.GetWordCheckerList(), new System.Collections.Generic.List<string> { "SCHOOL_PEP_5" },
+                Data.GetRandomWords(), Data.GetBookRandomSentencen(), true);
+            var questions = Questions();
+            var hear = questions.Where(q => q.question.type == 3).ToList();
+            var say = questions.First(q => q.question.type == 5);
+            // Five of the unit's sentences each way (they alternate between the two types).
+            Assert.Equal(5, hear.Count);
+            Assert.Equal(5, questions.Count(q => q.question.type == 5));
+            // The sentence heard is its clip of the book package; typed right (punctuation aside) it scores, wrong not.
+            hear[0].audioButton.onClick.Invoke();
+            Assert.Equal(hear[0].question.content, AudioController.Instance.GetClip().name);
+            hear[0].inputfiled.onEndEdit.Invoke(hear[0].question.right_Answer.TrimEnd('.', '!', '?'));
+            hear[1].inputfiled.onEndEdit.Invoke("zzz");
+            Assert.Equal(100, hear[0].question.score);
+            Assert.Equal(0, hear[1].question.score);
+            // A sentence said from the microphone is scored by the speech cloud.
+            Microphone(true);
+            Record(() => say.recordButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke());
+            Assert.True(say.question.score >= Constants.wordScoreHigh);
+            Assert.Equal("speaking", say.question.answer);
+            var checker = Object.FindObjectOfType<WordCheckerCtrl>();
+            checker.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => checker.updataPanel.Find("Image/sucess").gameObject.activeSelf, 3));
+            Assert.Equal((100 + say.question.score) / questions.Count, (float)Kept("checkerdata.json").Single()["score"], 3);
+            Director.QuitGame();
+            Assert.True(RunFrames(() => PageManager.Get != null, 3));
+
+            // The GER grammar book's unit test (its tile: Data.isGERExam, then Director.InitGerExam): 20 choices (type 6);
+            // the grammar course is behind its course card, which the test passes by its own calls.
+            OpenUnit("GER", 3);
+            Data.isGERExam = true;
+            Data.isBefore = true;
+            Data.InitExplainScoreData(true);
+            Data.InitTaskScoreData(1, UnitType.PRETEST);
+            Director.InitGerExam();
+            questions = Questions();
+            Assert.Equal(20, questions.Count);
+            Assert.All(questions, q => Assert.Equal(6, q.question.type));
+            Transform Option(WordCheckerQuestionCtrl q, bool right) =>
+                q.optionPrefab.parent.Cast<Transform>().First(o => o != q.optionPrefab && (o.name == q.question.right_Answer) == right);
+            Option(questions[0], true).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Option(questions[1], false).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            checker = Object.FindObjectOfType<WordCheckerCtrl>();
+            checker.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => checker.updataPanel.Find("Image/sucess").gameObject.activeSelf, 3));
+            // Posted as the course exam (UpdateCourseExamScoreURL), not as a word test: the unit, 100 of 20 questions, each answer.
+            var exam = Kept("courseexamscores.json").Single();
+            Assert.Equal(("SCHOOL_GER_3", "GER3Unit1", 5f), ((string)exam["grade"], (string)exam["mold"], (float)exam["score"]));
+            var answers = (JArray)exam["answers"]["answers"];
+            Assert.Equal(20, answers.Count);
+            Assert.Equal("1", (string)answers[0]["right"]);
+            Assert.Equal("0", (string)answers[1]["right"]);
+            Assert.Single(Kept("checkerdata.json"));
+            Assert.True(RunFrames(() => ServerLog.ToString().Split("POST /SavePlanUrl").Length == 3, 2));
+        }
     }
 }

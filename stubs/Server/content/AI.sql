@@ -32,7 +32,7 @@ INSERT INTO CourseData VALUES ('3', 'MD3', '1', '视频课程', '视频课程 �
 INSERT INTO CourseData VALUES ('3', 'MD3', '2', '视频课程', '视频课程 第二册', '2020-09-01');
 -- The passage and the dialogue of book SCHOOL_PEP_5, unit 1 (their audio is in the book package packages/school_pep_5).
 INSERT INTO MasterParagraphList VALUES ('PEP5U1P01', '0', 'I get up at six o''clock.|Then I eat breakfast with my mom.|\pWe walk to school together.', '我六点起床。|然后我和妈妈一起吃早饭。|我们一起走路去学校。');
-INSERT INTO MasterDialogueList VALUES ('PEP5U1D01', 'Amy|Tom', '0_Hello Tom, how are you?_你好汤姆，你好吗？|1_I am fine, thank you._我很好，谢谢。|0_Let us go to school._我们去上学吧。|1_OK, let us go._好的，我们走吧。');
+INSERT INTO MasterDialogueList VALUES ('PEP5U1DS01', 'Amy|Tom', '0_Hello Tom, how are you?_你好汤姆，你好吗？|1_I am fine, thank you._我很好，谢谢。|0_Let us go to school._我们去上学吧。|1_OK, let us go._好的，我们走吧。');
 -- The dialogue of book BBC_BBC_1 (course BBC, in books/CourseData.json), unit 1; its audio (four-digit numbering) is in packages/bbc_bbc_1.
 INSERT INTO MasterDialogueList VALUES ('BBC1U1D0001', 'Anna|Ben', '0_Good morning, Ben._早上好，本。|1_Good morning, Anna._早上好，安娜。');
 INSERT INTO MasterParagraphList VALUES ('PEP3U2P01', '0', 'This is an apple.|I like apples.', '这是一个苹果。|我喜欢苹果。');
