@@ -646,3 +646,58 @@ namespace Program.Tests
         }
     }
 }
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// A passage session left and resumed (issue 12's passage games and book, PEP 5's first unit), behind the card check.
+    /// </summary>
+    public class PracticePlanTests : PracticeSession
+    {
+        [Fact]
+        public void ASessionLeftMidPassageIsSavedAndOffersToResume()
+        {
+            OpenBook();
+            var game = Play<TestListening>("TestListening", GameType.Listening, UnitType.PASSAGELISTENING);
+            // The first sentence answered, then the game left on the second.
+            foreach (var field in game.setInputFields.onInputFields) field.text = field.name;
+            game.onOkButtonClicked();
+            Assert.True(RunFrames(() => Get<TestListening>() != game && Get<TestListening>()?.inputNum == 1, 5));
+            game = Get<TestListening>();
+            game.onQuitButtonClicked();
+            ((GameObject)Field(game, "confirmDialog")).transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null, 5));
+
+            // The plan is kept (the passage, the game, the sentence reached, its sentence scores) and read back on AppMain.
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "gameplans.json"))).Single();
+            Assert.Equal(("PEP5U1P01", "TestListening", 1), ((string)kept["titleID"], (string)kept["gameName"], (int)kept["Idx"]));
+            Assert.True(RunFrames(() => Data.gamePlanDataList != null && Data.gamePlanDataList.Any(p => p.titleID == "PEP5U1P01" && p.Idx == 1), 3));
+
+            // The passage tile again: the session offers to go on; yes resumes at the second sentence with the first's score.
+            Director.gameType = GameType.Listening;
+            Data.InitTaskScoreData(0, UnitType.PASSAGELISTENING, 1);
+            Director.StartRun(Data.currentUnit, false, true, false, false, "");
+            var dialog = CoreEngine.Get.confirmDialog;
+            Assert.Equal("是否继续上次练习", dialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            dialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "TestListening" && Get<TestListening>()?.element != null, 5));
+            game = Get<TestListening>();
+            Assert.Equal(1, Director.paragraphIdx);
+            Assert.Equal(100, game.element.listListeningScore[0]);
+            Assert.Equal("I get up at six o'clock.", game.sentenceItemList[0].sentenceText.text);
+
+            // The passage played to its end: the results delete the plan.
+            while (RunFrames(() => Get<TestListening>()?.setInputFields?.onInputFields?.Count > 0 || SceneManager.GetActiveScene().name == "BasicEnding", 5)
+                && SceneManager.GetActiveScene().name == "TestListening")
+            {
+                game = Get<TestListening>();
+                foreach (var field in game.setInputFields.onInputFields) field.text = field.name;
+                game.onOkButtonClicked();
+                Assert.True(RunFrames(() => Get<TestListening>() != game || SceneManager.GetActiveScene().name == "BasicEnding", 5));
+            }
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /DelGamePlanURL"), 3));
+            RunFrames(() => false, 0.3f);
+            Assert.Empty(Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "gameplans.json"))));
+        }
+    }
+}
