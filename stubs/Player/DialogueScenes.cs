@@ -301,6 +301,8 @@ namespace Player
             game.playImage.SetActive(false);
             game.okButton.AddComponent<Button>().onClick.AddListener(game.onOkButtonClicked);
             game.nextButton.AddComponent<Button>().onClick.AddListener(game.onNextButtonClicked);
+            // Shown once a line is checked (Update's Return goes on through it only after the banner).
+            game.nextButton.SetActive(false);
             PassageGameFrame.Wake(game);
         }
 
