@@ -363,7 +363,11 @@ namespace Program.Tests
             Assert.Equal(0, game.element.listReadingScore[0]);
             Assert.Equal("Amy : Hello Tom, how are you?", game.sentenceItemList[0].sentenceText.text);
 
-            // The next line, each word on its slot: right.
+            // Put right and checked again, the line shows its next button (hidden until then). The next line, each word
+            // on its slot: right.
+            Drag(order[0], game.sentenceCtrls[0]);
+            Drag(order[1], game.sentenceCtrls[1]);
+            Assert.False(game.nextButton.activeSelf);
             Assert.True(RunFrames(() => { if (game.nextButton.activeSelf) return true; game.onOkButtonClicked(); return false; }, 5));
             game.onNextButtonClicked();
             RunFrames(() => false, 0.1f);
