@@ -55,12 +55,15 @@ public class GameBase : MonoBehaviour
     }
 
     /// <summary>
-    /// The run is over: the score panel of the scene shows it, or the game is left where the scene
-    /// has none.
+    /// The run is over: its score is recorded for the unit's game, and the score panel of the scene
+    /// shows it, or the game is left where the scene has none.
     /// </summary>
     public virtual void onWinGame()
     {
         isPaused = true;
+        // The run's score joins the game's record of the unit (version_grade_unit), whose best the score panel shows.
+        Data.AddGameScoreToSessionData(Data.courseObj.chosenversion + "_" + Data.courseObj.Versions(Data.courseObj.chosenversion).chosengrade + "_" + Director.currentIPAUnit,
+            new SessionData.UnitData.RecordGame { gameid = gameID, highscore = hScore });
         var scorePanel = FindObjectOfType<GameScorePanelCtrl>(true);
         if (scorePanel != null)
             scorePanel.gameObject.SetActive(true);

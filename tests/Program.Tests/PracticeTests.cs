@@ -644,8 +644,59 @@ namespace Program.Tests
             Assert.Single(Kept("checkerdata.json"));
             Assert.True(RunFrames(() => ServerLog.ToString().Split("POST /SavePlanUrl").Length == 3, 2));
         }
+
+        static WordBankData.WordBankObj Said(string word, int score, params (string sound, int score)[] sounds) => new WordBankData.WordBankObj
+        {
+            word = word, score = score,
+            ipaList = sounds.Select(s => new WordBankData.WordBankObj.CharaObj { chara = s.sound, score = s.score }).ToList(),
+        };
+
+        [Fact]
+        public void ALessonsScorePanelShowsItsStarsWeakSoundsAndBestScoreAndRestartsOrQuits()
+        {
+            StartBehindTheCardCheck();
+            // The unit page's ABC button (issue 9's page): the alphabet unit in the AIChat scene. Its lesson is Adventure
+            // Creator's action lists, which the project does not have: the test gives what the lesson's speaking leaves
+            // (the words said with their sounds' scores, the run's score) and ends it as the lesson's last list does.
+            Data.InitTaskAIMSScoreData(0);
+            Data.LoadAIMSBookData("SCHOOL", "ABC", 0);
+            Director.OpenUnit(0);
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == Constants.SceneAiChat && AILayer.AIChat.Get != null, 3));
+            RunFrames(() => false, 0.1f);
+            Data.wordSpeakingList.Add(Said("apple", 95, ("ae", 95), ("p", 95)));
+            Data.wordSpeakingList.Add(Said("bag", 40, ("b", 90), ("ae", 20), ("g", 40)));
+            GameBase.hScore = 85;
+            GameBase.speakCount = 2;
+            AILayer.AIChat.Get.onWinGame2();
+
+            var panel = Object.FindObjectOfType<GameScorePanelCtrl>();
+            Assert.True(RunFrames(() => panel.finalTime.text == "单词结果报告", 1));
+            // (95 + 40) / 2 = 67: one star; the weakest sound first; one of two words learned.
+            Assert.Equal("67", panel.scoreText.text);
+            Assert.True(panel.starCtrl.star1.activeSelf);
+            Assert.False(panel.starCtrl.star2.activeSelf);
+            Assert.Equal("ae", panel.ipaCtrl.ipaButton0.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            Assert.Equal("单元单词量：1/2\n口语练习次数:2", panel.resultText.text);
+            Assert.True(RunFrames(() => panel.historyScoreText.text == "85" && panel.thisScoreText.text == "85", 3));
+
+            // Restart: the unit's lesson again; a lower score keeps the best (85) as the history high score.
+            panel.GetComponent<GameScoreScene>().onRestartGameClicked();
+            Assert.True(RunFrames(() => AILayer.AIChat.Get != null && Object.FindObjectOfType<GameScorePanelCtrl>() == null, 3));
+            RunFrames(() => false, 0.1f);
+            GameBase.hScore = 50;
+            AILayer.AIChat.Get.onWinGame2();
+            panel = Object.FindObjectOfType<GameScorePanelCtrl>();
+            Assert.True(RunFrames(() => panel.historyScoreText.text == "85" && panel.thisScoreText.text == "50", 3));
+            Assert.Equal("0", panel.scoreText.text);
+            Assert.Contains("POST /SaveSpeakingWordScoreUrl", ServerLog.ToString());
+
+            // Quit (and next level, which quits too): back to AppMain.
+            panel.GetComponent<GameScoreScene>().onQuitGameClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null, 3));
+        }
     }
 }
+
 
 namespace Program.Tests
 {
