@@ -750,5 +750,41 @@ namespace Program.Tests
             RunFrames(() => false, 0.3f);
             Assert.Empty(Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "gameplans.json"))));
         }
+
+        /// <summary>The player's drag: pressed on the item, carried over the target, dropped and released there.</summary>
+        static void PlayerDrag(GameObject item, GameObject target)
+        {
+            UnityEngine.EventSystems.PointerEventData At(GameObject over) => new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current)
+            {
+                position = over.transform.position, pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = over },
+            };
+            foreach (var h in item.GetComponents<UnityEngine.EventSystems.IPointerDownHandler>()) h.OnPointerDown(At(item));
+            Input.mousePosition = target.transform.position;
+            foreach (var h in item.GetComponents<UnityEngine.EventSystems.IDragHandler>()) h.OnDrag(At(target));
+            foreach (var h in target.GetComponents<UnityEngine.EventSystems.IDropHandler>()) h.OnDrop(At(target));
+            foreach (var h in item.GetComponents<UnityEngine.EventSystems.IPointerUpHandler>()) h.OnPointerUp(At(target));
+        }
+
+        [Fact]
+        public void AWordDraggedOntoASlotIsPlacedAndOneDraggedOntoAPlacedWordSwapsWithIt()
+        {
+            OpenBook();
+            Play<DialougeSort_Reading>("DialougeSort_Reading", GameType.Reading, UnitType.DIALOGUEREADING, dialogue: true);
+            SceneManager.LoadScene("ClozeRandom");
+            Assert.True(RunFrames(() => Get<ClozeRandom>()?.sentenceCtrls?.Count == 5, 3));
+            RunFrames(() => false, 0.1f);
+            var game = Get<ClozeRandom>();
+            var words = game.contentRightPanel.GetComponentsInChildren<DragUI>().ToList();
+            var home = words[1].transform.parent;
+            // Onto an empty slot's box: the word goes into the box, and the slot is right or wrong by the word's id.
+            PlayerDrag(words[0].gameObject, game.sentenceCtrls[0].gameObject);
+            Assert.Same(game.sentenceCtrls[0].transform, words[0].transform.parent);
+            Assert.Equal(game.sentenceCtrls[0].sentenceid == words[0].id, game.sentenceCtrls[0].isCorrect);
+            // Onto the placed word: they swap, the placed one going back to the box the other came from.
+            PlayerDrag(words[1].gameObject, words[0].gameObject);
+            Assert.Same(game.sentenceCtrls[0].transform, words[1].transform.parent);
+            Assert.Same(home, words[0].transform.parent);
+            Assert.Equal(Vector3.one, words[1].transform.localScale);
+        }
     }
 }
