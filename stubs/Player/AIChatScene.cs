@@ -5,8 +5,9 @@
 // SuperScrollView list with its three bubble prefabs, AIChatItem), the four-way selector (a Conversation of four
 // options), the check button, VoiceModuleFull (the record/score panel the lesson shows and hides), the speech
 // engine, the top bar (GameTopBar, GameTopBarCtrl_AIMS, found by its paths) and the score panel the end shows
-// (GameScorePanelCtrl). The action lists are the JSON files of Resources under an ActionLists folder, registered
-// under their paths (the editor's assets, AC.ActionListAsset.FromJson).
+// (GameScorePanelCtrl, with GameScoreScene beside it: its restart, next level and quit buttons). The action lists
+// are the JSON files of Resources under an ActionLists folder, registered under their paths (the editor's assets,
+// AC.ActionListAsset.FromJson).
 using System.IO;
 using System.Linq;
 using AC;
@@ -102,6 +103,21 @@ namespace Player
             score.starCtrl = Add<StarCtrl>("StarCtrl", score.transform);
             Wire(score.starCtrl);
             Wire(score);
+            score.audioSource ??= score.gameObject.AddComponent<AudioSource>();
+            // GameScoreScene beside it, on the same parts: the unit's word pane with its own line (the unit's word count)
+            // and the buttons that restart the unit, go to the next level and quit.
+            var scene = score.gameObject.AddComponent<GameScoreScene>();
+            scene.finalTime = score.finalTime;
+            scene.starCtrl = score.starCtrl;
+            scene.scorePie = score.scorePie;
+            scene.scoreText = score.scoreText;
+            scene.ipaCtrl = score.ipaCtrl;
+            scene.wordResult = score.unitScorePanel.gameObject;
+            scene.resultText = Add<Text>("UnitWordsText", score.unitScorePanel);
+            scene.paragraphResult = score.paragraphScorePanel.gameObject;
+            Add<Button>("RestartButton", score.transform).onClick.AddListener(scene.onRestartGameClicked);
+            Add<Button>("NextLevelButton", score.transform).onClick.AddListener(scene.onNextLevelClicked);
+            Add<Button>("QuitButton", score.transform).onClick.AddListener(scene.onQuitGameClicked);
 
             controller.SetActive(true);
 

@@ -21,7 +21,50 @@ namespace Program.Tests
         {
             Director.inGame = false;
             Time.timeScale = 1;
+            System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null);
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 0;
+            Singleton<SingsoundEngineManager>.Instance.WarrantId = null;
             Dispose();
+        }
+
+        /// <summary>
+        /// Goes on behind the speech checks by the test's own calls (the shipped account has no evaluation count and the
+        /// speech cloud refuses its authorization): a count granted to the account in this test's server data (the
+        /// server answers the count left after each use) and to the engine, and a warrant that has not expired.
+        /// </summary>
+        protected void BehindTheSpeechChecks()
+        {
+            var file = Path.Combine(DataFolder, "accounts", "student1", "account.json");
+            var account = JObject.Parse(File.ReadAllText(file));
+            account["speechcount"] = 10;
+            File.WriteAllText(file, account.ToString());
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 10;
+            Singleton<SingsoundEngineManager>.Instance.WarrantId = "warrant";
+            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(Singleton<SingsoundEngineManager>.Instance, "");
+        }
+
+        /// <summary>What the microphone records from now on: a tone (true) or silence, two seconds.</summary>
+        protected void Microphone(bool voice)
+        {
+            var samples = new float[32000];
+            if (voice) for (int i = 0; i < samples.Length; i++) samples[i] = 0.5f * Mathf.Sin(2 * Mathf.PI * 220 * i / 16000f);
+            var clip = AudioClip.Create("voice", samples.Length, 1, 16000, false);
+            clip.SetData(samples, 0);
+            var file = Path.Combine(DataFolder, "..", "voice" + (voice ? "1" : "0") + ".wav");
+            File.WriteAllBytes(file, WavUtility.FromAudioClip(clip));
+            System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", file);
+        }
+
+        /// <summary>Records, stops and waits for the speech cloud's score.</summary>
+        protected static void Record(System.Action record)
+        {
+            var voice = CoreEngine.Get.voiceModule;
+            record();
+            Assert.True(voice.stopButton.activeSelf);
+            RunFrames(() => false, 0.5f);
+            voice.stopButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => !voice.IsCalculating, 5));
         }
 
         /// <summary>Logs in behind the card check and starts a words session of unit 0 in the given mode.</summary>
@@ -469,6 +512,278 @@ namespace Program.Tests
             Assert.Equal(Director.element.index, basic.wordCard.cardText.text);
             basic.onRecordButtonClicked();
             Assert.Equal("账号的口语评测次数已用完", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+    
+        [Fact]
+        public void TheSpokenWordGamesScoreTheMicrophoneBehindTheSpeechChecks()
+        {
+            StartSession(GameType.Speaking);
+            var game = Playing<BasicWord3>();
+            BehindTheSpeechChecks();
+            // BasicWord3: the right meaning, then the word said (a tone for each of its sounds): a high score, 2 gold.
+            var word = Director.element.index;
+            game.wordItem.transform.parent.GetComponentsInChildren<BasicWordItem>().First(o => o.word == word).onButtonClicked();
+            Microphone(true);
+            Record(game.upWordItem.onRecordButtonClicked);
+            Assert.True(Chivox.WordGrade >= Constants.wordScoreHigh);
+            Assert.True(game.nextButton.activeSelf);
+            game.nextButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(122, Data.mastery.gold);
+            Assert.Equal(Chivox.WordGrade, Data.runTaskData.elementList.Find(e => e.index == word).speakingScore);
+            Assert.Contains(Data.wordSpeakingList, w => w.word == word);
+
+            // BasicWord: the word said in silence scores low and pays nothing.
+            var basic = Load<BasicWord>("BasicWord");
+            word = Director.element.index;
+            Microphone(false);
+            Record(basic.onRecordButtonClicked);
+            Assert.True(Chivox.WordGrade < Constants.wordScoreMid);
+            basic.nextButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(122, Data.mastery.gold);
+            Assert.Equal(Chivox.WordGrade, Data.runTaskData.elementList.Find(e => e.index == word).speakingScore);
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("en.word.score"), 1));
+
+            // Leaving: the results list the spoken words with their score badges.
+            var next = Playing<GameModule>(basic);
+            next.onQuitButtonClicked();
+            ((GameObject)Field(next, "confirmDialog")).transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => Object.FindObjectOfType<BasicEnding>() is BasicEnding shown && shown.mainScoreText.text != "", 2));
+            var rows = Object.FindObjectOfType<BasicEnding>().speakWordPane.GetComponentsInChildren<BsaicWordItem>();
+            Assert.Equal(3, rows.Length);
+            Assert.Equal(Tools.GetScoreLevel(Chivox.WordGrade, true), rows.Single(r => r.wordText.text == word).scoreImage.GetComponentInChildren<UnityEngine.UI.Text>().text);
+        }
+    
+        /// <summary>
+        /// A book's first unit as its unit page leaves it (issue 9's part, here by the test's own calls): the course, the
+        /// book and its units, the package in the books folder, the bundles loaded.
+        /// </summary>
+        void OpenUnit(string version, int grade)
+        {
+            Data.courseObj = new StudentData.CourseObj
+            {
+                courseid = "SCHOOL", chosenversion = version,
+                versions = new System.Collections.Generic.List<StudentData.CourseObj.VersionObj> { new StudentData.CourseObj.VersionObj { versionid = version, chosengrade = grade } },
+            };
+            Data.LoadBookData("SCHOOL", version, grade);
+            Data.currentUnit = 0;
+            var package = ("SCHOOL_" + version + "_" + grade).ToLower() + ".ab";
+            Directory.CreateDirectory(Data.filePath);
+            File.Copy(Path.Combine(DataFolder, "DownloadURL", package), Path.Combine(Data.filePath, package), true);
+            AssetbundleManager.LoadWordBundle();
+            AssetbundleManager.LoadBookBundle("SCHOOL_" + version + "_" + grade);
+        }
+
+        static System.Collections.Generic.List<WordCheckerQuestionCtrl> Questions()
+        {
+            Assert.True(RunFrames(() => Object.FindObjectOfType<WordCheckerQuestionCtrl>() is WordCheckerQuestionCtrl q && q.question != null && q.question.type >= 0, 3));
+            return (System.Collections.Generic.List<WordCheckerQuestionCtrl>)Field(Object.FindObjectOfType<WordCheckerCtrl>(), "questions");
+        }
+
+        [Fact]
+        public void TheWordTestHearsAndSaysTheUnitsSentencesAndTheGrammarTestPostsTheCourseExam()
+        {
+            StartBehindTheCardCheck();
+            BehindTheSpeechChecks();
+            // PEP 5's first unit has a passage and a dialogue: its word test (the word-test tile's calls) has sentences
+            // to hear and type (type 3) and sentences to say (type 5) besides its words.
+            OpenUnit("PEP", 5);
+            Data.isBefore = false;
+            Data.InitTaskScoreData(0, UnitType.EVALUATION);
+            Director.InitWordCheckerData(Data.GetWordCheckerList(), new System.Collections.Generic.List<string> { "SCHOOL_PEP_5" },
+                Data.GetRandomWords(), Data.GetBookRandomSentencen(), true);
+            var questions = Questions();
+            var hear = questions.Where(q => q.question.type == 3).ToList();
+            var say = questions.First(q => q.question.type == 5);
+            // Five of the unit's sentences each way (they alternate between the two types).
+            Assert.Equal(5, hear.Count);
+            Assert.Equal(5, questions.Count(q => q.question.type == 5));
+            // The sentence heard is its clip of the book package; typed right (punctuation aside) it scores, wrong not.
+            hear[0].audioButton.onClick.Invoke();
+            Assert.Equal(hear[0].question.content, AudioController.Instance.GetClip().name);
+            hear[0].inputfiled.onEndEdit.Invoke(hear[0].question.right_Answer.TrimEnd('.', '!', '?'));
+            hear[1].inputfiled.onEndEdit.Invoke("zzz");
+            Assert.Equal(100, hear[0].question.score);
+            Assert.Equal(0, hear[1].question.score);
+            // A sentence said from the microphone is scored by the speech cloud.
+            Microphone(true);
+            Record(() => say.recordButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke());
+            Assert.True(say.question.score >= Constants.wordScoreHigh);
+            Assert.Equal("speaking", say.question.answer);
+            var checker = Object.FindObjectOfType<WordCheckerCtrl>();
+            checker.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => checker.updataPanel.Find("Image/sucess").gameObject.activeSelf, 3));
+            Assert.Equal((100 + say.question.score) / questions.Count, (float)Kept("checkerdata.json").Single()["score"], 3);
+            Director.QuitGame();
+            Assert.True(RunFrames(() => PageManager.Get != null, 3));
+
+            // The GER grammar book's unit test (its tile: Data.isGERExam, then Director.InitGerExam): 20 choices (type 6);
+            // the grammar course is behind its course card, which the test passes by its own calls.
+            OpenUnit("GER", 3);
+            Data.isGERExam = true;
+            Data.isBefore = true;
+            Data.InitExplainScoreData(true);
+            Data.InitTaskScoreData(1, UnitType.PRETEST);
+            Director.InitGerExam();
+            questions = Questions();
+            Assert.Equal(20, questions.Count);
+            Assert.All(questions, q => Assert.Equal(6, q.question.type));
+            Transform Option(WordCheckerQuestionCtrl q, bool right) =>
+                q.optionPrefab.parent.Cast<Transform>().First(o => o != q.optionPrefab && (o.name == q.question.right_Answer) == right);
+            Option(questions[0], true).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Option(questions[1], false).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            checker = Object.FindObjectOfType<WordCheckerCtrl>();
+            checker.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => checker.updataPanel.Find("Image/sucess").gameObject.activeSelf, 3));
+            // Posted as the course exam (UpdateCourseExamScoreURL), not as a word test: the unit, 100 of 20 questions, each answer.
+            var exam = Kept("courseexamscores.json").Single();
+            Assert.Equal(("SCHOOL_GER_3", "GER3Unit1", 5f), ((string)exam["grade"], (string)exam["mold"], (float)exam["score"]));
+            var answers = (JArray)exam["answers"]["answers"];
+            Assert.Equal(20, answers.Count);
+            Assert.Equal("1", (string)answers[0]["right"]);
+            Assert.Equal("0", (string)answers[1]["right"]);
+            Assert.Single(Kept("checkerdata.json"));
+            Assert.True(RunFrames(() => ServerLog.ToString().Split("POST /SavePlanUrl").Length == 3, 2));
+        }
+
+        static WordBankData.WordBankObj Said(string word, int score, params (string sound, int score)[] sounds) => new WordBankData.WordBankObj
+        {
+            word = word, score = score,
+            ipaList = sounds.Select(s => new WordBankData.WordBankObj.CharaObj { chara = s.sound, score = s.score }).ToList(),
+        };
+
+        [Fact]
+        public void ALessonsScorePanelShowsItsStarsWeakSoundsAndBestScoreAndRestartsOrQuits()
+        {
+            StartBehindTheCardCheck();
+            // The unit page's ABC button (issue 9's page): the alphabet unit in the AIChat scene. The test gives what the
+            // lesson's speaking leaves (the words said with their sounds' scores, the run's score) and ends it as the
+            // lesson's last list does (the lesson itself is played in AIChatLessonTests, its weak sounds in WeakSoundTests).
+            Data.InitTaskAIMSScoreData(0);
+            Data.LoadAIMSBookData("SCHOOL", "ABC", 0);
+            Director.OpenUnit(0);
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == Constants.SceneAiChat && AILayer.AIChat.Get != null, 3));
+            RunFrames(() => false, 0.1f);
+            Data.wordSpeakingList.Add(Said("apple", 95, ("ae", 95), ("p", 95)));
+            Data.wordSpeakingList.Add(Said("bag", 40, ("b", 90), ("ae", 20), ("g", 40)));
+            GameBase.hScore = 85;
+            GameBase.speakCount = 2;
+            AILayer.AIChat.Get.onWinGame2();
+
+            var panel = Object.FindObjectOfType<GameScorePanelCtrl>();
+            Assert.True(RunFrames(() => panel.finalTime.text == "单词结果报告", 1));
+            // (95 + 40) / 2 = 67: one star; one of two words learned.
+            Assert.Equal("67", panel.scoreText.text);
+            Assert.True(panel.starCtrl.star1.activeSelf);
+            Assert.False(panel.starCtrl.star2.activeSelf);
+            Assert.Equal("单元单词量：1/2\n口语练习次数:2", panel.resultText.text);
+            Assert.True(RunFrames(() => panel.historyScoreText.text == "85" && panel.thisScoreText.text == "85", 3));
+
+            // Restart: the unit's lesson again; a lower score keeps the best (85) as the history high score.
+            panel.GetComponent<GameScoreScene>().onRestartGameClicked();
+            Assert.True(RunFrames(() => AILayer.AIChat.Get != null && Object.FindObjectOfType<GameScorePanelCtrl>() == null, 3));
+            RunFrames(() => false, 0.1f);
+            GameBase.hScore = 50;
+            AILayer.AIChat.Get.onWinGame2();
+            panel = Object.FindObjectOfType<GameScorePanelCtrl>();
+            Assert.True(RunFrames(() => panel.historyScoreText.text == "85" && panel.thisScoreText.text == "50", 3));
+            Assert.Equal("0", panel.scoreText.text);
+            Assert.Contains("POST /SaveSpeakingWordScoreUrl", ServerLog.ToString());
+
+            // Quit (and next level, which quits too): back to AppMain.
+            panel.GetComponent<GameScoreScene>().onQuitGameClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null, 3));
+        }
+    }
+}
+
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// A passage session left and resumed (issue 12's passage games and book, PEP 5's first unit), behind the card check.
+    /// </summary>
+    public class PracticePlanTests : PracticeSession
+    {
+        [Fact]
+        public void ASessionLeftMidPassageIsSavedAndOffersToResume()
+        {
+            OpenBook();
+            var game = Play<TestListening>("TestListening", GameType.Listening, UnitType.PASSAGELISTENING);
+            // The first sentence answered, then the game left on the second.
+            foreach (var field in game.setInputFields.onInputFields) field.text = field.name;
+            game.onOkButtonClicked();
+            Assert.True(RunFrames(() => Get<TestListening>() != game && Get<TestListening>()?.inputNum == 1, 5));
+            game = Get<TestListening>();
+            game.onQuitButtonClicked();
+            ((GameObject)Field(game, "confirmDialog")).transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null, 5));
+
+            // The plan is kept (the passage, the game, the sentence reached, its sentence scores) and read back on AppMain.
+            var kept = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "gameplans.json"))).Single();
+            Assert.Equal(("PEP5U1P01", "TestListening", 1), ((string)kept["titleID"], (string)kept["gameName"], (int)kept["Idx"]));
+            Assert.True(RunFrames(() => Data.gamePlanDataList != null && Data.gamePlanDataList.Any(p => p.titleID == "PEP5U1P01" && p.Idx == 1), 3));
+
+            // The passage tile again: the session offers to go on; yes resumes at the second sentence with the first's score.
+            Director.gameType = GameType.Listening;
+            Data.InitTaskScoreData(0, UnitType.PASSAGELISTENING, 1);
+            Director.StartRun(Data.currentUnit, false, true, false, false, "");
+            var dialog = CoreEngine.Get.confirmDialog;
+            Assert.Equal("是否继续上次练习", dialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+            dialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "TestListening" && Get<TestListening>()?.element != null, 5));
+            game = Get<TestListening>();
+            Assert.Equal(1, Director.paragraphIdx);
+            Assert.Equal(100, game.element.listListeningScore[0]);
+            Assert.Equal("I get up at six o'clock.", game.sentenceItemList[0].sentenceText.text);
+
+            // The passage played to its end: the results delete the plan.
+            while (RunFrames(() => Get<TestListening>()?.setInputFields?.onInputFields?.Count > 0 || SceneManager.GetActiveScene().name == "BasicEnding", 5)
+                && SceneManager.GetActiveScene().name == "TestListening")
+            {
+                game = Get<TestListening>();
+                foreach (var field in game.setInputFields.onInputFields) field.text = field.name;
+                game.onOkButtonClicked();
+                Assert.True(RunFrames(() => Get<TestListening>() != game || SceneManager.GetActiveScene().name == "BasicEnding", 5));
+            }
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /DelGamePlanURL"), 3));
+            RunFrames(() => false, 0.3f);
+            Assert.Empty(Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "gameplans.json"))));
+        }
+
+        /// <summary>The player's drag: pressed on the item, carried over the target, dropped and released there.</summary>
+        static void PlayerDrag(GameObject item, GameObject target)
+        {
+            UnityEngine.EventSystems.PointerEventData At(GameObject over) => new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current)
+            {
+                position = over.transform.position, pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = over },
+            };
+            foreach (var h in item.GetComponents<UnityEngine.EventSystems.IPointerDownHandler>()) h.OnPointerDown(At(item));
+            Input.mousePosition = target.transform.position;
+            foreach (var h in item.GetComponents<UnityEngine.EventSystems.IDragHandler>()) h.OnDrag(At(target));
+            foreach (var h in target.GetComponents<UnityEngine.EventSystems.IDropHandler>()) h.OnDrop(At(target));
+            foreach (var h in item.GetComponents<UnityEngine.EventSystems.IPointerUpHandler>()) h.OnPointerUp(At(target));
+        }
+
+        [Fact]
+        public void AWordDraggedOntoASlotIsPlacedAndOneDraggedOntoAPlacedWordSwapsWithIt()
+        {
+            OpenBook();
+            Play<DialougeSort_Reading>("DialougeSort_Reading", GameType.Reading, UnitType.DIALOGUEREADING, dialogue: true);
+            SceneManager.LoadScene("ClozeRandom");
+            Assert.True(RunFrames(() => Get<ClozeRandom>()?.sentenceCtrls?.Count == 5, 3));
+            RunFrames(() => false, 0.1f);
+            var game = Get<ClozeRandom>();
+            var words = game.contentRightPanel.GetComponentsInChildren<DragUI>().ToList();
+            var home = words[1].transform.parent;
+            // Onto an empty slot's box: the word goes into the box, and the slot is right or wrong by the word's id.
+            PlayerDrag(words[0].gameObject, game.sentenceCtrls[0].gameObject);
+            Assert.Same(game.sentenceCtrls[0].transform, words[0].transform.parent);
+            Assert.Equal(game.sentenceCtrls[0].sentenceid == words[0].id, game.sentenceCtrls[0].isCorrect);
+            // Onto the placed word: they swap, the placed one going back to the box the other came from.
+            PlayerDrag(words[1].gameObject, words[0].gameObject);
+            Assert.Same(game.sentenceCtrls[0].transform, words[1].transform.parent);
+            Assert.Same(home, words[0].transform.parent);
+            Assert.Equal(Vector3.one, words[1].transform.localScale);
         }
     }
 }
