@@ -129,7 +129,7 @@ namespace Program.Tests
             var units = OpenUnits();
             Assert.Equal("人教版三年级上册", units.titText.text);
             Assert.Equal("Unit 1", units.onUnitText.text);
-            Assert.Equal(new[] { "Unit 1", "Unit 2 Colours" }, units.unitButtonList.Select(b => b.GetComponentInChildren<TextMeshProUGUI>().text));
+            Assert.Equal(new[] { "Unit 1", "Unit 2 Colours", "Unit 3 Review" }, units.unitButtonList.Select(b => b.GetComponentInChildren<TextMeshProUGUI>().text));
             Assert.Equal("掌握度：0%", units.scoreText.text);
             Assert.True(units.unitsPane.activeSelf);
 

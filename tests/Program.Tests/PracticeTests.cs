@@ -693,6 +693,73 @@ namespace Program.Tests
             panel.GetComponent<GameScoreScene>().onQuitGameClicked();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null, 3));
         }
+
+        [Fact]
+        public void TheReviewTaskOfThirtyPractisedWordsAsksWordToMeaningAndSavesTheTask()
+        {
+            // The teacher's plan holds the review (智能复习) on its first day.
+            var planFile = Path.Combine(DataFolder, "plans", "student1.json");
+            var plan = JObject.Parse(File.ReadAllText(planFile));
+            ((JArray)plan["plan"][0]["list"]["plan"]).Add(JObject.Parse(
+                "{\"id\": 20, \"tag\": \"智能复习\", \"book_name\": \"\", \"book_id\": \"\", \"grade\": \"3\", \"unit\": \"\", " +
+                "\"mold\": \"智能复习\", \"mold2\": \"智能复习\", \"dialogue_index\": -1, \"uniqueID\": \"d1-review\", \"estimated_time\": 300}"));
+            File.WriteAllText(planFile, plan.ToString());
+            Data.isTaskExam = false;
+            Data.taskConfig = -1;
+            Data.taskCourseList = null;
+            Director.isTaskTag = false;
+            StartBehindTheCardCheck();
+
+            // The account's practised words: PEP 3's 30 words with what a first practice leaves (listening and reading
+            // 60, speaking unscored: a total under 100), as a session's end keeps them (Director's SaveResults:
+            // Data.UpdateMasteryData) and its results post them (BasicEnding: WebTools.UpdataElement, the app's own
+            // request). The test makes these calls itself: playing 30 words through the games would take too long here.
+            OpenUnit("PEP", 3);
+            var words = Data.bookWordData.units.SelectMany(u => u.words).ToList();
+            Assert.Equal(30, words.Count);
+            Data.runTaskData = new RunTaskData { elementList = words.Select(w => Data.FindElement(w, ElementType.Word)).ToList() };
+            Data.UpdateMasteryData();
+            var host = Make<UnityEngine.UI.Image>("BasicEnding");
+            foreach (var element in Data.runTaskData.elementList)
+                host.StartCoroutine(WebTools.UpdataElement(element, 0));
+            Assert.True(RunFrames(() => Kept("elements.json").Count == 30, 5));
+            // (60 + 60 - 1) / 3, floored: 39.
+            Assert.All(Kept("elements.json"), e => Assert.Equal(39, (int)e["totalScore"]));
+
+            // The task page makes the review of the 30 weakest (Data.InitReview) and keeps it (SaveTaskExamUrl).
+            Get<MainPanelCtrl>().onTaskButtonClicked();
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
+            RunFrames(() => false, 0.5f);
+            Assert.True(Data.isTaskExam);
+            var review = JObject.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "taskexam.json")));
+            Assert.Equal(30, ((JArray)review["wordList"]).Count);
+            var task = panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == "d1-review");
+            task.onButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "WordChecker", 3));
+
+            // The review's word test: 10 words to pick the meaning of (type 0), then 10 meanings to pick the word of, 5 to
+            // hear and type, 5 to say.
+            var questions = Questions();
+            Assert.Equal(new[] { 0, 1, 2, 4 }, questions.Select(q => q.question.type).Distinct().ToArray());
+            var meanings = questions.Where(q => q.question.type == 0).ToList();
+            Assert.Equal(10, meanings.Count);
+            Assert.Contains(meanings[0].question.content, words);
+            Transform Option(WordCheckerQuestionCtrl q, bool right) =>
+                q.optionPrefab.parent.Cast<Transform>().First(o => o != q.optionPrefab && (o.name == q.question.right_Answer) == right);
+            Option(meanings[0], true).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Option(meanings[1], false).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(100, meanings[0].question.score);
+            Assert.Equal(0, meanings[1].question.score);
+            var checker = Object.FindObjectOfType<WordCheckerCtrl>();
+            checker.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => checker.updataPanel.Find("Image/sucess").gameObject.activeSelf, 3));
+            // The review posts no word test (SaveCheckerData), only the task's result: one right of its questions.
+            Assert.Empty(Kept("checkerdata.json"));
+            Assert.True(RunFrames(() => Kept("planresults.json").Any(r => (string)r["uniqueID"] == "d1-review"), 3));
+            var result = Kept("planresults.json").Single(r => (string)r["uniqueID"] == "d1-review");
+            Assert.Equal(("智能复习", 100f / questions.Count), ((string)result["module"], (float)result["score"]));
+        }
     }
 }
 
@@ -785,5 +852,6 @@ namespace Program.Tests
             Assert.Same(home, words[0].transform.parent);
             Assert.Equal(Vector3.one, words[1].transform.localScale);
         }
+
     }
 }
