@@ -694,6 +694,38 @@ namespace Program.Tests
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null, 3));
         }
 
+        /// <summary>A listening session of a unit of the open book (the word tile's calls) in which each of its words is answered right; quit: the results.</summary>
+        void PractiseEachWord(int unit)
+        {
+            Director.gameType = GameType.Listening;
+            Data.currentUnit = unit;
+            Data.InitTaskScoreData(0, UnitType.WORDLISTENING);
+            Director.StartRun(unit, true);
+            var words = Data.bookWordData.units[unit].words;
+            var game = Playing<GameModule>();
+            while (!words.All(w => Director.wordNumDic.ContainsKey(w)))
+            {
+                // The right answer of the game the session chose: the word spelled, its card picked or the word typed.
+                if (game is WordSpellGame spelling) Spell(spelling, true);
+                else if (game is WordCard3_Listening cards) cards.cardImage.First(c => c.name == Director.element.index).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                else if (game is WordCardGame4 typing) { typing.inputField.text = Director.element.index; Enter(); }
+                else Assert.Fail("a game this helper does not answer: " + game);
+                var bar = Object.FindObjectOfType<GameTopBarCtrl>();
+                Assert.True(RunFrames(() => bar.wordPauseMenu.activeSelf || Director.game is GameModule next && next != null && next != game
+                    || game is WordCard3_Listening shown && shown.nextButton.activeSelf, 5));
+                if (bar.wordPauseMenu.activeSelf) bar.wordPauseNoButton.onClick.Invoke();
+                if (game is WordCard3_Listening answered && Director.game == game && answered.nextButton.activeSelf) answered.onNextButtonClicked();
+                game = Playing(game);
+            }
+            // Each word played once, the session goes on with the next game; quitting it ends the session.
+            game.onQuitButtonClicked();
+            ((GameObject)Field(game, "confirmDialog")).transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => Object.FindObjectOfType<BasicEnding>() is BasicEnding shown && shown.mainScoreText.text != "", 2));
+            Assert.True(RunFrames(() => Kept("elements.json").Count(e => words.Contains((string)e["index"])) == words.Count, 5));
+            Object.FindObjectOfType<BasicEnding>().onNextButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null, 3));
+        }
+
         [Fact]
         public void TheReviewTaskOfThirtyPractisedWordsAsksWordToMeaningAndSavesTheTask()
         {
@@ -710,21 +742,22 @@ namespace Program.Tests
             Director.isTaskTag = false;
             StartBehindTheCardCheck();
 
-            // The account's practised words: PEP 3's 30 words with what a first practice leaves (listening and reading
-            // 60, speaking unscored: a total under 100), as a session's end keeps them (Director's SaveResults:
-            // Data.UpdateMasteryData) and its results post them (BasicEnding: WebTools.UpdataElement, the app's own
-            // request). The test makes these calls itself: playing 30 words through the games would take too long here.
+            // The account's practised words: the 30 words of PEP 3's Units 1 and 3, each answered right once in a
+            // listening session of its unit (what the unit's listening tile starts), whose results post their scores.
             OpenUnit("PEP", 3);
-            var words = Data.bookWordData.units.SelectMany(u => u.words).ToList();
+            var words = new[] { 0, 2 }.SelectMany(unit => Data.bookWordData.units[unit].words).ToList();
             Assert.Equal(30, words.Count);
-            Data.runTaskData = new RunTaskData { elementList = words.Select(w => Data.FindElement(w, ElementType.Word)).ToList() };
-            Data.UpdateMasteryData();
-            var host = Make<UnityEngine.UI.Image>("BasicEnding");
-            foreach (var element in Data.runTaskData.elementList)
-                host.StartCoroutine(WebTools.UpdataElement(element, 0));
+            PractiseEachWord(0);
+            PractiseEachWord(2);
             Assert.True(RunFrames(() => Kept("elements.json").Count == 30, 5));
-            // (60 + 60 - 1) / 3, floored: 39.
-            Assert.All(Kept("elements.json"), e => Assert.Equal(39, (int)e["totalScore"]));
+            // Listening raised by the right answers, reading 60, speaking unscored (-1): each total under 100.
+            Assert.All(Kept("elements.json"), e => Assert.True((int)e["totalScore"] < 100));
+
+            // The next run of the app: its login reads the practised words back from what the server kept (GetElementURl).
+            Data.mastery = new MasteryData { elementlist = new System.Collections.Generic.List<ElementData>() };
+            Director.IsLogin = false;
+            StartBehindTheCardCheck();
+            Assert.True(RunFrames(() => Data.mastery.elementlist.Count == 30, 3));
 
             // The task page makes the review of the 30 weakest (Data.InitReview) and keeps it (SaveTaskExamUrl).
             Get<MainPanelCtrl>().onTaskButtonClicked();

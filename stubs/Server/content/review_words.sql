@@ -1,4 +1,4 @@
--- Plain sample words of PEP 3's Unit 3 (issue 11): with the book's other five, the 30 practised words the review
+-- Plain sample words of PEP 3's Unit 3 (issue 11): with Unit 1's three, the 30 practised words the review
 -- (智能复习, Data.InitReview) needs.
 INSERT INTO MasterWordList VALUES ('pen', 'pen', 'n. 钢笔', '', '', 'review');
 INSERT INTO MasterWordList VALUES ('chair', 'tʃeə', 'n. 椅子', '', '', 'review');
@@ -25,3 +25,5 @@ INSERT INTO MasterWordList VALUES ('face', 'feɪs', 'n. 脸', '', '', 'review');
 INSERT INTO MasterWordList VALUES ('nose', 'nəʊz', 'n. 鼻子', '', '', 'review');
 INSERT INTO MasterWordList VALUES ('mouth', 'maʊθ', 'n. 嘴', '', '', 'review');
 INSERT INTO MasterWordList VALUES ('eye', 'aɪ', 'n. 眼睛', '', '', 'review');
+INSERT INTO MasterWordList VALUES ('hand', 'hænd', 'n. 手', '', '', 'review');
+INSERT INTO MasterWordList VALUES ('arm', 'ɑːm', 'n. 胳膊', '', '', 'review');
