@@ -693,6 +693,106 @@ namespace Program.Tests
             panel.GetComponent<GameScoreScene>().onQuitGameClicked();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null, 3));
         }
+
+        /// <summary>A listening session of a unit of the open book (the word tile's calls) in which each of its words is answered right; quit: the results.</summary>
+        void PractiseEachWord(int unit)
+        {
+            Director.gameType = GameType.Listening;
+            Data.currentUnit = unit;
+            Data.InitTaskScoreData(0, UnitType.WORDLISTENING);
+            Director.StartRun(unit, true);
+            var words = Data.bookWordData.units[unit].words;
+            var game = Playing<GameModule>();
+            while (!words.All(w => Director.wordNumDic.ContainsKey(w)))
+            {
+                // The right answer of the game the session chose: the word spelled, its card picked or the word typed.
+                if (game is WordSpellGame spelling) Spell(spelling, true);
+                else if (game is WordCard3_Listening cards) cards.cardImage.First(c => c.name == Director.element.index).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                else if (game is WordCardGame4 typing) { typing.inputField.text = Director.element.index; Enter(); }
+                else Assert.Fail("a game this helper does not answer: " + game);
+                var bar = Object.FindObjectOfType<GameTopBarCtrl>();
+                Assert.True(RunFrames(() => bar.wordPauseMenu.activeSelf || Director.game is GameModule next && next != null && next != game
+                    || game is WordCard3_Listening shown && shown.nextButton.activeSelf, 5));
+                if (bar.wordPauseMenu.activeSelf) bar.wordPauseNoButton.onClick.Invoke();
+                if (game is WordCard3_Listening answered && Director.game == game && answered.nextButton.activeSelf) answered.onNextButtonClicked();
+                game = Playing(game);
+            }
+            // Each word played once, the session goes on with the next game; quitting it ends the session.
+            game.onQuitButtonClicked();
+            ((GameObject)Field(game, "confirmDialog")).transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => Object.FindObjectOfType<BasicEnding>() is BasicEnding shown && shown.mainScoreText.text != "", 2));
+            Assert.True(RunFrames(() => Kept("elements.json").Count(e => words.Contains((string)e["index"])) == words.Count, 5));
+            Object.FindObjectOfType<BasicEnding>().onNextButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get != null, 3));
+        }
+
+        [Fact]
+        public void TheReviewTaskOfThirtyPractisedWordsAsksWordToMeaningAndSavesTheTask()
+        {
+            // The teacher's plan holds the review (智能复习) on its first day.
+            var planFile = Path.Combine(DataFolder, "plans", "student1.json");
+            var plan = JObject.Parse(File.ReadAllText(planFile));
+            ((JArray)plan["plan"][0]["list"]["plan"]).Add(JObject.Parse(
+                "{\"id\": 20, \"tag\": \"智能复习\", \"book_name\": \"\", \"book_id\": \"\", \"grade\": \"3\", \"unit\": \"\", " +
+                "\"mold\": \"智能复习\", \"mold2\": \"智能复习\", \"dialogue_index\": -1, \"uniqueID\": \"d1-review\", \"estimated_time\": 300}"));
+            File.WriteAllText(planFile, plan.ToString());
+            Data.isTaskExam = false;
+            Data.taskConfig = -1;
+            Data.taskCourseList = null;
+            Director.isTaskTag = false;
+            StartBehindTheCardCheck();
+
+            // The account's practised words: the 30 words of PEP 3's Units 1 and 3, each answered right once in a
+            // listening session of its unit (what the unit's listening tile starts), whose results post their scores.
+            OpenUnit("PEP", 3);
+            var words = new[] { 0, 2 }.SelectMany(unit => Data.bookWordData.units[unit].words).ToList();
+            Assert.Equal(30, words.Count);
+            PractiseEachWord(0);
+            PractiseEachWord(2);
+            Assert.True(RunFrames(() => Kept("elements.json").Count == 30, 5));
+            // Listening raised by the right answers, reading 60, speaking unscored (-1): each total under 100.
+            Assert.All(Kept("elements.json"), e => Assert.True((int)e["totalScore"] < 100));
+
+            // The next run of the app: its login reads the practised words back from what the server kept (GetElementURl).
+            Data.mastery = new MasteryData { elementlist = new System.Collections.Generic.List<ElementData>() };
+            Director.IsLogin = false;
+            StartBehindTheCardCheck();
+            Assert.True(RunFrames(() => Data.mastery.elementlist.Count == 30, 3));
+
+            // The task page makes the review of the 30 weakest (Data.InitReview) and keeps it (SaveTaskExamUrl).
+            Get<MainPanelCtrl>().onTaskButtonClicked();
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
+            RunFrames(() => false, 0.5f);
+            Assert.True(Data.isTaskExam);
+            var review = JObject.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "taskexam.json")));
+            Assert.Equal(30, ((JArray)review["wordList"]).Count);
+            var task = panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == "d1-review");
+            task.onButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "WordChecker", 3));
+
+            // The review's word test: 10 words to pick the meaning of (type 0), then 10 meanings to pick the word of, 5 to
+            // hear and type, 5 to say.
+            var questions = Questions();
+            Assert.Equal(new[] { 0, 1, 2, 4 }, questions.Select(q => q.question.type).Distinct().ToArray());
+            var meanings = questions.Where(q => q.question.type == 0).ToList();
+            Assert.Equal(10, meanings.Count);
+            Assert.Contains(meanings[0].question.content, words);
+            Transform Option(WordCheckerQuestionCtrl q, bool right) =>
+                q.optionPrefab.parent.Cast<Transform>().First(o => o != q.optionPrefab && (o.name == q.question.right_Answer) == right);
+            Option(meanings[0], true).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Option(meanings[1], false).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(100, meanings[0].question.score);
+            Assert.Equal(0, meanings[1].question.score);
+            var checker = Object.FindObjectOfType<WordCheckerCtrl>();
+            checker.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => checker.updataPanel.Find("Image/sucess").gameObject.activeSelf, 3));
+            // The review posts no word test (SaveCheckerData), only the task's result: one right of its questions.
+            Assert.Empty(Kept("checkerdata.json"));
+            Assert.True(RunFrames(() => Kept("planresults.json").Any(r => (string)r["uniqueID"] == "d1-review"), 3));
+            var result = Kept("planresults.json").Single(r => (string)r["uniqueID"] == "d1-review");
+            Assert.Equal(("智能复习", 100f / questions.Count), ((string)result["module"], (float)result["score"]));
+        }
     }
 }
 
@@ -785,5 +885,6 @@ namespace Program.Tests
             Assert.Same(home, words[0].transform.parent);
             Assert.Equal(Vector3.one, words[1].transform.localScale);
         }
+
     }
 }
