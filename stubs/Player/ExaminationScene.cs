@@ -89,7 +89,9 @@ namespace Player
             foreach (var typeid in new[] { "ListenQ-OptionMB2T", "ListenQ-EssayMB", "ListenQ-OptionMB", "ListenQ-MB", "ListenQ-Sort", "FillBlank-OptionAndMB" })
                 Register<ExaminationListenQOptionMBTopic, ExaminationListenQOptionMBCtrl>(typeid);
             foreach (var typeid in new[] { "Writing-ReadWrite", "Writing-SummaryWriting", "Writing-ReadingExpression", "Writing-PracticalWriting" })
-                Register<ExaminationWritingPracticalWritingTopic, ExaminationWritingPracticalWritingCtrl>(typeid);
+                // The writing box's change calls its topic's callback (the prefab's event).
+                Register<ExaminationWritingPracticalWritingTopic, ExaminationWritingPracticalWritingCtrl>(typeid,
+                    shape: topic => topic.inputField.onValueChanged.AddPersistentListener(topic, nameof(topic.onInputFieldValueChanged)));
             foreach (var typeid in new[] { "CorrectWQ-EssayCorrection", "CorrectWQ-SentenceCorrection" }) Register<ExaminationCorrectWQTopic, ExaminationCorrectWQCtrl>(typeid,
                 item => item.questionTextPro.gameObject.AddComponent<TMPro.Examples.TMP_TextSelector_B>());
             // The word choices have no audio: no listen button.
