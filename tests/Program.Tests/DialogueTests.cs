@@ -128,7 +128,7 @@ namespace Program.Tests
         public void DialogueSpeakingScoresTheLinesPickedAndReadAloud()
         {
             OpenBook();
-            BehindTheSpeechChecks();
+            BehindTheSpeechCountAndAuthorization();
             var game = Play<DialogueGame>("Dialogue", GameType.Speaking, UnitType.DIALOGUESPEAKING, dialogue: true);
             var voice = CoreEngine.Get.voiceModule;
             var lines = game.dialogueCtrl.GetComponentsInChildren<DialogueContent>().ToList();
@@ -179,7 +179,7 @@ namespace Program.Tests
         public void RoleSwapPlaysTheOthersLinesRecordsTheLearnersAndAveragesTheScores()
         {
             OpenBook();
-            BehindTheSpeechChecks();
+            BehindTheSpeechCountAndAuthorization();
             // The learner's own lines show the portrait the login loads (the shipped account names none).
             WebTools.UserPortrait = new Texture2D(1, 1);
             var game = Play<DialogueGame>("Dialogue", GameType.Speaking, UnitType.DIALOGUESPEAKING, dialogue: true);
@@ -226,7 +226,7 @@ namespace Program.Tests
         public void ABbcDialogueEndsOnTheScorePageWhichPostsTheGoldAndScoresAndReportsEachLine()
         {
             StartBehindTheCardCheck();
-            BehindTheSpeechChecks();
+            BehindTheSpeechCountAndAuthorization();
             WebTools.UserPortrait = new Texture2D(1, 1);
             // The BBC course's book, as the course page opens it (its package downloaded into the books folder).
             Data.LoadCourse("BBC");
@@ -295,7 +295,7 @@ namespace Program.Tests
         public void DialogueSpeakingLineByLineScoresEachLineAndEndsAfterTheLast()
         {
             OpenBook();
-            BehindTheSpeechChecks();
+            BehindTheSpeechCountAndAuthorization();
             var game = Play<DialougeSpeaking>("DialougeSpeaking", GameType.Speaking, UnitType.DIALOGUESPEAKING, dialogue: true);
             var voice = CoreEngine.Get.voiceModule;
             var index = game.dialogueIndexCtrl;

@@ -172,7 +172,7 @@ namespace Program.Tests
             Assert.Equal("账号的口语评测次数已用完", Dialog);
             Yes();
             sf.stopButton.GetComponent<Button>().onClick.Invoke();
-            BehindTheSpeechChecks();
+            BehindTheSpeechCountAndAuthorization();
             Microphone(0);
             RunFrames(() => false, 0.1f);
             sf.recordButton.GetComponent<Button>().onClick.Invoke();
@@ -183,23 +183,6 @@ namespace Program.Tests
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "Exercise_Grammar", 8));
             Assert.Contains("POST /GetGrammarChoiseProblemUrl {gmPointsName=一般现在时的构成, grade=0}", ServerLog.ToString());
             Assert.Equal(new[] { "PG1", "PG2" }, ExplainManager.grammar_ChoiseProblemDataList.Select(q => q.ID));
-        }
-
-        /// <summary>
-        /// Goes on behind the speech checks by the test's own calls: the evaluation count an account with a bought count
-        /// would have (granted to the account in this test's server data, which answers the count left after each use)
-        /// and the speech cloud's authorization as granted (the shipped account has neither).
-        /// </summary>
-        void BehindTheSpeechChecks()
-        {
-            var file = Path.Combine(DataFolder, "accounts", "student1", "account.json");
-            var account = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file));
-            account["speechcount"] = 10;
-            File.WriteAllText(file, account.ToString());
-            Singleton<SingsoundEngineManager>.Instance.EngineCount = 10;
-            Singleton<SingsoundEngineManager>.Instance.WarrantId = "warrant";
-            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(Singleton<SingsoundEngineManager>.Instance, "");
         }
 
         /// <summary>What the microphone hears from now on: speech (a tone) for that many seconds, then silence.</summary>
@@ -240,7 +223,7 @@ namespace Program.Tests
             // Behind the speech checks, the microphone's take is scored by the speech cloud, which takes the sentence
             // said for the one of the page's sentences its length fits: a second of speech is "I finish it.", whose
             // page is the video again.
-            BehindTheSpeechChecks();
+            BehindTheSpeechCountAndAuthorization();
             Microphone(1);
             sf.recordButton.GetComponent<Button>().onClick.Invoke();
             Assert.True(sf.stopButton.activeSelf);
@@ -334,7 +317,7 @@ namespace Program.Tests
             // Read aloud: the score colours the words and the next button goes on by the score (above 60: the end).
             Assert.Equal("2", grammar.explainItem.page);
             RunFrames(() => false, 0.1f);
-            BehindTheSpeechChecks();
+            BehindTheSpeechCountAndAuthorization();
             Microphone(2);
             grammar.sfPanel.recordButton.GetComponent<Button>().onClick.Invoke();
             Assert.True(RunFrames(() => grammar.sfPanel.nextButton.activeSelf, 8));

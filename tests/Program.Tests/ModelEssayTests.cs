@@ -34,7 +34,7 @@ namespace Program.Tests
         public void TheModelEssayIsOrderedThenEachSentenceIsReadAloud()
         {
             var game = OpenEssay();
-            BehindTheSpeechChecks();
+            BehindTheSpeechCountAndAuthorization();
             var sort = game.sortPane;
             var items = ((List<SentenceItem_ModelEssaySort>)Field(sort, "sentenceItemList")).OrderBy(i => i.idx).ToList();
             Assert.Equal(3, items.Count);

@@ -27,23 +27,6 @@ namespace Program.Tests
             Dispose();
         }
 
-        /// <summary>
-        /// Goes on behind the speech checks by the test's own calls (the shipped account has no evaluation count and the
-        /// speech cloud refuses its authorization): a count granted to the account in this test's server data (the
-        /// server answers the count left after each use) and to the engine, and a warrant that has not expired.
-        /// </summary>
-        protected void BehindTheSpeechChecks()
-        {
-            var file = Path.Combine(DataFolder, "accounts", "student1", "account.json");
-            var account = JObject.Parse(File.ReadAllText(file));
-            account["speechcount"] = 10;
-            File.WriteAllText(file, account.ToString());
-            Singleton<SingsoundEngineManager>.Instance.EngineCount = 10;
-            Singleton<SingsoundEngineManager>.Instance.WarrantId = "warrant";
-            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(Singleton<SingsoundEngineManager>.Instance, "");
-        }
-
         /// <summary>What the microphone records from now on: a tone (true) or silence, two seconds.</summary>
         protected void Microphone(bool voice)
         {
@@ -519,7 +502,7 @@ namespace Program.Tests
         {
             StartSession(GameType.Speaking);
             var game = Playing<BasicWord3>();
-            BehindTheSpeechChecks();
+            BehindTheSpeechCountAndAuthorization();
             // BasicWord3: the right meaning, then the word said (a tone for each of its sounds): a high score, 2 gold.
             var word = Director.element.index;
             game.wordItem.transform.parent.GetComponentsInChildren<BasicWordItem>().First(o => o.word == word).onButtonClicked();
@@ -583,7 +566,7 @@ namespace Program.Tests
         public void TheWordTestHearsAndSaysTheUnitsSentencesAndTheGrammarTestPostsTheCourseExam()
         {
             StartBehindTheCardCheck();
-            BehindTheSpeechChecks();
+            BehindTheSpeechCountAndAuthorization();
             // PEP 5's first unit has a passage and a dialogue: its word test (the word-test tile's calls) has sentences
             // to hear and type (type 3) and sentences to say (type 5) besides its words.
             OpenUnit("PEP", 5);

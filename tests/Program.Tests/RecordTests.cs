@@ -219,7 +219,7 @@ namespace Program.Tests
         public void AWeakWordOfTheDialoguesScorePageOpensItsDetailPageWhichScoresItSaidAgain()
         {
             StartBehindTheCardCheck();
-            BehindTheSpeechChecks();
+            BehindTheSpeechCountAndAuthorization();
             WebTools.UserPortrait = new Texture2D(1, 1);
             Data.LoadCourse("BBC");
             Data.courseObj.Versions("BBC").chosengrade = 1;

@@ -89,6 +89,23 @@ namespace Program.Tests
             RunFrames(() => false, 1);
         }
 
+        /// <summary>
+        /// Goes on behind the speech checks by the test's own calls (the shipped account has no evaluation count and the
+        /// speech cloud refuses its authorization): a count granted to the account in this test's server data (the
+        /// server answers the count left after each use) and to the engine, and a warrant that has not expired.
+        /// </summary>
+        protected void BehindTheSpeechCountAndAuthorization()
+        {
+            var file = Path.Combine(DataFolder, "accounts", "student1", "account.json");
+            var account = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file));
+            account["speechcount"] = 10;
+            File.WriteAllText(file, account.ToString());
+            Singleton<SingsoundEngineManager>.Instance.EngineCount = 10;
+            Singleton<SingsoundEngineManager>.Instance.WarrantId = "warrant";
+            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(Singleton<SingsoundEngineManager>.Instance, "");
+        }
+
         protected static T Get<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>(true);
 
         protected static object Field(object target, string name)

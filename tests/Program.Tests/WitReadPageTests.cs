@@ -323,23 +323,6 @@ namespace Program.Tests
             Assert.Equal("What colour are the trees?", exam.GetChild(3).GetComponent<Text>().text);
         }
 
-        /// <summary>
-        /// Goes on behind the speech checks, by the test's own calls: the evaluation count an account with a bought
-        /// count would have (granted to the account in this test's server data, as the server answers the count left
-        /// after each use), and the speech cloud's authorization as granted (the shipped account has neither).
-        /// </summary>
-        void BehindTheSpeechChecks()
-        {
-            var file = Path.Combine(DataFolder, "accounts", "student1", "account.json");
-            var account = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file));
-            account["speechcount"] = 10;
-            File.WriteAllText(file, account.ToString());
-            Singleton<SingsoundEngineManager>.Instance.EngineCount = 10;
-            Singleton<SingsoundEngineManager>.Instance.WarrantId = "warrant";
-            typeof(SingsoundEngineManager).GetField("expire_at", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(Singleton<SingsoundEngineManager>.Instance, "");
-        }
-
         /// <summary>What the microphone hears from now on: a voice (a tone) for the given seconds.</summary>
         void Voice(float seconds)
         {
@@ -359,7 +342,7 @@ namespace Program.Tests
             Choose("Green.");
             for (int i = 0; i < 4; i++) Call(Get<WitRExamBar>(), "NextQue");
             NextStage();
-            BehindTheSpeechChecks();
+            BehindTheSpeechCountAndAuthorization();
             Voice(12);
             var essay = Learn.GetChild(1).GetComponent<ScrollRect>().content.GetComponent<TMPro.TextMeshProUGUI>();
             var stars = new List<int>();
