@@ -112,12 +112,18 @@ namespace Player
         {
             // The IPA page lists the symbols (IPAExamPanel); a symbol's video and the webcam mirror are on the IPA video
             // page (IPAPanel), which the list opens.
-            var page = pages.ipaVideoPanel.GetComponent<IPAPanel>();
+            IPAVideoPage(pages.ipaVideoPanel.GetComponent<IPAPanel>());
+        }
+
+        /// <summary>An IPA video page (IPAPanel): the symbol's video and the webcam mirror under its (hidden) parent.</summary>
+        internal static void IPAVideoPage(IPAPanel page)
+        {
             var video = Go("ipaVideo", page.transform);
             video.AddComponent<RawImage>();
             page.ipaVideo = video.AddComponent<UnitVideo>();
             page.ipaVideo.player = video.AddComponent<UnityEngine.Video.VideoPlayer>();
             Wire(page.ipaVideo);
+            page.cameraRawParent ??= Go("cameraRawParent", page.transform);
             page.cameraRawParent.SetActive(false);
             var camera = Go("cameraRaw", page.cameraRawParent.transform);
             camera.AddComponent<RawImage>();

@@ -86,25 +86,10 @@ namespace Player
                 buttons[i].gameObject.AddComponent<Button>().onClick.AddListener(() => ipa.onIpaButtonClicked(index));
             }
             var page = Add<IPAPanel>("IPAPanel", ipa.transform.parent, false);
-            var video = Go("ipaVideo", page.transform);
-            video.AddComponent<RawImage>();
-            page.ipaVideo = video.AddComponent<UnitVideo>();
-            page.ipaVideo.player = video.AddComponent<UnityEngine.Video.VideoPlayer>();
-            Wire(page.ipaVideo);
-            var camera = Go("cameraRaw", Go("cameraRawParent", page.transform, false).transform);
-            camera.AddComponent<RawImage>();
-            page.cameraRaw = camera.AddComponent<CameraCtrl>();
-            page.cameraRawParent = camera.transform.parent.gameObject;
             page.tutorialPanel = Add<TutorialPanel>("TutorialPanel", page.transform);
             page.tutorialPanel.gameObject.AddComponent<Image>().sprite = Resources.Load<Sprite>("Games/App/TutorialShowns02");
             page.tutorialPanel.gameObject.AddComponent<Button>().onClick.AddListener(page.tutorialPanel.onButtonClicked);
-            Wire(page);
-            page.rotateButton.SetActive(false);
-            page.CameraSlider.SetActive(false);
-            page.cameraRaw.cameraRawParent = page.cameraRawParent;
-            page.cameraRaw.rotateButton = page.rotateButton;
-            page.cameraRaw.CameraSlider = page.CameraSlider;
-            Wire(page.cameraRaw);
+            BooksPages.IPAVideoPage(page);
             ipa.IPAPanel = page.gameObject;
         }
 
