@@ -451,15 +451,19 @@ namespace Program.Tests
             Assert.True(RunFrames(() => Tile(1)?.scoreText.text == "100", 3));
         }
 
-        [Fact]
-        public void APlanTaskOfTheGrammarCourseStartsTheExplainLessonBehindItsCardAndShowsItsResult()
+        /// <summary>
+        /// A course task added to the first day of the teacher's plan in this test's server data; the task page opens
+        /// and the task answers the card check, which the shipped account does not pass.
+        /// </summary>
+        TaskItem PlanTaskRefusedWithoutItsCard(int id, string book, string grade, string unit, string mold, string uniqueID)
         {
-            // The teacher's plan for the account holds, on its first day, the grammar course unit's explain lesson.
             var planFile = Path.Combine(DataFolder, "plans", "student1.json");
             var plan = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(planFile));
-            ((Newtonsoft.Json.Linq.JArray)plan["plan"][0]["list"]["plan"]).Add(Newtonsoft.Json.Linq.JObject.Parse(
-                "{\"id\": 18, \"tag\": \"课程\", \"book_name\": \"语法\", \"book_id\": \"SCHOOL_GER_3\", \"grade\": \"3\", \"unit\": \"GER3Unit1\", " +
-                "\"mold\": \"互动视频\", \"mold2\": \"互动视频\", \"dialogue_index\": -1, \"uniqueID\": \"d1-explain\", \"estimated_time\": 300}"));
+            ((Newtonsoft.Json.Linq.JArray)plan["plan"][0]["list"]["plan"]).Add(new Newtonsoft.Json.Linq.JObject
+            {
+                ["id"] = id, ["tag"] = "课程", ["book_name"] = "语法", ["book_id"] = book, ["grade"] = grade, ["unit"] = unit,
+                ["mold"] = mold, ["mold2"] = mold, ["dialogue_index"] = -1, ["uniqueID"] = uniqueID, ["estimated_time"] = 300,
+            });
             File.WriteAllText(planFile, plan.ToString());
             Data.taskConfig = -1;
             Data.taskCourseList = null;
@@ -470,10 +474,28 @@ namespace Program.Tests
             var panel = Get<TaskPanel>();
             Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
             RunFrames(() => false, 0.5f);
-            var task = panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == "d1-explain");
+            var task = panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == uniqueID);
             task.onButtonClicked();
             Assert.Equal("此课程未开通，或课程卡已过期", Dialog);
             Yes();
+            return task;
+        }
+
+        /// <summary>The score the task page shows for a task, once the page is back with the plan's tasks.</summary>
+        string ShownScore(string uniqueID)
+        {
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task, 5));
+            var panel = Get<TaskPanel>();
+            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2 && panel.dayItems[0].taskItems.Count == 8, 5));
+            RunFrames(() => false, 0.5f);
+            return panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == uniqueID).scoreText.text;
+        }
+
+        [Fact]
+        public void APlanTaskOfTheGrammarCourseStartsTheExplainLessonBehindItsCardAndShowsItsResult()
+        {
+            // The teacher's plan for the account holds, on its first day, the grammar course unit's explain lesson.
+            var task = PlanTaskRefusedWithoutItsCard(18, "SCHOOL_GER_3", "3", "GER3Unit1", "互动视频", "d1-explain");
 
             // Behind the card check (the test opens the primary course card the shipped account lacks): the book's
             // package is downloaded, then the task opens the explain lesson at its first page.
@@ -491,37 +513,15 @@ namespace Program.Tests
 
             // The task's result is kept by its id and the task page shows it done.
             Assert.Contains("\"uniqueID\": \"d1-explain\"", Kept("planresults.json"));
-            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task, 5));
-            panel = Get<TaskPanel>();
-            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2 && panel.dayItems[0].taskItems.Count == 8, 5));
-            RunFrames(() => false, 0.5f);
-            Assert.Equal("100", panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == "d1-explain").scoreText.text);
+            Assert.Equal("100", ShownScore("d1-explain"));
         }
 
         [Fact]
         public void APlanTaskOfTheJuniorGrammarCourseStartsItsQuizBehindItsCardAndPostsTheScore()
         {
             // The teacher's plan for the account holds, on its first day, the junior grammar book's unit quiz.
-            var planFile = Path.Combine(DataFolder, "plans", "student1.json");
-            var plan = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(planFile));
-            ((Newtonsoft.Json.Linq.JArray)plan["plan"][0]["list"]["plan"]).Add(Newtonsoft.Json.Linq.JObject.Parse(
-                "{\"id\": 19, \"tag\": \"课程\", \"book_name\": \"语法\", \"book_id\": \"SCHOOL_GER_7\", \"grade\": \"7\", \"unit\": \"GER7Unit1\", " +
-                "\"mold\": \"题目练习\", \"mold2\": \"题目练习\", \"dialogue_index\": -1, \"uniqueID\": \"d1-quiz\", \"estimated_time\": 300}"));
-            File.WriteAllText(planFile, plan.ToString());
-            Data.taskConfig = -1;
-            Data.taskCourseList = null;
-            Data.cardObj = null;
-            Director.isTaskTag = false;
-            StartBehindTheCardCheck();
-            Get<MainPanelCtrl>().onTaskButtonClicked();
-            var panel = Get<TaskPanel>();
-            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
-            RunFrames(() => false, 0.5f);
-            var task = panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == "d1-quiz");
+            var task = PlanTaskRefusedWithoutItsCard(19, "SCHOOL_GER_7", "7", "GER7Unit1", "题目练习", "d1-quiz");
             Assert.Equal("题目练习\nGER7Unit1", task.nameText.text);
-            task.onButtonClicked();
-            Assert.Equal("此课程未开通，或课程卡已过期", Dialog);
-            Yes();
 
             // Behind the card check (the test opens the junior course card the shipped account lacks): the book's
             // package is downloaded, then the task opens the unit's quiz of 20 questions (grade 7: the book's band).
@@ -544,11 +544,7 @@ namespace Program.Tests
             var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("course_topic_scores.json")).Single();
             Assert.Equal(("SCHOOL_GER_7", "GER7Unit1", "95"), ((string)kept["grade"], (string)kept["mold"], (string)kept["score"]));
             quiz.scorePanel.onQuitButton();
-            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task, 5));
-            panel = Get<TaskPanel>();
-            Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2 && panel.dayItems[0].taskItems.Count == 8, 5));
-            RunFrames(() => false, 0.5f);
-            Assert.Equal("95", panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == "d1-quiz").scoreText.text);
+            Assert.Equal("95", ShownScore("d1-quiz"));
         }
 
         /// <summary>A tile of the unit page as shown (none while the page is not).</summary>
