@@ -746,9 +746,9 @@ namespace Program.Tests
             Get<MainPanelCtrl>().onTaskButtonClicked();
             var panel = Get<TaskPanel>();
             Assert.True(RunFrames(() => panel.dayItems != null && panel.dayItems.Count == 2, 5));
-            RunFrames(() => false, 0.5f);
-            Assert.True(Data.isTaskExam);
-            var review = JObject.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "taskexam.json")));
+            var kept = Path.Combine(DataFolder, "accounts", "student1", "taskexam.json");
+            Assert.True(RunFrames(() => Data.isTaskExam && File.Exists(kept), 5));
+            var review = JObject.Parse(File.ReadAllText(kept));
             Assert.Equal(30, ((JArray)review["wordList"]).Count);
             var task = panel.dayItems[0].taskItems.Single(t => t.taskStructObj.uniqueID == "d1-review");
             task.onButtonClicked();
