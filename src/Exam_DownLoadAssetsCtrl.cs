@@ -523,7 +523,7 @@ public class Exam_DownLoadAssetsCtrl : MonoBehaviour {
                         //进入试卷界面
                         SceneManager.LoadScene("ExamReady");
                 }, null);
-                break;
+                return;
             }
         }
         DownLoadAudios(ExamNormalManager.Get.GetExamNormalData(), () => {

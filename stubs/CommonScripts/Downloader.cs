@@ -26,7 +26,7 @@ namespace Jing.Net
         {
             this.url = UnityEngine.Networking.UnityWebRequest.Redirect(url);
             this.savePath = savePath;
-            Task.Run(() => Run(isResume));
+            UnityEngine.Networking.UnityWebRequest.Track(() => Run(isResume));
         }
 
         async Task Run(bool isResume)

@@ -143,9 +143,15 @@ namespace UnityEngine.Networking
             cancel = new CancellationTokenSource();
             if (timeout > 0) cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
             var target = Redirect(url);
-            System.Threading.Interlocked.Increment(ref inFlight);
-            Task.Run(async () => { try { await Run(target, cancel.Token); } finally { System.Threading.Interlocked.Decrement(ref inFlight); } });
+            Track(() => Run(target, cancel.Token));
             return operation;
+        }
+
+        /// <summary>Runs network work on a worker thread, counted in InFlight until it ends (a request, or a download).</summary>
+        public static void Track(Func<Task> work)
+        {
+            Interlocked.Increment(ref inFlight);
+            Task.Run(async () => { try { await work(); } finally { Interlocked.Decrement(ref inFlight); } });
         }
         public UnityWebRequestAsyncOperation Send() => SendWebRequest();
 
