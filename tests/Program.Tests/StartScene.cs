@@ -43,10 +43,13 @@ namespace Program.Tests
             SceneManager.SceneBuilder = SceneParts.BuildScene;
         }
 
-        /// <summary>The value-type and text statics of Director and Data as the process began.</summary>
+        /// <summary>
+        /// The value-type and text statics of Director and Data as the process began, and those that were empty then (the
+        /// open book's plan, the run's data): a scene of an earlier test leaves them set.
+        /// </summary>
         static readonly System.Collections.Generic.List<(System.Reflection.FieldInfo, object)> FirstValues =
             new[] { typeof(Director), typeof(Data) }.SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-                .Where(f => !f.IsLiteral && !f.IsInitOnly && (f.FieldType.IsValueType || f.FieldType == typeof(string)))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly && (f.FieldType.IsValueType || f.FieldType == typeof(string) || f.GetValue(null) == null))
                 .Select(f => (f, f.GetValue(null))).ToList();
 
         static void Copy(string from, string to)
