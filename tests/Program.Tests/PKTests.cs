@@ -205,16 +205,20 @@ namespace Program.Tests
             Assert.Equal((int)GameManager.PlayerStatus.LOADING, Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties[Constants.PLAYER_STATUS]);
         }
 
+        /// <summary>A PK Car room that Bob's hall made (its master), Bob ready in team 0, listed in the lobby.</summary>
+        static void AddBobsRoom() => Photon.Pun.PhotonNetwork.AddRemoteRoom("race_bob1", new Photon.Realtime.RoomOptions
+        {
+            MaxPlayers = 2,
+            CustomRoomProperties = Properties(PKGameHallCtrl.TYPE_KEY, "PK Car", PKGameHallCtrl.ROOM_STATUS, (int)GameManager.RoomStatus.CREATE_OK,
+                "USERNAME", "Bob", PKGameHallCtrl.ROOM_ID, "bob1", Constants.GAME_BOOKS, "PEP-3-1", Constants.GAME_ISSTART, false,
+                Constants.GAME_ISEND, false, Constants.GAME_CONSTANTS, "apple|cat"),
+        }, Photon.Pun.PhotonNetwork.CurrentLobby, "Bob", Remote("Bob", GameManager.PlayerStatus.READY, 0));
+
         [Fact]
         public void AListedRoomOfAnotherPlayerIsJoinedAndItsTeamsChange()
         {
             var hall = OpenHall("PK Car");
-            Photon.Pun.PhotonNetwork.AddRemoteRoom("race_bob1", new Photon.Realtime.RoomOptions
-            {
-                MaxPlayers = 2,
-                CustomRoomProperties = Properties(PKGameHallCtrl.TYPE_KEY, "PK Car", PKGameHallCtrl.ROOM_STATUS, (int)GameManager.RoomStatus.CREATE_OK,
-                    "USERNAME", "Bob", Constants.GAME_ISSTART, false, Constants.GAME_ISEND, false, Constants.GAME_CONSTANTS, "apple|cat"),
-            }, Photon.Pun.PhotonNetwork.CurrentLobby, "Bob", Remote("Bob", GameManager.PlayerStatus.READY, 0));
+            AddBobsRoom();
             Assert.True(RunFrames(() => Object.FindObjectsOfType<Button>().Any(b => b.name == "Room(Clone)"), 5));
             var row = Object.FindObjectsOfType<Button>().Single(b => b.name == "Room(Clone)").transform;
             Assert.Equal("race", row.Find("Data/roomName").GetComponent<TextMeshProUGUI>().text);
@@ -296,6 +300,38 @@ namespace Program.Tests
             var own = JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "pk_self.json")));
             Assert.Equal(0, (int)own[0]["score"]);
             Assert.Contains(next, (string)own[0]["reports"]);
+        }
+
+        [Fact]
+        public void PKCarInARoomWhoseMasterIsRemoteIsStartedAndEndedByTheMastersRoomProperties()
+        {
+            OpenHall("PK Car");
+            AddBobsRoom();
+            Assert.True(RunFrames(() => Object.FindObjectsOfType<Button>().Any(b => b.name == "Room(Clone)"), 5));
+            Object.FindObjectsOfType<Button>().Single(b => b.name == "Room(Clone)").onClick.Invoke();
+            Assert.True(RunFrames(() => Get<PKMatchCtrl>() != null, 5));
+            Get<PKMatchCtrl>().OnReadyButtonClicked((int)GameManager.PlayerStatus.READY);
+            // Bob's client (the master) starts the game; every client loads it and marks itself entered.
+            Photon.Pun.PhotonNetwork.CurrentRoom.SetCustomProperties(Properties(PKGameHallCtrl.ROOM_STATUS, (int)GameManager.RoomStatus.START_GAME,
+                PKGameHallCtrl.ROOM_STARTTIME, 1797245000, Constants.GAME_ISSTART, true));
+            Assert.True(RunFrames(() => Get<RacingGameManager>() != null, 5));
+            Bob.SetCustomProperties(Properties(Constants.PLAYER_STATUS, 4));
+            Assert.True(RunFrames(() => Get<RacingGameManager>().Start_Game, 2));
+            // Only the master's room status 3 starts the race here.
+            RunFrames(() => false, 0.5f);
+            Assert.False(Get<RacingGameManager>().wordText_PC.transform.parent.gameObject.activeSelf);
+            Photon.Pun.PhotonNetwork.CurrentRoom.SetCustomProperties(Properties(PKGameHallCtrl.ROOM_STATUS, 3));
+            Assert.True(RunFrames(() => RacingGameManager.IsStart, 10));
+            Assert.Equal(new[] { "bob", "student1" }, Object.FindObjectsOfType<PlayerInfo_Racing>().Select(i => i.name).OrderBy(n => n));
+
+            // Bob's team reaches 30, and his client writes the end time that both ranks are saved with.
+            Bob.SetCustomProperties(Properties(Constants.PLAYER_SCORE, 30));
+            Photon.Pun.PhotonNetwork.CurrentRoom.SetCustomProperties(Properties(Constants.GAME_ISEND, true, PKGameHallCtrl.ROOM_ENDTIME, 1797245100));
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "GameOver", 10));
+            var kept = JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "pk_team.json")));
+            Assert.Equal("bob1", (string)kept[0]["idRooms"]);
+            Assert.Equal(100, (int)kept[0]["timeSpent"]);
+            Assert.Equal(-1, (int)kept[0]["results"]);
         }
 
         [Fact]
