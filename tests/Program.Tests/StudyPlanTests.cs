@@ -249,18 +249,18 @@ namespace Program.Tests
             manager.button.onClick.Invoke();
             var pane = Get<NewTaskPane>();
             var items = new System.Func<NewTaskItem[]>(() => pane.GetComponentsInChildren<NewTaskItem>());
-            Assert.True(RunFrames(() => items().Length == 4, 5));
+            Assert.True(RunFrames(() => items().Length == 5, 5));
             // The coach is opened for the account with its password's md5 first, and kept.
             Assert.Contains("POST /SetCheckCourse {account=student1, password=5ebe2294ecd0e0f08eab7690d2a6ee69}", ServerLog.ToString());
             Assert.True(File.Exists(Path.Combine(DataFolder, "accounts", "student1", "wordcoach.json")));
-            Assert.Equal(new[] { "入门测试", "单词听力", "单词阅读", "单词口语" }, items().Select(i => i.taskStructObj.moduleName));
+            Assert.Equal(new[] { "入门测试", "单词听力", "单词阅读", "单词口语", "单元闯关" }, items().Select(i => i.taskStructObj.moduleName));
             Assert.Equal(NewTaskUnitType.wordListening, items()[1].unitType);
             Assert.Equal("单词听力", items()[1].tagText.text);
             Assert.Equal("三年级Unit 1", items()[1].nameText.text);
             Assert.Equal("2.0min", items()[1].timeText.text);
             var units = pane.unitItem.transform.parent.Cast<Transform>().Where(t => t.name.StartsWith("unitItem(")).ToArray();
             Assert.Equal("人教版三年级Unit 1学习    学习进度0%", units[0].GetComponentInChildren<TextMeshProUGUI>().text);
-            Assert.Equal(3, units[0].GetChild(1).childCount);
+            Assert.Equal(4, units[0].GetChild(1).childCount);
             Assert.True(pane.nextButton.activeSelf);
 
             // Next, while the units' tasks are not done, answers so.
@@ -282,13 +282,13 @@ namespace Program.Tests
             var manager = OpenTaskPage();
             manager.button.onClick.Invoke();
             var pane = Get<NewTaskPane>();
-            Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 4, 5));
+            Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 5, 5));
             // Each task ends as the games' score panels end it: its score posted by SetNewTaskScore.
             int posted = 0;
             foreach (var item in pane.GetComponentsInChildren<NewTaskItem>())
                 pane.StartCoroutine(WebTools.SendData(Constants.SetNewTaskScore, new Dictionary<string, string>
                     { { "account", "student1" }, { "score", "90" }, { "duration", "60" }, { "taskId", item.taskStructObj.taskId } }, _ => posted++));
-            Assert.True(RunFrames(() => posted == 4, 5));
+            Assert.True(RunFrames(() => posted == 5, 5));
 
             // All units done: next answers 201 and the course list (NewTaskResetUrl) opens the course pane.
             pane.onNextButton();
@@ -318,11 +318,11 @@ namespace Program.Tests
             exam.OnBackButtonClicked();
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task, 5));
             pane = Get<NewTaskPane>();
-            Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 4, 5));
+            Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 5, 5));
             var items = pane.GetComponentsInChildren<NewTaskItem>();
             Assert.Equal("nt-start-pep3-u1", items[0].taskStructObj.taskId);
             Assert.Equal("50", items[0].scoreText.text);
-            Assert.Equal(new[] { "90", "90", "90" }, items.Skip(1).Select(i => i.scoreText.text));
+            Assert.Equal(new[] { "90", "90", "90", "90" }, items.Skip(1).Select(i => i.scoreText.text));
         }
 
         [Fact]
@@ -332,7 +332,7 @@ namespace Program.Tests
             manager.button.onClick.Invoke();
             var pane = Get<NewTaskPane>();
             var items = new System.Func<NewTaskItem[]>(() => Get<NewTaskPane>().GetComponentsInChildren<NewTaskItem>());
-            Assert.True(RunFrames(() => items().Length == 4, 5));
+            Assert.True(RunFrames(() => items().Length == 5, 5));
             // Behind the card check: the test opens the textbook card, which the shipped account lacks.
             Data.CardDic[Constants.CardList[1]] = true;
             var listening = items()[1];
@@ -344,12 +344,12 @@ namespace Program.Tests
             Assert.Equal("nt-u1-listening", Data.newTaskScoreObj.taskId);
             // The unit's tasks end as the games' score panels end them: their scores posted by SetNewTaskScore.
             int posted = 0;
-            foreach (var taskId in new[] { "nt-u1-listening", "nt-u1-reading", "nt-u1-speaking" })
+            foreach (var taskId in new[] { "nt-u1-listening", "nt-u1-reading", "nt-u1-speaking", "nt-u1-exercises" })
                 Make<UnityEngine.UI.Image>("Ending").StartCoroutine(WebTools.SendData(Constants.SetNewTaskScore, new Dictionary<string, string>
                     { { "account", "student1" }, { "score", "90" }, { "duration", "60" }, { "taskId", taskId } }, _ => posted++));
-            Assert.True(RunFrames(() => posted == 3, 5));
+            Assert.True(RunFrames(() => posted == 4, 5));
             Director.QuitGame();
-            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task && items().Length == 4, 5));
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task && items().Length == 5, 5));
 
             // All units done: next, the course pane, the chosen unit's start test.
             Get<NewTaskPane>().onNextButton();
@@ -376,10 +376,44 @@ namespace Program.Tests
 
             // Back on the task page the task shows the unit exam's score; the start test is not taken.
             exam.OnBackButtonClicked();
-            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task && items().Length == 4, 5));
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task && items().Length == 5, 5));
             Assert.True(RunFrames(() => items()[1].scoreText.text == "50", 5));
             Assert.Equal("nt-start", items()[0].taskStructObj.taskId);
-            Assert.Equal(new[] { "90", "90" }, items().Skip(2).Select(i => i.scoreText.text));
+            Assert.Equal(new[] { "90", "90", "90" }, items().Skip(2).Select(i => i.scoreText.text));
+        }
+
+        [Fact]
+        public void AUnitExercisesTaskOpensItsPaperByTaskIdAndItsKeptScoreShowsItDone()
+        {
+            var manager = OpenTaskPage();
+            manager.button.onClick.Invoke();
+            var items = new System.Func<NewTaskItem[]>(() => Get<NewTaskPane>().GetComponentsInChildren<NewTaskItem>());
+            Assert.True(RunFrames(() => items().Length == 5, 5));
+            var exercises = items()[4];
+            Assert.Equal(NewTaskUnitType.unitExercises, exercises.unitType);
+            Assert.Equal("单词教练 单元闯关", exercises.tagText.text);
+            // A word coach task: no card decides it (ClassOK), so it opens without one.
+            exercises.onButtonClicked();
+            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ExaminationScene", 10));
+            Assert.Contains("POST /GetNewTaskUnitExam {account=student1, taskId=nt-u1-exercises} -> 200", ServerLog.ToString());
+            var exam = Get<ExaminationCtrl>();
+            var options = new System.Func<ExamSelectTextOptionCtrl[]>(() => Object.FindObjectsOfType<ExamSelectTextOptionCtrl>());
+            Assert.True(RunFrames(() => options().Length == 6, 5));
+            Assert.Equal("三年级Unit 1 单元闯关", exam.titleText.text);
+            options()[0].GetComponent<UnityEngine.UI.Toggle>().isOn = true;   // the first question's right answer, A
+            exam.OnSubmitButtonClicked();
+            // The paper's score is kept as the task's (SetNewTaskUnitExam), with the answers.
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SetNewTaskUnitExam"), 5));
+            Assert.Contains("taskId=nt-u1-exercises, score=50", ServerLog.ToString());
+            var kept = Newtonsoft.Json.Linq.JObject.Parse(Kept("taskscores.json"))["nt-u1-exercises"];
+            Assert.Equal(50, (int)kept["score"]);
+            Assert.Equal("A", (string)kept["result"]["data"][0]["answers"][0][0]);
+
+            // Back on the task page the task shows its score and the unit its progress.
+            exam.OnBackButtonClicked();
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task && items().Length == 5 && items()[4].scoreText.text == "50", 5));
+            var unit = Get<NewTaskPane>().unitItem.transform.parent.Cast<Transform>().First(t => t.name.StartsWith("unitItem("));
+            Assert.Equal("人教版三年级Unit 1学习    学习进度25%", unit.GetComponentInChildren<TextMeshProUGUI>().text);
         }
 
         static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, System.Action action)
