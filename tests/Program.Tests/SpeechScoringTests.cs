@@ -17,7 +17,7 @@ namespace Program.Tests
     [Collection("Speech")]
     public class SpeechScoringTests : StartScene, IDisposable
     {
-        protected readonly StringWriter Log = new StringWriter();
+        protected readonly StringWriter Log = new LockedLog();
 
         /// <summary>The speech checks as a new process has them: no count, no warrant.</summary>
         public SpeechScoringTests()

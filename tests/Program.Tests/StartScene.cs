@@ -17,7 +17,7 @@ namespace Program.Tests
     public abstract class StartScene : Scene
     {
         protected readonly string DataFolder;
-        protected readonly StringWriter ServerLog = new StringWriter();
+        protected readonly StringWriter ServerLog = new LockedLog();
         readonly FileServer server;
 
         protected StartScene()
@@ -57,6 +57,12 @@ namespace Program.Tests
             foreach (var dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories)) Directory.CreateDirectory(dir.Replace(from, to));
             Directory.CreateDirectory(to);
             foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories)) File.Copy(file, file.Replace(from, to));
+        }
+
+        /// <summary>A log that other threads write under a lock on it (the server, Debug): read under that lock.</summary>
+        protected sealed class LockedLog : StringWriter
+        {
+            public override string ToString() { lock (this) return base.ToString(); }
         }
 
         /// <summary>What the server answers at a path from now on.</summary>
