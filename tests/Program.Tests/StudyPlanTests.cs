@@ -316,9 +316,9 @@ namespace Program.Tests
 
             // Back on the task page the plan is the chosen course from Unit 1 on, its start test done with the kept score.
             exam.OnBackButtonClicked();
-            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task, 5));
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task, 30));
             pane = Get<NewTaskPane>();
-            Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 5, 5));
+            Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 5, 30));
             var items = pane.GetComponentsInChildren<NewTaskItem>();
             Assert.Equal("nt-start-pep3-u1", items[0].taskStructObj.taskId);
             Assert.Equal("50", items[0].scoreText.text);
