@@ -361,17 +361,8 @@ namespace Program.Tests
             course.onButtonClicked();
             CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ExaminationScene", 10));
-            var exam = Get<ExaminationCtrl>();
-            var options = new System.Func<ExamSelectTextOptionCtrl[]>(() => Object.FindObjectsOfType<ExamSelectTextOptionCtrl>());
-            Assert.True(RunFrames(() => options().Length == 6, 5));
-            options()[0].GetComponent<UnityEngine.UI.Toggle>().isOn = true;   // the first question's right answer, A
-            exam.OnSubmitButtonClicked();
             // The paper is posted as the earlier task's unit exam (SetNewTaskUnitExam), not as the start test.
-            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SetNewTaskUnitExam"), 5));
-            Assert.Contains("taskId=nt-u1-listening, score=50", ServerLog.ToString());
-            var kept = Newtonsoft.Json.Linq.JObject.Parse(Kept("taskscores.json"))["nt-u1-listening"];
-            Assert.Equal(50, (int)kept["score"]);
-            Assert.Equal("A", (string)kept["result"]["data"][0]["answers"][0][0]);
+            var exam = SubmitTheFirstRightAsUnitExam("nt-u1-listening");
             Assert.DoesNotContain("score", Kept("plancourse.json"));
 
             // Back on the task page the task shows the unit exam's score; the start test is not taken.
@@ -396,24 +387,34 @@ namespace Program.Tests
             exercises.onButtonClicked();
             Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ExaminationScene", 10));
             Assert.Contains("POST /GetNewTaskUnitExam {account=student1, taskId=nt-u1-exercises} -> 200", ServerLog.ToString());
-            var exam = Get<ExaminationCtrl>();
-            var options = new System.Func<ExamSelectTextOptionCtrl[]>(() => Object.FindObjectsOfType<ExamSelectTextOptionCtrl>());
-            Assert.True(RunFrames(() => options().Length == 6, 5));
-            Assert.Equal("三年级Unit 1 单元闯关", exam.titleText.text);
-            options()[0].GetComponent<UnityEngine.UI.Toggle>().isOn = true;   // the first question's right answer, A
-            exam.OnSubmitButtonClicked();
             // The paper's score is kept as the task's (SetNewTaskUnitExam), with the answers.
-            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SetNewTaskUnitExam"), 5));
-            Assert.Contains("taskId=nt-u1-exercises, score=50", ServerLog.ToString());
-            var kept = Newtonsoft.Json.Linq.JObject.Parse(Kept("taskscores.json"))["nt-u1-exercises"];
-            Assert.Equal(50, (int)kept["score"]);
-            Assert.Equal("A", (string)kept["result"]["data"][0]["answers"][0][0]);
+            var exam = SubmitTheFirstRightAsUnitExam("nt-u1-exercises");
+            Assert.Equal("三年级Unit 1 单元闯关", exam.titleText.text);
 
             // Back on the task page the task shows its score and the unit its progress.
             exam.OnBackButtonClicked();
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task && items().Length == 5 && items()[4].scoreText.text == "50", 5));
             var unit = Get<NewTaskPane>().unitItem.transform.parent.Cast<Transform>().First(t => t.name.StartsWith("unitItem("));
             Assert.Equal("人教版三年级Unit 1学习    学习进度25%", unit.GetComponentInChildren<TextMeshProUGUI>().text);
+        }
+
+        /// <summary>
+        /// The examination scene's paper of two questions, the first answered right (A) and submitted: kept as the task's
+        /// unit exam (SetNewTaskUnitExam) with score 50 and the answer.
+        /// </summary>
+        ExaminationCtrl SubmitTheFirstRightAsUnitExam(string taskId)
+        {
+            var exam = Get<ExaminationCtrl>();
+            var options = new System.Func<ExamSelectTextOptionCtrl[]>(() => Object.FindObjectsOfType<ExamSelectTextOptionCtrl>());
+            Assert.True(RunFrames(() => options().Length == 6, 5));
+            options()[0].GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            exam.OnSubmitButtonClicked();
+            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SetNewTaskUnitExam"), 5));
+            Assert.Contains("taskId=" + taskId + ", score=50", ServerLog.ToString());
+            var kept = Newtonsoft.Json.Linq.JObject.Parse(Kept("taskscores.json"))[taskId];
+            Assert.Equal(50, (int)kept["score"]);
+            Assert.Equal("A", (string)kept["result"]["data"][0]["answers"][0][0]);
+            return exam;
         }
 
         static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, System.Action action)
