@@ -24,11 +24,16 @@ namespace Player
             return row;
         }
 
-        /// <summary>The sort headers of a list: objects named by their column, each with its arrow.</summary>
-        static GameObject Headers(Transform parent, int columns)
+        /// <summary>The sort headers of a list: buttons named by their column, each with its arrow, clicked to sort by it.</summary>
+        static GameObject Headers(Transform parent, int columns, ExaminationPanel panel, string sort)
         {
             var headers = Go("SortButtons", parent);
-            for (int i = 0; i < columns; i++) Add<Image>("Image", Go(i.ToString(), headers.transform).transform);
+            for (int i = 0; i < columns; i++)
+            {
+                var header = Add<Button>(i.ToString(), headers.transform);
+                header.onClick.AddPersistentListener(panel, sort, header.gameObject);
+                Add<Image>("Image", header.transform);
+            }
             return headers.transform.GetChild(0).gameObject;
         }
 
@@ -57,9 +62,9 @@ namespace Player
             panel.examItem = Row(panel.examScroll.transform);
             panel.examScoreItem = Row(panel.examScoreScroll.transform);
             Object.DestroyImmediate(panel.sortObj);
-            panel.sortObj = Headers(panel.examScroll.transform, 6);
+            panel.sortObj = Headers(panel.examScroll.transform, 6, panel, nameof(ExaminationPanel.Sort));
             Object.DestroyImmediate(panel.sortRecordObj);
-            panel.sortRecordObj = Headers(panel.examScoreScroll.transform, 5);
+            panel.sortRecordObj = Headers(panel.examScoreScroll.transform, 5, panel, nameof(ExaminationPanel.SortRecord));
             Add<TextMeshProUGUI>("Text", panel.noImage.transform);
 
             var group = Add<ExaminationItem>("Group", panel.pulicExamScroll.transform, false);
@@ -89,9 +94,9 @@ namespace Player
             book.examPane = exam;
             // The date filter: a calendar of one day and one of a range of days.
             var calendar = book.Calendar.AddComponent<MyCalendar>();
-            Wire(calendar);
             calendar.zCalendar_day = Day(book.Calendar.transform, "zCalendar_day", false);
             calendar.zCalendar_days = Day(book.Calendar.transform, "zCalendar_days", true);
+            Wire(calendar);
             exam.calendar = calendar;
             book.wordPane = Add<ExaminationMistakesPanel_WordPane>("WordPane", book.transform, false);
             // A word's row (number, word, meanings, count; its button opens the word's misses) and a miss's row (date, kind).

@@ -1,6 +1,6 @@
 // Stand-in for ZCalendar (ZTools), a third-party Unity calendar asset that no registry serves: written from its
-// callers in src/. The calendar holds the days of its month, raises its events when it is built, a day is chosen
-// or a range is chosen, and moves between months; nothing is drawn.
+// callers in src/. The calendar holds the days of its month (each a button that chooses it), raises its events when
+// it is built, a day is chosen or a range is chosen, and moves between months; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,6 +44,7 @@ namespace ZTools
                 go.transform.SetParent(calendar.transform, false);
                 var item = go.AddComponent<ZCalendarDayItem>();
                 item.dateTime = d;
+                go.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => calendar.ChoiceDay(item));
                 items.Add(item);
             }
         }
@@ -73,7 +74,7 @@ namespace ZTools
         public void LastMonth() => ShowMonth(new DateTime(ZCalendarController.Year, ZCalendarController.Month, 1).AddMonths(-1));
 
         /// <summary>A click on a day.</summary>
-        public void ChoiceDay(ZCalendarDayItem item)
+        internal void ChoiceDay(ZCalendarDayItem item)
         {
             if (!isRangeTime) { ChoiceDayEvent?.Invoke(item); return; }
             if (rangeStart == null) { rangeStart = item; return; }

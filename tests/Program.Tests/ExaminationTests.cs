@@ -40,11 +40,12 @@ namespace Program.Tests
             // Sorted by name; the same header sorts the other way, another header by its column.
             string Order() => string.Join(",", Rows(panel.examScroll).Select(r => Texts(r)[3]));
             var byName = Order();
-            panel.Sort(panel.sortObj);
+            void SortBy(string column) => panel.sortObj.transform.parent.Find(column).GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+            SortBy("0");
             Assert.Equal(string.Join(",", byName.Split(',').Reverse()), Order());
-            panel.Sort(panel.sortObj.transform.parent.Find("4").gameObject);
+            SortBy("4");
             var byAuthor = Order();
-            panel.Sort(panel.sortObj.transform.parent.Find("4").gameObject);
+            SortBy("4");
             Assert.NotEqual(byAuthor, Order());
             Assert.True(panel.sortObj.transform.parent.Find("4/Image").gameObject.activeSelf);
 
@@ -219,9 +220,9 @@ namespace Program.Tests
             page.onTimeButtonClicked();
             Assert.True(page.Calendar.activeSelf);
             RunFrames(() => false, 0.1f);
-            var calendar = page.Calendar.GetComponent<MyCalendar>();
-            var day = calendar.zCalendar_day.ZCalendarController.GetAllItem().First(d => d.dateTime.Date != System.DateTime.Today);
-            calendar.zCalendar_day.ChoiceDay(day);
+            // The first day shown on the calendar that is not today, clicked.
+            var day = page.Calendar.GetComponentsInChildren<ZTools.ZCalendarDayItem>().First(d => d.dateTime.Date != System.DateTime.Today);
+            day.GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
             page.onBackButtonClicked();
             Assert.True(page.examPane.gameObject.activeSelf);
             Assert.Equal(day.dateTime.ToShortDateString(), page.examPane.dateText.text);
