@@ -33,6 +33,9 @@ namespace Player
             // The mid-term, final and chosen-units tests (onExamButton 0 chooses the units, 1 and 2 are the tests).
             Set(panel, "examButtons", null);
             Wire(panel, new Dictionary<string, int> { ["examButtons"] = 3 });
+            // One unit or several: two toggles of one group.
+            var units = panel.gameObject.AddComponent<ToggleGroup>();
+            panel.oneTog.group = panel.manyTog.group = units;
 
             // The knowledge tree: one item a node, made from a template with its label.
             panel.TreeView = Add<TreeViewControl>("TreeView", panel.transform);

@@ -1,8 +1,8 @@
 // Part of the player, the stand-in for Unity's part of running the app: the subject statistics of the exam report
 // (MyInfo holding MyExamination, whose tags show ExaminationPane_Knowledge, the totals per unit, and
 // ExaminationPane_Progress, the list of tests, both over the dates of MyCalendar, and MyHomework holding
-// HomeworkPane_Progress, the homework done over the same dates). MyInfo is opened by a button of the scene that no
-// code names; it starts hidden (its opening marks the subject mode).
+// HomeworkPane_Progress, the homework done over the same dates). MyInfo is the content of the ExercisesMistakes page:
+// it shows with the page, and its showEvent calls its OnShow (its OnEnable marks the subject mode).
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,8 +33,10 @@ namespace Player
         {
             // One exam report for every page that has it (the record pages may have made it already).
             if (Object.FindObjectOfType<ExaminationPane_Progress>(true) != null) return;
-            var info = Add<MyInfo>("MyInfo", pages.transform.parent, false);
+            var info = Add<MyInfo>("MyInfo", pages.exercisesMistakesPanel.transform);
             Wire(info);
+            info.showEvent = new UIEvent.SimpleEvent();
+            info.showEvent.AddListener(info.OnShow);
             var exam = Add<MyExamination>("MyExamination", info.transform, false);
             Wire(exam);
 
@@ -61,8 +63,11 @@ namespace Player
             Row(row.transform, 4);
             Wire(progress);
 
-            foreach (var tag in new[] { Tag("knowledgeTag", exam.transform, knowledge), Tag("progressTag", exam.transform, progress) })
-                tag.onClick.AddPersistentListener(exam, nameof(MyExamination.OnButtonClicked), tag);
+            var examTags = new[] { Tag("knowledgeTag", exam.transform, knowledge), Tag("progressTag", exam.transform, progress) };
+            foreach (var tag in examTags) tag.onClick.AddPersistentListener(exam, nameof(MyExamination.OnButtonClicked), tag);
+            // Shown with no tag chosen yet: the list of tests (whose pane takes back the dates of a test reviewed).
+            exam.showEvent = new UIEvent.SimpleEvent();
+            exam.showEvent.AddListener(() => exam.OnButtonClicked(examTags[1]));
 
             // The homework report (MyHomework): the homework done in the calendar's dates, a row opens it for review.
             var homework = Add<MyHomework>("MyHomework", info.transform, false);

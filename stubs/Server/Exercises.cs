@@ -35,15 +35,18 @@ namespace Server
 
         /// <summary>
         /// The practice and test counts of the chosen nodes (one, or several joined by commas): the sums of each node's
-        /// counts in exercises/modules.json; a node never counted has none.
+        /// counts in exercises/modules.json, those of a node the account reset (exercises/units.json) its counts as new
+        /// ("new", where the node was learnt); a node never counted has none.
         /// </summary>
         static JObject Modules(Request request, string treeIds)
         {
             var counts = ContentObject(request, "exercises/modules.json");
+            var reset = KeptArray(request, "exercises/units.json").SelectMany(r => ((string)r["tree_id"]).Split(',')).Select(id => id.Trim()).ToHashSet();
             var sum = new JObject { ["mode1"] = 0, ["mode2"] = 0, ["mode2_number"] = 0, ["mode2_next_date"] = 0 };
             foreach (var id in (treeIds ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
             {
                 if (!(counts[id.Trim()] is JObject node)) continue;
+                if (reset.Contains(id.Trim()) && node["new"] is JObject fresh) node = fresh;
                 foreach (var mode in new[] { "mode1", "mode2", "mode2_number" }) sum[mode] = (int)sum[mode] + ((int?)node[mode] ?? 0);
                 sum["mode2_next_date"] = Math.Max((long)sum["mode2_next_date"], (long?)node["mode2_next_date"] ?? 0);
             }
@@ -53,7 +56,7 @@ namespace Server
         [Route("GetExercisesMouduleUrl")]
         static string Moudule(Request request) => Answer(1, Modules(request, request["tree_id"]));
 
-        /// <summary>A unit learnt again: the reset is kept (nodes and time), and the unit's counts are answered afresh.</summary>
+        /// <summary>A unit learnt again: the reset is kept (nodes and time), and the unit's counts are answered as new.</summary>
         [Route("SaveExercisesUnitUrl")]
         static string SaveUnit(Request request)
         {

@@ -71,6 +71,14 @@ namespace Program.Tests
 
         bool Loaded(string scene) => RunFrames(() => SceneManager.GetActiveScene().name == scene, 30);
 
+        /// <summary>The reports of the mistakes page (MyInfo) once the tag it opened on has loaded.</summary>
+        internal static MyInfo Reports()
+        {
+            var info = Get<MyInfo>();
+            Assert.True(RunFrames(() => info.isActiveAndEnabled && !info.loadingObj.activeSelf, 30));
+            return info;
+        }
+
         [Fact]
         public void TheExercisesPageListsTheSubjectsTreeAndButtons()
         {
@@ -99,9 +107,12 @@ namespace Program.Tests
             Assert.True(RunFrames(() => panel.TreeView.treeViewItems.Values.Any(i => i.Data.Name == "第一单元 加与减"), 30));
             Assert.False(panel.homeworkButton.activeSelf);
 
-            // The mistakes button opens the exercise mistakes page.
+            // The mistakes button opens the exercise mistakes page: MyInfo, in the subject mode, on its wrong-topic notebook.
             panel.onMistakesButtonCilcked();
             Assert.Equal(Constants.AppPage.ExercisesMistakes, PageManager.Get.CurrentPage);
+            var info = Reports();
+            Assert.True(Director.isSubject && info.wrongTopicTagButton.select.activeSelf);
+            Assert.True(Get<MyWrongTopics>().isActiveAndEnabled);
         }
 
         [Fact]
@@ -109,8 +120,9 @@ namespace Program.Tests
         {
             var panel = OpenExercises();
             Item(panel, "Unit 1 Hello").ClickItem();
-            panel.manyTog.isOn = true;
-            panel.oneTog.isOn = false;
+            // The two toggles of one group: several units, the one unit's toggle goes off.
+            panel.manyTog.OnPointerClick(null);
+            Assert.False(panel.oneTog.isOn);
             Assert.False(Singleton<ExercisesManager>.Instance.IsOne);
             var manager = Singleton<ExercisesManager>.Instance;
             // Several: a node, then its parent takes its place; a descendant of a chosen node is refused.
@@ -128,8 +140,8 @@ namespace Program.Tests
             // A second click takes a node out again; one node again.
             Item(panel, "Unit 2 School").ClickItem();
             Assert.Equal(new[] { 101 }, manager.TreeViewItem_UnitDic.Keys);
-            panel.oneTog.isOn = true;
-            Assert.True(manager.IsOne);
+            panel.oneTog.OnPointerClick(null);
+            Assert.True(manager.IsOne && !panel.manyTog.isOn);
             Assert.Equal(101, manager.TreeViewItem_Unit);
         }
 
@@ -143,6 +155,16 @@ namespace Program.Tests
             CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<Button>().onClick.Invoke();
             Assert.True(RunFrames(() => Dialog() == "重置成功", 30));
             Assert.Equal("1012", (string)Kept("exercises/units.json")[0]["tree_id"]);
+            CoreEngine.Get.confirmDialog.SetActive(false);
+
+            // The unit's counts are now those of a new one (read again as the reset kept them): practice opens.
+            Item(panel, "Greetings").ClickItem();
+            Item(panel, "Colours").ClickItem();
+            Assert.True(RunFrames(() => ServerLog.ToString().Split("/GetExercisesMouduleUrl {account=student1, tree_id=1012}").Length == 3, 30));
+            RunFrames(() => false, 0.2f);
+            Assert.Null(Dialog());
+            panel.onExamButtonCilcked();
+            Assert.True(Loaded("ExercisesScene"));
         }
 
         [Fact]
@@ -292,8 +314,8 @@ namespace Program.Tests
 
             // The homework report (the exam report's homework tag, over today): the paper done opens for review, its
             // questions with the answers given.
-            var info = Get<MyInfo>();
-            info.gameObject.SetActive(true);
+            panel.onMistakesButtonCilcked();
+            var info = Reports();
             info.wrongHomeworkTagButton.onClick.Invoke();
             var homework = Get<MyHomework>();
             homework.GetComponentsInChildren<TagButton>().Single(t => t.name == "homeworkProgressTag").onClick.Invoke();
@@ -332,19 +354,17 @@ namespace Program.Tests
             Assert.True(RunFrames(() => scene.uploadDataCtrl.uploadSuccessObj.activeSelf, 30));
             scene.OnBackButtonClicked();
             Assert.True(Loaded("AppMain"));
-            Shown();
-            // The exam report opens (its button is the scene's), on the last week.
-            var info = Get<MyInfo>();
-            info.gameObject.SetActive(true);
-            var exam = Get<MyExamination>();
-            exam.Show();
-            Assert.Equal(new[] { "英语", "数学" }, exam.subjectDp.options.Select(o => o.text));
+            // The exam report (the mistakes page's exam tag), on the last week.
+            Shown().onMistakesButtonCilcked();
+            var info = Reports();
             var calendar = info.GetComponentInChildren<MyCalendar>(true);   // the exam report's own (the mistakes page has one too)
             calendar.Set(false, DateTime.Today.AddDays(-7), DateTime.Today);
+            info.examTagButton.onClick.Invoke();
+            var exam = Get<MyExamination>();
+            Assert.Equal(new[] { "英语", "数学" }, exam.subjectDp.options.Select(o => o.text));
 
             var tags = exam.GetComponentsInChildren<TagButton>();
-            // The tests' list, of maths first (the subject chosen last), then of English.
-            exam.OnButtonClicked(tags.Single(t => t.name == "progressTag"));
+            // The report opens on the tests' list, of maths first (the subject chosen last), then of English.
             var progress = Get<ExaminationPane_Progress>();
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("subjectId=2} -> 200"), 30));
             Assert.Empty(progress.GetComponentsInChildren<Button>());
@@ -381,6 +401,14 @@ namespace Program.Tests
             Assert.Equal(new[] { "A", "B" }, topics.Select(t => t.single.userAnswers[0]));
             Assert.Equal(new[] { true, false }, topics.Select(t => t.single.isRight));
             Assert.Equal("英语人教版三年级期中测试", ExaminationManager.Get.GetExamNormalData().tpName);
+
+            // Back from the review: the mistakes page again, on the exam report's list of tests.
+            ExaminationCtrl.Instance.OnBackButtonClicked();
+            Assert.True(Loaded("AppMain"));
+            info = Reports();
+            Assert.Equal(Constants.AppPage.ExercisesMistakes, PageManager.Get.CurrentPage);
+            Assert.True(info.examTagButton.select.activeSelf && Get<ExaminationPane_Progress>().isActiveAndEnabled);
+            Assert.False(Data.isSubjectExaminationScore);
         }
 }
 }

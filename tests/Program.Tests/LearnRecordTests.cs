@@ -73,6 +73,13 @@ namespace Program.Tests
             RunFrames(() => false, 0.5f);
         }
 
+        /// <summary>The exercises page's mistakes button: its page, MyInfo, once the tag it opened on has loaded.</summary>
+        static MyInfo OpenReports()
+        {
+            Get<ExercisesPanel>().onMistakesButtonCilcked();
+            return ExercisesTests.Reports();
+        }
+
         JToken Kept(string name) => JToken.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", name)));
 
         /// <summary>The texts of each copy of a row template.</summary>
@@ -83,9 +90,8 @@ namespace Program.Tests
         public void TheLearningRecordShowsTheProgressWeakPointsCountsAndDaysOfAPlayedHomework()
         {
             PlayHomework();
-            // MyInfo opens (its button is the scene's), then its learning record's tag: the progress pane first.
-            var info = Get<MyInfo>();
-            info.gameObject.SetActive(true);
+            // MyInfo opens (the exercises page's mistakes button), then its learning record's tag: the progress pane first.
+            var info = OpenReports();
             info.learnRecordButton.onClick.Invoke();
             var record = Get<MyLearnRecord>();
             Assert.Equal("英语", record.subjectDp.options[record.subjectDp.value].text);
@@ -137,8 +143,7 @@ namespace Program.Tests
         public void TheHomeworkReportShowsTheTypesScoresAndPointsOfAPlayedHomework()
         {
             PlayHomework();
-            var info = Get<MyInfo>();
-            info.gameObject.SetActive(true);
+            var info = OpenReports();
             // The last week on the report's calendar, then its tag: the question types first.
             info.GetComponentInChildren<MyCalendar>(true).Set(false, DateTime.Today.AddDays(-7), DateTime.Today);
             info.wrongHomeworkTagButton.onClick.Invoke();
@@ -181,8 +186,7 @@ namespace Program.Tests
             RunFrames(() => false, 0.5f);
 
             // The exam report (MyInfo's exam tag) on the last week: English, its knowledge points, then its question types.
-            var info = Get<MyInfo>();
-            info.gameObject.SetActive(true);
+            var info = OpenReports();
             info.GetComponentInChildren<MyCalendar>(true).Set(false, DateTime.Today.AddDays(-7), DateTime.Today);
             info.examTagButton.onClick.Invoke();
             var report = Get<MyExamination>();
@@ -212,10 +216,8 @@ namespace Program.Tests
         {
             PlayHomework();
             // MyInfo opens on its wrong-topic notebook, over the last week.
-            var info = Get<MyInfo>();
-            info.gameObject.SetActive(true);
-            info.GetComponentInChildren<MyCalendar>(true).Set(false, DateTime.Today.AddDays(-7), DateTime.Today);
-            info.OnShow();
+            Get<MyInfo>().GetComponentInChildren<MyCalendar>(true).Set(false, DateTime.Today.AddDays(-7), DateTime.Today);
+            OpenReports();
             var wrong = Get<MyWrongTopics>();
             Assert.True(RunFrames(() => wrong.subjectDp.options.Count == 1 && wrong.versionDp.gameObject.activeSelf, 30));
             Assert.Equal("英语", wrong.subjectDp.options[0].text);
@@ -249,8 +251,7 @@ namespace Program.Tests
             // The homework twice: Colours wrong, then right (1 of 2, 50%); Greetings right twice.
             PlayHomework();
             PlayHomework("A", again: true);
-            var info = Get<MyInfo>();
-            info.gameObject.SetActive(true);
+            var info = OpenReports();
             info.learnRecordButton.onClick.Invoke();
             var progress = Get<LearnRecord_Progress>();
             Assert.True(RunFrames(() => Rows(progress.prefab).Length == 1, 30));

@@ -180,8 +180,8 @@ namespace Program.Tests
             Posted("SaveExercisesHomeworkExamUrl", new() { ["pid"] = "1", ["did"] = "1", ["score"] = "80", ["spendTime"] = "60" });
             Posted("SaveMistakesURL", new() { ["prcTs"] = new System.DateTimeOffset(lastMonth.AddHours(9)).ToUnixTimeMilliseconds().ToString(), ["type"] = "1", ["mold"] = "1" });
 
-            // The subject records are on (MyInfo, opened by the scene's button, marks them so); the mistakes page's calendar opens.
-            Get<MyInfo>().gameObject.SetActive(true);
+            // The subject records are on (MyInfo, on the exercises mistakes page, marks them so); the mistakes page's calendar opens.
+            PageManager.Get.ChangePage(Constants.AppPage.ExercisesMistakes);
             PageManager.Get.ChangePage(Constants.AppPage.ExaminationMistakes);
             var page = Get<ExaminationMistakesPanel>();
             page.onTimeButtonClicked();
