@@ -249,6 +249,8 @@ public class TaskCoursePane : MonoBehaviour
         paperData.did = "-1";
         paperData.tpName = "";
         ExaminationManager.Get.examinationPaperData = paperData;
+        // Any pending task's score object is dropped so the start test is not kept as that task's unit exam.
+        Data.newTaskScoreObj = null;
         SetPlanConfig();
     }
 

@@ -326,55 +326,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void AStartTestTakenAfterAPlanTaskInTheSameRunIsKeptAsThatTasksUnitExamAndShownOnIt()
-        {
-            var manager = OpenTaskPage();
-            manager.button.onClick.Invoke();
-            var pane = Get<NewTaskPane>();
-            var items = new System.Func<NewTaskItem[]>(() => Get<NewTaskPane>().GetComponentsInChildren<NewTaskItem>());
-            Assert.True(RunFrames(() => items().Length == 5, 5));
-            // Behind the card check: the test opens the textbook card, which the shipped account lacks.
-            Data.CardDic[Constants.CardList[1]] = true;
-            var listening = items()[1];
-            listening.DownloadButton.onClick.Invoke();
-            Assert.True(RunFrames(() => !listening.DownloadButton.gameObject.activeSelf, 5));
-            // The listening task runs its game: the task is the run's new-plan task from now on.
-            listening.onButtonClicked();
-            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "AppMain", 5));
-            Assert.Equal("nt-u1-listening", Data.newTaskScoreObj.taskId);
-            // The unit's tasks end as the games' score panels end them: their scores posted by SetNewTaskScore.
-            int posted = 0;
-            foreach (var taskId in new[] { "nt-u1-listening", "nt-u1-reading", "nt-u1-speaking", "nt-u1-exercises" })
-                Make<UnityEngine.UI.Image>("Ending").StartCoroutine(WebTools.SendData(Constants.SetNewTaskScore, new Dictionary<string, string>
-                    { { "account", "student1" }, { "score", "90" }, { "duration", "60" }, { "taskId", taskId } }, _ => posted++));
-            Assert.True(RunFrames(() => posted == 4, 5));
-            Director.QuitGame();
-            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task && items().Length == 5, 5));
-
-            // All units done: next, the course pane, the chosen unit's start test.
-            Get<NewTaskPane>().onNextButton();
-            var course = Get<TaskCoursePane>();
-            Assert.True(RunFrames(() => course.gameObject.activeInHierarchy, 5));
-            course.courseDrop.value = 1;
-            course.gradeDrop.value = 1;
-            course.unitDrop.value = 1;
-            course.onButtonClicked();
-            CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ExaminationScene", 10));
-            // The paper is posted as the earlier task's unit exam (SetNewTaskUnitExam), not as the start test.
-            var exam = SubmitTheFirstRightAsUnitExam("nt-u1-listening");
-            Assert.DoesNotContain("score", Kept("plancourse.json"));
-
-            // Back on the task page the task shows the unit exam's score; the start test is not taken.
-            exam.OnBackButtonClicked();
-            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task && items().Length == 5, 5));
-            Assert.True(RunFrames(() => items()[1].scoreText.text == "50", 5));
-            Assert.Equal("nt-start", items()[0].taskStructObj.taskId);
-            Assert.Equal(new[] { "90", "90", "90" }, items().Skip(2).Select(i => i.scoreText.text));
-        }
-
-        [Fact]
-        public void AUnitExercisesTaskOpensItsPaperByTaskIdAndItsKeptScoreShowsItDone()
+        public void AUnitExercisesTaskOpensItsPaperByTaskIdItsKeptScoreShowsItDoneAndTheStartTestAfterTheUnitIsKeptAsSuch()
         {
             var manager = OpenTaskPage();
             manager.button.onClick.Invoke();
@@ -396,6 +348,31 @@ namespace Program.Tests
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task && items().Length == 5 && items()[4].scoreText.text == "50", 5));
             var unit = Get<NewTaskPane>().unitItem.transform.parent.Cast<Transform>().First(t => t.name.StartsWith("unitItem("));
             Assert.Equal("人教版三年级Unit 1学习    学习进度25%", unit.GetComponentInChildren<TextMeshProUGUI>().text);
+
+            // The unit's other tasks end as the games' score panels end them; then, in the same run, next, the course
+            // pane and the chosen unit's start test, answered wrong (B).
+            int posted = 0;
+            foreach (var taskId in new[] { "nt-u1-listening", "nt-u1-reading", "nt-u1-speaking" })
+                Get<NewTaskPane>().StartCoroutine(WebTools.SendData(Constants.SetNewTaskScore, new Dictionary<string, string>
+                    { { "account", "student1" }, { "score", "90" }, { "duration", "60" }, { "taskId", taskId } }, _ => posted++));
+            Assert.True(RunFrames(() => posted == 3, 5));
+            Get<NewTaskPane>().onNextButton();
+            var course = Get<TaskCoursePane>();
+            Assert.True(RunFrames(() => course.gameObject.activeInHierarchy, 5));
+            course.courseDrop.value = 1;
+            course.gradeDrop.value = 1;
+            course.unitDrop.value = 1;
+            course.onButtonClicked();
+            CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ExaminationScene", 10));
+            var options = new System.Func<ExamSelectTextOptionCtrl[]>(() => Object.FindObjectsOfType<ExamSelectTextOptionCtrl>());
+            Assert.True(RunFrames(() => options().Length == 6, 5));
+            options()[1].GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+            Get<ExaminationCtrl>().OnSubmitButtonClicked();
+            // The start test is kept as such (SetPlanCourseScoreUrl); the unit exam keeps its score and answer.
+            Assert.True(RunFrames(() => Kept("plancourse.json").Contains("\"score\":0"), 5));
+            Assert.Single(ServerLog.ToString().Split('\n'), l => l.StartsWith("POST /SetNewTaskUnitExam"));
+            Assert.Equal("A", (string)Newtonsoft.Json.Linq.JObject.Parse(Kept("taskscores.json"))["nt-u1-exercises"]["result"]["data"][0]["answers"][0][0]);
         }
 
         /// <summary>
