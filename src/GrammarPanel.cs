@@ -96,19 +96,19 @@ public class GrammarPanel : MonoBehaviour
             sub2Item.FindScore();
         }
 
-        // Only the map of the current grade is shown, and only its buttons are scored; for any
-        // other grade mapButtons keeps its previous value.
+        // Only the map of the current grade is shown, and only its buttons are scored (collected once
+        // it is shown); for any other grade mapButtons keeps its previous value.
         if (Data.gradeType == Constants.GradeType.PrimarySchool)
         {
-            mapButtons = primaryMapImage.GetComponentsInChildren<MapButton>();
             mapImage.gameObject.SetActive(false);
             primaryMapImage.gameObject.SetActive(true);
+            mapButtons = primaryMapImage.GetComponentsInChildren<MapButton>();
         }
         else if (Data.gradeType == Constants.GradeType.JuniorHigh)
         {
-            mapButtons = mapImage.GetComponentsInChildren<MapButton>();
             primaryMapImage.gameObject.SetActive(false);
             mapImage.gameObject.SetActive(true);
+            mapButtons = mapImage.GetComponentsInChildren<MapButton>();
         }
 
         foreach (MapButton mapButton in mapButtons)

@@ -95,6 +95,19 @@ namespace Program.Tests
             Assert.Equal("A", page.mapImage.transform.Find("01").GetComponent<MapButton>().scoreText.text);
             var point = UnityEngine.Object.FindObjectsOfType<Sub2Item>(true).Single(i => i.gameObject.activeSelf && i.transform.parent == page.mapListPane);
             Assert.Equal(("GM01-01-01", "A"), (point.grammarName, point.scoreText.text));
+
+            // The band switched (as the books page's tab does) to primary and back: each map is scored when shown.
+            foreach (var (band, map, score) in new[] { (Constants.GradeType.Primary, page.primaryMapImage, "B"), (Constants.GradeType.JuniorHigh, page.mapImage, "A") })
+            {
+                page.onBaceButtonClicked();
+                Data.gradeType = band;
+                page.grammarExamData = null;
+                AppMain.Get.onGrammarButtonClicked();
+                Assert.True(RunFrames(() => page.grammarExamData != null, 5));
+                RunFrames(() => false, 0.1f);
+                Assert.True(map.gameObject.activeSelf);
+                Assert.Equal(score, map.transform.Find("01-01-01").GetComponent<MapButton>().scoreText.text);
+            }
         }
 
         [Fact]
