@@ -265,7 +265,7 @@ namespace Player
             word.ipaText = Add<TextMeshProUGUI>("ipaText", word.transform);
             word.c1Text = Add<TextMeshProUGUI>("c1Text", word.transform);
             word.buttonImage = word.gameObject.AddComponent<Image>();
-            word.gameObject.AddComponent<Button>().onClick.AddListener(word.onButtonClicked);
+            word.gameObject.AddComponent<Button>().onClick.AddPersistentListener(word, nameof(word.onButtonClicked));
             return word;
         }
 

@@ -120,6 +120,10 @@ namespace Program.Tests
             var shown = pane.readContent.GetComponentsInChildren<WordImage>().Where(w => w != pane.wordImage).ToList();
             Assert.Equal(missed, Assert.Single(shown).wordText.text);
             Assert.Equal(Data.FindMasterWord(missed).IPA, shown[0].ipaText.text);
+            // A click on the weak word opens its sounds and meaning.
+            Assert.False(shown[0].ipaText.gameObject.activeSelf);
+            shown[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(shown[0].ipaText.gameObject.activeSelf && shown[0].c1Text.gameObject.activeSelf);
             Assert.DoesNotContain(pane.listenContent.GetComponentsInChildren<WordImage>(), w => w != pane.wordImage);
             Assert.DoesNotContain(pane.speakContent.GetComponentsInChildren<WordImage>(), w => w != pane.wordImage);
             // The sounds' mastery out of 4400: no sound was spoken.
