@@ -8,7 +8,7 @@
 // actions (src/AC), the lists use plain forms of the asset's general actions: ActionPause (Engine: Wait),
 // ActionVarSet (Variable: Set), ActionVarCheck (Variable: Check, skipping to another action when it fails),
 // ActionEvent (Object: Call event, a public method of a component of a named object with its arguments) and
-// ActionConversation (Dialogue: Start conversation, waiting for an option to be chosen: Conversation.RunOption).
+// ActionConversation (Dialogue: Start conversation, its options shown as buttons, waiting for one to be clicked).
 // A text of an action may hold [var:ID] tokens, replaced by the global variable's value when the action runs.
 using System;
 using System.Collections;
@@ -233,8 +233,7 @@ namespace AC
             {
                 conversation = GameObject.Find(objectName)?.GetComponent<Conversation>();
                 if (conversation == null) { Debug.LogError("ActionConversation: no conversation " + objectName); return 0; }
-                conversation.chosen = -1;
-                conversation.gameObject.SetActive(true);
+                conversation.Show();
                 isRunning = true;
                 return defaultPauseTime;
             }
@@ -258,12 +257,39 @@ namespace AC
     {
         public List<ButtonDialog> options = new List<ButtonDialog>();
         internal int chosen = -1;
-        /// <summary>Chooses the option of that index (the player clicks it).</summary>
+        readonly List<GameObject> buttons = new List<GameObject>();
+
+        /// <summary>
+        /// Starts the conversation as its menu shows it: a button under it for each option that is on, named and
+        /// labelled (Text) by the option's label, whose click chooses that option.
+        /// </summary>
+        internal void Show()
+        {
+            chosen = -1;
+            gameObject.SetActive(true);
+            for (int i = 0; i < options.Count; i++)
+            {
+                if (!options[i].isOn) continue;
+                int slot = i;
+                var button = new GameObject(options[i].label, typeof(RectTransform));
+                button.transform.SetParent(transform, false);
+                button.AddComponent<UnityEngine.UI.Image>();
+                button.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => RunOption(slot));
+                var text = new GameObject("Text", typeof(RectTransform));
+                text.transform.SetParent(button.transform, false);
+                text.AddComponent<UnityEngine.UI.Text>().text = options[i].label;
+                buttons.Add(button);
+            }
+        }
+
+        /// <summary>Chooses the option of that index (its button's click); the menu's buttons go.</summary>
         public void RunOption(int slot)
         {
             if (slot < 0 || slot >= options.Count) return;
             Debug.Log("Conversation: " + options[slot].label);
             chosen = slot;
+            foreach (var button in buttons) Destroy(button);
+            buttons.Clear();
         }
     }
 }

@@ -68,6 +68,13 @@ namespace Program.Tests
             .Where(i => i.gameObject.activeSelf)
             .Select(i => i.name.Replace("(Clone)", "") + ": " + (i.mMsgText.gameObject.activeSelf ? i.mMsgText.text : i.mMsgPic.sprite != null ? "picture" : "no picture")).ToArray();
 
+        /// <summary>The quiz's options shown under the four-way selector: their texts.</summary>
+        static string[] Options(AIChat chat) => chat.fourSelector.GetComponentsInChildren<UnityEngine.UI.Button>().Select(b => b.GetComponentInChildren<UnityEngine.UI.Text>().text).ToArray();
+
+        /// <summary>A click on the option shown with that text.</summary>
+        static void Choose(AIChat chat, string label) =>
+            chat.fourSelector.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.GetComponentInChildren<UnityEngine.UI.Text>().text == label).OnPointerClick(null);
+
         /// <summary>Records from the record button behind the speech checks, and saves the result with the go button.</summary>
         bool Record(AIChat chat)
         {
@@ -110,11 +117,10 @@ namespace Program.Tests
             Assert.True(Record(chat));    // the lesson's sentence
             Assert.True(RunFrames(() => Bubbles(chat).Any(b => b.StartsWith("ChatBubbleLeft: Your sentence scored 100")), 1));
 
-            // The four-way word quiz: the options are the unit's words; the learner picks one.
-            var selector = chat.fourSelector;
-            Assert.True(RunFrames(() => selector.options.All(o => !string.IsNullOrEmpty(o.label)), 3));
-            Assert.Equal(new[] { "apple", "book", "cat", "dog" }, selector.options.Select(o => o.label).OrderBy(l => l));
-            selector.RunOption(0);
+            // The four-way word quiz: the options shown are the unit's words; the learner clicks one.
+            Assert.True(RunFrames(() => Options(chat).Length == 4, 3));
+            Assert.Equal(new[] { "apple", "book", "cat", "dog" }, Options(chat).OrderBy(l => l));
+            Choose(chat, "cat");
 
             // The end: the coach's goodbye, then the score panel, which saves the spoken words on the server.
             var panel = Get<GameScorePanelCtrl>();
@@ -174,8 +180,10 @@ namespace Program.Tests
             Assert.Equal("We see three green trees.", chat.voiceModuleFull.sentenceText.text.Replace("<color=#33ff33>", "").Replace("</color>", ""));
             Assert.True(Record(chat));
             Assert.True(Record(chat));
-            Assert.True(RunFrames(() => chat.fourSelector.options.Any(o => o.label == "meet"), 3));
-            chat.fourSelector.RunOption(chat.fourSelector.options.FindIndex(o => o.label == "meet"));
+            // The unit has one word: one option is labelled with it, the others keep the blank labels they had.
+            Assert.True(RunFrames(() => Options(chat).Length == 4, 3));
+            Assert.Equal(new[] { "", "", "", "meet" }, Options(chat).OrderBy(l => l));
+            Choose(chat, "meet");
             Assert.True(RunFrames(() => Get<GameScorePanelCtrl>().gameObject.activeSelf, 5));
         }
 
