@@ -334,16 +334,14 @@ public class WitRMainBar:MonoBehaviour
     }
     private void OpenCse(Transform Cse)
     {
-        // Only a different section is cleared back to white and has its list hidden. Reopening the
-        // same section just highlights it again.
+        // Only a different section is cleared back to white. Reopening the same section just
+        // highlights it again. Only the opened section's list is shown: the lists are all shown while
+        // MainInit makes their cards, and a locked section's cards must not be opened.
         if (_UseCse != null && _UseCse != Cse)
-        {
             _UseCse.GetComponent<Image>().color = Color.white;
-            _CseFox[_UseCse].gameObject.SetActive(false);
-        }
         _UseCse = Cse;
         _UseCse.GetComponent<Image>().color = _Blue;
-        _CseFox[_UseCse].gameObject.SetActive(true);
+        foreach (var T in _Cses) _CseFox[T].gameObject.SetActive(T == Cse);
         // Runs the current query again so the search view shows the newly opened section.
         FindCard();
     }

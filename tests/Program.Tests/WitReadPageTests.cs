@@ -84,6 +84,9 @@ namespace Program.Tests
             Assert.True(sections[1].Find("Lock").gameObject.activeSelf);
             Click(sections[1].GetComponentInChildren<Button>());
             Assert.Same(sections[0], Field(bar, "_UseCse"));
+            // Only the opened section's list is shown: a locked section's cards cannot be opened.
+            Assert.Contains("The School Trip", Cards(bar, 1).Select(Title));
+            Assert.False(bar.transform.GetChild(3).GetChild(1).gameObject.activeInHierarchy);
 
             var search = (InputField)Field(bar, "_input");
             search.text = "cat";
