@@ -458,10 +458,11 @@ public class UnitPanel : MonoBehaviour
                 obj.planImage.sprite = Resources.Load<Sprite>("Units_1/WORDS");
                 obj.bgImage.sprite = obj.planImage.sprite;
                 obj.scoreText.transform.parent.parent.gameObject.SetActive(false);
-                // The word item replaces the template's click handling so it opens the cyclopedia
-                // page instead of the default item action.
-                obj.GetComponentInChildren<Button>().onClick.RemoveAllListeners();
-                obj.GetComponentInChildren<Button>().onClick.AddListener(() =>
+                // The word item's click opens the cyclopedia page (RemoveAllListeners drops only
+                // run-time listeners, not the template's own click). The copy is still hidden here,
+                // so its button is found among inactive children.
+                obj.GetComponentInChildren<Button>(true).onClick.RemoveAllListeners();
+                obj.GetComponentInChildren<Button>(true).onClick.AddListener(() =>
                 {
                     onBookButtonCilcked();
                 });

@@ -1,5 +1,5 @@
 // Part of the player, the stand-in for Unity's part of running the app: the AppMain pages of the account and the
-// app's shell (intro video, privacy, student profile, Me page with its phone pane, portrait, settings, grade band and
+// app's shell (intro video, privacy, student profile, Me page with its phone pane, portrait, settings and
 // the tools that report in the background), with the children, arrays and events their code looks up.
 using System.Collections.Generic;
 using TMPro;
@@ -20,7 +20,6 @@ namespace Player
             BuildMe(pages.mePanel.GetComponent<MePanel>());
             BuildPortrait(pages.HeadportraitPanel.GetComponent<HeadportraitPanelCtrl>());
             BuildSetting(pages.settingPanel.GetComponent<SettingPanel>());
-            Wire(Add<GradeBooksPanel>("GradeBooksPanel", pages.mainPanel.transform));
             BuildTutorial(pages.ipaVideoPanel.GetComponent<IPAPanel>());
             Add<GlobalSetTools>("GlobalSetTools", pages.transform.parent);
         }

@@ -204,6 +204,8 @@ namespace Player
             var back = Add<Image>("ScoreBack", badge.transform);
             Set(go.AddComponent<T>(), "scoreText", Add<TextMeshProUGUI>("scoreText", back.transform));
             var tile = go.GetComponent<T>();
+            // A unit tile's click starts what the tile holds (the template's call, which its copies keep).
+            if (tile is UnitItem item) go.GetComponent<Button>().onClick.AddPersistentListener(item, nameof(UnitItem.onButtonClicked));
             Set(tile, "scoreImage", Add<Image>("scoreImage", Go("ScoreMark", go.transform, false).transform));
             Set(tile, "rateImage", Add<Image>("rateImage", Go("Rate", go.transform, false).transform));
             Set(tile, "unitPanel", panel);
@@ -253,6 +255,8 @@ namespace Player
         static void BuildBooks(BooksPanel books, DownloadImage download)
         {
             books.downloadImage = download;
+            // The popup's end button, shown when the downloads or deletes are done, closes it over the books or course page.
+            download.endButton.AddComponent<Button>().onClick.AddListener(books.onOKButtonCilcked);
             var item = Template("BookItem", books.transform).AddComponent<BookItem>();
             Wire(item);
             foreach (var hidden in new Component[] { item.updateButton, item.downButton, item.deleteButton }) hidden.gameObject.SetActive(false);

@@ -144,8 +144,8 @@ namespace Program.Tests
             Assert.Equal("Unit 2 Colours", units.onUnitText.text);
             Assert.Equal(new[] { "DIALOGUE SPEAKING", "DIALOGUE LISTENING", "DIALOGUE READING", "PASSAGE SPEAKING", "PASSAGE LISTENING", "PASSAGE READING" }, Tiles(units));
 
-            // The dialogue reading tile starts the reading game Director picks for a primary book's dialogue.
-            units.unitItemList.Single(i => i.unitType == UnitType.DIALOGUEREADING).onButtonClicked();
+            // The dialogue reading tile (a click on it) starts the reading game Director picks for a primary book's dialogue.
+            units.unitItemList.Single(i => i.unitType == UnitType.DIALOGUEREADING).GetComponent<Button>().onClick.Invoke();
             Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "AppMain", 3));
             Assert.Contains(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, new[] { "DialougeSort_Reading", "DialogueReading" });
             Assert.Equal("school_pep_3", AssetbundleManager.BookName);
@@ -206,8 +206,8 @@ namespace Program.Tests
             Assert.Contains("\"school_pep_3\"", File.ReadAllText(Path.Combine(Data.filePath, "VersionData.json")));
             Assert.Contains("GET /DownloadURL/school_pep_3.ab", ServerLog.ToString());
 
-            // Back on the grid the book is no longer shaded and shows its progress.
-            books.onOKButtonCilcked();
+            // The popup's end button: back on the grid the book is no longer shaded and shows its progress.
+            books.downloadImage.endButton.GetComponent<Button>().onClick.Invoke();
             // (The PEP version's two books, grades 3 and 5, both downloaded by the batch.)
             Assert.True(RunFrames(() => books.gameObjects.Count == 2 && books.gameObjects.All(b => b != null && b.planText.text == "0%"), 2));
             Assert.Equal(new[] { "school_pep_3", "school_pep_5" }, books.gameObjects.Select(b => b.name));

@@ -156,18 +156,27 @@ namespace Program.Tests
             Assert.True(RunFrames(() => course.downloadImage.endButton.activeSelf, 5));
             Assert.True(File.Exists(package));
             Assert.Equal("1", Data.FindVersion("school_md3_2").version);
-            Get<BooksPanel>().onOKButtonCilcked();
+            // The popup's end button closes it over the course page.
+            course.downloadImage.endButton.GetComponent<Button>().onClick.Invoke();
+            Assert.False(course.downloadImage.gameObject.activeSelf);
             RunFrames(() => false, 0.1f);
 
-            // The second book opens its unit page: its video plays in the VideoGame scene.
+            // The second book opens its unit page: its units, its words' tile, which opens the cyclopedia, and its video,
+            // which plays in the VideoGame scene.
             course.bookButton.transform.parent.Find("2").GetComponent<Button>().onClick.Invoke();
             Assert.Equal("视频课程 第二册", course.buttonText.text);
             course.onOkButtonClicked();
             Assert.Equal(Constants.AppPage.Unit, PageManager.Get.CurrentPage);
             var units = Get<UnitPanel>();
+            Assert.Equal(new[] { "Unit 1" }, units.unitButtonList.Select(b => b.GetComponentInChildren<TextMeshProUGUI>().text));
+            units.unitItemList.Single(i => i.nameText.text == "单词").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(Constants.AppPage.Cyclopedia, PageManager.Get.CurrentPage);
+            Assert.Equal("2", Get<CyclopediaPanel>().wordText.text);
+            Get<CyclopediaPanel>().onQuitButtonClicked();
+            Assert.Equal(Constants.AppPage.Unit, PageManager.Get.CurrentPage);
             var video = units.unitItemList.Single(i => i.powerbadgesNum == 7);
             Assert.Equal("视频1", video.nameText.text);
-            video.onButtonClicked();
+            video.GetComponent<Button>().onClick.Invoke();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "VideoGame", 2));
             Assert.Equal(Constants.Video + "MD3Video/2/Video%202-1.mp4", Singleton<VideoManager>.Instance.url);
             RunFrames(() => false, 0.1f);
