@@ -230,7 +230,7 @@ namespace Player
             var courseItem = Add<CourseUnitItem>("CourseUnitItem", Go("CourseUnitItems", units.unitItemsScrollViewl.transform).transform, false);
             Add<Image>("ScoreBack", Go("ScoreBadge", courseItem.transform).transform);
             courseItem.scoreText = Add<TextMeshProUGUI>("scoreText", courseItem.transform.Find("ScoreBadge/ScoreBack"));
-            courseItem.gameObject.AddComponent<Button>();
+            courseItem.gameObject.AddComponent<Button>().onClick.AddPersistentListener(courseItem, nameof(CourseUnitItem.onButtonClicked));
             Wire(courseItem);
             units.highUnitItem = courseItem;
             units.ncvContent.AddComponent<GridLayoutGroup>();

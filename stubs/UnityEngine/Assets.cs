@@ -240,7 +240,7 @@ namespace UnityEngine
         }
 
         /// <summary>A video clip whose length is the MP4's movie header's duration over its time scale (version 0 header).</summary>
-        static Video.VideoClip Mp4Clip(byte[] bytes)
+        internal static Video.VideoClip Mp4Clip(byte[] bytes)
         {
             int at = System.Text.Encoding.ASCII.GetString(bytes).IndexOf("mvhd", StringComparison.Ordinal);
             if (at < 0) return null;

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Video, UnityEngine.Android): Unity is the host and is not rebuilt here.
-// A video player keeps its clip and plays for the clip's length in game time; nothing is shown; it runs on the frame loop as a behaviour does, reaching the clip's end in its Update. On the desktop no Android permission is asked.
+// A video player keeps its clip and plays for the clip's length in game time; nothing is shown; it runs on the frame loop as a behaviour does, reaching the clip's end in its Update.
+// A video given by URL is fetched when it is prepared (or played) and plays for the length its movie header gives, as a clip does; one that cannot be fetched or read does not play. On the desktop no Android permission is asked.
 using UnityEngine;
 
 namespace UnityEngine.Video
@@ -23,8 +24,14 @@ namespace UnityEngine.Video
         public event EventHandler started;
         // The game time the clip's start stands at (negative after a seek past the time played; NaN when not started).
         double startedAt = double.NaN, pausedAt = -1;
+        // The movie fetched from the URL (where no clip is set), the request fetching it, and a Play waiting for it.
+        VideoClip fetched;
+        Networking.UnityWebRequest fetching;
+        bool playWhenPrepared;
+        string address;
+        VideoClip Source => clip ?? fetched;
         public VideoClip clip { get; set; }
-        public string url { get; set; }
+        public string url { get => address; set { if (value == address) return; address = value; fetched = null; fetching = null; if (clip == null) isPrepared = false; } }
         public VideoAudioOutputMode audioOutputMode { get; set; }
         public RenderTexture targetTexture { get; set; }
         public Texture texture => targetTexture;
@@ -32,31 +39,48 @@ namespace UnityEngine.Video
         public bool isLooping { get; set; }
         public bool isPrepared { get; private set; }
         public bool isPaused => pausedAt >= 0;
-        public double length => clip?.length ?? 0;
+        public double length => Source?.length ?? 0;
         public bool isPlaying => !double.IsNaN(startedAt) && pausedAt < 0 && (isLooping || Time.time - startedAt < length);
         public double time
         {
             get => double.IsNaN(startedAt) ? 0 : pausedAt >= 0 ? pausedAt - startedAt : Time.time - startedAt;
             set { if (double.IsNaN(startedAt)) startedAt = Time.time; startedAt = (pausedAt >= 0 ? pausedAt : Time.time) - value; }
         }
-        public void Prepare() { isPrepared = true; prepareCompleted?.Invoke(this); }
+        public void Prepare()
+        {
+            if (clip == null && fetched == null && !string.IsNullOrEmpty(url))
+            {
+                if (fetching == null) { fetching = Networking.UnityWebRequest.Get(url); fetching.SendWebRequest(); }
+                return;
+            }
+            isPrepared = true; prepareCompleted?.Invoke(this);
+        }
         public void Play()
         {
             if (!isPrepared) Prepare();
+            if (!isPrepared) { playWhenPrepared = true; return; }
             if (pausedAt >= 0) { startedAt += Time.time - pausedAt; pausedAt = -1; }
             else if (double.IsNaN(startedAt)) startedAt = Time.time;
             started?.Invoke(this);
         }
         public void Pause() { if (!double.IsNaN(startedAt) && pausedAt < 0) pausedAt = Time.time; }
-        public void Stop() { startedAt = double.NaN; pausedAt = -1; }
+        public void Stop() { startedAt = double.NaN; pausedAt = -1; playWhenPrepared = false; }
         public void SetTargetAudioSource(ushort track, AudioSource source) { }
-        public float frameRate => (float)(clip?.frameRate ?? 30);
+        public float frameRate => (float)(Source?.frameRate ?? 30);
         public long frame { get => (long)(time * frameRate); set => time = value / (double)frameRate; }
-        public ulong frameCount => clip?.frameCount ?? 0;
+        public ulong frameCount => Source?.frameCount ?? 0;
         public bool IsAudioTrackEnabled(ushort trackIndex) => audioOutputMode != VideoAudioOutputMode.None;
         void Update()
         {
-            if (!double.IsNaN(startedAt) && pausedAt < 0 && clip != null && Time.time - startedAt >= length)
+            if (fetching != null && fetching.isDone)
+            {
+                var request = fetching;
+                fetching = null;
+                fetched = request.result == Networking.UnityWebRequest.Result.Success ? AssetFile.Mp4Clip(request.downloadHandler.data) : null;
+                if (fetched == null) { playWhenPrepared = false; Debug.LogError("VideoPlayer cannot play url " + url + ": " + (request.error ?? "no movie")); }
+                else { isPrepared = true; prepareCompleted?.Invoke(this); if (playWhenPrepared) { playWhenPrepared = false; Play(); } }
+            }
+            if (!double.IsNaN(startedAt) && pausedAt < 0 && Source != null && Time.time - startedAt >= length)
             {
                 if (isLooping) startedAt = Time.time; else startedAt = double.NaN;
                 loopPointReached?.Invoke(this);

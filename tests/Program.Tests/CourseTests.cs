@@ -100,22 +100,30 @@ namespace Program.Tests
             Assert.Equal(new[] { "一般现在时讲解", "一般现在时练习" }, items.Select(i => i.nameText.text));
             Assert.True(items[0].videoImage.activeSelf);
             Assert.True(items[1].examImage.activeSelf);
-            // A paper is loaded by the exam loader, by its id.
-            items[1].onButtonClicked();
-            Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /GetExaminationDataURL {paperID=9001}"), 3));
-            Assert.Equal("一般现在时练习", ExaminationManager.Get.examinationPaperData.tpName);
+            // A paper is loaded by the exam loader, by its id, into the examination scene, whose back returns to the unit page.
+            items[1].GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "ExaminationScene" && ExaminationCtrl.Instance != null, 10));
+            Assert.Contains("POST /GetExaminationDataURL {paperID=9001}", ServerLog.ToString());
+            Assert.Equal(("9001", "一般现在时练习", 2), (ExaminationManager.Get.GetExamNormalData().paperID, ExaminationManager.Get.GetExamNormalData().tpName, ExaminationManager.Get.GetExamNormalData().tp.Count));
+            ExaminationCtrl.Instance.OnBackButtonClicked();
+            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "AppMain" && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 10));
+            units = Get<UnitPanel>();
+            Assert.True(RunFrames(() => units.unitButtonList?.Count == 2 && units.highUnitItem.transform.parent.GetComponentsInChildren<CourseUnitItem>().Length == 2, 3));
             // The second section lists its own.
             units.unitButtonList[1].onClick.Invoke();
             Assert.Equal("一般过去时", units.onUnitText.text);
             Assert.True(RunFrames(() => units.highUnitItem.transform.parent.GetComponentsInChildren<CourseUnitItem>().Select(i => i.nameText.text).SequenceEqual(new[] { "一般过去时讲解" }), 3));
             items = units.highUnitItem.transform.parent.GetComponentsInChildren<CourseUnitItem>();
 
-            items[0].onButtonClicked();
+            // Its video, served as a placeholder movie of 2 s, plays to its end, which goes back to the unit page.
+            items[0].GetComponent<Button>().onClick.Invoke();
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "VideoGame", 2));
             RunFrames(() => false, 0.1f);
             var video = Get<VideoGame>();
-            Assert.Equal("Video/FENGVideo/102.mp4", video.player.url);
-            video.onQuitButtonClicked();
+            Assert.Equal("https://media.learning-assets.example/Video/FENGVideo/102.mp4", video.player.url);
+            Assert.True(RunFrames(() => video.player.isPlaying, 1));
+            Assert.Equal(2, video.player.length);
+            Assert.Contains("GET /Video/FENGVideo/102.mp4 -> 200", ServerLog.ToString());
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 3));
         }
 
