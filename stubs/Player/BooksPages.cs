@@ -110,8 +110,21 @@ namespace Player
 
         static void BuildIPA(PageManager pages)
         {
-            // The IPA page lists the symbols (IPAExamPanel); a symbol's video and the webcam mirror are on the IPA video
-            // page (IPAPanel), which the list opens.
+            // The IPA page lists the symbols (IPAExamPanel): a button per sound, named by its code, with the text that
+            // IpaScoreCtrl (over the group of buttons) writes the sound's score on. The 44 sounds of the IPA units come in
+            // the chart's order, the clusters after them (the list answers those as not yet available).
+            var list = pages.ipaPanel.GetComponent<IPAExamPanel>();
+            var group = Go("Group", Add<IpaScoreCtrl>("IpaScoreCtrl", list.transform).transform);
+            var codes = Constants.ipaChart.Keys.Except(Constants.addIPAList).Concat(Constants.addIPAList).ToList();
+            for (int i = 0; i < codes.Count; i++)
+            {
+                int num = i;
+                var button = Add<Button>(codes[i], group.transform);
+                button.gameObject.AddComponent<Image>();
+                Add<Text>("Text", button.transform);
+                button.onClick.AddListener(() => list.onIPAButtonCilcked(num));
+            }
+            // A symbol's video and the webcam mirror are on the IPA video page (IPAPanel), which the list opens.
             IPAVideoPage(pages.ipaVideoPanel.GetComponent<IPAPanel>());
         }
 

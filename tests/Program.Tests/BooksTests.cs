@@ -369,16 +369,18 @@ namespace Program.Tests
                 Assert.Equal(Constants.AppPage.IPA, PageManager.Get.CurrentPage);
                 var symbols = Get<IPAExamPanel>();
                 Assert.Equal("国际音标示范", symbols.titText.text);
+                // A symbol's button, named by its code.
+                void Click(string code) => symbols.transform.Find("IpaScoreCtrl/Group/" + code).GetComponent<Button>().onClick.Invoke();
 
                 // With the sound toggle on, a symbol plays its sound.
                 symbols.audioToggle.isOn = true;
-                symbols.onIPAButtonCilcked(1);
+                Click("ih");
                 Assert.Equal("ih", AudioController.Instance.AudioSource.clip.name);
                 Assert.True(AudioController.Instance.AudioSource.isPlaying);
 
                 // Else it opens its video, with its symbol and how it is said, and the webcam beside it.
                 symbols.audioToggle.isOn = false;
-                symbols.onIPAButtonCilcked(0);
+                Click("iy");
                 var video = Get<IPAPanel>();
                 Assert.True(video.gameObject.activeInHierarchy);
                 Assert.Equal("[iː]", video.ipaTitle.text);
@@ -396,8 +398,8 @@ namespace Program.Tests
                 video.OnQuitbuttoncCilck();
                 Assert.False(mirror.isPlaying);
 
-                // Past the 44 symbols there is nothing yet.
-                symbols.onIPAButtonCilcked(44);
+                // Past the 44 symbols (the clusters) there is nothing yet.
+                Click("tr");
                 Assert.Equal("内容暂未上架", Dialog);
 
                 // From the unit's IPA button (no video), a symbol opens its unit.
@@ -405,7 +407,7 @@ namespace Program.Tests
                 PageManager.Get.ChangePage(Constants.AppPage.Unit);
                 units.onIPAButtonCilcked(false);
                 Assert.Equal("发音全球通", symbols.titText.text);
-                symbols.onIPAButtonCilcked(2);
+                Click("eh");
                 Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Constants.SceneAiChat, 3));
                 Assert.Equal(2, Director.currentIPAUnit);
                 Assert.Equal("IPA_eh", Data.bookWordData_AIMS.units[2].scenename);

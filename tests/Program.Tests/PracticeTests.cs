@@ -536,6 +536,36 @@ namespace Program.Tests
             Assert.Equal(Tools.GetScoreLevel(Chivox.WordGrade, true), rows.Single(r => r.wordText.text == word).scoreImage.GetComponentInChildren<UnityEngine.UI.Text>().text);
         }
     
+        [Fact]
+        public void ASaidWordsSoundsScoreOnTheIPAPagesButtonsAndTheMePagesSoundCount()
+        {
+            StartSession(GameType.Speaking);
+            var game = Playing<BasicWord3>();
+            BehindTheSpeechCountAndAuthorization();
+            var word = Director.element.index;
+            game.wordItem.transform.parent.GetComponentsInChildren<BasicWordItem>().First(o => o.word == word).onButtonClicked();
+            Microphone(true);
+            Record(game.upWordItem.onRecordButtonClicked);
+            Director.QuitGame();
+            Assert.True(RunFrames(() => PageManager.Get != null && !Director.inGame, 3));
+
+            // The IPA page: each sound of the word said shows its score (its mean in the word) on its button.
+            var scores = Data.FindStudentWord(word).ipaList.Where(c => Constants.ipaChart.ContainsKey(c.chara))
+                .GroupBy(c => c.chara).ToDictionary(g => g.Key, g => g.Sum(c => c.score) / g.Count());
+            Assert.NotEmpty(scores);
+            PageManager.Get.ChangePage(Constants.AppPage.Unit);
+            Get<UnitPanel>().onIPAButtonCilcked(true);
+            var symbols = Get<IpaScoreCtrl>().transform.Find("Group");
+            foreach (var (code, score) in scores) Assert.Equal(score.ToString(), symbols.Find(code + "/Text").GetComponent<UnityEngine.UI.Text>().text);
+
+            // The Me page counts them out of 4400.
+            Get<TopPanleCtrl>().onButtonCLieked();
+            Assert.True(RunFrames(() => Get<IpaPane>().gameObject.activeInHierarchy, 1));
+            RunFrames(() => false, 0.1f);
+            Assert.True(scores.Values.Sum() > 0);
+            Assert.Equal("<color=#FFC513>" + scores.Values.Sum() + "</color>/4400", Get<IpaPane>().text.text);
+        }
+    
         /// <summary>
         /// A book's first unit as its unit page leaves it (issue 9's part, here by the test's own calls): the course, the
         /// book and its units, the package in the books folder, the bundles loaded.
