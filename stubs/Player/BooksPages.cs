@@ -110,8 +110,21 @@ namespace Player
 
         static void BuildIPA(PageManager pages)
         {
-            // The IPA page lists the symbols (IPAExamPanel); a symbol's video and the webcam mirror are on the IPA video
-            // page (IPAPanel), which the list opens.
+            // The IPA page lists the symbols (IPAExamPanel): a button per sound, named by its code, with the text that
+            // IpaScoreCtrl (over the group of buttons) writes the sound's score on. The 44 sounds of the IPA units come in
+            // the chart's order, the clusters after them (the list answers those as not yet available).
+            var list = pages.ipaPanel.GetComponent<IPAExamPanel>();
+            var group = Go("Group", Add<IpaScoreCtrl>("IpaScoreCtrl", list.transform).transform);
+            var codes = Constants.ipaChart.Keys.Except(Constants.addIPAList).Concat(Constants.addIPAList).ToList();
+            for (int i = 0; i < codes.Count; i++)
+            {
+                int num = i;
+                var button = Add<Button>(codes[i], group.transform);
+                button.gameObject.AddComponent<Image>();
+                Add<Text>("Text", button.transform);
+                button.onClick.AddListener(() => list.onIPAButtonCilcked(num));
+            }
+            // A symbol's video and the webcam mirror are on the IPA video page (IPAPanel), which the list opens.
             IPAVideoPage(pages.ipaVideoPanel.GetComponent<IPAPanel>());
         }
 
@@ -204,6 +217,8 @@ namespace Player
             var back = Add<Image>("ScoreBack", badge.transform);
             Set(go.AddComponent<T>(), "scoreText", Add<TextMeshProUGUI>("scoreText", back.transform));
             var tile = go.GetComponent<T>();
+            // A unit tile's click starts what the tile holds (the template's call, which its copies keep).
+            if (tile is UnitItem item) go.GetComponent<Button>().onClick.AddPersistentListener(item, nameof(UnitItem.onButtonClicked));
             Set(tile, "scoreImage", Add<Image>("scoreImage", Go("ScoreMark", go.transform, false).transform));
             Set(tile, "rateImage", Add<Image>("rateImage", Go("Rate", go.transform, false).transform));
             Set(tile, "unitPanel", panel);
@@ -228,7 +243,7 @@ namespace Player
             var courseItem = Add<CourseUnitItem>("CourseUnitItem", Go("CourseUnitItems", units.unitItemsScrollViewl.transform).transform, false);
             Add<Image>("ScoreBack", Go("ScoreBadge", courseItem.transform).transform);
             courseItem.scoreText = Add<TextMeshProUGUI>("scoreText", courseItem.transform.Find("ScoreBadge/ScoreBack"));
-            courseItem.gameObject.AddComponent<Button>();
+            courseItem.gameObject.AddComponent<Button>().onClick.AddPersistentListener(courseItem, nameof(CourseUnitItem.onButtonClicked));
             Wire(courseItem);
             units.highUnitItem = courseItem;
             units.ncvContent.AddComponent<GridLayoutGroup>();
@@ -253,6 +268,8 @@ namespace Player
         static void BuildBooks(BooksPanel books, DownloadImage download)
         {
             books.downloadImage = download;
+            // The popup's end button, shown when the downloads or deletes are done, closes it over the books or course page.
+            download.endButton.AddComponent<Button>().onClick.AddListener(books.onOKButtonCilcked);
             var item = Template("BookItem", books.transform).AddComponent<BookItem>();
             Wire(item);
             foreach (var hidden in new Component[] { item.updateButton, item.downButton, item.deleteButton }) hidden.gameObject.SetActive(false);

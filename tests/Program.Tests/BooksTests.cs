@@ -144,8 +144,8 @@ namespace Program.Tests
             Assert.Equal("Unit 2 Colours", units.onUnitText.text);
             Assert.Equal(new[] { "DIALOGUE SPEAKING", "DIALOGUE LISTENING", "DIALOGUE READING", "PASSAGE SPEAKING", "PASSAGE LISTENING", "PASSAGE READING" }, Tiles(units));
 
-            // The dialogue reading tile starts the reading game Director picks for a primary book's dialogue.
-            units.unitItemList.Single(i => i.unitType == UnitType.DIALOGUEREADING).onButtonClicked();
+            // The dialogue reading tile (a click on it) starts the reading game Director picks for a primary book's dialogue.
+            units.unitItemList.Single(i => i.unitType == UnitType.DIALOGUEREADING).GetComponent<Button>().onClick.Invoke();
             Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "AppMain", 3));
             Assert.Contains(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, new[] { "DialougeSort_Reading", "DialogueReading" });
             Assert.Equal("school_pep_3", AssetbundleManager.BookName);
@@ -206,8 +206,8 @@ namespace Program.Tests
             Assert.Contains("\"school_pep_3\"", File.ReadAllText(Path.Combine(Data.filePath, "VersionData.json")));
             Assert.Contains("GET /DownloadURL/school_pep_3.ab", ServerLog.ToString());
 
-            // Back on the grid the book is no longer shaded and shows its progress.
-            books.onOKButtonCilcked();
+            // The popup's end button: back on the grid the book is no longer shaded and shows its progress.
+            books.downloadImage.endButton.GetComponent<Button>().onClick.Invoke();
             // (The PEP version's two books, grades 3 and 5, both downloaded by the batch.)
             Assert.True(RunFrames(() => books.gameObjects.Count == 2 && books.gameObjects.All(b => b != null && b.planText.text == "0%"), 2));
             Assert.Equal(new[] { "school_pep_3", "school_pep_5" }, books.gameObjects.Select(b => b.name));
@@ -369,16 +369,18 @@ namespace Program.Tests
                 Assert.Equal(Constants.AppPage.IPA, PageManager.Get.CurrentPage);
                 var symbols = Get<IPAExamPanel>();
                 Assert.Equal("国际音标示范", symbols.titText.text);
+                // A symbol's button, named by its code.
+                void Click(string code) => symbols.transform.Find("IpaScoreCtrl/Group/" + code).GetComponent<Button>().onClick.Invoke();
 
                 // With the sound toggle on, a symbol plays its sound.
                 symbols.audioToggle.isOn = true;
-                symbols.onIPAButtonCilcked(1);
+                Click("ih");
                 Assert.Equal("ih", AudioController.Instance.AudioSource.clip.name);
                 Assert.True(AudioController.Instance.AudioSource.isPlaying);
 
                 // Else it opens its video, with its symbol and how it is said, and the webcam beside it.
                 symbols.audioToggle.isOn = false;
-                symbols.onIPAButtonCilcked(0);
+                Click("iy");
                 var video = Get<IPAPanel>();
                 Assert.True(video.gameObject.activeInHierarchy);
                 Assert.Equal("[iː]", video.ipaTitle.text);
@@ -396,8 +398,8 @@ namespace Program.Tests
                 video.OnQuitbuttoncCilck();
                 Assert.False(mirror.isPlaying);
 
-                // Past the 44 symbols there is nothing yet.
-                symbols.onIPAButtonCilcked(44);
+                // Past the 44 symbols (the clusters) there is nothing yet.
+                Click("tr");
                 Assert.Equal("内容暂未上架", Dialog);
 
                 // From the unit's IPA button (no video), a symbol opens its unit.
@@ -405,7 +407,7 @@ namespace Program.Tests
                 PageManager.Get.ChangePage(Constants.AppPage.Unit);
                 units.onIPAButtonCilcked(false);
                 Assert.Equal("发音全球通", symbols.titText.text);
-                symbols.onIPAButtonCilcked(2);
+                Click("eh");
                 Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Constants.SceneAiChat, 3));
                 Assert.Equal(2, Director.currentIPAUnit);
                 Assert.Equal("IPA_eh", Data.bookWordData_AIMS.units[2].scenename);
