@@ -24,10 +24,10 @@ namespace Program.Tests
                 RedirectStandardOutput = true,
             };
             using var demo = Process.Start(start);
-            demo.StandardInput.WriteLine("echo first > made.txt & echo second >> made.txt");
+            demo.StandardInput.WriteLine("echo first > made.txt & echo second >> made.txt && echo third >> made.txt");
             string made = Path.Combine(folder, "made.txt");
-            for (int i = 0; i < 200 && !(File.Exists(made) && File.ReadAllText(made).Contains("second")); i++) Thread.Sleep(50);
-            Assert.Equal("first\nsecond\n", File.ReadAllText(made));
+            for (int i = 0; i < 200 && !(File.Exists(made) && File.ReadAllText(made).Contains("third")); i++) Thread.Sleep(50);
+            Assert.Equal("first\nsecond\nthird\n", File.ReadAllText(made));
             Assert.False(demo.HasExited);
 
             demo.StandardInput.Write("x");
