@@ -354,15 +354,15 @@ public class TopPanleCtrl : MonoBehaviour
     public void GetCardList()
     {
         List<string> arr = new List<string>();
-        // Converts the current timestamp and each card's timeleft to days, so that limit is the
-        // number of days remaining.
+        // Converts the current timestamp and each card's endtime (epoch seconds) to days, so that
+        // limit is the number of days remaining.
         float time = float.Parse(Tools.GetTimeStamp(true)) / (60 * 60 * 24);
         if (Data.cardObj != null)
         {
             var cardData = Data.cardObj;
             if (cardData != null)
             {
-                float limit = cardData.timeleft / (60 * 60 * 24) - time;
+                float limit = float.Parse(cardData.endtime) / (60 * 60 * 24) - time;
                 // Only cards with strictly between 0 and 7 days left are listed, e.g. 3.5 is
                 // listed while 7 or already expired cards are not.
                 if (limit < 7 && limit > 0)
@@ -385,7 +385,7 @@ public class TopPanleCtrl : MonoBehaviour
             var cardData = Data.loginData.data.Card(item);
             if (cardData != null)
             {
-                float limit = cardData.timeleft / (60 * 60 * 24) - time;
+                float limit = float.Parse(cardData.endtime) / (60 * 60 * 24) - time;
                 if (limit < 7 && limit > 0)
                 {
                     arr.Add(Constants.CardNameDic[cardData.id]);
