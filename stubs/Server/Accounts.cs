@@ -1,6 +1,7 @@
 // Part of the stand-in for the app's own web server: the accounts. Each account is a folder accounts/<account>/ of
 // the data folder, whose account.json holds the md5 of its password and what the login answer says of it; what the
-// account's pages post (profile, level, keyboard mode, portrait, feedback, study time, sign-out) is kept beside it.
+// account's pages post (profile, level, keyboard mode, portrait, feedback, study time, logins, card time used,
+// sign-out) is kept beside it.
 // SMS codes are kept under sms/<phone> of the data folder.
 using System;
 using System.IO;
@@ -42,6 +43,11 @@ namespace Server
             var record = Find(request, request.Account);
             if (record == null || (string)record["password"] != request["password"]) return Error(21, "account or password");
             if (request.KeptBytes(request.Account, "avatar.png") != null) record["login"]["avatar"] = AvatarUrl(request.Account);
+            else if ((string)record["login"]["avatar"] is null or "") record["login"]["avatar"] = DefaultAvatarUrl;
+            // Each card's time of use left, less the time the account's sessions used of it (UpdateUserCardTime).
+            var used = JObject.Parse(request.Kept(request.Account, "cardtime.json") ?? "{}");
+            foreach (var card in record["login"]["card"] ?? new JArray())
+                card["timeleft"] = Math.Max(0, (int)card["timeleft"] - ((int?)used[(string)card["id"]] ?? 0));
             LoginStatus.OpenSession(request, request.Account);
             var answer = new JObject { ["data"] = record["login"], ["errorinfo"] = new JObject { ["errorid"] = 1, ["errordesc"] = "ok" } };
             return answer.ToString(Newtonsoft.Json.Formatting.None);
@@ -152,6 +158,9 @@ namespace Server
 
         static string AvatarUrl(string account) => "http://avatar.server/Avatar?account=" + Uri.EscapeDataString(account);
 
+        /// <summary>The portrait of an account that has uploaded none: a blank placeholder, the data folder's file.</summary>
+        const string DefaultAvatarUrl = "http://avatar.server/avatar/default.png";
+
         /// <summary>The uploaded portrait is kept and becomes the account's avatar.</summary>
         [Route("UpdatePortrait")]
         static string UpdatePortrait(Request request)
@@ -183,6 +192,29 @@ namespace Server
             var line = new JObject { ["moduleId"] = request["moduleId"], ["courseId"] = request["courseId"], ["unit"] = request["unit"], ["spendTime"] = request["spendTime"] };
             request.Keep("booktime.txt", request.Kept("booktime.txt") + line.ToString(Newtonsoft.Json.Formatting.None) + "\n");
             return Code(200);
+        }
+
+        /// <summary>The login to the AI server: each gets its own id, the next of the account's, kept a line per login.</summary>
+        [Route("LoginUrl_AI")]
+        static string LoginAI(Request request)
+        {
+            if (Find(request, request.Account) == null) return Code(400);
+            var logins = request.Kept("logins.txt") ?? "";
+            int id = logins.Split('\n', StringSplitOptions.RemoveEmptyEntries).Length + 1;
+            request.Keep("logins.txt", logins + new JObject { ["id"] = id, ["ts"] = request["ts"] }.ToString(Newtonsoft.Json.Formatting.None) + "\n");
+            return Code(200, new JObject { ["id"] = id });
+        }
+
+        /// <summary>The time used of a card at the end of a session, added up per card; the login counts it off.</summary>
+        [Route("UpdateUserCardTime")]
+        static string UpdateUserCardTime(Request request)
+        {
+            if (!SafeKeyHolds(request)) return Error(11, "safekey");
+            if (Find(request, request.Account) == null || request["card"] == null || !int.TryParse(request["time"], out int time)) return Error(21, "account or time");
+            var used = JObject.Parse(request.Kept("cardtime.json") ?? "{}");
+            used[request["card"]] = ((int?)used[request["card"]] ?? 0) + time;
+            request.Keep("cardtime.json", used.ToString());
+            return Ok();
         }
 
         /// <summary>The end of a session (its login id and time), one line per report.</summary>

@@ -1,8 +1,9 @@
 // Part of the stand-in for the app's own web server: the speech-evaluation counts. Each use of the speech cloud that
-// the app posts (SetIflyCount: category and status) is kept per account in speechuses.json, and the answer tells the
-// count left: the account's granted count (account.json "speechcount"; the shipped account has none) less the uses
-// kept. The evaluations of a session that the app reports as it quits (UpdateAiEngineTimes, signed with md5 of the
-// timestamp and the exam secret, the setting PROGRAM_EXAMSECRET as in the app) are added up in aienginetimes.json.
+// the app posts (SetIflyCount: category and status; status 0 only reads the count) is kept per account in
+// speechuses.json, and the answer tells the count left: the account's granted count (account.json "speechcount"; the
+// shipped account has none) less the uses kept. The evaluations of a session that the app reports as it quits
+// (UpdateAiEngineTimes, signed with md5 of the timestamp and the exam secret, the setting PROGRAM_EXAMSECRET as in the
+// app) are added up in aienginetimes.json.
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -16,8 +17,11 @@ namespace Server
             var record = Accounts.Find(request, request.Account);
             if (record == null) return new JObject { ["code"] = 404, ["msg"] = "no account" }.ToString(Newtonsoft.Json.Formatting.None);
             var uses = JArray.Parse(request.Kept("speechuses.json") ?? "[]");
-            uses.Add(new JObject { ["category"] = request["category"], ["status"] = request["status"], ["time"] = DateTime.UtcNow.ToString("o") });
-            request.Keep("speechuses.json", uses.ToString());
+            if (request["status"] != "0")
+            {
+                uses.Add(new JObject { ["category"] = request["category"], ["status"] = request["status"], ["time"] = DateTime.UtcNow.ToString("o") });
+                request.Keep("speechuses.json", uses.ToString());
+            }
             int granted = (int?)record["speechcount"] ?? 0;
             return new JObject { ["code"] = 200, ["count"] = Math.Max(0, granted - uses.Count) }.ToString(Newtonsoft.Json.Formatting.None);
         }

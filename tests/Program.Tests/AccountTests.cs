@@ -322,7 +322,12 @@ namespace Program.Tests
         [Fact]
         public void ThePortraitIsTakenUploadedKeptAndShownAsTheAvatar()
         {
+            WebTools.UserPortrait = null;
             StartBehindTheCardCheck();
+            // Before any upload, the login names the server's default portrait (a blank placeholder): the head shows it.
+            Assert.Equal("http://avatar.server/avatar/default.png", Data.loginData.data.avatar);
+            Assert.Equal(1, WebTools.UserPortrait.width);
+            Assert.Same(WebTools.UserPortrait, Get<TopPanleCtrl>().headImage.texture);
             Get<TopPanleCtrl>().onButtonCLieked();
             Get<MePanel>().OnChangePortraitButtonClicked();
             var portrait = Get<HeadportraitPanelCtrl>();

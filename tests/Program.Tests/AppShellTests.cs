@@ -139,26 +139,26 @@ namespace Program.Tests
         [Fact]
         public void TheTopBarWarnsOfCardsEndingWithin7DaysOnceADay()
         {
-            StartBehindTheCardCheck();
-            // The shipped account has no card: the test gives it cards, one ending in 3 days, one in 10.
-            long now = DateTimeOffset.Now.ToUnixTimeSeconds();
-            Data.loginData.data.card = new List<LoginData.DataObj.CardObj>
-            {
-                new LoginData.DataObj.CardObj { id = "Exam", timeleft = (int)(now + 3 * 86400) },
-                new LoginData.DataObj.CardObj { id = "Essay", timeleft = (int)(now + 10 * 86400) },
-            };
-            var top = Get<TopPanleCtrl>();
-            top.GetCardTime();
+            // Cards granted in the server data, with an hour of use left: the Exam card ends in 3 days, the Essay card in 10.
+            GrantCard("Exam", 3, 3725);
+            GrantCard("Essay", 10, 3725);
+            Start();
+            LogInTheShippedAccount();
+            Assert.True(RunFrames(() => Dialog() != null, 10));
             Assert.Equal("考试卡即将过期", Dialog());
             Assert.True(PlayerPrefs.HasKey(Constants.ppHintTime));
             CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<Button>().onClick.Invoke();
             Assert.Null(Dialog());
 
-            top.GetCardTime();
+            // The next login of the same day warns no more.
+            Get<MePanel>().onQuitButtonClicked();
+            LogInTheShippedAccount();
+            Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 10));
+            RunFrames(() => false, 2);
             Assert.Null(Dialog());
             // A warning given yesterday does not hold today's back.
-            PlayerPrefs.SetString(Constants.ppHintTime, (now - 86400).ToString());
-            top.GetCardTime();
+            PlayerPrefs.SetString(Constants.ppHintTime, (DateTimeOffset.Now.ToUnixTimeSeconds() - 86400).ToString());
+            Get<TopPanleCtrl>().GetCardTime();
             Assert.Equal("考试卡即将过期", Dialog());
         }
 

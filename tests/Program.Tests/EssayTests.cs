@@ -40,11 +40,19 @@ namespace Program.Tests
 
         JArray KeptEssays() => JArray.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "essays.json")));
 
-        /// <summary>Behind the card check, with essay scorings given (the count), a topic's essay scene opened.</summary>
+        /// <summary>
+        /// Behind the card check, with an Essay card and essay scorings (the count) granted in the server data, which the
+        /// loading reads, a topic's essay scene opened.
+        /// </summary>
         EssayEvaluteCtrl WriteAnEssay(int count = 2)
         {
+            GrantCard("Essay", 30, 3600);
+            var file = Path.Combine(DataFolder, "accounts", "student1", "account.json");
+            var account = JObject.Parse(File.ReadAllText(file));
+            account["speechcount"] = count;
+            File.WriteAllText(file, account.ToString());
             StartBehindTheCardCheck();
-            Singleton<SingsoundEssayEvaluteManager>.Instance.EngineCount = count;
+            Assert.Equal(count, Singleton<SingsoundEssayEvaluteManager>.Instance.EngineCount);
             // As the course books page's OK does for an essay: the topic of the account's essays.
             var download = GameObject.Find("Canvas").transform.Find("DownLoadImage").GetComponent<Exam_DownLoadAssetsCtrl>();
             download.InitSlider();
@@ -80,9 +88,9 @@ namespace Program.Tests
             Assert.Equal(new[] { "100", "90", "80", "100", "100" }, pane.scoreItems.Select(i => i.scoreText.text));
             Assert.Equal("用时", ctrl.timeTitleText.text);
             Assert.True(ctrl.okBtn.activeSelf);
-            // The marking used is posted and kept; the count left is the server's: the shipped account was granted none.
+            // The marking used is posted and kept; the count left is the server's: one of the two granted.
             Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "speechuses.json")), 10));
-            Assert.True(RunFrames(() => Singleton<SingsoundEssayEvaluteManager>.Instance.EngineCount == 0, 10));
+            Assert.True(RunFrames(() => Singleton<SingsoundEssayEvaluteManager>.Instance.EngineCount == 1, 10));
 
             // Back: the essay page lists it; a row opens it for review, with its score.
             ctrl.OnBackButtonClicked();

@@ -62,13 +62,28 @@ namespace Program.Tests
         [Fact]
         public void QuittingWhileLoggedInSavesFirstThenQuits()
         {
-            StartBehindTheCardCheck();
-            Data.runTime = 90;
-            Application.Quit();
-            Assert.False(Application.QuitRequested);
-            Assert.Equal("正在保存相关数据，请稍等...", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
-            Assert.True(RunFrames(() => Application.QuitRequested, 5));
-            Assert.False(Director.IsLogin);
+            // An Exam card granted in the server data lets the login past the card check; 3725 s of its use are left.
+            GrantCard("Exam", 30, 3725);
+            for (int login = 1; login <= 2; login++)
+            {
+                EngineLoop.Reset();
+                Start();
+                LogInTheShippedAccount();
+                Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 10));
+                RunFrames(() => false, 1);
+                // The time the first session used of the card is counted off at the next login.
+                Assert.Equal(login == 1 ? 3725 : 3635, Data.loginData.data.Card("Exam").timeleft);
+                Data.runTime = 90;
+                Application.Quit();
+                Assert.False(Application.QuitRequested);
+                Assert.Equal("正在保存相关数据，请稍等...", CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/DetailsText").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Assert.True(RunFrames(() => Application.QuitRequested, 5));
+                Assert.False(Director.IsLogin);
+                // The session's end is reported with the id the server gave its login.
+                var ends = File.ReadAllLines(Path.Combine(DataFolder, "accounts", "student1", "out.txt"));
+                Assert.Equal(login.ToString(), (string)Newtonsoft.Json.Linq.JObject.Parse(ends.Last())["id"]);
+            }
+            Assert.Equal(180, (int)Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(DataFolder, "accounts", "student1", "cardtime.json")))["Exam"]);
             var log = ServerLog.ToString();
             Assert.Contains("POST /UpdateUserCardTime", log);
             Assert.Contains("POST /SaveOutUrl", log);

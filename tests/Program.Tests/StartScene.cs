@@ -85,17 +85,34 @@ namespace Program.Tests
         protected void StartBehindTheCardCheck()
         {
             Start();
-            var login = Get<LoginPanel>();
-            ((UnityEngine.UI.InputField)Field(login, "_accountInputText")).text = "student1";
-            ((UnityEngine.UI.InputField)Field(login, "_passwordInputText")).text = "secret";
-            login.agreementToggle.isOn = true;
-            login.onLogin();
+            var login = LogInTheShippedAccount();
             Xunit.Assert.True(RunFrames(() => login.errorPopup.activeSelf, 5));
             Data.InitCardDic();
             typeof(LoginTools).GetMethod("LoginSuccess", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(Get<LoginTools>(), new object[] { false });
             Xunit.Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 10), "page: " + PageManager.Get.CurrentPage);
             RunFrames(() => false, 1);
+        }
+
+        /// <summary>Types the shipped account and its password on the login page, agrees and logs in.</summary>
+        protected static LoginPanel LogInTheShippedAccount()
+        {
+            var login = Get<LoginPanel>();
+            ((UnityEngine.UI.InputField)Field(login, "_accountInputText")).text = "student1";
+            ((UnityEngine.UI.InputField)Field(login, "_passwordInputText")).text = "secret";
+            login.agreementToggle.isOn = true;
+            login.onLogin();
+            return login;
+        }
+
+        /// <summary>Grants the shipped account a card in this test's server data: ending in that many days, with that much time of use left.</summary>
+        protected void GrantCard(string id, int days, int timeleft)
+        {
+            var file = Path.Combine(DataFolder, "accounts", "student1", "account.json");
+            var account = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file));
+            ((Newtonsoft.Json.Linq.JArray)account["login"]["card"]).Add(new Newtonsoft.Json.Linq.JObject
+                { ["id"] = id, ["endtime"] = DateTimeOffset.Now.AddDays(days).ToUnixTimeSeconds().ToString(), ["timeleft"] = timeleft, ["countremain"] = 0 });
+            File.WriteAllText(file, account.ToString());
         }
 
         /// <summary>
