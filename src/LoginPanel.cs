@@ -135,7 +135,8 @@ public class LoginPanel : MonoBehaviour
         }
         errNum = 0;
         agreementToggle.isOn = false;
-        passwordToggle.isOn = false;
+        // Reset without its event: the user did not turn "remember account" off (which forgets the stored account).
+        passwordToggle.SetIsOnWithoutNotify(false);
         agreementPane.SetActive(false);
         hintPane.SetActive(false);
         // A stored account means the user chose to remember it earlier, which also implies the

@@ -33,8 +33,10 @@ namespace Player
             page.AddComponent<VideoPlayer>().clip = video.videoClip;
             page.AddComponent<RawImage>();
             page.AddComponent<AudioSource>();
-            // Init must run before the panel's first frame (its Update reads what Init finds), as the scene's set-up does.
+            // Init must run before the panel's first frame (its Update reads what Init finds), as the scene's set-up does;
+            // then the scene plays the clip, which ends into the Login page (the panel's endCallBack).
             video.Init();
+            video.Play();
             page.SetActive(true);
         }
 
@@ -118,9 +120,11 @@ namespace Player
                 Make(typeof(TMP_InputField), "InputField", tab.transform);
                 Make(typeof(Button), "Button", tab.transform);
             }
+            // No tab is chosen until the page opens (its lastNum starts at -1): the tabs are hidden, their buttons unlit.
+            foreach (var tab in setting.images) tab.SetActive(false);
             foreach (var button in setting.buttons)
             {
-                button.AddComponent<Image>();
+                button.AddComponent<Image>().enabled = false;
                 Add<TextMeshProUGUI>("Label", button.transform);
             }
             foreach (var button in new[] { setting.screenButton, setting.keyboardButton })

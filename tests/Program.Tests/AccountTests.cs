@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -72,10 +73,9 @@ namespace Program.Tests
         [Fact]
         public void TheIntroVideoPlaysItsClipThenTheLoginPageOpens()
         {
-            Start();
+            SceneManager.LoadNow(Player.AppMainScene.Name);
             var video = Get<VideoPanel>();
             Assert.True(video.gameObject.activeSelf);
-            video.Play();
             Assert.True(video.isPlaying);
             Assert.True(RunFrames(() => !video.gameObject.activeSelf, 6));
             Assert.Equal(Constants.AppPage.Login, PageManager.Get.CurrentPage);
@@ -89,7 +89,7 @@ namespace Program.Tests
             var log = Path.Combine(AppContext.BaseDirectory, "updater.log");
             File.Delete(log);
             Answer("GetVersionURL", "{\"code\":200,\"data\":{\"version\":{\"version\":\"2.0.0\",\"miniVer\":\"1.5.0\"}}}");
-            Start();
+            Start(untilTheVideoEnds: false);
             var update = Get<UpdateCtrl>();
             Assert.Equal(Constants.AppPage.Update, PageManager.Get.CurrentPage);
             Assert.Equal("检测到新版本是否前往更新？", update.text.text);
@@ -365,6 +365,8 @@ namespace Program.Tests
             Assert.Equal("当前版本：V.1.0.0", setting.text.text);
             Assert.Equal("120", setting.goldText.text);
             Assert.Equal("00:01:01", setting.timeText.text);
+            // The first tab is shown, the other three hidden.
+            Assert.Equal(new[] { true, false, false, false }, setting.images.Select(i => i.activeSelf));
 
             setting.onButtonClicked(1);
             setting.inputField.text = "按钮没反应";

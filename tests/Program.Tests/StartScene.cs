@@ -68,12 +68,16 @@ namespace Program.Tests
         /// <summary>What the server answers at a path from now on.</summary>
         protected void Answer(string path, string text) => File.WriteAllText(Path.Combine(DataFolder, path), text);
 
-        /// <summary>Loads the first scene and runs it until the version check has had its answer.</summary>
-        protected void Start()
+        /// <summary>
+        /// Loads the first scene and runs it until the version check has had its answer and (unless told not to) the
+        /// intro video (5 s) has ended into the Login page.
+        /// </summary>
+        protected void Start(bool untilTheVideoEnds = true)
         {
             SceneManager.LoadNow(AppMainScene.Name);
             var update = Get<UpdateCtrl>();
             Xunit.Assert.True(RunFrames(() => !update.text.text.StartsWith("正在检测"), 10));
+            Xunit.Assert.True(RunFrames(() => !untilTheVideoEnds || !PageManager.Get.videoPanel.activeSelf, 6));
             RunFrames(() => false, 0.2f);
         }
 

@@ -34,8 +34,9 @@ namespace Program.Tests
             Assert.Equal(Constants.AppPage.Login, PageManager.Get.CurrentPage);
             EngineLoop.Reset();
 
+            // The forced update's page opens under the intro video (whose end would go on to the Login page).
             Answer("GetVersionURL", "{\"code\":200,\"data\":{\"version\":{\"version\":\"2.0.0\",\"miniVer\":\"1.5.0\"}}}");
-            Start();
+            Start(untilTheVideoEnds: false);
             Assert.Equal(Constants.AppPage.Update, PageManager.Get.CurrentPage);
         }
 
