@@ -180,8 +180,7 @@ namespace Program.Tests
         {
             OpenBook();
             BehindTheSpeechCountAndAuthorization();
-            // The learner's own lines show the portrait the login loads (the shipped account names none).
-            WebTools.UserPortrait = new Texture2D(1, 1);
+            // The learner's own lines show the portrait the login loads (the server's default for the shipped account).
             var game = Play<DialogueGame>("Dialogue", GameType.Speaking, UnitType.DIALOGUESPEAKING, dialogue: true);
             RunFrames(() => false, 1.5f);
             game.goButtonObj.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
@@ -227,7 +226,6 @@ namespace Program.Tests
         {
             StartBehindTheCardCheck();
             BehindTheSpeechCountAndAuthorization();
-            WebTools.UserPortrait = new Texture2D(1, 1);
             // The BBC course's book, as the course page opens it (its package downloaded into the books folder).
             Data.LoadCourse("BBC");
             Data.courseObj.Versions("BBC").chosengrade = 1;

@@ -220,7 +220,6 @@ namespace Program.Tests
         {
             StartBehindTheCardCheck();
             BehindTheSpeechCountAndAuthorization();
-            WebTools.UserPortrait = new Texture2D(1, 1);
             Data.LoadCourse("BBC");
             Data.courseObj.Versions("BBC").chosengrade = 1;
             Data.LoadBookData("BBC", "BBC", 1);
