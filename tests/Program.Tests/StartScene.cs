@@ -68,12 +68,16 @@ namespace Program.Tests
         /// <summary>What the server answers at a path from now on.</summary>
         protected void Answer(string path, string text) => File.WriteAllText(Path.Combine(DataFolder, path), text);
 
-        /// <summary>Loads the first scene and runs it until the version check has had its answer.</summary>
-        protected void Start()
+        /// <summary>
+        /// Loads the first scene and runs it until the version check has had its answer and (unless told not to) the
+        /// intro video (5 s) has ended into the Login page.
+        /// </summary>
+        protected void Start(bool untilTheVideoEnds = true)
         {
             SceneManager.LoadNow(AppMainScene.Name);
             var update = Get<UpdateCtrl>();
             Xunit.Assert.True(RunFrames(() => !update.text.text.StartsWith("正在检测"), 10));
+            Xunit.Assert.True(RunFrames(() => !untilTheVideoEnds || !PageManager.Get.videoPanel.activeSelf, 6));
             RunFrames(() => false, 0.2f);
         }
 
@@ -85,17 +89,34 @@ namespace Program.Tests
         protected void StartBehindTheCardCheck()
         {
             Start();
-            var login = Get<LoginPanel>();
-            ((UnityEngine.UI.InputField)Field(login, "_accountInputText")).text = "student1";
-            ((UnityEngine.UI.InputField)Field(login, "_passwordInputText")).text = "secret";
-            login.agreementToggle.isOn = true;
-            login.onLogin();
+            var login = LogInTheShippedAccount();
             Xunit.Assert.True(RunFrames(() => login.errorPopup.activeSelf, 5));
             Data.InitCardDic();
             typeof(LoginTools).GetMethod("LoginSuccess", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(Get<LoginTools>(), new object[] { false });
             Xunit.Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 10), "page: " + PageManager.Get.CurrentPage);
             RunFrames(() => false, 1);
+        }
+
+        /// <summary>Types the shipped account and its password on the login page, agrees and logs in.</summary>
+        protected static LoginPanel LogInTheShippedAccount()
+        {
+            var login = Get<LoginPanel>();
+            ((UnityEngine.UI.InputField)Field(login, "_accountInputText")).text = "student1";
+            ((UnityEngine.UI.InputField)Field(login, "_passwordInputText")).text = "secret";
+            login.agreementToggle.isOn = true;
+            login.onLogin();
+            return login;
+        }
+
+        /// <summary>Grants the shipped account a card in this test's server data: ending in that many days, with that much time of use left.</summary>
+        protected void GrantCard(string id, int days, int timeleft)
+        {
+            var file = Path.Combine(DataFolder, "accounts", "student1", "account.json");
+            var account = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file));
+            ((Newtonsoft.Json.Linq.JArray)account["login"]["card"]).Add(new Newtonsoft.Json.Linq.JObject
+                { ["id"] = id, ["endtime"] = DateTimeOffset.Now.AddDays(days).ToUnixTimeSeconds().ToString(), ["timeleft"] = timeleft, ["countremain"] = 0 });
+            File.WriteAllText(file, account.ToString());
         }
 
         /// <summary>
