@@ -67,14 +67,14 @@ namespace Player
             Go("CoreEngine", scene.transform).AddComponent<CoreEngine>();
             var ending = Add<BasicEnding>("BasicEnding", scene.transform);
             ending.mainScore_StarsCtrl = Stars("mainScore_StarsCtrl", ending.transform);
-            // The panes stand in the scroll view's content, hidden until a row is put in them.
+            // The panes stand shown in the scroll view's content: the code fills a row put in a pane before it shows the pane.
             var scroll = Add<ScrollRect>("ScrollView", ending.transform);
             var content = Go("Content", scroll.transform);
             scroll.content = content.GetComponent<RectTransform>();
             scroll.gameObject.AddComponent<ScrollViewNevigation>();
             foreach (var pane in new[] { "speakWordPane", "listtenWordPane", "readWordPane", "speakDialoguePane", "listtenDialoguePane",
                 "readDialoguePane", "speakParagraphPane", "listtenParagraphPane", "readParagraphPane" })
-                Set(ending, pane, Go(pane, content.transform, false));
+                Set(ending, pane, Go(pane, content.transform));
             var templates = Go("Templates", ending.transform, false);
             ending.wordObj = Row("wordObj", templates.transform);
             ending.speakWordObj = Row("speakWordObj", templates.transform);

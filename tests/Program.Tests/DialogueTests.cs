@@ -172,7 +172,10 @@ namespace Program.Tests
             Assert.Equal(1, Time.timeScale);
             Assert.False(control.pauseMenu.activeSelf);
             control.OnAchieveBtn();
-            Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "BasicEnding", 3));
+            // The results: a row for each line, the line read aloud with its score.
+            var rows = ResultRows(e => e.speakDialoguePane);
+            Assert.Equal(4, rows.Length);
+            Assert.Contains(rows, r => r.score == 100 && r.wordText.text.StartsWith("Tom : "));
         }
 
         [Fact]
