@@ -166,6 +166,8 @@ namespace Player
             roles.roleItemPrefab = item.transform;
             roles.rect = roles.GetComponent<RectTransform>();
             var preview = Add<SelectRole_RoleDialoguePanelCtrl>("RoleDialoguePanel", roles.transform, false);
+            // The row of each of the role's lines: the score page's sentence row.
+            preview.dialoguePrefab = ScorePage.Sentence(preview.transform);
             Wire(preview);
             Go("_SelectButton", preview.selectButtonImg_2.transform);
             Go("_LastButton", preview.lastButtonTf);
@@ -217,12 +219,7 @@ namespace Player
             page.dialogueScoreControl = stars;
 
             page.sentenceCtrl = Add<ScorePage_SentenceCtrl>("Sentences", page.transform);
-            var sentence = Add<SentenceItemCtrl>("SentenceItem", page.sentenceCtrl.transform, false);
-            Wire(sentence);
-            sentence.playSche.gameObject.AddComponent<Image>();
-            sentence.playButtonObj.AddComponent<Button>().onClick.AddPersistentListener(sentence, nameof(SentenceItemCtrl.OnPlayButtonClicked));
-            sentence.stopButtonObj.SetActive(false);
-            page.sentenceCtrl.sentenceItemPrefab = sentence.transform;
+            page.sentenceCtrl.sentenceItemPrefab = Sentence(page.sentenceCtrl.transform);
 
             page.wordCtrl = Add<ScorePage_WordCtrl>("Words", page.transform);
             var word = Add<WordItemCtrl>("WordItem", page.wordCtrl.transform, false);
@@ -245,6 +242,16 @@ namespace Player
             foreach (var (name, call) in new (string, UnityEngine.Events.UnityAction)[] { ("ReplayButton", page.OnRePlayButtonClicked), ("ReportButton", page.OnReportButtonClicked) })
                 Add<Button>(name, page.transform).onClick.AddListener(call);
             return page;
+        }
+
+        /// <summary>A sentence row (SentenceItemCtrl, a hidden template): its text, play button and progress, stop button.</summary>
+        public static Transform Sentence(Transform parent)
+        {
+            var sentence = Add<SentenceItemCtrl>("SentenceItem", parent, false);
+            Wire(sentence);
+            sentence.playButtonObj.AddComponent<Button>().onClick.AddPersistentListener(sentence, nameof(SentenceItemCtrl.OnPlayButtonClicked));
+            sentence.stopButtonObj.SetActive(false);
+            return sentence.transform;
         }
     }
 
@@ -412,6 +419,7 @@ namespace Player
             Wire(game);
             game.playImage.SetActive(false);
             game.nextButton.AddComponent<Button>().onClick.AddListener(game.onNextButtonClicked);
+            game.nextButton.SetActive(false);
             PassageGameFrame.Wake(game);
         }
     }

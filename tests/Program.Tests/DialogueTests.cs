@@ -194,6 +194,9 @@ namespace Program.Tests
             var items = roles.roleObjs.Select(o => o.GetComponent<SelectRole_RoleCtrl>()).ToList();
             Assert.Equal(new[] { "Amy", "Tom" }, items.Select(r => r.roleName.text));
             Assert.Equal("2/4", items[0].countText.text);
+            // A role's preview lists its lines.
+            items[0].transform.Find("ShowButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(new[] { "Hello Tom, how are you?", "Let us go to school." }, roles.roleDialoguePanelCtrl.GetComponentsInChildren<SentenceItemCtrl>().Select(l => l.text.text));
 
             // Amy is the learner's: her lines are recorded (read aloud), Tom's play from the book package.
             Speak(20);
@@ -445,10 +448,13 @@ namespace Program.Tests
         [Fact]
         public void PrimaryDialogueReadingRebuildsEachLineFromItsWordTiles()
         {
+            // For the primary grades (this account's), DialogueReading is among the reading games: once DialougeSort_Reading
+            // has a score, the company's list (the login's) names DialogueReading, unplayed, as the game of lowest score.
+            PracticeTests.FormerScore("DialougeSort_Reading", 50);
             OpenBook();
-            // For the primary grades (this account's), DialogueReading is among the reading games.
-            var game = Play<DialogueReading>("DialogueReading", GameType.Reading, UnitType.DIALOGUEREADING, dialogue: true);
+            var game = Play<DialogueReading>("DialogueReading", GameType.Reading, UnitType.DIALOGUEREADING, dialogue: true, loginsList: true);
             RunFrames(() => false, 0.2f);
+            Assert.False(game.nextButton.activeSelf);
             var tiles = game.parent.GetComponentsInChildren<WordItem_ReadingGame>(true).Concat(game.verticalPanel.wordItemList).Distinct().Where(t => t.gameObject.activeSelf).ToList();
             Assert.Equal(5, tiles.Count);
             int gold = Data.mastery.gold;

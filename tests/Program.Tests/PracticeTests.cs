@@ -72,7 +72,7 @@ namespace Program.Tests
         }
 
         /// <summary>What a former session of the account posted for a game (its score and time), through the server's route.</summary>
-        protected static void FormerScore(string game, int score)
+        internal static void FormerScore(string game, int score)
         {
             using var client = new System.Net.Http.HttpClient();
             var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
