@@ -76,7 +76,10 @@ namespace Player
             input.textComponent.transform.SetParent(area.transform, false);
         }
 
-        /// <summary>The answer and letter rows of the spelling game: slot and tile templates with their "Image/Text" and "Text".</summary>
+        /// <summary>
+        /// The answer and letter rows of the spelling game: slot and tile templates with their "Image/Text", and the
+        /// slot's "Text" (the expected letter, hidden until ShowAnswer shows it).
+        /// </summary>
         public static void SpellRows(WordSpellGame game)
         {
             var rows = Go("Rows", game.transform);
@@ -86,9 +89,9 @@ namespace Player
                 var tile = Add<Image>(name, row.transform).transform;
                 var image = Add<Button>("Image", tile);
                 Add<TextMeshProUGUI>("Text", image.transform);
-                Add<TextMeshProUGUI>("Text", tile);
                 Set(game, name, tile);
             }
+            Add<TextMeshProUGUI>("Text", game.prefab1, false);
             game.timerImage.gameObject.AddComponent<AudioSource>();
         }
     }
@@ -158,6 +161,8 @@ namespace Player
         {
             var game = GameScenes.Controller<WordCard9_Reading>();
             GameScenes.TextArea(game.inputField);
+            // The word asked for, shown only after misses (ShowWord).
+            game.answerText.gameObject.SetActive(false);
             GameScenes.Wake(game);
         }
     }

@@ -1,7 +1,7 @@
 // Part of the player, the stand-in for Unity's part of running the app: builds the scene ModelEssay (issue 12) on the
 // frame of PassageGameFrame: ModelEssay with its sort pane (the shuffled sentences, tapped into the passage, whose
 // sentences are links that give them back), its base panel (read each sentence aloud, with the pie timers, the stars
-// and the scores), and the shot pane (ModelEssay_ShotPane with ScreenShotCtrl: save the passage as a picture).
+// and the scores), and in it the shot pane (ModelEssay_ShotPane with ScreenShotCtrl: the passage in order, saved as a picture).
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -53,7 +53,8 @@ namespace Player
             panel.replayButton.GetComponent<Button>().onClick.AddListener(panel.onReplayButtonClicked);
             game.basePanel = panel;
 
-            var shot = Add<ScreenShotCtrl>("ShotPane", game.transform);
+            // The passage in order, with its print button, stands in the reading panel: it shows once the passage is sorted.
+            var shot = Add<ScreenShotCtrl>("ShotPane", panel.transform);
             shot.gameObject.AddComponent<ModelEssay_ShotPane>();
             shot.screenShotArea = Go("ScreenShotArea", shot.transform).GetComponent<RectTransform>();
             shot.screenShotArea.sizeDelta = new Vector2(400, 300);
@@ -63,6 +64,8 @@ namespace Player
             shot.titleText.transform.SetParent(shot.screenShotArea, false);
             shot.paragraphText.transform.SetParent(shot.screenShotArea, false);
             shot.printfButton.onClick.AddListener(shot.DoScreenshot);
+            game.titleText = shot.titleText;
+            game.paragraphText = shot.paragraphText;
 
             Wire(game);
             PassageGameFrame.Wake(game);

@@ -39,6 +39,8 @@ namespace Program.Tests
             var items = ((List<SentenceItem_ModelEssaySort>)Field(sort, "sentenceItemList")).OrderBy(i => i.idx).ToList();
             Assert.Equal(3, items.Count);
             void Tap(int idx) => items[idx].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            // While it is sorted, the passage in order is shown nowhere.
+            Assert.DoesNotContain(game.GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text.Contains("six o'clock.") && t.text.Contains("breakfast"));
 
             // A tapped sentence joins the passage; a tap on it there (a link of the text) gives it back.
             Tap(1);
@@ -85,8 +87,11 @@ namespace Program.Tests
         public void SavingThePassageAsAPictureWritesAPngWhereTheDialogSays()
         {
             var game = OpenEssay();
+            // Sorted, the passage shows in order in the reading panel, with the print button.
+            foreach (var item in ((List<SentenceItem_ModelEssaySort>)Field(game.sortPane, "sentenceItemList")).OrderBy(i => i.idx))
+                item.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             var shot = Get<ScreenShotCtrl>();
-            Assert.Contains("Then I eat breakfast", shot.paragraphText.text);
+            Assert.True(RunFrames(() => shot.paragraphText.text.Contains("Then I eat breakfast") && shot.printfButton.gameObject.activeInHierarchy, 5));
 
             // Cancelled (no path answered): nothing is written and no tip shows.
             unsetenv("STANDIN_DIALOG_PATH");

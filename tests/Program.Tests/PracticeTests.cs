@@ -259,12 +259,16 @@ namespace Program.Tests
         static float Score(string word) => Director.gameType == GameType.Reading
             ? Data.runTaskData.elementList.Find(e => e.index == word).readingScore : Data.runTaskData.elementList.Find(e => e.index == word).listeningScore;
 
-        /// <summary>A wrong first answer (the word's score falls by 30 when the learner goes on), then a right one on the next word (up by 30).</summary>
+        /// <summary>
+        /// A wrong first answer (the word's score falls by 30 when the learner goes on), then a right one on the next word
+        /// (up by 30). The answer is not shown before the wrong one.
+        /// </summary>
         static void WrongThenRight<T>(string scene, System.Action<T, string> answer, System.Func<T, string> shownAnswer) where T : GameModule
         {
             var game = Load<T>(scene);
             var word = Director.element.index;
             var before = Score(word);
+            Assert.DoesNotContain(word, shownAnswer(game));
             answer(game, "zzz");
             Assert.True(RunFrames(() => game.bannerWrong.position.x == -960f, 1));
             Assert.Contains(word, shownAnswer(game));
@@ -283,14 +287,19 @@ namespace Program.Tests
             Assert.Equal(System.Math.Min(100, before + 30), Score(word));
         }
 
+        /// <summary>The expected letters that the spelling game's slots show.</summary>
+        static string SlotsShown(WordSpellGame game) => string.Concat(game.prefab1.parent.Cast<Transform>()
+            .Where(t => t != game.prefab1 && t.Find("Text").gameObject.activeSelf).Select(t => t.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text));
+
         [Fact]
         public void TheReadingGamesTakeTheTypedOrSpelledWord()
         {
             StartSession(GameType.Reading);
-            WrongThenRight<WordCard9_Reading>("WordCard9_Reading", (game, text) => { game.inputField.text = text; Enter(); }, game => game.answerText.text);
+            // WordCard9 shows the word from the second miss: a wrong word is typed twice.
+            WrongThenRight<WordCard9_Reading>("WordCard9_Reading", (game, text) => { for (int i = text == "zzz" ? 2 : 1; i > 0; i--) { game.inputField.text = text; Enter(); } },
+                game => game.answerText.gameObject.activeInHierarchy ? game.answerText.text : "");
             WrongThenRight<TestReading>("TestReading", (game, text) => { game.wordinputField.text = text; Enter(); }, game => game.wordanswerText.text);
-            WrongThenRight<WordSpellGame>("WordCard8_Reading", (game, text) => Spell(game, text != "zzz"),
-                game => string.Concat(game.prefab1.parent.Cast<Transform>().Where(t => t != game.prefab1).Select(t => t.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text)));
+            WrongThenRight<WordSpellGame>("WordCard8_Reading", (game, text) => Spell(game, text != "zzz"), SlotsShown);
             Assert.Equal("单词阅读", Object.FindObjectOfType<GameTopBarCtrl>().titleText.text);
         }
 
@@ -299,8 +308,7 @@ namespace Program.Tests
         {
             StartSession(GameType.Listening);
             WrongThenRight<WordCardGame4>("WordCard4_Listening", (game, text) => { game.inputField.text = text; Enter(); }, game => game.answerText.text);
-            WrongThenRight<WordSpellGame>("WordCard", (game, text) => Spell(game, text != "zzz"),
-                game => string.Concat(game.prefab1.parent.Cast<Transform>().Where(t => t != game.prefab1).Select(t => t.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text)));
+            WrongThenRight<WordSpellGame>("WordCard", (game, text) => Spell(game, text != "zzz"), SlotsShown);
         }
     
         [Fact]
