@@ -193,12 +193,15 @@ namespace Player
         {
             var game = GameScenes.Controller<CrossWordGame>();
             game.Bars = new[] { "StartBar", "PuzzleBar", "OverBar" }.Select(name => Go(name, game.transform)).ToArray();
-            // Named Board: GameModule finds the scene's Canvas by name.
-            var board = Go("Board", game.transform).transform;
+            // Named Board: GameModule finds the scene's Canvas by name. CDarg carries a piece to the pointer's screen
+            // pixels, kept in its box: the board is a canvas of its own in those pixels, its pieces in the box's middle.
+            var board = new GameObject("Board", typeof(RectTransform)).transform;
+            board.gameObject.AddComponent<Canvas>();
             game.Canvas = board;
             var carry = board.gameObject.AddComponent<CrossWord.CDarg>();
             carry._DargBody = Go("DargBody", board);
             game.Puzzles.SetParent(board, false);
+            game.Puzzles.position = new Vector3((carry.X_min + carry.X_max) / 2, (carry.Y_min + carry.Y_max) / 2);
             game.Puzzles.gameObject.AddComponent<GridLayoutGroup>();
             carry.Puzzles = game.Puzzles;
             game._Con.SetParent(board, false);

@@ -429,20 +429,11 @@ namespace Program.Tests
                 var word = across ? data.WordH : data.WordS;
                 var partner = game._LetterObj[word.Letters[word.Letters.IndexOf(data) - 1]];
                 var step = (game.LetterLong + game.CardGap) * (across ? Vector3.right : Vector3.down);
-                // Where it belongs, in the world (the app makes the scene's canvas a world-space one, scaled to the camera).
-                var move = partner.transform.parent.TransformPoint(partner.transform.localPosition + step) - letter.transform.position;
-                // Picked up, carried by the pointer (the board keeps within its bounds) and dropped on its place.
-                Input.mousePosition = new Vector3(475 - move.x / 2, 375 - move.y / 2);
-                board.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current)
-                {
-                    position = Input.mousePosition, pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = letter },
-                });
-                Input.mousePosition += move;
+                // Picked up, carried by the pointer to where it belongs (the board stands in the screen's pixels) and dropped.
+                ClickLetter(board, letter);
+                Input.mousePosition = partner.transform.parent.TransformPoint(partner.transform.localPosition + step);
                 RunFrames(() => false, 0.05f);
-                board.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current)
-                {
-                    position = Input.mousePosition, pointerCurrentRaycast = new UnityEngine.EventSystems.RaycastResult { gameObject = letter },
-                });
+                ClickLetter(board, letter);
                 Assert.Same(partner.transform.parent, letter.transform.parent);
                 Assert.Equal(partner.transform.localPosition + step, letter.transform.localPosition);
             }
