@@ -34,7 +34,8 @@ namespace Server
                 else reference = string.Join(" ", lm.Select(i => (string)i["text"]));
             }
 
-            // Sentences end at . ! ? ; and words are runs of letters, digits and apostrophes.
+            // Sentences end at . ! ? ; and words are runs of letters, digits and apostrophes; a part with no words (the
+            // " | " that ends a paragraph's text) is no sentence.
             var sentences = new List<string>();
             var current = "";
             foreach (char c in reference)
@@ -42,7 +43,8 @@ namespace Server
                 current += c;
                 if (".!?;".IndexOf(c) >= 0) { sentences.Add(current); current = ""; }
             }
-            if (current.Length > 0) sentences.Add(current);
+            sentences.Add(current);
+            sentences.RemoveAll(s => !System.Text.RegularExpressions.Regex.IsMatch(s, "[A-Za-z0-9']"));
             var words = sentences.Select(s => System.Text.RegularExpressions.Regex.Matches(s, "[A-Za-z0-9']+").Select(m => m.Value).ToList()).ToList();
             int letters = Math.Max(1, words.Sum(ws => ws.Sum(w => w.Length)));
 

@@ -358,12 +358,13 @@ namespace Program.Tests
                 });
             }
             finally { System.Environment.SetEnvironmentVariable("UNITY_MICROPHONE", null); }
-            Assert.All(stars, n => Assert.InRange(n, 1, 5));
+            // Every word heard: each sentence of the paragraph scores high, and so does the paragraph (their average).
+            Assert.All(stars, n => Assert.Equal(5, n));
             // Each paragraph is scored by the speech cloud's paragraph path.
             Assert.Equal(2, ServerLog.ToString().Split('\n').Count(l => l.StartsWith("POST /en.pred.score")));
             Assert.True(RunFrames(() => Kept().Contains("\"2\""), 5));
             var speak = Newtonsoft.Json.Linq.JObject.Parse(Kept())["701"]["2"];
-            Assert.InRange((int)speak["score"], 20, 100);
+            Assert.Equal(100, (int)speak["score"]);
         }
 
         static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, System.Action action)
