@@ -76,7 +76,10 @@ namespace Player
             input.textComponent.transform.SetParent(area.transform, false);
         }
 
-        /// <summary>The answer and letter rows of the spelling game: slot and tile templates with their "Image/Text" and "Text".</summary>
+        /// <summary>
+        /// The answer and letter rows of the spelling game: slot and tile templates with their "Image/Text", and the
+        /// slot's "Text" (the expected letter, hidden until ShowAnswer shows it).
+        /// </summary>
         public static void SpellRows(WordSpellGame game)
         {
             var rows = Go("Rows", game.transform);
@@ -86,9 +89,9 @@ namespace Player
                 var tile = Add<Image>(name, row.transform).transform;
                 var image = Add<Button>("Image", tile);
                 Add<TextMeshProUGUI>("Text", image.transform);
-                Add<TextMeshProUGUI>("Text", tile);
                 Set(game, name, tile);
             }
+            Add<TextMeshProUGUI>("Text", game.prefab1, false);
             game.timerImage.gameObject.AddComponent<AudioSource>();
         }
     }
@@ -158,6 +161,8 @@ namespace Player
         {
             var game = GameScenes.Controller<WordCard9_Reading>();
             GameScenes.TextArea(game.inputField);
+            // The word asked for, shown only after misses (ShowWord).
+            game.answerText.gameObject.SetActive(false);
             GameScenes.Wake(game);
         }
     }
@@ -188,12 +193,15 @@ namespace Player
         {
             var game = GameScenes.Controller<CrossWordGame>();
             game.Bars = new[] { "StartBar", "PuzzleBar", "OverBar" }.Select(name => Go(name, game.transform)).ToArray();
-            // Named Board: GameModule finds the scene's Canvas by name.
-            var board = Go("Board", game.transform).transform;
+            // Named Board: GameModule finds the scene's Canvas by name. CDarg carries a piece to the pointer's screen
+            // pixels, kept in its box: the board is a canvas of its own in those pixels, its pieces in the box's middle.
+            var board = new GameObject("Board", typeof(RectTransform)).transform;
+            board.gameObject.AddComponent<Canvas>();
             game.Canvas = board;
             var carry = board.gameObject.AddComponent<CrossWord.CDarg>();
             carry._DargBody = Go("DargBody", board);
             game.Puzzles.SetParent(board, false);
+            game.Puzzles.position = new Vector3((carry.X_min + carry.X_max) / 2, (carry.Y_min + carry.Y_max) / 2);
             game.Puzzles.gameObject.AddComponent<GridLayoutGroup>();
             carry.Puzzles = game.Puzzles;
             game._Con.SetParent(board, false);
