@@ -2,7 +2,8 @@
 // ExitGames.Client.Photon): the Photon cloud is a game server and is not rebuilt. Here one process plays the server:
 // connecting succeeds at once, there is one lobby per name, rooms are created and joined with their options and
 // custom properties, players keep custom properties, and the MonoBehaviourPunCallbacks messages that src/ overrides
-// are raised on the next frame when these change. RPCs call the [PunRPC] methods of the views in this process.
+// are raised on the next frame when these change (a change set in a room reaches the local copy then too, in the order
+// sent, as it comes back from the server). RPCs call the [PunRPC] methods of the views in this process.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -89,13 +90,16 @@ namespace Photon.Realtime
         internal Room room;
         public bool IsMasterClient => room != null && room.MasterClientId == ActorNumber;
 
-        /// <summary>Merges the properties (a null value removes the key) and tells every callback target.</summary>
+        /// <summary>Out of a room, merges the properties at once (a null value removes the key); in a room, sends them:
+        /// they are merged when the change comes back, and every callback target is told then, in the order sent.</summary>
         public bool SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, object webFlags = null)
         {
             if (propertiesToSet == null) return false;
             if (expectedValues != null && expectedValues.Any(kv => !Equals(CustomProperties[kv.Key], kv.Value))) return false;
-            var changed = Pun.PhotonNetwork.Merge(CustomProperties, propertiesToSet);
-            if (room != null) Pun.PhotonNetwork.Raise(t => t.OnPlayerPropertiesUpdate(this, changed));
+            if (room == null) { Pun.PhotonNetwork.Merge(CustomProperties, propertiesToSet); return true; }
+            var into = CustomProperties;
+            var changed = (Hashtable)propertiesToSet.Clone();
+            Pun.PhotonNetwork.Raise(t => t.OnPlayerPropertiesUpdate(this, changed), room, () => Pun.PhotonNetwork.Merge(into, changed));
             return true;
         }
         public override string ToString() => "#" + ActorNumber + " '" + NickName + "'";
@@ -124,14 +128,14 @@ namespace Photon.Realtime
         public override int PlayerCount => players.Count;
         public int MasterClientId => masterClientId;
 
-        /// <summary>Merges the properties (a null value removes the key) and tells every callback target.</summary>
+        /// <summary>Sends the properties: they are merged when the change comes back (a null value removes the key), and
+        /// every callback target is told then, in the order sent.</summary>
         public bool SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, object webFlags = null)
         {
             if (propertiesToSet == null) return false;
             if (expectedValues != null && expectedValues.Any(kv => !Equals(CustomProperties[kv.Key], kv.Value))) return false;
-            var changed = Pun.PhotonNetwork.Merge(CustomProperties, propertiesToSet);
-            Pun.PhotonNetwork.Raise(t => t.OnRoomPropertiesUpdate(changed));
-            Pun.PhotonNetwork.RoomListChanged(lobby);
+            var changed = (Hashtable)propertiesToSet.Clone();
+            Pun.PhotonNetwork.Raise(t => t.OnRoomPropertiesUpdate(changed), this, () => { Pun.PhotonNetwork.Merge(CustomProperties, changed); Pun.PhotonNetwork.RoomListChanged(lobby); });
             return true;
         }
         public Player GetPlayer(int id) => players.TryGetValue(id, out var p) ? p : null;
@@ -277,10 +281,17 @@ namespace Photon.Pun
         public static void AddCallbackTarget(MonoBehaviourPunCallbacks target) { if (!targets.Contains(target)) targets.Add(target); }
         public static void RemoveCallbackTarget(MonoBehaviourPunCallbacks target) => targets.Remove(target);
 
-        /// <summary>Raises a callback on every enabled target, on the next frame, as a message from the server would arrive.</summary>
-        internal static void Raise(Action<MonoBehaviourPunCallbacks> callback)
+        /// <summary>Raises a callback on every enabled target, on the next frame, as a message from the server would arrive;
+        /// a change of a room's properties or its players' reaches the server's copy first, and the targets only while
+        /// this client is in that room.</summary>
+        internal static void Raise(Action<MonoBehaviourPunCallbacks> callback, Room room = null, Action change = null)
         {
-            EngineLoop.Post(() => { foreach (var t in targets.ToList()) if (t != null && targets.Contains(t)) callback(t); });
+            EngineLoop.Post(() =>
+            {
+                change?.Invoke();
+                if (room != null && room != CurrentRoom) return;
+                foreach (var t in targets.ToList()) if (t != null && targets.Contains(t)) callback(t);
+            });
         }
 
         internal static Hashtable Merge(Hashtable into, Hashtable from)

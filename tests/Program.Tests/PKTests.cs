@@ -276,16 +276,22 @@ namespace Program.Tests
             var race = Get<RacingGameManager>();
             Assert.True(RunFrames(() => RacingGameManager.IsStart, 10));
             var local = Photon.Pun.PhotonNetwork.LocalPlayer;
+            Assert.True(RunFrames(() => local.CustomProperties["CURRENT_WORD"] != null, 1));
             string word = local.CustomProperties["CURRENT_WORD"].ToString();
             Assert.StartsWith(Data.FindMasterWord(word).c1, race.wordText_PC.text);
 
+            // The own bar judges the answer against the word it answered (the next word is sent after it).
+            var bar = Object.FindObjectsOfType<PlayerInfo_Racing>().Single(i => i.name == "student1");
             race.inputFiled.text = word;
             Input.Press(KeyCode.Return);
             Assert.True(RunFrames(() => (int)local.CustomProperties[Constants.PLAYER_SCORE] == 1, 2));
+            Assert.True(bar.rightObj.activeSelf && !bar.wrongObj.activeSelf);
+            Assert.Equal("<color=green>" + word + "</color>", bar.messageText.text);
             string next = local.CustomProperties["CURRENT_WORD"].ToString();
             race.inputFiled.text = next + "x";
             race.OnEnterButtonClicked();
             Assert.True(RunFrames(() => (int)local.CustomProperties[Constants.PLAYER_SCORE] == 0, 2));
+            Assert.True(bar.wrongObj.activeSelf && !bar.rightObj.activeSelf);
             Assert.Equal("0", race.blueAnswerCountText.text);
 
             // Bob's team reaches 30: every client counts the results, the team's rank is saved, then the result.
@@ -459,7 +465,7 @@ namespace Program.Tests
                 BehindTheSpeechChecks();
                 missile.GetComponent<Button>().onClick.Invoke();
                 Assert.True(game.BTape.activeSelf);
-                Assert.Equal("true", Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties["Recording"]);
+                Assert.True(RunFrames(() => "true".Equals(Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties["Recording"]), 1));
                 Assert.True(RunFrames(() => missile.WinBar.activeSelf, 10));
                 Assert.StartsWith("0|", Photon.Pun.PhotonNetwork.LocalPlayer.CustomProperties["RecordScore"].ToString());
                 Assert.Equal("1", MDTools.Get._score.BScore.text);
