@@ -62,6 +62,7 @@ namespace Player
             Wire(create.bookWindow);
             Wire(create);
             hall.createRoomCtrl = create;
+            create.createBtn.onClick.AddPersistentListener(hall, nameof(PKGameHallCtrl.CreateRoom));
 
             var join = Add<PKGameJoinRoomCtrl>("PKGameJoinRoomCtrl", at, false);
             join.roomPrefab = RoomRow(Go("Rooms", join.transform).transform);
@@ -72,8 +73,11 @@ namespace Player
             Wire(hall.micphoneCheckCtrl);
             Add<UseMicrophone>("UseMicrophone", at);
             Wire(hall);
-            hall.dialogBox.gameObject.SetActive(false);
-            hall.micDialogueBox.gameObject.SetActive(false);
+            foreach (var box in new[] { hall.dialogBox, hall.micDialogueBox })
+            {
+                Wire(box);
+                box.gameObject.SetActive(false);
+            }
             scene.SetActive(true);
         }
     }

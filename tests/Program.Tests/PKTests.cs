@@ -1,3 +1,4 @@
+using HotUpdateScript.Scripts.HotUpdateScript.PK;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -171,6 +172,7 @@ namespace Program.Tests
             form.roomPlayerCountInputField.text = "2";
             form.roomPlayerCountInputField.onEndEdit.Invoke("2");
             Assert.False(form.createBtn.interactable);
+            form.createBtn.OnPointerClick(null);
             form.OnBookLimitButtonClicked(1);
             var book = Object.FindObjectsOfType<PKBookItem>().Single();
             Assert.Equal("PEP 三年级上册", book.nameText.text);
@@ -180,8 +182,9 @@ namespace Program.Tests
             form.unitsPanelCtrl.gameObject.SetActive(false);
             Assert.Equal("已选择课本：1", form.selectBookCountText.text);
             Assert.True(form.createBtn.interactable);
+            Assert.False(Photon.Pun.PhotonNetwork.InRoom);
 
-            hall.CreateRoom();
+            form.createBtn.OnPointerClick(null);
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "PK_Match" && Get<PKMatchCtrl>() != null, 5));
             var room = Photon.Pun.PhotonNetwork.CurrentRoom;
             Assert.Equal(2, room.MaxPlayers);
@@ -240,12 +243,9 @@ namespace Program.Tests
         }
     
 
-        /// <summary>A room of the game made from the hall's form (the first book, unit 1), Bob in the other team and
-        /// ready, started by the host: the game's scene loads and Bob's client enters it too.</summary>
-        void StartGameWithBob(string gameType)
+        /// <summary>The hall's form: room r1 for two, the first book's unit 1.</summary>
+        static PKGameCreatRoomCtrl FillTheForm(PKGameCreatRoomCtrl form)
         {
-            var hall = OpenHall(gameType);
-            var form = hall.createRoomCtrl;
             form.gameObject.SetActive(true);
             RunFrames(() => false, 0.1f);
             form.roomNameInputField.text = "r1";
@@ -254,7 +254,28 @@ namespace Program.Tests
             Object.FindObjectsOfType<PKBookItem>().Single().GetComponent<Button>().onClick.Invoke();
             Object.FindObjectsOfType<PKUnitItem>().Single(u => u.GetUnitID() == "1").GetComponent<Button>().onClick.Invoke();
             form.unitsPanelCtrl.gameObject.SetActive(false);
-            hall.CreateRoom();
+            return form;
+        }
+
+        [Fact]
+        public void ATradeWarRoomOfUnitsWithoutTheChosenContentIsRefusedWithTheHallsMessage()
+        {
+            var hall = OpenHall("Trade War");
+            var form = FillTheForm(hall.createRoomCtrl);
+            // Passages and dialogues only: the first unit has neither.
+            form.wordToggle.OnPointerClick(null);
+            form.createBtn.OnPointerClick(null);
+            Assert.True(hall.dialogBox.gameObject.activeInHierarchy);
+            Assert.Equal("提示", hall.dialogBox.title.text);
+            Assert.Equal("当前选择的课本中没有【文章】和【对话】，请重新选择", hall.dialogBox.text.text);
+            Assert.False(Photon.Pun.PhotonNetwork.InRoom);
+        }
+
+        /// <summary>A room of the game made from the hall's form (the first book, unit 1), Bob in the other team and
+        /// ready, started by the host: the game's scene loads and Bob's client enters it too.</summary>
+        void StartGameWithBob(string gameType)
+        {
+            FillTheForm(OpenHall(gameType).createRoomCtrl).createBtn.OnPointerClick(null);
             Assert.True(RunFrames(() => Get<PKMatchCtrl>() != null, 5));
             RunFrames(() => false, 0.5f);
             var bob = Photon.Pun.PhotonNetwork.AddRemotePlayer("Bob", Remote("Bob", GameManager.PlayerStatus.NOREADY, -1));
