@@ -167,8 +167,8 @@ public class MDmissile : MonoBehaviour
     public void SetSelect(string id)
     {
         var player = Player.transform.GetChild(0);
-        player.GetComponentInChildren<RawImage>().texture= MDTools.Get.GetHead(id);
         player.gameObject.SetActive(true);
+        player.GetComponentInChildren<RawImage>().texture= MDTools.Get.GetHead(id);
         // Replaces any earlier marker for the same player rather than adding a duplicate key.
         if (Select_id.ContainsKey(id))Select_id.Remove(id);
         Select_id.Add(id, player.gameObject);

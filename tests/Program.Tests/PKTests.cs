@@ -525,7 +525,14 @@ namespace Program.Tests
                 Bob.SetCustomProperties(Properties("Win", "2_1", "Add", (int)MDTeam.Red));
                 Assert.True(RunFrames(() => MDTools.Get._score.RScore.text == "1", 2));
                 Assert.Equal(1, MDTools.Get.GetAtt(Bob.UserId).score);
+                // His second comes from the pool (the first, put back), and his pick shows his marker on it.
+                var first = MDTools.Get.GetMs("2_1");
+                Assert.True(RunFrames(() => !first.gameObject.activeSelf, 2));
                 Bob.SetCustomProperties(Properties("Bron", "apple"));
+                RunFrames(() => false, 0.2f);
+                Assert.Same(first, MDTools.Get.GetMs("2_2"));
+                Bob.SetCustomProperties(Properties("Select", "2_2"));
+                Assert.True(RunFrames(() => first.Player.transform.GetChild(0).gameObject.activeSelf, 1));
                 Assert.True(RunMinutes(() => MDTools.Get._score.RScore.text == "0", 130));
                 Assert.Equal(0, MDTools.Get.GetAtt(Bob.UserId).score);
             }
