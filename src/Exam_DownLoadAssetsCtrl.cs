@@ -71,10 +71,8 @@ public class Exam_DownLoadAssetsCtrl : MonoBehaviour {
                         }
                     }
 
-                    // The first listening or spoken topic starts a preload that leads to
-                    // ExamReady, but the loop only breaks out of itself: the unconditional preload
-                    // below still runs too, so both scene loads are queued and whichever
-                    // completion fires first wins.
+                    // The first listening or spoken topic starts the preload that leads to
+                    // ExamReady; a paper without one preloads and opens ExamScene.
                     foreach (TopicsDate topics in constanData.topics) {
                         if (topics.title_type.ToLower() == "listening" || topics.title_type == "听力" || topics.title_type.ToLower() == "spoken" || topics.title_type == "口语") {
                             //预加载音频文件
@@ -86,7 +84,7 @@ public class Exam_DownLoadAssetsCtrl : MonoBehaviour {
                                 //进入试卷界面
                                 SceneManager.LoadScene("ExamReady");
                             }, null);
-                            break;
+                            return;
                         }
                     }
 

@@ -155,6 +155,9 @@ namespace Program.Tests
             // The paper's audio is kept beside the paper for the exam.
             Assert.True(File.Exists(Path.Combine(Application.streamingAssetsPath, "Listening", "moni-2020-beijing-listen", "0_0_0.wav")));
             RunFrames(() => false, 0.1f);
+            // One download of it, which ends here (a second one had raced it to ExamScene).
+            Assert.Single(ServerLog.ToString().Split('\n'), l => l.StartsWith("GET /media/exam/apple.wav"));
+            Assert.Equal("ExamReady", SceneManager.GetActiveScene().name);
             var check = Get<ExamReadyDebugCtrl>();
             Assert.Equal("2020年北京听力模拟卷", check.titleText.text);
             Assert.Equal("Li Ming", check.nameText.text);
