@@ -160,6 +160,13 @@ namespace Program.Tests
             Assert.Equal(readAloud.Append("Speak-SingleMC").Select(_ => right ? 1 : 0), readAloud.Append("Speak-SingleMC").Select(typeid => (int)details[Topic(typeid).topic.titleid]["tNum"]));
             // A spoken topic scores its grade's share of the topic's point.
             Assert.Equal(right ? grades / 100 + 1 : 0, (float)kept[0]["score"], 2);
+            // The expression was scored as an open answer on its key words and model answers, shown in the review.
+            Assert.Contains("en.pqan.score", ServerLog.ToString());
+            Assert.True(Until(() => exam.uploadDataCtrl.uploadSuccessObj.activeSelf));
+            exam.uploadDataCtrl.lookAnswerButton.onClick.Invoke();
+            RunFrames(() => false, 0.2f);
+            var expression = (ExaminationSpeakTopicExpressionTopic)Topics().Single(t => t.topic.typeid == "Speak-TopicExpression");
+            Assert.Equal("I like apples.\n\nApples are sweet.\n\n", expression.examinationChoiseProblemBase.analyzesText.text);
         }
     }
 }
