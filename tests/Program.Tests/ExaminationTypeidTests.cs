@@ -39,20 +39,15 @@ namespace Program.Tests
         }
 
         /// <summary>
-        /// Corrects the word of the key's change in a correction topic: a click on the word's link, the modify button, the
-        /// key's word (or a wrong one) typed and OK (the pointer over the item, as its clicks are taken only then).
+        /// Corrects the word of the key's change in a correction topic: the player's click on the word (the pointer enters
+        /// the item first, as its clicks are taken only then), the modify button, the key's word (or a wrong one) typed and OK.
         /// </summary>
         static void Correct(ExaminationTopicBase topic, bool right)
         {
             var item = topic.GetComponentInChildren<ExaminationCorrectWQCtrl>();
             var change = item.rightAnswers.FindIndex(a => a.status == "modify");
-            var text = item.questionTextPro;
-            var link = text.textInfo.linkInfo.Single(l => l.GetLinkID() == change.ToString());
-            var character = text.textInfo.characterInfo[link.linkTextfirstCharacterIndex];
-            var at = text.transform.position + (character.bottomLeft + character.topRight) / 2;
-            var pointer = new UnityEngine.EventSystems.PointerEventData(null) { position = at };
-            item.OnPointerEnter(pointer);
-            text.GetComponent<TMPro.Examples.TMP_TextSelector_B>().OnPointerClick(pointer);
+            string PathOf(UnityEngine.Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+            new Player.PlayerConsole(new StringReader(""), TextWriter.Null).Execute("click " + PathOf(item.questionTextPro.transform) + " " + item.rightAnswers[change].word);
             Assert.True(item.buttonImage.activeSelf);
             item.onButtonClicked(0);
             item.inputField.text = right ? item.rightAnswers[change].modify : "wrong";
