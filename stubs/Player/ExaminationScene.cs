@@ -78,7 +78,14 @@ namespace Player
             Register<ExaminationSelectListenQComMCTopic, ExaminationSelectFillBlankFillBlankCtrl>("FillBlank-FillBlank", FillBlank);
             foreach (var typeid in new[] { "TransQ-ChToEn", "TransQ-EnToCh" }) Register<ExaminationSelectListenQComMCTopic, ExaminationTransQCtrl>(typeid);
             foreach (var typeid in new[] { "ListenQ-TF", "TF-FillBlank" }) Register<ExaminationSelectListenQComMCTopic, ExaminationTFTFCtrl>(typeid);
-            Register<ExaminationSelectListenQComMCTopic, ExaminationWordListenQCtrl>("listenWrite");
+            // The word written as heard: a translation's box, its audio played as the box is selected, and no question text
+            // (its title is the word).
+            Register<ExaminationSelectListenQComMCTopic, ExaminationTransQCtrl>("listenWrite", shape: topic =>
+            {
+                var item = topic.examinationChoiseProblemBase;
+                UnityEngine.Object.DestroyImmediate(item.questionTextPro.transform.parent.gameObject);
+                item.questionTextPro = null;
+            });
             Register<ExaminationSelectListenQEssayMCTopic, ExaminationSelectListenQComMCCtrl>("ListenQ-EssayMC");
             Register<ExaminationSelectListenQEssayMCTopic, ExaminationSelectSpeakSingleMCCtrl>("Speak-SingleMC");
             Register<ExaminationReadCQSingleMCTopic, ExaminationSelectListenQComMCCtrl>("ReadCQ-SingleMC");

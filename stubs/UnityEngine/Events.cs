@@ -154,7 +154,7 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
 
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler, ISelectHandler
     {
         [Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
         [Serializable] public class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
@@ -169,5 +169,6 @@ namespace UnityEngine.EventSystems
         public virtual void OnDrag(PointerEventData d) => Raise(EventTriggerType.Drag, d);
         public virtual void OnEndDrag(PointerEventData d) => Raise(EventTriggerType.EndDrag, d);
         public virtual void OnDrop(PointerEventData d) => Raise(EventTriggerType.Drop, d);
+        public virtual void OnSelect(BaseEventData d) => Raise(EventTriggerType.Select, d);
     }
 }

@@ -373,6 +373,57 @@ namespace Program.Tests
             Assert.Equal(new[] { "90", "90", "90" }, items().Skip(2).Select(i => i.scoreText.text));
         }
 
+        /// <summary>
+        /// Unit 2's start test writes each word as heard (listenWrite): the word is not shown, its box plays the word's
+        /// audio from the word bundle when the player selects it, and the word typed is scored against it and kept.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void AStartTestsWordWrittenAsHeardIsScoredAndKept(bool right)
+        {
+            OpenTaskPage().button.onClick.Invoke();
+            var pane = Get<NewTaskPane>();
+            Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 5, 5));
+            int posted = 0;
+            foreach (var item in pane.GetComponentsInChildren<NewTaskItem>())
+                pane.StartCoroutine(WebTools.SendData(Constants.SetNewTaskScore, new Dictionary<string, string>
+                    { { "account", "student1" }, { "score", "90" }, { "duration", "60" }, { "taskId", item.taskStructObj.taskId } }, _ => posted++));
+            Assert.True(RunFrames(() => posted == 5, 5));
+            pane.onNextButton();
+            var course = Get<TaskCoursePane>();
+            Assert.True(RunFrames(() => course.gameObject.activeInHierarchy, 5));
+            course.courseDrop.value = 1;
+            course.gradeDrop.value = 1;
+            course.unitDrop.value = 2;
+            course.onButtonClicked();
+            CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ExaminationScene" && ExaminationManager.Get.problemObjList.Count == 4, 10));
+            Assert.Contains("unitName=Unit 2", ServerLog.ToString());
+
+            var player = new Player.PlayerConsole(new StringReader(""), TextWriter.Null);
+            var words = ExaminationManager.Get.problemObjList.Select(o => o.GetComponent<ExaminationTopicBase>()).Where(t => t.topic.typeid == "listenWrite").ToArray();
+            for (int i = 0; i < words.Length; i++)
+            {
+                var topic = words[i];
+                var word = topic.topic.single.answers[0];
+                Assert.DoesNotContain(topic.GetComponentsInChildren<TMP_Text>(), t => t.gameObject.activeInHierarchy && t.text.Contains(word));
+                var input = topic.GetComponentInChildren<UnityEngine.UI.InputField>();
+                Assert.True(RunFrames(() => !AudioController.Instance.isPlaying, 5));
+                player.Execute("click " + string.Join("/", input.GetComponentsInParent<Transform>().Reverse().Select(t => t.name)) + "#" + i);
+                Assert.True(AudioController.Instance.isPlaying);
+                Assert.Equal(word, AudioController.Instance.AudioSource.clip.name);
+                input.text = right ? word : "wrong";
+                input.onEndEdit.Invoke(input.text);
+            }
+            Get<ExaminationCtrl>().OnSubmitButtonClicked();
+            // Two of the four questions (the words) right: 50; both wrong: 0.
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "plancourse.json")) && Kept("plancourse.json").Contains("score"), 5));
+            var kept = Newtonsoft.Json.Linq.JObject.Parse(Kept("plancourse.json"));
+            Assert.Equal(right ? 50 : 0, (int)kept["score"]);
+            Assert.Contains(right ? "\"cat\"" : "\"wrong\"", (string)kept["answers"]);
+        }
+
         [Fact]
         public void AUnitExercisesTaskOpensItsPaperByTaskIdAndItsKeptScoreShowsItDone()
         {
