@@ -284,11 +284,7 @@ namespace Program.Tests
             var pane = Get<NewTaskPane>();
             Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 5, 5));
             // Each task ends as the games' score panels end it: its score posted by SetNewTaskScore.
-            int posted = 0;
-            foreach (var item in pane.GetComponentsInChildren<NewTaskItem>())
-                pane.StartCoroutine(WebTools.SendData(Constants.SetNewTaskScore, new Dictionary<string, string>
-                    { { "account", "student1" }, { "score", "90" }, { "duration", "60" }, { "taskId", item.taskStructObj.taskId } }, _ => posted++));
-            Assert.True(RunFrames(() => posted == 5, 5));
+            PostTaskScores(pane.GetComponentsInChildren<NewTaskItem>().Select(i => i.taskStructObj.taskId).ToArray());
 
             // All units done: next answers 201 and the course list (NewTaskResetUrl) opens the course pane.
             pane.onNextButton();
@@ -298,13 +294,8 @@ namespace Program.Tests
             Assert.Equal(new[] { "空", "人教版" }, course.courseDrop.options.Select(o => o.text));
             course.onButtonClicked();
             Assert.Equal("请选择课本", course.Bar_Hint.GetComponent<TextMeshProUGUI>().text);
-            course.courseDrop.value = 1;
-            course.gradeDrop.value = 1;
-            course.unitDrop.value = 1;
-            course.onButtonClicked();
-            CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             // The chosen unit's start test (SetPlanCourseUrl) opens in the examination scene.
-            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ExaminationScene", 10));
+            TakeTheStartTestOf(course, 1);
             Assert.Contains("POST /SetPlanCourseUrl {account=student1, courseId=SCHOOL_PEP_3, gradeId=3, unitName=Unit 1}", ServerLog.ToString());
             var exam = Get<ExaminationCtrl>();
             var options = new System.Func<ExamSelectTextOptionCtrl[]>(() => Object.FindObjectsOfType<ExamSelectTextOptionCtrl>());
@@ -323,6 +314,49 @@ namespace Program.Tests
             Assert.Equal("nt-start-pep3-u1", items[0].taskStructObj.taskId);
             Assert.Equal("50", items[0].scoreText.text);
             Assert.Equal(new[] { "90", "90", "90", "90" }, items.Skip(1).Select(i => i.scoreText.text));
+        }
+
+        /// <summary>
+        /// Unit 2's start test writes each word as heard (listenWrite): the word is not shown, its box plays the word's
+        /// audio from the word bundle when the player selects it, and the word typed is scored against it and kept.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void AStartTestsWordWrittenAsHeardIsScoredAndKept(bool right)
+        {
+            OpenTaskPage().button.onClick.Invoke();
+            var pane = Get<NewTaskPane>();
+            Assert.True(RunFrames(() => pane.GetComponentsInChildren<NewTaskItem>().Length == 5, 5));
+            PostTaskScores(pane.GetComponentsInChildren<NewTaskItem>().Select(i => i.taskStructObj.taskId).ToArray());
+            pane.onNextButton();
+            var course = Get<TaskCoursePane>();
+            Assert.True(RunFrames(() => course.gameObject.activeInHierarchy, 5));
+            TakeTheStartTestOf(course, 2);
+            Assert.True(RunFrames(() => ExaminationManager.Get.problemObjList.Count == 4, 10));
+            Assert.Contains("unitName=Unit 2", ServerLog.ToString());
+
+            var player = new Player.PlayerConsole(new StringReader(""), TextWriter.Null);
+            var words = ExaminationManager.Get.problemObjList.Select(o => o.GetComponent<ExaminationTopicBase>()).Where(t => t.topic.typeid == "listenWrite").ToArray();
+            for (int i = 0; i < words.Length; i++)
+            {
+                var topic = words[i];
+                var word = topic.topic.single.answers[0];
+                Assert.DoesNotContain(topic.GetComponentsInChildren<TMP_Text>(), t => t.gameObject.activeInHierarchy && t.text.Contains(word));
+                var input = topic.GetComponentInChildren<UnityEngine.UI.InputField>();
+                Assert.True(RunFrames(() => !AudioController.Instance.isPlaying, 5));
+                player.Execute("click " + string.Join("/", input.GetComponentsInParent<Transform>().Reverse().Select(t => t.name)) + "#" + i);
+                Assert.True(AudioController.Instance.isPlaying);
+                Assert.Equal(word, AudioController.Instance.AudioSource.clip.name);
+                input.text = right ? word : "wrong";
+                input.onEndEdit.Invoke(input.text);
+            }
+            Get<ExaminationCtrl>().OnSubmitButtonClicked();
+            // Two of the four questions (the words) right: 50; both wrong: 0.
+            Assert.True(RunFrames(() => File.Exists(Path.Combine(DataFolder, "accounts", "student1", "plancourse.json")) && Kept("plancourse.json").Contains("score"), 5));
+            var kept = Newtonsoft.Json.Linq.JObject.Parse(Kept("plancourse.json"));
+            Assert.Equal(right ? 50 : 0, (int)kept["score"]);
+            Assert.Contains(right ? "\"cat\"" : "\"wrong\"", (string)kept["answers"]);
         }
 
         [Fact]
@@ -351,20 +385,11 @@ namespace Program.Tests
 
             // The unit's other tasks end as the games' score panels end them; then, in the same run, next, the course
             // pane and the chosen unit's start test, answered wrong (B).
-            int posted = 0;
-            foreach (var taskId in new[] { "nt-u1-listening", "nt-u1-reading", "nt-u1-speaking" })
-                Get<NewTaskPane>().StartCoroutine(WebTools.SendData(Constants.SetNewTaskScore, new Dictionary<string, string>
-                    { { "account", "student1" }, { "score", "90" }, { "duration", "60" }, { "taskId", taskId } }, _ => posted++));
-            Assert.True(RunFrames(() => posted == 3, 5));
+            PostTaskScores("nt-u1-listening", "nt-u1-reading", "nt-u1-speaking");
             Get<NewTaskPane>().onNextButton();
             var course = Get<TaskCoursePane>();
             Assert.True(RunFrames(() => course.gameObject.activeInHierarchy, 5));
-            course.courseDrop.value = 1;
-            course.gradeDrop.value = 1;
-            course.unitDrop.value = 1;
-            course.onButtonClicked();
-            CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ExaminationScene", 10));
+            TakeTheStartTestOf(course, 1);
             var options = new System.Func<ExamSelectTextOptionCtrl[]>(() => Object.FindObjectsOfType<ExamSelectTextOptionCtrl>());
             Assert.True(RunFrames(() => options().Length == 6, 5));
             options()[1].GetComponent<UnityEngine.UI.Toggle>().isOn = true;
@@ -373,6 +398,27 @@ namespace Program.Tests
             Assert.True(RunFrames(() => Kept("plancourse.json").Contains("\"score\":0"), 5));
             Assert.Single(ServerLog.ToString().Split('\n'), l => l.StartsWith("POST /SetNewTaskUnitExam"));
             Assert.Equal("A", (string)Newtonsoft.Json.Linq.JObject.Parse(Kept("taskscores.json"))["nt-u1-exercises"]["result"]["data"][0]["answers"][0][0]);
+        }
+
+        /// <summary>The tasks end as the games' score panels end them: their scores posted by SetNewTaskScore.</summary>
+        void PostTaskScores(params string[] taskIds)
+        {
+            int posted = 0;
+            foreach (var taskId in taskIds)
+                Make<UnityEngine.UI.Image>("Ending").StartCoroutine(WebTools.SendData(Constants.SetNewTaskScore, new Dictionary<string, string>
+                    { { "account", "student1" }, { "score", "90" }, { "duration", "60" }, { "taskId", taskId } }, _ => posted++));
+            Assert.True(RunFrames(() => posted == taskIds.Length, 5));
+        }
+
+        /// <summary>The course pane's choice of PEP 3's unit (its place in the unit list) confirmed: its start test opens.</summary>
+        void TakeTheStartTestOf(TaskCoursePane course, int unit)
+        {
+            course.courseDrop.value = 1;
+            course.gradeDrop.value = 1;
+            course.unitDrop.value = unit;
+            course.onButtonClicked();
+            CoreEngine.Get.confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "ExaminationScene", 10));
         }
 
         /// <summary>
