@@ -499,14 +499,8 @@ namespace Program.Tests
         [Fact]
         public void TheSpokenWordGamesScoreTheMicrophoneBehindTheSpeechChecks()
         {
-            StartSession(GameType.Speaking);
-            var game = Playing<BasicWord3>();
-            BehindTheSpeechCountAndAuthorization();
             // BasicWord3: the right meaning, then the word said (a tone for each of its sounds): a high score, 2 gold.
-            var word = Director.element.index;
-            game.wordItem.transform.parent.GetComponentsInChildren<BasicWordItem>().First(o => o.word == word).onButtonClicked();
-            Microphone(true);
-            Record(game.upWordItem.onRecordButtonClicked);
+            var (game, word) = SayTheFirstWord();
             Assert.True(Chivox.WordGrade >= Constants.wordScoreHigh);
             Assert.True(game.nextButton.activeSelf);
             game.nextButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
@@ -535,8 +529,8 @@ namespace Program.Tests
             Assert.Equal(Tools.GetScoreLevel(Chivox.WordGrade, true), rows.Single(r => r.wordText.text == word).scoreImage.GetComponentInChildren<UnityEngine.UI.Text>().text);
         }
     
-        [Fact]
-        public void ASaidWordsSoundsScoreOnTheIPAPagesButtonsAndTheMePagesSoundCount()
+        /// <summary>A speaking session's BasicWord3 behind the speech checks: the right meaning, then the word said (a tone for each of its sounds).</summary>
+        (BasicWord3 game, string word) SayTheFirstWord()
         {
             StartSession(GameType.Speaking);
             var game = Playing<BasicWord3>();
@@ -545,6 +539,13 @@ namespace Program.Tests
             game.wordItem.transform.parent.GetComponentsInChildren<BasicWordItem>().First(o => o.word == word).onButtonClicked();
             Microphone(true);
             Record(game.upWordItem.onRecordButtonClicked);
+            return (game, word);
+        }
+
+        [Fact]
+        public void ASaidWordsSoundsScoreOnTheIPAPagesButtonsAndTheMePagesSoundCount()
+        {
+            var word = SayTheFirstWord().word;
             Director.QuitGame();
             Assert.True(RunFrames(() => PageManager.Get != null && !Director.inGame, 3));
 
