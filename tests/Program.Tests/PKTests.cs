@@ -269,6 +269,9 @@ namespace Program.Tests
             Assert.Equal("提示", hall.dialogBox.title.text);
             Assert.Equal("当前选择的课本中没有【文章】和【对话】，请重新选择", hall.dialogBox.text.text);
             Assert.False(Photon.Pun.PhotonNetwork.InRoom);
+            // Its 确定 button closes it.
+            hall.dialogBox.transform.Find("确定").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+            Assert.False(hall.dialogBox.gameObject.activeSelf);
         }
 
         /// <summary>A room of the game made from the hall's form (the first book, unit 1), Bob in the other team and
