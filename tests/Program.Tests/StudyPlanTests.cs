@@ -382,6 +382,8 @@ namespace Program.Tests
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Task && items().Length == 5 && items()[4].scoreText.text == "50", 5));
             var unit = Get<NewTaskPane>().unitItem.transform.parent.Cast<Transform>().First(t => t.name.StartsWith("unitItem("));
             Assert.Equal("人教版三年级Unit 1学习    学习进度25%", unit.GetComponentInChildren<TextMeshProUGUI>().text);
+            // The page stays (the intro video, which ends into the login page, plays only at the app's start).
+            Assert.False(RunFrames(() => PageManager.Get.CurrentPage != Constants.AppPage.Task, 6));
 
             // The unit's other tasks end as the games' score panels end them; then, in the same run, next, the course
             // pane and the chosen unit's start test, answered wrong (B).
