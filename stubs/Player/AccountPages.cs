@@ -33,8 +33,10 @@ namespace Player
             page.AddComponent<RawImage>();
             page.AddComponent<AudioSource>();
             // Init must run before the panel's first frame (its Update reads what Init finds), as the scene's set-up does;
-            // then the scene plays the clip, which ends into the Login page (the panel's endCallBack).
+            // then the scene plays the clip, which ends into the Login page (the panel's endCallBack). Not on a return to
+            // AppMain in a logged-in session (AppMain.Start opens its page; the Login page would log it out).
             video.Init();
+            if (Director.IsLogin) return;
             video.Play();
             page.SetActive(true);
         }

@@ -146,8 +146,9 @@ namespace Program.Tests
             Assert.Contains(Kept("speaklistentimes.json"), v => (string)v["rate"] == "1/3");
 
             ending.onNextButtonClicked();
-            // Back on the page the session came from, the unit page.
+            // Back on the page the session came from, the unit page, and still there after the intro video's time.
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 2));
+            Assert.False(RunFrames(() => PageManager.Get.CurrentPage != Constants.AppPage.Unit, 6));
         }
     
         [Fact]
