@@ -222,10 +222,12 @@ namespace Player
             game._PPrefab = Go("Piece", letter.transform.parent);
             game._colors = new List<Color> { Color.red, Color.green, Color.blue, Color.yellow };
 
-            // The meaning cards: the meaning, and the button with its number badge (child 0) and wrong mark (child 1).
+            // The meaning cards: the meaning, and the button (it picks the card) with its number badge (child 0) and wrong
+            // mark (child 1).
             var card = Add<CwordTran>("WordCard", letter.transform.parent);
             card.text = Add<Text>("Text", card.transform);
             card.Btn = Add<Button>("Btn", card.transform);
+            card.Btn.onClick.AddPersistentListener(card, nameof(CwordTran.BtnClick));
             Add<Text>("Text", Go("Number", card.Btn.transform, false).transform);
             Go("Wrong", card.Btn.transform, false);
             card.gameObject.SetActive(false);

@@ -447,18 +447,18 @@ namespace Program.Tests
             var first = cards.Single(c => c.num == 1);
             Assert.Equal(first.word.Id.ToLower(), game._SelectWord.GetComponentInChildren<UnityEngine.UI.Text>().text);
 
-            // A wrong meaning first: the word scores 0 and its right meaning then pays nothing.
+            // A wrong meaning first (its card's button clicked): the word scores 0 and its right meaning then pays nothing.
             var gold = Data.mastery.gold;
-            cards.First(c => c.num != 1).BtnClick();
+            cards.First(c => c.num != 1).Btn.onClick.Invoke();
             var element = Data.runTaskData.elementList.Find(e => e.index == first.word.Id.ToLower());
             Assert.Equal(0, element.readingScore);
-            first.BtnClick();
+            first.Btn.onClick.Invoke();
             Assert.Equal(gold, Data.mastery.gold);
             // The others right at the first try: 100 and 2 gold each.
             foreach (var card in cards.Where(c => c.num != 1))
             {
                 game.NumBar.GetChild(card.num - 1).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                card.BtnClick();
+                card.Btn.onClick.Invoke();
                 Assert.Equal(100, Data.runTaskData.elementList.Find(e => e.index == card.word.Id.ToLower()).readingScore);
             }
             Assert.Equal(gold + 2 * (cards.Length - 1), Data.mastery.gold);
