@@ -223,7 +223,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheVideoButtonLoadsTheVideoSceneWithTheNodesVideo()
+        public void TheVideoButtonPlaysTheNodesVideoToItsEndBackOnTheExercisesPage()
         {
             var panel = OpenExercises();
             Item(panel, "Unit 1 Hello").ClickItem();
@@ -232,6 +232,13 @@ namespace Program.Tests
             panel.onVideoButtonCilcked();
             Assert.True(Loaded("VideoGame"));
             Assert.Equal("http://media.learning-assets.example/exercises/video/1011.mp4", Singleton<VideoManager>.Instance.url);
+            // Served as a placeholder movie of 2 s, it plays to its end, which goes back to the exercises page.
+            var video = Get<VideoGame>();
+            Assert.True(RunFrames(() => video.player.isPlaying, 1));
+            Assert.Equal(2, video.player.length);
+            Assert.Contains("GET /exercises/video/1011.mp4 -> 200", ServerLog.ToString());
+            Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Exercises
+                && Get<ExercisesPanel>().isActiveAndEnabled, 3));
         }
 
         [Fact]
