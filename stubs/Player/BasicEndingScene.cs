@@ -1,7 +1,8 @@
 // Part of the player, the stand-in for Unity's part of running the app: the scene "BasicEnding", the results of a
 // practice session. It holds BasicEnding with its panes (listening, reading and speaking rows of words, dialogue lines
 // and paragraph sentences) in a scroll view, the row templates (BsaicWordItem: text, model and replay buttons, score
-// badge, stars, the syllable chart), an AudioController for the model and replay audio and CoreEngine.
+// badge, stars, the syllable chart), the spoken words (WordListCtrl with its ten WordDictItem slots, each with its
+// ProChart bar), an AudioController for the model and replay audio and CoreEngine.
 using System.Collections.Generic;
 using System.Linq;
 using CP.ProChart;
@@ -52,6 +53,16 @@ namespace Player
             return row;
         }
 
+        /// <summary>A spoken word's slot: the word, its score and times spoken, the icon and the score's bar.</summary>
+        static Transform WordDictItem(int index, Transform parent)
+        {
+            var item = Add<WordDictItem>("WordDictItem" + index, parent);
+            Wire(item);
+            item.wordBarChart = Add<BarChart>("wordBarChart", item.transform);
+            item.gameObject.AddComponent<Button>().onClick.AddListener(item.OnItemClicked);
+            return item.transform;
+        }
+
         public static void Build()
         {
             GameScenes.RegisterPrefabs();
@@ -75,6 +86,9 @@ namespace Player
             foreach (var pane in new[] { "speakWordPane", "listtenWordPane", "readWordPane", "speakDialoguePane", "listtenDialoguePane",
                 "readDialoguePane", "speakParagraphPane", "listtenParagraphPane", "readParagraphPane" })
                 Set(ending, pane, Go(pane, content.transform));
+            // The words said in the session (Data.wordSpeakingList, which the scene's OnDisable clears), beside the speaking rows.
+            var list = Add<WordListCtrl>("WordListCtrl", content.transform);
+            list.WordDicItemList = Enumerable.Range(0, 10).Select(i => WordDictItem(i, list.transform)).ToList();
             var templates = Go("Templates", ending.transform, false);
             ending.wordObj = Row("wordObj", templates.transform);
             ending.speakWordObj = Row("speakWordObj", templates.transform);

@@ -1,7 +1,6 @@
 // Part of the player, the stand-in for Unity's part of running the app: the records of the Me page's first tab
 // (MePanel.panes[0], the tab the page opens on): the mastery panes (IpaPane, the sounds' score out of 4400; MePane, the
-// weak words of listening, reading and speaking with their WordImage template) and the spoken words (WordListCtrl with
-// its ten WordDictItem slots, each with its ProChart bar); and the reports of MyInfo (the subject records, built under it
+// weak words of listening, reading and speaking with their WordImage template); and the reports of MyInfo (the subject records, built under it
 // by SubjectStatisticsPages): the learning record (MyLearnRecord with its tags and panes LearnRecord_Progress,
 // LearnRecord_Knowledge, LearnRecord_TopicCount and LearnRecord_ScoreStatistics with ScoreStatistics_All and
 // ScoreStatistics_OneDay) and the homework report's panes (MyHomework with HomeworkPane_Knowledge,
@@ -251,10 +250,6 @@ namespace Player
             Wire(mePane);
             mePane.wordImage = WordImage(weak.transform);
             weak.SetActive(true);
-
-            var list = Add<WordListCtrl>("WordListCtrl", tab, false);
-            list.WordDicItemList = Enumerable.Range(0, 10).Select(i => WordDictItem(i, list.transform)).ToList();
-            list.gameObject.SetActive(true);
         }
 
         /// <summary>A weak word's template (hidden; MePane shows its copies): word, sounds, meaning and its button.</summary>
@@ -267,16 +262,6 @@ namespace Player
             word.buttonImage = word.gameObject.AddComponent<Image>();
             word.gameObject.AddComponent<Button>().onClick.AddPersistentListener(word, nameof(word.onButtonClicked));
             return word;
-        }
-
-        /// <summary>A spoken word's slot: the word, its score and times spoken, the icon and the score's bar.</summary>
-        static Transform WordDictItem(int index, Transform parent)
-        {
-            var item = Add<WordDictItem>("WordDictItem" + index, parent);
-            Wire(item);
-            item.wordBarChart = Add<BarChart>("wordBarChart", item.transform);
-            item.gameObject.AddComponent<Button>().onClick.AddListener(item.OnItemClicked);
-            return item.transform;
         }
     }
 }

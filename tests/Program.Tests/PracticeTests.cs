@@ -507,6 +507,7 @@ namespace Program.Tests
             Assert.Equal(122, Data.mastery.gold);
             Assert.Equal(Chivox.WordGrade, Data.runTaskData.elementList.Find(e => e.index == word).speakingScore);
             Assert.Contains(Data.wordSpeakingList, w => w.word == word);
+            var (first, firstScore) = (word, Chivox.WordGrade);
 
             // BasicWord: the word said in silence scores low and pays nothing.
             var basic = Load<BasicWord>("BasicWord");
@@ -527,6 +528,12 @@ namespace Program.Tests
             var rows = Object.FindObjectOfType<BasicEnding>().speakWordPane.GetComponentsInChildren<BsaicWordItem>();
             Assert.Equal(3, rows.Length);
             Assert.Equal(Tools.GetScoreLevel(Chivox.WordGrade, true), rows.Single(r => r.wordText.text == word).scoreImage.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            // Beside them, the words said in the session: word, score, times said and the score's bar; the other slots hidden.
+            var slots = Object.FindObjectOfType<WordListCtrl>().WordDicItemList.Select(s => s.GetComponent<WordDictItem>()).ToArray();
+            Assert.Equal(new[] { first, word }, slots.Where(s => s.gameObject.activeInHierarchy).Select(s => s.wordText.text));
+            Assert.Equal(new[] { firstScore + "/", Chivox.WordGrade + "/" }, slots.Take(2).Select(s => s.scoreText.text));
+            Assert.Equal(new[] { "1", "1" }, slots.Take(2).Select(s => s.timesSpokenText.text));
+            Assert.Equal(Chivox.WordGrade, slots[1].wordBarChart.Data[0, 0]);
         }
     
         /// <summary>A speaking session's BasicWord3 behind the speech checks: the right meaning, then the word said (a tone for each of its sounds).</summary>

@@ -9,8 +9,8 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// Records (issue 16) on the Me page's first tab, behind the login's card check: the mastery panes and the spoken
-    /// words. Their data is kept by a practice session played before (started by the test's own calls of what a word
+    /// Records (issue 16) on the Me page's first tab, behind the login's card check: the mastery panes; and the spoken
+    /// words, listed in the session's results. Their data is kept by a practice session played before (started by the test's own calls of what a word
     /// tile does, as the practice tests do).
     /// </summary>
     public class RecordTests : StartScene, System.IDisposable
@@ -91,8 +91,8 @@ namespace Program.Tests
             return first.word.Id.ToLower();
         }
 
-        /// <summary>Ends the session from its game (quit, yes), shows the results and goes back to the app.</summary>
-        static void EndSession()
+        /// <summary>Ends the session from its game (quit, yes) and shows the results.</summary>
+        static BasicEnding QuitToTheResults()
         {
             var game = (GameModule)Director.game;
             game.onQuitButtonClicked();
@@ -100,7 +100,13 @@ namespace Program.Tests
             dialog.transform.Find("ConfirmDialog/YesButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.True(RunFrames(() => Object.FindObjectOfType<BasicEnding>() != null, 2));
             RunFrames(() => false, 0.5f);
-            Object.FindObjectOfType<BasicEnding>().onNextButtonClicked();
+            return Object.FindObjectOfType<BasicEnding>();
+        }
+
+        /// <summary>Ends the session, shows the results and goes back to the app.</summary>
+        static void EndSession()
+        {
+            QuitToTheResults().onNextButtonClicked();
             Assert.True(RunFrames(() => PageManager.Get != null && PageManager.Get.CurrentPage == Constants.AppPage.Unit, 2));
         }
 
@@ -140,7 +146,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void NoSpokenWordIsListedWhileTheSpeechCountRefusesTheRecording()
+        public void TheResultsListNoSpokenWordWhileTheSpeechCountRefusesTheRecording()
         {
             StartSession(GameType.Speaking);
             Assert.True(RunFrames(() => SceneManager.GetActiveScene().name == "BasicWord3" && Object.FindObjectOfType<GameTopBarCtrl>() != null, 3));
@@ -152,15 +158,10 @@ namespace Program.Tests
             game.upWordItem.onRecordButtonClicked();
             Assert.True(CoreEngine.Get.confirmDialog.activeSelf);
             CoreEngine.Get.confirmDialog.SetActive(false);
-            EndSession();
-
-            Get<TopPanleCtrl>().onButtonCLieked();
-            RunFrames(() => false, 0.5f);
-            var list = Get<WordListCtrl>();
+            var list = QuitToTheResults().GetComponentInChildren<WordListCtrl>();
             Assert.True(list.gameObject.activeInHierarchy);
             Assert.Equal(10, list.WordDicItemList.Count);
             Assert.DoesNotContain(list.WordDicItemList, slot => slot.gameObject.activeSelf);
-            Assert.EndsWith("口语剩余次数：0", Get<MePanel>().vipTimeEndText.text);
             Assert.False(File.Exists(Path.Combine(DataFolder, "accounts", "student1", "speakingwords.json")));
         }
 
