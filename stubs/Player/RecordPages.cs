@@ -1,13 +1,13 @@
 // Part of the player, the stand-in for Unity's part of running the app: the records of the Me page's first tab
 // (MePanel.panes[0], the tab the page opens on): the mastery panes (IpaPane, the sounds' score out of 4400; MePane, the
-// weak words of listening, reading and speaking with their WordImage template); and the reports of MyInfo (the subject records, built under it
-// by SubjectStatisticsPages): the learning record (MyLearnRecord with its tags and panes LearnRecord_Progress,
-// LearnRecord_Knowledge, LearnRecord_TopicCount and LearnRecord_ScoreStatistics with ScoreStatistics_All and
-// ScoreStatistics_OneDay) and the homework report's panes (MyHomework with HomeworkPane_Knowledge,
-// HomeworkPane_ScoreStatistics and HomeworkPane_TopicCount over MyInfo's calendar) and the exam report's panes of
-// the subject tests (the same two panes in subject mode, beside MyExamination's own), and the wrong-topic notebook
-// (MyWrongTopics with its dropdowns and the browser stand-in). MyInfo's tag buttons open the reports as the scene's
-// buttons do.
+// weak words of listening, reading and speaking with their WordImage template); and the reports of MyInfo (the subject
+// records, built under it by SubjectStatisticsPages): the learning record (MyLearnRecord with its tags and panes
+// LearnRecord_Progress, LearnRecord_Knowledge, LearnRecord_TopicCount and LearnRecord_ScoreStatistics with
+// ScoreStatistics_All and ScoreStatistics_OneDay) and the homework report's panes (MyHomework with
+// HomeworkPane_Knowledge, HomeworkPane_ScoreStatistics and HomeworkPane_TopicCount over MyInfo's calendar) and the exam
+// report's panes of the subject tests (the same two panes in subject mode, beside MyExamination's own), and the
+// wrong-topic notebook (MyWrongTopics with its dropdowns and the browser stand-in). MyInfo's tag buttons open the
+// reports as the scene's buttons do.
 using System.Linq;
 using CP.ProChart;
 using TMPro;

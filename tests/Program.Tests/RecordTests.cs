@@ -10,8 +10,8 @@ namespace Program.Tests
 {
     /// <summary>
     /// Records (issue 16) on the Me page's first tab, behind the login's card check: the mastery panes; and the spoken
-    /// words, listed in the session's results. Their data is kept by a practice session played before (started by the test's own calls of what a word
-    /// tile does, as the practice tests do).
+    /// words, listed in the session's results. Their data is kept by a practice session played before (started by the
+    /// test's own calls of what a word tile does, as the practice tests do).
     /// </summary>
     public class RecordTests : StartScene, System.IDisposable
     {
