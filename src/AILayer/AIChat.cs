@@ -70,11 +70,11 @@ namespace AILayer
         {
             // An empty scene name falls through to the default MainScene list.
             string scene = "";
-            if (Data.bookWordData_AIMS.units[Data.gameData.unitindex].scenename != null)
+            if (Data.bookWordData_AIMS.units[Data.gameData.unitindex].scenename != null && Data.bookWordData_AIMS.units[Data.gameData.unitindex].scenename.Length >= 3)
             {
                 // Only the first three characters choose the folder, so "ipa12" and "ipa" both
-                // load from IPA01; a scene name shorter than three characters makes Substring
-                // throw.
+                // load from IPA01; a scene name shorter than three characters uses the default
+                // list.
                 scene = Data.bookWordData_AIMS.units[Data.gameData.unitindex].scenename.Substring(0, 3);
             }
 
