@@ -85,7 +85,7 @@ namespace AILayer
         }
 
         /// <summary>
-        /// inputText is spliced into the JSON unescaped, except where items pass through DisIput.
+        /// inputText is escaped before it is spliced into the JSON, directly or through DisIput.
         /// Every request except WORD also sends warrantId.
         /// </summary>
         public void Run(string inputText, AiEngine.RecordType recordType, string warrantId)
@@ -93,28 +93,28 @@ namespace AILayer
             string param;
             // Needs Data.loginData.data filled in. The user id is the account and the username
             // joined by an underscore.
-            string userId = Data.loginData.data.account + "_" + Data.loginData.data.username;
+            string userId = JsonEscape(Data.loginData.data.account + "_" + Data.loginData.data.username);
             Debug.Log("userID------------------->" + userId);
             string coreProvideType = "cloud";
             switch (recordType)
             {
                 case AiEngine.RecordType.WORD:
-                    param = "{\"coreProvideType\": \"" + coreProvideType + "\", \"app\": {\"userId\": \"" + userId + "\"}, \"audio\": {\"audioType\": \"wav\",\"sampleRate\": 16000,\"channel\": 1,\"sampleBytes\": 2}, \"request\": {\"coreType\": \"en.word.score\",\"rank\":100, \"precision\":1, \"refText\":\"" + inputText + "\"}}";
+                    param = "{\"coreProvideType\": \"" + coreProvideType + "\", \"app\": {\"userId\": \"" + userId + "\"}, \"audio\": {\"audioType\": \"wav\",\"sampleRate\": 16000,\"channel\": 1,\"sampleBytes\": 2}, \"request\": {\"coreType\": \"en.word.score\",\"rank\":100, \"precision\":1, \"refText\":\"" + JsonEscape(inputText) + "\"}}";
                     break;
                 case AiEngine.RecordType.SENTENCE:
-                    param = "{\"coreProvideType\": \"" + coreProvideType + "\", \"app\": {\"userId\": \"" + userId + "\",\"warrantId\":\"" + warrantId + "\"}, \"audio\": {\"audioType\": \"wav\",\"sampleRate\": 16000,\"channel\": 1,\"sampleBytes\": 2}, \"request\": {\"coreType\": \"en.sent.score\",\"rank\":100, \"precision\":1, \"refText\":\"" + inputText + "\"},\"outputPhones\":1,\"phdet\":1}";
+                    param = "{\"coreProvideType\": \"" + coreProvideType + "\", \"app\": {\"userId\": \"" + userId + "\",\"warrantId\":\"" + warrantId + "\"}, \"audio\": {\"audioType\": \"wav\",\"sampleRate\": 16000,\"channel\": 1,\"sampleBytes\": 2}, \"request\": {\"coreType\": \"en.sent.score\",\"rank\":100, \"precision\":1, \"refText\":\"" + JsonEscape(inputText) + "\"},\"outputPhones\":1,\"phdet\":1}";
                     break;
                 case AiEngine.RecordType.LIMITED:
                     string[] inputArray = inputText.Split(new char[] { '|' });
-                    inputText = "{\"text\":\"" + inputArray[0] + "\"}";
+                    inputText = "{\"text\":\"" + JsonEscape(inputArray[0]) + "\"}";
                     for (int i = 1; i < inputArray.Length; i++)
                     {
-                        inputText = inputText + ",{\"text\":\"" + inputArray[i] + "\"}";
+                        inputText = inputText + ",{\"text\":\"" + JsonEscape(inputArray[i]) + "\"}";
                     }
                     param = "{\"coreProvideType\": \"" + coreProvideType + "\", \"app\": {\"userId\": \"" + userId + "\",\"warrantId\":\"" + warrantId + "\"}, \"audio\": {\"audioType\": \"wav\",\"sampleRate\": 16000,\"channel\": 1,\"sampleBytes\": 2}, \"request\": {\"coreType\": \"en.pcha.score\",\"rank\":100, \"precision\":1, \"lm\":[" + inputText + "]}}";
                     break;
                 case AiEngine.RecordType.PARAGRAPH:
-                    param = "{\"coreProvideType\": \"" + coreProvideType + "\", \"app\": {\"userId\": \"" + userId + "\",\"warrantId\":\"" + warrantId + "\"}, \"audio\": {\"audioType\": \"wav\",\"sampleRate\": 16000,\"channel\": 1,\"sampleBytes\": 2}, \"request\": {\"coreType\": \"en.pred.score\",\"rank\":100,\"precision\":1, \"refText\": \"" + inputText + "\"}}";
+                    param = "{\"coreProvideType\": \"" + coreProvideType + "\", \"app\": {\"userId\": \"" + userId + "\",\"warrantId\":\"" + warrantId + "\"}, \"audio\": {\"audioType\": \"wav\",\"sampleRate\": 16000,\"channel\": 1,\"sampleBytes\": 2}, \"request\": {\"coreType\": \"en.pred.score\",\"rank\":100,\"precision\":1, \"refText\": \"" + JsonEscape(inputText) + "\"}}";
                     break;
                 case AiEngine.RecordType.SQA:
                     // SQA input has the form "keys|answers", with each side split on '^'; keys go
@@ -122,8 +122,7 @@ namespace AILayer
                     // and anything after a second '|' is ignored.
                     string[] inputArrayKey = inputText.Split(new char[] { '|' })[0].Split(new char[] { '^' });
                     string[] inputArray1 = inputText.Split(new char[] { '|' })[1].Split(new char[] { '^' });
-                    // Items here go through JsonUtility, so quotes in them are escaped, unlike in
-                    // LIMITED.
+                    // Items here go through JsonUtility, so quotes in them are escaped.
                     string _inputTextKey = DisIput(inputArrayKey);
 
                     string _inputText = DisIput(inputArray1);
@@ -177,6 +176,19 @@ namespace AILayer
             }
 
             return _put.ToString();
+        }
+
+        private static string JsonEscape(string s)
+        {
+            if (s == null) return null;
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in s)
+            {
+                if (c == '"' || c == '\\') sb.Append('\\').Append(c);
+                else if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
+                else sb.Append(c);
+            }
+            return sb.ToString();
         }
         public void Stop()
         {
