@@ -264,8 +264,8 @@ namespace AILayer
                 _isCalculating = true;
                 stopButton.SetActive(true);
                 recordButton.SetActive(false);
-                // Only this word path sets recordTime to the planned length up front. The other
-                // start paths reset it to 0 and let Update count it up while _isRecording is true.
+                // This word path first works out the planned length in recordTime, then resets it
+                // to 0 like the other start paths, so Update counts it up while _isRecording is true.
                 recordTime = 2f;
                 if (Chivox.SentText.Length > 10)
                 {
@@ -278,16 +278,17 @@ namespace AILayer
                 isClick = true;
                 // The planned time is capped per record type before it reaches the recorder and
                 // the countdown.
-                recordTime = Chivox.GetRecordTypeMaxTime(recordTime, AiEngine.RecordType.WORD);
-                Chivox.StartRecord(Chivox.SentText, AiEngine.RecordType.WORD, recordTime, () =>
+                var wordTime = Chivox.GetRecordTypeMaxTime(recordTime, AiEngine.RecordType.WORD);
+                recordTime = 0;
+                Chivox.StartRecord(Chivox.SentText, AiEngine.RecordType.WORD, wordTime, () =>
                 {
                     // The countdown starts only once the recorder reports it has begun. When it
                     // runs out it calls onStopButtonClicked, just as a manual stop does.
-                    RecordTools.SetTime(recordTime,
+                    RecordTools.SetTime(wordTime,
                         stopButton.transform.parent.GetComponent<PieChart>(), onStopButtonClicked);
                 });
                 UseMicrophone.Instance?.StartRecord(Chivox.GetAudioClip());
-                ExamSoundCtrl.Instance?.StartPlayImage(recordTime, null);
+                ExamSoundCtrl.Instance?.StartPlayImage(wordTime, null);
             }
         }
 
@@ -527,8 +528,7 @@ namespace AILayer
         /// </summary>
         public void onReplayButtonClicked()
         {
-            // recordTime must be positive. On the non-word paths it stays 0 until some time has
-            // passed while recording.
+            // recordTime must be positive. It stays 0 until some time has passed while recording.
             if (recordTime > 0 && !isClick && replayButton != null)
             {
                 isClick = true;
@@ -696,6 +696,7 @@ namespace AILayer
             {
                 if (wordScoreText)
                 {
+                    wordScoreText.transform.parent.gameObject.SetActive(true);
                     wordScoreText.text = wordObj.score.ToString() + "/";
                 }
                 if (wordSpokenText)
@@ -776,12 +777,12 @@ namespace AILayer
                 ipaTrace.transform.localScale = Vector3.one;
                 TextMeshProUGUI traceXLabel = ipaTrace.GetComponentInChildren<TextMeshProUGUI>();
                 Image traceXipa = ipaTrace.transform.Find("ScoreImage").GetComponent<Image>();
-                // Only logs the unknown symbol. The lookup below still uses it as a key.
+                // Logs the unknown symbol. The lookup below then shows the raw symbol instead.
                 if (!Constants.ipaChart.ContainsKey(item.chara))
                 {
                     Debug.Log("不存在的音标------>" + item.chara);
                 }
-                string barXLabelString = Constants.ipaChart[item.chara];
+                string barXLabelString = Constants.ipaChart.ContainsKey(item.chara) ? Constants.ipaChart[item.chara] : item.chara;
                 traceXLabel.text = barXLabelString;
                 traceXipa.fillAmount = 0;
                 // Scores are on a 0–100 scale. For example, 75 fills 0.75 of the bar, animated
