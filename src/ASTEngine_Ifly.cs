@@ -44,6 +44,10 @@ public class ASTEngine_Ifly : MonoBehaviour
 
 		public bool ls;
 
+		public string pgs;
+
+		public List<int> rg;
+
 		public List<Result_WsData> ws;
 	}
 
@@ -102,6 +106,8 @@ public class ASTEngine_Ifly : MonoBehaviour
 
 	private IseNewResponseData _last;
 
+	private SortedDictionary<int, string> _segments = new SortedDictionary<int, string>();
+
 	private string status;
 
 	private int m_valuePartCount;
@@ -147,6 +153,7 @@ public class ASTEngine_Ifly : MonoBehaviour
 			int num = (int)Math.Round(Convert.ToDouble(60.ToString()), 0);
 			UnityEngine.Debug.Log(num);
 			_last = null;
+			_segments.Clear();
 			errorCallBack = errAction;
 			CallBack = action;
 			StartWebSocket();
@@ -229,11 +236,20 @@ public class ASTEngine_Ifly : MonoBehaviour
 			}
 			while (WebSocket.State == WebSocketState.Open)
 			{
-				// Each receive reads at most 4096 bytes; the whole buffer is decoded, so trailing
-				// zero bytes follow shorter messages.
+				// Each receive reads at most 4096 bytes; fragments are joined until the end of the
+				// message.
 				byte[] result = new byte[4096];
-				await WebSocket.ReceiveAsync(new ArraySegment<byte>(result), ct);
-				List<byte> list = new List<byte>(result);
+				List<byte> list = new List<byte>();
+				WebSocketReceiveResult received;
+				do
+				{
+					received = await WebSocket.ReceiveAsync(new ArraySegment<byte>(result), ct);
+					for (int i = 0; i < received.Count; i++)
+					{
+						list.Add(result[i]);
+					}
+				}
+				while (!received.EndOfMessage);
 				string jsonStr = Encoding.UTF8.GetString(list.ToArray());
 				UnityEngine.Debug.Log("接收消息：" + jsonStr);
 				if (string.IsNullOrEmpty(jsonStr))
@@ -423,8 +439,9 @@ public class ASTEngine_Ifly : MonoBehaviour
 			}
 			else
 			{
-				// Status 1 results are only kept; the transcript is built from the last kept
-				// result when status 2 arrives.
+				// Every result is kept as a segment by its sn; the transcript is built from all
+				// kept segments when status 2 arrives.
+				AddSegment(iseNewResponseData.data.result);
 				if (iseNewResponseData.data.status == 1)
 				{
 					_last = iseNewResponseData;
@@ -433,21 +450,13 @@ public class ASTEngine_Ifly : MonoBehaviour
 				if (iseNewResponseData.data.status == 2)
 				{
 					status = iseNewResponseData.data.status.ToString();
-					// With no earlier result, the final message itself supplies the words.
-					if (_last == null)
-					{
-						_last = iseNewResponseData;
-					}
 					onEnd();
 					WebSocket.Dispose();
 					_json = new StringBuilder();
 					// Joins every candidate word in order into the transcript string.
-					foreach (Result_WsData item in _last.data.result.ws)
+					foreach (string segment in _segments.Values)
 					{
-						foreach (Result_Ws_CWData item2 in item.cw)
-						{
-							_json.Append(item2.w);
-						}
+						_json.Append(segment);
 					}
 					UnityEngine.Debug.Log(_json.ToString());
 					if (CallBack != null)
@@ -472,6 +481,30 @@ public class ASTEngine_Ifly : MonoBehaviour
 
 	private void onEnd()
 	{
+	}
+
+	private void AddSegment(ResultData result)
+	{
+		if (result == null || result.ws == null)
+		{
+			return;
+		}
+		if (result.pgs == "rpl" && result.rg != null && result.rg.Count == 2)
+		{
+			for (int i = result.rg[0]; i <= result.rg[1]; i++)
+			{
+				_segments.Remove(i);
+			}
+		}
+		StringBuilder sb = new StringBuilder();
+		foreach (Result_WsData item in result.ws)
+		{
+			foreach (Result_Ws_CWData item2 in item.cw)
+			{
+				sb.Append(item2.w);
+			}
+		}
+		_segments[result.sn] = sb.ToString();
 	}
 
 	private byte[] ConvertClipToBytes(AudioClip clip)
