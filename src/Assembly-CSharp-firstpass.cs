@@ -272,7 +272,7 @@ public class Exercise_Grammar : GameModule
                 onClicked();
             }
         }
-        if (choiseProblemObj != null)
+        if (choiseProblemObj != null && isTime)
         {
             if (UnityEngine.Input.GetKeyUp(UnityEngine.KeyCode.Return) || UnityEngine.Input.GetKeyUp(UnityEngine.KeyCode.KeypadEnter))
             {
@@ -570,11 +570,12 @@ public class FillingPanel_GrammarExercise : UnityEngine.MonoBehaviour
         int index = 0;
         foreach (TMPro.TMP_InputField field in inputFieldList)
         {
-            // An answer containing '^' passes if the trimmed input is any substring of it. That
-            // includes empty input, because every string contains the empty string.
+            // An answer containing '^' passes if the non-empty trimmed input equals the whole
+            // answer or one of its '^'-separated parts.
             if (answerList[index].Contains("^"))
             {
-                if (answerList[index].Contains(field.text.Trim()))
+                string input = field.text.Trim();
+                if (input.Length > 0 && (input == answerList[index] || System.Array.Exists(answerList[index].Split('^'), part => part.Trim() == input)))
                 {
                     field.GetComponent<UnityEngine.UI.Image>().sprite = trueSprite;
                 }
