@@ -21,6 +21,7 @@ public class BarClose : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     {
         if (istrue)
         {
+            istrue = false;
             transform.gameObject.SetActive(false);
         }
     }
