@@ -54,7 +54,21 @@ public class BasicEnding : MonoBehaviour
 		}
 		// The element list is re-ranked here before InitScore, so every later use of
 		// elementList[0] sees the element that ranks first, not the one played first.
+		var elementsBeforeRank = Data.runTaskData.elementList.ToList();
 		Data.runTaskData.elementList = Data.RankElementListByScore(Data.runTaskData.elementList);
+		if (Director.gameType == GameType.Total)
+		{
+			// Keep gameTypeList aligned with the ranked element order.
+			GameType[] rankedTypes = new GameType[elementsBeforeRank.Count];
+			for (int k = 0; k < rankedTypes.Length; k++)
+			{
+				rankedTypes[k] = Director.gameTypeList[elementsBeforeRank.IndexOf(Data.runTaskData.elementList[k])];
+			}
+			for (int k = 0; k < rankedTypes.Length; k++)
+			{
+				Director.gameTypeList[k] = rankedTypes[k];
+			}
+		}
 		InitScore();
 		InitGameScore();
 		if (Director.element.type != ElementType.Word)
