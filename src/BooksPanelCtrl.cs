@@ -68,6 +68,7 @@ public class BooksPanelCtrl : MonoBehaviour
         }
         bookDic = new Dictionary<string, List<string>>();
         bookLimit = limit.ToString();
+        bookVersion = null;
         try
         {
             sqliteDataReader = OperatingDB.Instance.db.Select("checker_versionname", "gradeType", limit.ToString());
