@@ -43,7 +43,7 @@ public class CameraCtrl : MonoBehaviour
     }
     public void SwitchToWebcam()
     {
-        if (!frontCam.isPlaying)
+        if (frontCam == null || !frontCam.isPlaying)
         {
             this.gameObject.SetActive(true);
         }
