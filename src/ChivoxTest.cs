@@ -733,7 +733,7 @@ public class ChivoxTest : MonoBehaviour
                     // For a one-character symbol, a word is left out whenever its IPA holds any of
                     // the listed two-character sequences. This keeps single sounds from matching
                     // inside them, but it also drops a word that contains both.
-                    if (ipa.Length == 1 && (value.Contains("eɪ") || value.Contains("aɪ") || value.Contains("ɔɪ") || value.Contains("aʊ") || value.Contains("əʊʊ") || value.Contains("ɪə") || value.Contains("eə") || value.Contains("ʊə") || value.Contains("tʃ") || value.Contains("dʒ")))
+                    if (ipa.Length == 1 && (value.Contains("eɪ") || value.Contains("aɪ") || value.Contains("ɔɪ") || value.Contains("aʊ") || value.Contains("əʊ") || value.Contains("ɪə") || value.Contains("eə") || value.Contains("ʊə") || value.Contains("tʃ") || value.Contains("dʒ")))
                     {
 
                     }
@@ -1026,8 +1026,9 @@ public class ChivoxTest : MonoBehaviour
         {
             string name = Path.GetFileNameWithoutExtension(files[i].Name);
             // Characters 1 to 3 of the name are read as the lesson number. For example, "X012..."
-            // gives Lesson12&13.
+            // gives Lesson11&12.
             int index = int.Parse(name.Substring(1,3));
+            if (index % 2 == 0) index--;
             string wName = "Lesson"+index+"&"+(index+1);
             var u = textBookdata.FindUnit(wName);
 
