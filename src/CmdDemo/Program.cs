@@ -26,6 +26,7 @@ namespace CmdDemo
             };
             //启动程序
             p.Start();
+            p.BeginErrorReadLine();
             //向cmd窗口写入输入的命令
             p.StandardInput.WriteLine(command + "&exit");
             p.StandardInput.AutoFlush = true;
