@@ -57,6 +57,7 @@ public class CoreEngine : MonoBehaviour
         // Update rather than inside the callback.
         if (this.isResult)
         {
+            this.isResult = false;
             Debug.Log("<color=blue><b>[CoreEngine.Update()]</b></color>" + Chivox.Result);
             string json = Chivox.Result;
             JsonData jd = JsonMapper.ToObject(json);
@@ -348,7 +349,7 @@ public class CoreEngine : MonoBehaviour
                             // Hi(90) and Tom(70) gives Hi(90), ","(-1), " "(-1), Tom(70).
                             for (int i = 0; i < refText.Length; i++)
                             {
-                                if (successObj.Count != 0)
+                                if (successObj.Count != 0 && i + successObj[0].chara.Length <= refText.Length)
                                 {
                                     char[] chars = refText.ToCharArray(i, successObj[0].chara.Length);
                                     if (String.Join("", chars).ToLower().Equals(successObj[0].chara.ToLower()))
@@ -624,7 +625,7 @@ public class CoreEngine : MonoBehaviour
                     // Keep the two in step.
                     for (int i = 0; i < refText.Length; i++)
                     {
-                        if (successObj.Count != 0)
+                        if (successObj.Count != 0 && i + successObj[0].chara.Length <= refText.Length)
                         {
                             char[] chars = refText.ToCharArray(i, successObj[0].chara.Length);
                             if (String.Join("", chars).ToLower().Equals(successObj[0].chara.ToLower()))
@@ -1016,6 +1017,8 @@ public class CoreEngine : MonoBehaviour
         confirmDialog.transform.Find("ConfirmDialog/YesButton").gameObject.SetActive(false);
         if (Data.loginData.data.type == "sales")
         {
+            isUpdateUserCardTime = true;
+            isLogout = true;
             CloseOtherprocess();
         }
         else
@@ -1197,7 +1200,7 @@ public class CoreEngine : MonoBehaviour
             clone.name = "XLabel" + fromId;
             clone.transform.SetParent(ipaBar.transform, false);
             Text txt = clone.GetComponent<Text>();
-            string ipa = Constants.ipaChart[chara.chara];
+            string ipa = Constants.ipaChart.ContainsKey(chara.chara) ? Constants.ipaChart[chara.chara] : chara.chara;
             txt.text = ipa;
             barXipas.Add(chara.chara);
             barXLabels.Add(txt);
@@ -1263,13 +1266,13 @@ public class CoreEngine : MonoBehaviour
             RectTransform rectTransform = clone.GetComponent<RectTransform>();
             rectTransform.position = new Vector3(0, 0, rectTransform.position.z);
             Text txt = clone.GetComponentInChildren<Text>();
-            // This only logs the missing phone. The lookup below still uses the same key.
+            // This logs the missing phone. The label then shows the phone text itself.
             if (!Constants.ipaChart.ContainsKey(chara.chara))
             {
                 Debug.Log("不存在的音标------>" + chara.chara);
             }
 
-            string ipa = Constants.ipaChart[chara.chara];
+            string ipa = Constants.ipaChart.ContainsKey(chara.chara) ? Constants.ipaChart[chara.chara] : chara.chara;
             txt.text = ipa;
             barXipas.Add(chara.chara);
             barXLabels.Add(txt);
