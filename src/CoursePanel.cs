@@ -364,10 +364,10 @@ public class CoursePanel : MonoBehaviour
                         bg.color = new Color(0.2f, 0.2f, 0.2f);
                     }
                     break;
-                // Update is offered only when the local file is absent and the local and server
-                // version records differ; an existing file is never offered for update.
+                // Update is offered only when the local file exists and the local and server
+                // version records differ; a missing file is never offered for update.
                 case BookType.UPDATE:
-                    if (!t.Exists)
+                    if (t.Exists)
                     {
                         if (Data.FindVersion(pName).version != Data.serverVersionData.Findversion(pName).version)
                         {
