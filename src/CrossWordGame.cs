@@ -276,7 +276,7 @@ public class CrossWordGame : GameModule {
                                                 }
                                                 break;
                                             } else {
-                                                // Write and Accord may already have set Use on
+                                                // Write may already have set Use on
                                                 // letters of a rejected candidate. Resetting Use
                                                 // keeps those flags from blocking later placements.
                                                 for (int l = 0; l < _newWord.Letters.Count; l++)
@@ -291,11 +291,14 @@ public class CrossWordGame : GameModule {
                                 break;
                             }
                         }
+                    }
+                }
                         // The search stops as soon as every candidate is placed or _MaxNum words
                         // are on the grid. That layout replaces any spare result found earlier.
                         if (_comperWords.Count == 0 || _ShowWord.Count >= _MaxNum) {
                             _SpareWord.Clear();
                             _SpareWord.AddRange(_ShowWord);
+                            NowNum = _ShowWord.Count;
                             break;
                         } else {//回溯
                             // Backtracking happens only after the last letter of the current word
@@ -336,8 +339,6 @@ public class CrossWordGame : GameModule {
 
                             }
                         }
-                    }
-                }
             }
             //如果备用集中没有单词了
             if (_comperWords.Count == 0) {
@@ -375,6 +376,7 @@ public class CrossWordGame : GameModule {
     /// <param name="word"></param>
     /// <returns></returns>
     private bool Accord(CWord word) {
+        List<CLetter> _shared = new List<CLetter>();
         //首先检测两边端点是否存在字母
         if (_AllLetterP.Contains(word.CloseT) ||
             _AllLetterP.Contains(word.CloseW)) {
@@ -392,10 +394,11 @@ public class CrossWordGame : GameModule {
                                     return false;
                                 else {
                                     if (_T.ID.Equals(temp.ID)) {
-                                        // The existing grid letter is marked as shared, so no
-                                        // third word can cross at the same cell.
+                                        // The existing grid letter is marked as shared once the
+                                        // whole word fits (below), so no third word can cross at
+                                        // the same cell.
                                         _T = temp;
-                                        _T.Use = true;
+                                        _shared.Add(_T);
                                     } else
                                         return false;
                                 }
@@ -419,7 +422,7 @@ public class CrossWordGame : GameModule {
                                 else {
                                     if (_T.ID.Equals(temp.ID)) {
                                         _T = temp;
-                                        _T.Use = true;
+                                        _shared.Add(_T);
                                     } else
                                         return false;
                                 }
@@ -431,6 +434,8 @@ public class CrossWordGame : GameModule {
                 }
             }
         }
+        foreach (var item in _shared)
+            item.Use = true;
         return true;
     }
 
