@@ -83,7 +83,7 @@ public class CycWordPanel : MonoBehaviour
             foreach (string parId in Data.bookWordData.units[Data.currentUnit].words)
             {
                 var word = Data.FindMasterWord(parId);
-                if (word != null)
+                if (word != null && word.word != null)
                 {
                     if (!this.wordDic.ContainsKey(word.theme))
                     {
@@ -96,13 +96,16 @@ public class CycWordPanel : MonoBehaviour
         }
         else
         {
-            // For other versions every word goes under the "" key, and words are added even if the
-            // lookup returns null.
+            // For other versions every word goes under the "" key, and words the lookup cannot
+            // find are skipped.
             this.wordDic.Add("", new List<WordData.WordObj>());
             foreach (string parId in Data.bookWordData.units[Data.currentUnit].words)
             {
                 var word = Data.FindMasterWord(parId);
-                this.wordDic[""].Add(word);
+                if (word != null && word.word != null)
+                {
+                    this.wordDic[""].Add(word);
+                }
             }
         }
         foreach (var ordId in this.wordDic.Keys)
