@@ -249,8 +249,10 @@ public class DayItem : MonoBehaviour
         int all = 0;
         int sum = 0;
         float per = 0;
-        // taskObj.list.plan is read here without the null check used in Init, so a null plan
-        // throws at this point.
+        int planCount = taskObj.list.plan != null ? taskObj.list.plan.Count : 0;
+        // taskObj.list.plan is read here with the same null check used in Init, so a null plan
+        // counts as empty.
+        if (taskObj.list.plan != null)
         foreach (var item in taskObj.list.plan)
         {
             if (item.tag != "智能复习")
@@ -268,15 +270,15 @@ public class DayItem : MonoBehaviour
         // entries with 2 of them "智能复习" and 4 others with code 1 give 4 / 8 = 0.5, shown as "50%".
         if (isTadoy)
         {
-            if(taskObj.list.plan.Count - sum > 0)
-                per = (all*1.0f) / (taskObj.list.plan.Count-sum);
+            if(planCount - sum > 0)
+                per = (all*1.0f) / (planCount-sum);
         }
         else
         {
             if(taskObj.num - sum > 0)
                 per = (all * 1.0f) / (taskObj.num - sum);
         }
-        Debug.Log(all*1.0f + " " + taskObj.list.plan.Count * 1.0f + " " + taskObj.num * 1.0f + "  " + sum * 1.0f);
+        Debug.Log(all*1.0f + " " + planCount * 1.0f + " " + taskObj.num * 1.0f + "  " + sum * 1.0f);
         planImage.fillAmount = per;
         // The cast truncates, so 0.999 shows as "99%".
         planText.text = ((int)(per * 100)).ToString()  + "%";
