@@ -504,7 +504,7 @@ public class DebugPanel : MonoBehaviour
     {
         string img_path = "G:\\UnityProjects\\Tools\\seltator.BooksAssetBundles\\trunk\\Assets\\Database\\Wordbooks";
         Debug.Log(img_path);
-        FileInfo[] images = null;
+        FileInfo[] images = new FileInfo[0];
         if (Directory.Exists(img_path))
         {
             DirectoryInfo dir = new DirectoryInfo(img_path);
