@@ -82,8 +82,8 @@ public class DiaInputNavigator : MonoBehaviour {
     /// </summary>
     GameObject FindSelectableInChilds(GameObject parent, GameObject current, int direction, int wrapCount) {
         int childCount = parent.transform.childCount;
-        // current must be a child of parent, since only its sibling index is used.
-        int currentId = current.transform.GetSiblingIndex();
+        // current, when set, must be a child of parent, since only its sibling index is used.
+        int currentId = current != null ? current.transform.GetSiblingIndex() : (direction > 0 ? -1 : childCount);
 
         int nextId = currentId + direction;
         if (nextId > childCount - 1)
