@@ -357,8 +357,8 @@ public class DialogueGame : GameModule
         StringBuilder builder = new StringBuilder();
         List<WordBankData.WordBankObj.CharaObj> charaList = new List<WordBankData.WordBankObj.CharaObj>(Chivox.Charalist);
         for (int i = 0; i < sentTextNow.Length; i++) {//文章再测评遍历
-            if (charaList.Count != 0 ) {//Chivox.Charalist 是返回的结果单词
-                // If fewer characters are left than the next word needs, ToCharArray throws.
+            if (charaList.Count != 0 && i + charaList[0].chara.Length <= sentTextNow.Length) {//Chivox.Charalist 是返回的结果单词
+                // Only compares when enough characters are left for the next word.
                 char[] charSentting = sentTextNow.ToCharArray(i, charaList[0].chara.Length);//识别到的单词位置
                 string _charcul = string.Join("", charSentting);//取出识别到的单词
                 if (JUdeStr(_charcul, charaList[0].chara)) {//判断暂时取出的内容在句子中位置中是否相等
