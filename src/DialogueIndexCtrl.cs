@@ -85,9 +85,13 @@ public class DialogueIndexCtrl : MonoBehaviour
     {
         dialogueLine = "";
         dialogueRole = "";
-        // The bounds result is worked out before indexing, but the lookup runs anyway, so an idx
-        // out of range still throws.
+        // The bounds result is worked out before indexing, and an idx past the last line returns
+        // false without moving the index.
         bool tempState =dialogueObj.lines.Count > idx;
+        if (!tempState)
+        {
+            return false;
+        }
         dialogueIndex = idx;
         dialogueLine = dialogueObj.lines[dialogueIndexSortLit[dialogueIndex]].line;
 
