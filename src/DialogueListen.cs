@@ -450,7 +450,7 @@ public class DialogueListen : GameModule
             {
                 // A bare symbol or an empty token cannot be a blank, so i-- retries the same group
                 // with a new random pick.
-                if (symbolList.Contains(tempStr[tempClick]))
+                if (symbolList.Contains(tempStr[tempClick]) || DisStr(tempStr[tempClick]) == "")
                 {
                     i--;
                 }
@@ -681,7 +681,7 @@ public class DialogueListen : GameModule
 
     string DisStr(string str)
     {
-        return Regex.Replace(str, "[^a-zA-Z'0-9-]", "");
+        return Regex.Replace(str, "[^\\p{L}\\p{M}\\p{N}'\u2019-]", "");
     }
 
     public string GetLinkNum(string pStr)
