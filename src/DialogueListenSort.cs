@@ -71,7 +71,7 @@ public class DialogueListenSort : GameModule
         if (!nextButton.active)
         {
             // 按下回车  
-            if ((Input.GetKeyUp(KeyCode.Return) || Input.GetKeyUp(KeyCode.KeypadEnter)))
+            if (!isOK && (Input.GetKeyUp(KeyCode.Return) || Input.GetKeyUp(KeyCode.KeypadEnter)))
             {
                 Debug.Log("按下OK");
                 onOkButtonClicked();
