@@ -23,6 +23,7 @@ public class DialogueSpeakingScoreCtrl : MonoBehaviour
     public void Init(List<float> lineScoreList)
     {
         lineScoreDic.Clear();
+        isPlayAudioClipDic.Clear();
         SetLineScore(lineScoreList);
         gameObject.SetActive(false);
     }
@@ -35,7 +36,7 @@ public class DialogueSpeakingScoreCtrl : MonoBehaviour
     {
         for (int i = 0; i < lineScoreList.Count; i++)
         {
-            // Add throws if Init runs twice, because isPlayAudioClipDic is never cleared.
+            // Init clears isPlayAudioClipDic first, so Add does not meet an existing key.
             isPlayAudioClipDic.Add(i, true);
             SetLineScore(i, new SpeakingScore(-1, -1, -1, lineScoreList[i], "", null));
         }
@@ -96,8 +97,8 @@ public class DialogueSpeakingScoreCtrl : MonoBehaviour
         // The panel is shown only for a line that has been scored. A score below 0 hides it.
         gameObject.SetActive(tempState && score1.score >= 0);
         // Reports true only on the first request for each line, then clears the flag. A line index
-        // with no entry throws.
-        isPlay = isPlayAudioClipDic[lineIndex];
+        // with no entry reports false.
+        isPlayAudioClipDic.TryGetValue(lineIndex, out isPlay);
         isPlayAudioClipDic[lineIndex] = false;
 
         return tempState;
