@@ -546,9 +546,9 @@ public class Director
         {
             questionIdx++;
         }
-        // Word runs never end here. They loop, reordering by score, until LoadGame finds the front
-        // word mastered and calls StopRun.
-        if (element.type == ElementType.Word)
+        // Word runs, except in Total mode, never end here. They loop, reordering by score, until
+        // LoadGame finds the front word mastered and calls StopRun.
+        if (element.type == ElementType.Word && gameType != GameType.Total)
         {
             // After more than two word scenes, the list restarts from the weakest word and a fresh
             // game is chosen through LoadGameName.
