@@ -213,9 +213,15 @@ public class DownloadImage : MonoBehaviour
         Debug.Log(uri);
         //加载服务器AB包的依赖
         downloadOperation = new WWW(uri);
-        // The response is written without checking its error, so a failed request can still
-        // overwrite the local file.
+        // A failed request leaves the local file untouched and does not report completion.
         yield return downloadOperation;
+        if (!string.IsNullOrEmpty(downloadOperation.error))
+        {
+            Debug.LogFormat("下载出错：{0}", downloadOperation.error);
+            downloadOperation.Dispose();
+            downloadOperation = null;
+            yield break;
+        }
         var fileInfo = new FileInfo(saveLocalPath + "/" + AssetName);
         if (!Directory.Exists(saveLocalPath))
         {
