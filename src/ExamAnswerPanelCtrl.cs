@@ -46,6 +46,11 @@ public class ExamAnswerPanelCtrl : MonoBehaviour
         commentText.gameObject.SetActive(false);
 
         prefab.gameObject.SetActive(false);
+        for (int i = 0; i < prefabs.Count; i++)
+        {
+            Destroy(prefabs[i].gameObject);
+        }
+        prefabs.Clear();
 
         if (ExamNormalManager.Get.GetExamNormalData() != null && ExamNormalManager.Get.GetTopicData() != null)
         {
