@@ -123,7 +123,7 @@ public class ExamChoiseProblemBase : MonoBehaviour ,IPointerClickHandler , IPoin
     {
         // Replaces each "(n)____" blank with this question's id, for example "(3)____" becomes
         // "(12)____" when the id is 12.
-        Regex regex = new Regex(@"[(][1-999][)]____");
+        Regex regex = new Regex(@"[(][1-9][0-9]{0,2}[)]____");
         Debug.Log("之前： " + sentence);
         string resultstr = sentence;
         resultstr = regex.Replace(sentence, "(" + choise.id.ToString() + ")____");
@@ -134,7 +134,7 @@ public class ExamChoiseProblemBase : MonoBehaviour ,IPointerClickHandler , IPoin
     {
         // Same pattern as above, but the whole match is replaced by newStr, so the caller must
         // supply the brackets and underscores.
-        Regex regex = new Regex(@"[(][1-999][)]____");
+        Regex regex = new Regex(@"[(][1-9][0-9]{0,2}[)]____");
         Debug.Log("之前： " + sentence);
         string resultstr = sentence;
         resultstr = regex.Replace(sentence, newStr);
