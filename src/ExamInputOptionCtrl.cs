@@ -30,6 +30,7 @@ public class ExamInputOptionCtrl : ExamInputOptionBase
         //添加用户答案
         if (choise != null)
         {
+            inputField.text = "";
             if (choise.selfAnswer != null)
             {
                 if (choise.selfAnswer.Count > 0)
