@@ -41,6 +41,8 @@ public class ExamJudgeOptionCtrl : ExamJudgeOptionBase
 
         // Both toggles are cleared first so that a reused object does not keep the state of an
         // earlier item.
+        trueToggle.onValueChanged.RemoveAllListeners();
+        falseToggle.onValueChanged.RemoveAllListeners();
         trueToggle.isOn = false;
         falseToggle.isOn = false;
         if (choise.selfAnswer != null && choise.selfAnswer.Count > 0)
