@@ -163,7 +163,7 @@ public class ExamListenButtonCtrl : MonoBehaviour
     public void StopPlay()
     {
         //判断播放状态
-        if (!isPlaying)
+        if (isPlaying)
         {
             Init(false);
             //停止图片播放
