@@ -255,7 +255,7 @@ public class ExamManagerBase
         string path = Application.streamingAssetsPath + "/Listening/" + ExamNormalManager.Get.GetExamNormalData().paper_id + "/" + id + ".wav";
         WWW www = new WWW(path);
         yield return www;
-        if(www.isDone)
+        if(string.IsNullOrEmpty(www.error))
 		{
             AudioClip audioClip = www.GetAudioClip();
             // If no clip is produced, neither callback is invoked.
