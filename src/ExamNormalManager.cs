@@ -53,12 +53,15 @@ public class ExamNormalManager : ExamManagerBase
         // from an earlier paper are not left behind.
         InitManager();
         bool res = base.LoadNormalExamPaper(jsonStr);
-        // Needs a paper with at least one topic, problem and item, because the indexes start at
-        // zero and are used directly.
-        SetCurrentContant();
-        // Restoring answers comes after the current item is set and works on the same
-        // examConstanData objects.
-        ResetExamPaper();
+        if (res)
+        {
+            // Needs a paper with at least one topic, problem and item, because the indexes start at
+            // zero and are used directly.
+            SetCurrentContant();
+            // Restoring answers comes after the current item is set and works on the same
+            // examConstanData objects.
+            ResetExamPaper();
+        }
 
         if (examConstanData != null)
         {
@@ -93,11 +96,10 @@ public class ExamNormalManager : ExamManagerBase
     {
         InitManager();
         bool res = base.LoadTestedPaper(jsonStr);
-        // testedPaper is dereferenced before res is checked, so a failed load with no paper throws
-        // here.
-        Debug.Log(testedPaper.paper.paper_id);
+        // testedPaper is dereferenced only after res is checked.
         if (res)
         {
+            Debug.Log(testedPaper.paper.paper_id);
             examConstanData = testedPaper.paper;
             SetCurrentContant();
             ResetExamPaper();
@@ -162,10 +164,14 @@ public class ExamNormalManager : ExamManagerBase
                                             {
                                                 // A single spoken answer is split only if it holds
                                                 // at least one '$'; for example "a$b" becomes
-                                                // ["a","b"], while "a" leaves selfAnswer unchanged.
+                                                // ["a","b"], while "a" is kept as the answer list.
                                                 if (choise.user_answer[0].Split('$').Length >= 2)
                                                 {
                                                     choise.selfAnswer = new List<string>(choise.user_answer[0].Split('$'));
+                                                }
+                                                else
+                                                {
+                                                    choise.selfAnswer = choise.user_answer;
                                                 }
                                             }
                                             else if (choise.user_answer.Count >= 2)
@@ -242,18 +248,22 @@ public class ExamNormalManager : ExamManagerBase
     public override void NextChoiseProblem()
     {
         base.NextChoiseProblem();
-        // In whole-problem mode a forward step skips straight to the next topic instead of the
-        // next problem.
+        // In whole-problem mode a forward step moves to the next problem.
         if (isBigProblem)
         {
-            NextPart();
+            NextProblem();
             return;
         }
 
-        // At the last item it moves to the next topic, not the next problem.
+        // At the last item it moves to the next problem, or to the next topic after the last problem.
         if (currentChoiseProblemIndex < currentProblem.problem_list.Count - 1)
         {
             currentChoiseProblemIndex++;
+        }
+        else if (currentProblemIndex < currentTopic.title_list.Count - 1)
+        {
+            currentProblemIndex++;
+            currentChoiseProblemIndex = 0;
         }
         else
         {
@@ -302,7 +312,7 @@ public class ExamNormalManager : ExamManagerBase
             return;
         }
 
-        // The first item steps back to the previous problem, which opens at its item 0.
+        // The first item steps back to the previous problem, which opens at its last item.
         if (currentChoiseProblemIndex == 0)
         {
             LastProblem();
@@ -324,7 +334,7 @@ public class ExamNormalManager : ExamManagerBase
         else
         {
             currentProblemIndex--;
-            currentChoiseProblemIndex = 0;
+            currentChoiseProblemIndex = examConstanData.topics[currentTopicIndex].title_list[currentProblemIndex].problem_list.Count - 1;
         }
 
 
