@@ -113,9 +113,9 @@ public class ExamPanelSelectPaperCtrl : ExamSelectPaperBase
             examYearDropdown.AddOptions(years);
             if (years.Count > 0)
             {
-                if (paper != null)
+                if (paper != null && years.Contains(paper.paper_year))
                 {
-                    // A saved paper whose year is missing from this list gives index -1.
+                    // A saved paper whose year is missing from this list falls back to the first year.
                     examYearDropdown.value = years.IndexOf(paper.paper_year);
                     SetDropDownOptionsByTypeAndYear(type, paper.paper_year);
                 }
