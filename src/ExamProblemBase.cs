@@ -94,7 +94,7 @@ public class ExamProblemBase : MonoBehaviour
         }
         // Analysis, explanation and comment are shown only in answer-review mode, and each only if
         // it has non-blank text.
-        if (ExamManagerBase.Instance.isLookAnswer)
+        if (ExamManagerBase.Instance.isLookAnswer && problem != null)
         {
             if (problem.analyzes != null && problem.analyzes.Trim() != "" && analyzesText != null)
             {
@@ -127,11 +127,11 @@ public class ExamProblemBase : MonoBehaviour
         string output = para;
         if (mts.Count == choiseProblems.Count)
         {
-            for (int m = 0; m < mts.Count; m++)
+            for (int m = mts.Count - 1; m >= 0; m--)
             {
                 Match mt = mts[m];
-                // Replace changes every copy of the matched text, not only the m-th match.
-                output = output.Replace(mt.Value, "(" + choiseProblems[m].id.ToString() + ")____");
+                // Each match is replaced at its own position, last first so earlier positions stay valid.
+                output = output.Remove(mt.Index, mt.Length).Insert(mt.Index, "(" + choiseProblems[m].id.ToString() + ")____");
                 Debug.Log(mt.Value);
             }
         }
