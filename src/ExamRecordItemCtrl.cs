@@ -96,9 +96,9 @@ public class ExamRecordItemCtrl : MonoBehaviour, IPointerEnterHandler, IPointerE
     public void SetContent()
     {
         firstBeginTimeText.text = recordData.begin.test_date;
-        nowBeginTimeText.text = recordData.end.test_date;
+        nowBeginTimeText.text = recordData.end?.test_date;
         firstUseTimeText.text = recordData.begin.use_time;
-        nowUseTimeText.text = recordData.end.use_time;
+        nowUseTimeText.text = recordData.end?.use_time;
         // A score at or above 60% of the paper total counts as passing, e.g. 60 of 100 or 90 of
         // 150 shows green.
         if (recordData.begin.test_score >= recordData.paper_total_score * 0.6)
