@@ -231,8 +231,8 @@ public class ExamSelectImageOptionCtrl : ExamSelectOptionBase
     /// <summary>
     /// Wide images keep the current width and shrink the height; tall images keep the height and
     /// shrink the width. For example, a width of 200 with a 400x200 texture (ratio 2) gives a
-    /// height of 100, and a height of 300 with a 100x200 texture (ratio 0.5) halves the width to
-    /// 100.
+    /// height of 100, and a height of 300 with a 100x200 texture (ratio 0.5) gives a width of
+    /// 150.
     /// </summary>
     private void SetSprite(Image img, Sprite sprite)
     {
@@ -248,7 +248,7 @@ public class ExamSelectImageOptionCtrl : ExamSelectOptionBase
         }
         else
         {
-            rt.sizeDelta = new Vector2(rt.sizeDelta.x * aspectRatio, rt.sizeDelta.y);
+            rt.sizeDelta = new Vector2(rt.sizeDelta.y * aspectRatio, rt.sizeDelta.y);
         }
 
         // 设置Image的Sprite
