@@ -44,9 +44,10 @@ public class ExamSelectTypeProblemCtrl : ExamProblemBase
             {
                 for (int i = 0; i < problem.problem_list.Count; i++)
                 {
-                    // Clones are never added to choiseProblemObjs, so the clearing above finds
-                    // nothing and a repeated Init stacks new problems onto old ones.
+                    // Clones are added to choiseProblemObjs, so a repeated Init destroys them
+                    // in the clearing above.
                     var choiseObj = Instantiate(choiseProblemPrefab, choiseProblemPrefab.transform.parent);
+                    choiseProblemObjs.Add(choiseObj);
                     choiseObj.GetComponent<ExamChoiseProblemBase>().Init(problem.problem_list[i], i);
                     choiseObj.SetActive(true);
                     // Each clone's layout is rebuilt in a coroutine before the content rect's
