@@ -157,8 +157,8 @@ public class ExamSoundCtrl : MonoBehaviour
     {
         stopAction = null;
         isPlaying = false;
-        // Only hides the panel in the non-exam modes. The coroutine keeps running and will later
-        // call Init(true).
+        StopAllCoroutines();
+        // Only hides the panel in the non-exam modes. The countdown coroutine is stopped.
         SetActive(false);
     }
 
