@@ -148,9 +148,10 @@ public class ExamSpokenParagraphCtrl : ExamSpokenBase
         choiseProblem.selfAnswer = new List<string>() { "", "" };
         if (Constants.Exam_new_ST && IsBT)
         {
-            // In the marked mode the stored answer is the part after the first "|", with "^" shown
-            // as "/".
-            choiseProblem.selfAnswer[1] = choiseProblem.right_answers[0].Split('|')[1].Replace("^", "/");
+            // In the marked mode the stored answer is the part after the first "|" (the whole answer
+            // when there is no "|"), with "^" shown as "/".
+            string[] answerParts = choiseProblem.right_answers[0].Split('|');
+            choiseProblem.selfAnswer[1] = answerParts[answerParts.Length > 1 ? 1 : 0].Replace("^", "/");
         }
         else
         {
