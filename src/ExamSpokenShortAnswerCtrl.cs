@@ -130,7 +130,7 @@ public class ExamSpokenShortAnswerCtrl : ExamSpokenBase
             {
                 score = Chivox.WordGrade;
                 sentence = Chivox.SentText;
-                scoreList = Chivox.Charalist;
+                scoreList = new List<WordBankObj.CharaObj>(Chivox.Charalist);
             }
         }
         else if (recordType == RecordType.SQA)
@@ -140,7 +140,7 @@ public class ExamSpokenShortAnswerCtrl : ExamSpokenBase
                 score = Chivox.WordGrade;
                 // The best sentence in this mode is the text after the first "|", with "^" shown
                 // as "/".
-                sentence = Chivox.SentText.Split('|')[1].Replace("^", "/");
+                sentence = TextAfterPipe(Chivox.SentText);
             }
         }
         // Each callback feeds the current recording to the next answer in the lists, and scoring
@@ -199,9 +199,8 @@ public class ExamSpokenShortAnswerCtrl : ExamSpokenBase
 
             if (problem.topic_score <= 1)
             {
-                // This pass/fail branch uses the last grade, while the branch below uses the best
-                // score.
-                if (Chivox.WordGrade >= 60)
+                // This pass/fail branch uses the best score, like the branch below.
+                if (score >= 60)
                     choiseProblem.user_score.Add(1);
             }
             else
@@ -220,7 +219,7 @@ public class ExamSpokenShortAnswerCtrl : ExamSpokenBase
             // otherwise contentText stays null.
             if (scoreList != null)
             {
-                contentText = PaEssayChange(Chivox.SentText);
+                contentText = PaEssayChange(sentence);
                 problemCtrl.SetSpokenAnswerText(contentText, Chivox.GetAudioClip());
             }
 
@@ -229,12 +228,12 @@ public class ExamSpokenShortAnswerCtrl : ExamSpokenBase
             {
                 // Every right answer's text after "|" is stored, the first at position 1 and the
                 // rest appended.
-                choiseProblem.selfAnswer[1] = choiseProblem.right_answers[0].Split('|')[1].Replace("^", "/");
+                choiseProblem.selfAnswer[1] = TextAfterPipe(choiseProblem.right_answers[0]);
                 if (choiseProblem.right_answers.Count > 1)
                 {
                     for (int i = 1; i < choiseProblem.right_answers.Count; i++)
                     {
-                        choiseProblem.selfAnswer.Add(choiseProblem.right_answers[i].Split('|')[1].Replace("^", "/"));
+                        choiseProblem.selfAnswer.Add(TextAfterPipe(choiseProblem.right_answers[i]));
                     }
                 }
             }
@@ -257,8 +256,8 @@ public class ExamSpokenShortAnswerCtrl : ExamSpokenBase
         if (choiseProblem != null)
         {
 
-            // Reads right_answers[0] before the null and count check just below.
-            Answer_original = choiseProblem.right_answers[0];
+            // Reads right_answers[0] only when the list has entries.
+            Answer_original = (choiseProblem.right_answers != null && choiseProblem.right_answers.Count > 0) ? choiseProblem.right_answers[0] : "";
             if(Answer_original.Contains("|") || Answer_original.Contains("^"))
             {
                 isSQA = true;
@@ -289,6 +288,15 @@ public class ExamSpokenShortAnswerCtrl : ExamSpokenBase
             sentenceList.Add(item.Value);
         }
         return sentenceList;
+    }
+
+    /// <summary>
+    /// Returns the text after the first "|" (or the whole text when there is none), with "^" shown as "/".
+    /// </summary>
+    private static string TextAfterPipe(string text)
+    {
+        string[] parts = text.Split('|');
+        return (parts.Length > 1 ? parts[1] : text).Replace("^", "/");
     }
 
     private void StartRecord()
@@ -356,7 +364,7 @@ public class ExamSpokenShortAnswerCtrl : ExamSpokenBase
         // miss stops all later colouring once none match.
         StringBuilder sb = new StringBuilder();
         // A copy is taken because entries are removed as they match.
-        List<WordBankObj.CharaObj> list = new List<WordBankObj.CharaObj>(Chivox.Charalist);
+        List<WordBankObj.CharaObj> list = new List<WordBankObj.CharaObj>(scoreList);
 
         //从当前句子的0index开始
         for (int i = 0; i < essay.Length; i++)
