@@ -60,6 +60,7 @@ public class ExaminationListenButtonCtrl : MonoBehaviour
         playButton.gameObject.SetActive(true);
         stopButton.gameObject.SetActive(false);
         AudioController.Instance.Stop();
+        StopAllCoroutines();
         this.audioClip = audioClip;
         InitButton();
     }
