@@ -81,6 +81,14 @@ public class ExaminationListenQOptionMBTopic : ExaminationTopicBase
             GetExamTitle(choise.complex.title, paragraphText, image, ref gameObjects);
         }
         imageOption.SetActive(false);
+        if (imageOptionList != null)
+        {
+            for (int i = 0; i < imageOptionList.Count; i++)
+            {
+                Destroy(imageOptionList[i]);
+            }
+            imageOptionList.Clear();
+        }
         if (topic.complex.options != null)
         {
             if (topic.complex.optionsType.Equals(ExaminationChoosePBaseTopic.OptionsType.TXT.ToString()))
