@@ -138,11 +138,11 @@ public class ExaminationManager : ExaminationManagerBase
     public override void NextChoiseProblem()
     {
         base.NextChoiseProblem();
-        // For whole-topic navigation the step goes straight to the next part, skipping the
+        // For whole-topic navigation the step goes straight to the next topic, skipping the
         // question-level index.
         if (isBigProblem)
         {
-            NextPart();
+            NextProblem();
             return;
         }
         //题目类型判断
@@ -157,14 +157,14 @@ public class ExaminationManager : ExaminationManagerBase
             count = currentTopic.complex.questions.Count;
         }
         // The index can go up to count itself, one past the last zero-based question, before the
-        // move to the next part.
+        // move to the next topic.
         if (currentChoiseProblemIndex < count)
         {
             currentChoiseProblemIndex++;
         }
         else
         {
-            NextPart();
+            NextProblem();
         }
     }
 
@@ -1067,11 +1067,9 @@ public class ExaminationManager : ExaminationManagerBase
                                             // by eachScore, because the paper score is averaged
                                             // per question afterwards.
                                             saveExamScoreData.score += float.Parse(topic.single.userAnswers[0]);
-                                            // The per-topic value is parsed with int.Parse, so a
-                                            // speaking result with a decimal point throws a
-                                            // FormatException here even though the float.Parse
-                                            // just above accepts it.
-                                            examinationNewTaskScoreStruct.score = int.Parse(topic.single.userAnswers[0]);
+                                            // The per-topic value is parsed as a float and
+                                            // truncated to int.
+                                            examinationNewTaskScoreStruct.score = (int)float.Parse(topic.single.userAnswers[0]);
                                             Debug.Log("计算口语：" + saveExamScoreData.score);
                                         }
                                         else
@@ -1177,11 +1175,11 @@ public class ExaminationManager : ExaminationManagerBase
                                         if (topic.typeid.Contains("Speak") == true || topic.typeid.Contains("speak"))
                                         {
                                             Debug.Log(saveExamScoreData.score);
-                                            // int.Parse accepts only whole-number text, so a
-                                            // fractional speaking result in the first user answer
-                                            // throws a FormatException here.
-                                            saveExamScoreData.score += int.Parse(topic.single.userAnswers[0]);
-                                            examinationNewTaskScoreStruct.score = int.Parse(topic.single.userAnswers[0]);
+                                            // The speaking result in the first user answer is
+                                            // parsed as a float; the per-topic value is truncated
+                                            // to int.
+                                            saveExamScoreData.score += float.Parse(topic.single.userAnswers[0]);
+                                            examinationNewTaskScoreStruct.score = (int)float.Parse(topic.single.userAnswers[0]);
                                             Debug.Log("计算口语：" + saveExamScoreData.score);
                                         }
                                         else
@@ -1389,15 +1387,15 @@ public class ExaminationManager : ExaminationManagerBase
                     {
                         string tmp = "";
                         //允许返回空字符作为选项，避免题库未含选项的情况
-                        if (objList[i].c1 != null && !objList[i].c1.Trim().Equals("") && !obj.c1.Trim().Equals(" "))
+                        if (objList[i].c1 != null && !objList[i].c1.Trim().Equals("") && !objList[i].c1.Trim().Equals(" "))
                         {
                             tmp = objList[i].c1;
                         }
-                        else if (objList[i].c2 != null && !objList[i].c2.Trim().Equals("") && !obj.c2.Trim().Equals(" "))
+                        else if (objList[i].c2 != null && !objList[i].c2.Trim().Equals("") && !objList[i].c2.Trim().Equals(" "))
                         {
                             tmp += objList[i].c2;
                         }
-                        else if (objList[i].c3 != null && !objList[i].c3.Trim().Equals("") && !obj.c3.Trim().Equals(" "))
+                        else if (objList[i].c3 != null && !objList[i].c3.Trim().Equals("") && !objList[i].c3.Trim().Equals(" "))
                         {
                             tmp += objList[i].c3;
                         }
