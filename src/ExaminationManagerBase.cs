@@ -265,7 +265,7 @@ public class ExaminationManagerBase
         WWW www = new WWW(filePath);
         yield return www;
          
-        if (www.isDone)
+        if (string.IsNullOrEmpty(www.error))
         {
             AudioClip audioClip = www.GetAudioClip();
             if (audioClip != null)
