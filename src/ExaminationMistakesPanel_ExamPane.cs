@@ -187,6 +187,7 @@ public class ExaminationMistakesPanel_ExamPane : ExaminationMistakesPanel_Pane
                 numList.Add(mistakeCount);
                 dropdown.options.Add(dt);
             }
+            dropdown.value = 0;
             dropdown.onValueChanged.AddListener(ConsoleResult);
             dropdown.captionText.text = numList[0].ToString();
             // Cleared so OK does nothing until the estimate for the current choice has arrived.
