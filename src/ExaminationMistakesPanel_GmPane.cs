@@ -219,6 +219,7 @@ public class ExaminationMistakesPanel_GmPane : ExaminationMistakesPanel_Pane
                 numList.Add(mistakeCount);
                 dropdown.options.Add(dt);
             }
+            dropdown.value = 0;
             dropdown.onValueChanged.AddListener(ConsoleResult);
             dropdown.captionText.text = numList[0].ToString();
             ConsoleResult(0);
