@@ -87,7 +87,10 @@ public class ExaminationReadCQMBCtrl : ExaminationChoiseProblemBase
             }
             for (int i = 0; i < inputFieldList.Count; i++)
             {
-                Destroy(inputFieldList[i].gameObject);
+                if (inputFieldList[i] != inputField)
+                {
+                    Destroy(inputFieldList[i].gameObject);
+                }
             }
             inputFieldList.Clear();
             userAnswerList = new List<string>();
@@ -211,7 +214,7 @@ public class ExaminationReadCQMBCtrl : ExaminationChoiseProblemBase
         }
         else if (inputField)
         {
-            for (int i = 0; i < inputFieldList.Count; i++)
+            for (int i = 0; inputFieldList != null && i < inputFieldList.Count; i++)
             {
                 // Copies the loop index so each listener keeps its own blank.
                 int pNum = i;
@@ -246,7 +249,7 @@ public class ExaminationReadCQMBCtrl : ExaminationChoiseProblemBase
                             }
                             choise.questions[index].isDo = true;
                             choise.questions[index].isRight = false;
-                            if (choise.questions[index].answers.Contains(str))
+                            if (choise.questions[index].answers.Exists(a => Tools.RemoveSpace(a) == str))
                             {
                                 choise.questions[index].isRight = true;
                             }
@@ -255,6 +258,7 @@ public class ExaminationReadCQMBCtrl : ExaminationChoiseProblemBase
                     {
                         // Clearing any one blank marks the whole question not done, even if other
                         // blanks still hold text.
+                        userAnswerList[pNum] = "";
                         choise.questions[index].isDo = false;
                         choise.questions[index].isRight = false;
                     }
