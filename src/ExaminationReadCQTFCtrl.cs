@@ -105,6 +105,8 @@ public class ExaminationReadCQTFCtrl : ExaminationChoiseProblemBase
 
         // Stored answers are applied before the listeners below are attached, so setting the
         // toggles here does not record an answer again.
+        trueToggle.onValueChanged.RemoveAllListeners();
+        falseToggle.onValueChanged.RemoveAllListeners();
         SetSelfAnswer(choise, index , istype);
 
         // In review mode both toggles are locked and the first correct answer is shown. No change
