@@ -95,7 +95,7 @@ public class ExaminationSelectFillBlankFillBlankCtrl : ExaminationChoiseProblemB
             }
             for (int i = 0; i < inputFieldList.Count; i++)
             {
-                Destroy(inputFieldList[i].gameObject);
+                if (inputFieldList[i] != inputField) Destroy(inputFieldList[i].gameObject);
             }
             inputFieldList.Clear();
             userAnswerList = new List<string>();
@@ -116,6 +116,7 @@ public class ExaminationSelectFillBlankFillBlankCtrl : ExaminationChoiseProblemB
             }
             else
             {
+                inputField.gameObject.SetActive(true);
                 inputFieldList.Add(inputField);
                 userAnswerList.Add("");
             }
@@ -229,9 +230,9 @@ public class ExaminationSelectFillBlankFillBlankCtrl : ExaminationChoiseProblemB
                     inputFieldList[pNum].onEndEdit.AddListener((string pStr) =>
                     {
                         inputFieldList[pNum].text = pStr.Trim();
+                        userAnswerList[pNum] = pStr.Trim();
                         if (pStr.Trim() != "")
                         {
-                            userAnswerList[pNum] = pStr.Trim();
                             var str = Tools.RemoveSpace(GetListStr(userAnswerList));
 
                             if (choise.userAnswers == null)
