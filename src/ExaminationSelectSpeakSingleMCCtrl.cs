@@ -159,8 +159,9 @@ public class ExaminationSelectSpeakSingleMCCtrl :ExaminationChoiseProblemBase
             //获取音频 
             replayClip = ExaminationCtrl.Instance.GetAudioClip(indexText.text);  
             replayButton?.transform.parent.gameObject.SetActive(replayClip != null);
-            // Listeners are added on every Init and never removed, so an object that is
-            // initialised again fires the handler once per Init.
+            // The listener is removed before it is added, so an object that is
+            // initialised again still fires the handler once per click.
+            replayButton?.GetComponent<Button>().onClick.RemoveListener(OnReplayButtonClicked);
             replayButton?.GetComponent<Button>().onClick.AddListener(OnReplayButtonClicked);
         }
 
