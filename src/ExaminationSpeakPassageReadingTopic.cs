@@ -70,6 +70,7 @@ public class ExaminationSpeakPassageReadingTopic : ExaminationTopicBase
             recordButton?.SetActive(false);
             stopButton?.transform.parent.gameObject.SetActive(false); 
             replayButton?.transform.parent.gameObject.SetActive(replayClip != null);
+            replayButton?.GetComponent<Button>().onClick.RemoveListener(OnReplayButtonClicked);
             replayButton?.GetComponent<Button>().onClick.AddListener(OnReplayButtonClicked);
              
             // userAnswers[0] holds the speech grade written by CallBack.
@@ -79,7 +80,9 @@ public class ExaminationSpeakPassageReadingTopic : ExaminationTopicBase
             }
         }
         StartCoroutine(Tools.UpdateLayout(examinationChoiseProblemBase.transform.parent.parent.GetComponent<RectTransform>())); 
+        recordButton?.GetComponent<Button>().onClick.RemoveListener(onRecordButtonClicked);
         recordButton?.GetComponent<Button>().onClick.AddListener(onRecordButtonClicked);
+        stopButton?.GetComponent<Button>().onClick.RemoveListener(onStopButtonClicked);
         stopButton?.GetComponent<Button>().onClick.AddListener(onStopButtonClicked);
     }
 
