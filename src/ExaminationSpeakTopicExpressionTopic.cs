@@ -64,6 +64,7 @@ public class ExaminationSpeakTopicExpressionTopic : ExaminationTopicBase
             recordButton?.SetActive(false);
             stopButton?.transform.parent.gameObject.SetActive(false);
             replayButton?.transform.parent.gameObject.SetActive(replayClip != null);
+            replayButton?.GetComponent<Button>().onClick.RemoveListener(OnReplayButtonClicked);
             replayButton?.GetComponent<Button>().onClick.AddListener(OnReplayButtonClicked);
 
             if (topic.single.isDo && topic.single.userAnswers != null)
@@ -85,7 +86,9 @@ public class ExaminationSpeakTopicExpressionTopic : ExaminationTopicBase
             }
         }
         StartCoroutine(Tools.UpdateLayout(examinationChoiseProblemBase.transform.parent.parent.GetComponent<RectTransform>())); 
+        recordButton?.GetComponent<Button>().onClick.RemoveListener(onRecordButtonClicked);
         recordButton?.GetComponent<Button>().onClick.AddListener(onRecordButtonClicked);
+        stopButton?.GetComponent<Button>().onClick.RemoveListener(onStopButtonClicked);
         stopButton?.GetComponent<Button>().onClick.AddListener(onStopButtonClicked);
     }
 
