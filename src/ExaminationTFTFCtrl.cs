@@ -93,6 +93,8 @@ public class ExaminationTFTFCtrl : ExaminationChoiseProblemBase
 
         // Existing answers are restored before the listeners are attached, so setting isOn here
         // does not rewrite the data.
+        trueToggle.onValueChanged.RemoveAllListeners();
+        falseToggle.onValueChanged.RemoveAllListeners();
         SetSelfAnswer(choise, index, istype);
         // The toggle row is moved after the title objects just created.
         trueToggle.transform.parent.SetAsLastSibling();
