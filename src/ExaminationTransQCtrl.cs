@@ -111,7 +111,10 @@ public class ExaminationTransQCtrl : ExaminationChoiseProblemBase
             }
             for (int i = 0; i < inputFieldList.Count; i++)
             {
-                Destroy(inputFieldList[i].gameObject);
+                if (inputFieldList[i] != inputField)
+                {
+                    Destroy(inputFieldList[i].gameObject);
+                }
             }
             inputFieldList.Clear();
 
@@ -287,6 +290,7 @@ public class ExaminationTransQCtrl : ExaminationChoiseProblemBase
                         }
                         else
                         {
+                            userAnswerList[pNum] = "";
                             choise.isDo = false;
                             choise.isRight = false;
                         }
