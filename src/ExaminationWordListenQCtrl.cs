@@ -102,9 +102,8 @@ public class ExaminationWordListenQCtrl : ExaminationChoiseProblemBase
             if (answerText != null)
             {
                 answerText.gameObject.SetActive(true);
-                // The correct answer is written into analyzesText while answerText is the one
-                // shown; both fields must be assigned.
-                analyzesText.text = "正确答案：" + Tools.GetExamTitle(choise.questions[index].answers);
+                // The correct answer is written into answerText, the label that is shown.
+                answerText.text = "正确答案：" + Tools.GetExamTitle(choise.questions[index].answers);
                 if (!choise.isRight)
                 {
                     answerText.color = new Color32(0, 199, 13, 255);
