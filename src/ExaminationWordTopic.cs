@@ -44,7 +44,7 @@ public class ExaminationWordTopic : ExaminationTopicBase
         {
             gameObjects = new List<GameObject>();
         }
-        // Items cloned earlier are never added to gameObjects, so this cleanup does not remove
+        // Items cloned earlier are tracked in gameObjects, so this cleanup removes
         // them when Init runs again.
         for (int i = 0; i < gameObjects.Count; i++)
         {
@@ -62,6 +62,7 @@ public class ExaminationWordTopic : ExaminationTopicBase
             // parent, in question order.
             item.transform.SetSiblingIndex(2 + i);
             item.Init(choise.complex, i, true, this);
+            gameObjects.Add(item.gameObject);
         }
 
         // The layout of the grandparent is rebuilt once all items exist, so the group resizes to
