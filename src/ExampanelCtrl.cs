@@ -82,6 +82,10 @@ public class ExampanelCtrl : MonoBehaviour
 
         lastExerciesePaper = null;
         var data = selectPaperCtrl.GetPaperData();
+        if (data == null)
+        {
+            return;
+        }
         // The last dash-separated part of paper_id, lowercased, picks the per-type resume file:
         // "X-2021-SW" gives "sw_1.json".
         string[] strs = data.paper_id.Split('-');
@@ -99,7 +103,7 @@ public class ExampanelCtrl : MonoBehaviour
             {
                 Debug.Log("继续上次模拟试卷");
                 // data1 can be null here when the saved paper no longer exists in the selector.
-                ExamNormalManager.Get.paperName = data1.paper_name;
+                ExamNormalManager.Get.paperName = data1 != null ? data1.paper_name : "";
                 if (ExamNormalManager.Get.LoadNormalExamPaper(lastExerciesePaper))
                 {
                     SceneManager.LoadScene("ExamReady");
@@ -146,11 +150,11 @@ public class ExampanelCtrl : MonoBehaviour
         //根据试卷选择组件获取试卷
 
         GetPaperSimilarityData.PaperSimilarityData.PaperData data = selectPaperCtrl.GetPaperData();
-        ExamNormalManager.Get.paperName = data.paper_name;
-        Debug.Log("<color=white>试卷：</color>" + data.paper_name);
         //加载试卷
         if (data != null)
         {
+            ExamNormalManager.Get.paperName = data.paper_name;
+            Debug.Log("<color=white>试卷：</color>" + data.paper_name);
             //保存自定义试卷信息
             Tools.SaveData(Application.streamingAssetsPath + "/" + Data.loginData.data.account + "/Custom/", "1.json", data);
 
