@@ -178,6 +178,7 @@ public class Exercise_Explain : GameModule
         }
         else
         {
+            isTime = false;
 
             scorePanel.exercise_ChoiseProblemObjList = new List<Exercise_ChoiseProblemObj>();
 

@@ -595,6 +595,9 @@ namespace Program.Tests
             Assert.Equal(20, quiz.scorePanel.exercise_ChoiseProblemObjList.Count);
             Assert.Equal(19, quiz.scorePanel.rightNum);
             Assert.Equal("A", quiz.scorePanel.scoreText.text);
+            // The last question's clock stopped with its answer: past its twenty seconds the panel keeps one row a question.
+            for (int i = 0; i < 21 * 60; i++) EngineLoop.Frame(1f / 60f);
+            Assert.Equal(20, quiz.scorePanel.scoreItem.transform.parent.GetComponentsInChildren<ScoreItem_ChoiseProblem>().Length);
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /UpdateTopicScoreURL"), 2));
             Assert.Contains("POST /SavePlanUrl", ServerLog.ToString());
             var kept = Newtonsoft.Json.Linq.JArray.Parse(Kept("course_topic_scores.json")).Single();
