@@ -426,7 +426,9 @@ public partial class GameModule : MonoBehaviour
         var noButton = confirmDialog.transform.Find("ConfirmDialog/NoButton").gameObject;
         // With cancelEnabled false, only the Yes button is shown.
         noButton.SetActive(cancelEnabled);
+        noButton.GetComponent<Button>().onClick.RemoveAllListeners();
         noButton.GetComponent<Button>().onClick.AddListener(onConfirmNoClicked);
+        confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<Button>().onClick.RemoveAllListeners();
         confirmDialog.transform.Find("ConfirmDialog/YesButton").GetComponent<Button>().onClick.AddListener(onConfirmYesClicked);
     }
 
