@@ -392,7 +392,7 @@ public class Grammar : GameModule
     /// </summary>
     public void UpdateButton()
     {
-        if (explainItem.type == ExplainType.VI.ToString())
+        if (explainItem != null && explainItem.type == ExplainType.VI.ToString())
         {
             // Video key is grammarName and teacher joined by "_"; the callback index 0 = no vote,
             // 1 = liked, 2 = disliked.
