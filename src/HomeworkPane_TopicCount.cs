@@ -212,13 +212,12 @@ public class HomeworkPane_TopicCount : MyBase
         // check.
         if (isSubject&&winObj.activeSelf)
         {
-            Vector2 localPoint = Vector2.one;
-            // Converts the mouse position into the canvas rect's local space using the canvas
-            // camera.
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, Input.mousePosition, canvas.worldCamera, out localPoint);
-            // The local point is assigned as a world position, which only lines up when the canvas
-            // space and world space coincide.
-            winObj.transform.position = localPoint;
+            Vector3 worldPoint = Vector3.one;
+            // Converts the mouse position into a world point on the canvas rect's plane using the
+            // canvas camera.
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(canvas.transform as RectTransform, Input.mousePosition, canvas.worldCamera, out worldPoint);
+            // The world point is assigned as the popup's world position.
+            winObj.transform.position = worldPoint;
         }
     }
 }
