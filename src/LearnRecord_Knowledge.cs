@@ -25,10 +25,13 @@ public class LearnRecord_Knowledge : MyBase
         // result or the rows already built.
         if (knowledgeDataDic == null || !knowledgeDataDic.ContainsKey(subjectID))
         {
-            // Local callback captures subjectID when it runs, not when the request starts, so a
-            // subject switch before the reply arrives stores the data under the new subject.
+            // Local callback keeps the subject the request was made for; a reply that arrives after a
+            // subject switch, or for a subject already cached, is dropped.
+            int requestSubjectID = subjectID;
             void CallBack(bool result, ListData<WeakKnowledgeData> info)
             {
+                if (requestSubjectID != subjectID || (knowledgeDataDic != null && knowledgeDataDic.ContainsKey(requestSubjectID)))
+                    return;
                 if (result)
                 {
                     if (knowledgeDataDic == null)
@@ -43,7 +46,7 @@ public class LearnRecord_Knowledge : MyBase
                     else
                         hasDataEvent?.Invoke();
 
-                    knowledgeDataDic.Add(subjectID, info);
+                    knowledgeDataDic.Add(requestSubjectID, info);
                     SetData(info);
                 }
                 else
