@@ -37,8 +37,9 @@ public class LearnRecord_Progress : MyBase
 
         if (progressDataDic == null || !progressDataDic.ContainsKey(subjectID))
         {
-            // Uses subjectID as it is when the reply arrives, so a subject switch while waiting
-            // files the data under the new subject.
+            // Files the reply under the subject it was requested for; rows are built only when
+            // that subject is still the current one.
+            int requestID = subjectID;
             void CallBack(bool result, ListData<LearnProgressData> info)
             {
                 if (result)
@@ -49,14 +50,16 @@ public class LearnRecord_Progress : MyBase
                     // Empty replies are not cached and will be asked for again on the next Show.
                     if (info == null || info.data == null || info.data.Count <= 0)
                     {
-                        noDataEvent?.Invoke();
+                        if (requestID == subjectID)
+                            noDataEvent?.Invoke();
                         return;
                     }
-                    else
+                    else if (requestID == subjectID)
                         hasDataEvent?.Invoke();
 
-                    progressDataDic.Add(subjectID, info);
-                    SetData(info);
+                    progressDataDic[requestID] = info;
+                    if (requestID == subjectID && (subjectProgressObjDic == null || !subjectProgressObjDic.ContainsKey(requestID)))
+                        SetData(info);
                 }
                 else
                 {
@@ -72,7 +75,19 @@ public class LearnRecord_Progress : MyBase
             if (subjectProgressObjDic == null || !subjectProgressObjDic.ContainsKey(subjectID))
                 SetData(progressDataDic[subjectID]);
             else
+            {
                 SetSubjectObjsState(subjectID, true);
+                progressData = new LearnProgressData();
+                foreach (LearnProgressData d in progressDataDic[subjectID].data)
+                {
+                    progressData.total1 += d.total1;
+                    progressData.already1 += d.already1;
+                    progressData.total2 += d.total2;
+                    progressData.already2 += d.already2;
+                }
+                knowledge.Init(progressData);
+                grammar.Init(progressData);
+            }
         }
     }
 
@@ -96,8 +111,7 @@ public class LearnRecord_Progress : MyBase
             {
                 InitProgress(leardata);
             }
-            // Runs only when rows were built; on the cached-row path the summaries keep whatever
-            // they were last given.
+            // Runs only when rows were built; the cached-row path recomputes the totals itself.
             knowledge.Init(progressData);
             grammar.Init(progressData);
         }
