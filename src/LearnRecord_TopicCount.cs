@@ -29,12 +29,16 @@ public class LearnRecord_TopicCount : MyBase
         base.GetData();
         if (topicCountDataDic == null || !topicCountDataDic.ContainsKey(subjectID))
         {
+            int requestID = subjectID;
             void CallBack(bool result, ListData<TopicCountData> info)
             {
                 if (result)
                 {
                     if (topicCountDataDic == null)
                         topicCountDataDic = new Dictionary<int, ListData<TopicCountData>>();
+
+                    if (requestID != subjectID)
+                        return;
 
                     if (info == null || info.data == null || info.data.Count <= 0)
                     {
@@ -44,7 +48,7 @@ public class LearnRecord_TopicCount : MyBase
                     else
                         hasDataEvent?.Invoke();
 
-                    topicCountDataDic.Add(subjectID, info);
+                    topicCountDataDic[requestID] = info;
                     SetData(info);
                 }
                 else
