@@ -39,14 +39,14 @@ public class Loading : MonoBehaviour
                 _Head.Add(PhotonNetwork.PlayerList[i].UserId, Instantiate(Team2.GetChild(0).gameObject, Team2).transform);
             }
             _Icon.Add(PhotonNetwork.PlayerList[i].UserId, WebTools.GetHeadTexture(PhotonNetwork.PlayerList[i].CustomProperties[Constants.PLAYER_AVATAR].ToString()));
-            _Head[PhotonNetwork.PlayerList[i].UserId].GetChild(2).GetComponentInChildren<TextMeshProUGUI>().text = PhotonNetwork.PlayerList[i].CustomProperties[Constants.PLAYER_USERNAME].ToString();
+            _Head[PhotonNetwork.PlayerList[i].UserId].GetChild(2).GetComponentInChildren<TextMeshProUGUI>(true).text = PhotonNetwork.PlayerList[i].CustomProperties[Constants.PLAYER_USERNAME].ToString();
         }
 
         // Icons are assigned in a second pass after every card and texture exists.
         foreach (var item in _Head)
         {
-            item.Value.GetComponentInChildren<RawImage>().texture = _Icon[item.Key];
             item.Value.gameObject.SetActive(true);
+            item.Value.GetComponentInChildren<RawImage>().texture = _Icon[item.Key];
         }
 
         isload = true;
