@@ -81,6 +81,7 @@ public class MDmissile : MonoBehaviour
         transform.localPosition = Vector3.zero;
         WinBar.SetActive(false);
         isRight= false;
+        s = 0;
 
         // Moves up three levels from the launcher so that the card falls in the shared animation
         // area at the launcher's spot; the hierarchy depth must match this.
