@@ -156,10 +156,9 @@ public class ModelEssay_BasePanel : MonoBehaviour
         {
             // Only the next listed word is tried, so a word that never matches stops colouring for
             // the rest of the sentence.
-            if (charalist.Count != 0)
+            if (charalist.Count != 0 && i + charalist[0].chara.Length <= sentTextNow.Length)
             {
-                // ToCharArray throws ArgumentOutOfRangeException if fewer characters than the
-                // word's length remain from i.
+                // The length check above keeps ToCharArray within the text.
                 char[] chs = sentTextNow.ToCharArray(i, charalist[0].chara.Length);
                 string sss = string.Join("", chs);
                 if (sss.ToLower().Equals(charalist[0].chara.ToLower()))
