@@ -68,7 +68,7 @@ public class ModelEssay_SortPane : MonoBehaviour
             paragraphDic.Add(pSentenceItem.idx, paragraph.sentences[pSentenceItem.idx]);
             UpdateText();
 
-            if (paragraphDic.Count>=paragraph.sentences.Count)
+            if (paragraphDic.Count>=paragraph.sentences.Count - startIdx)
             {
                 onOkButtonCkicked();
             }
@@ -83,6 +83,7 @@ public class ModelEssay_SortPane : MonoBehaviour
         if (paragraphDic.ContainsKey(idx))
         {
             paragraphDic.Remove(idx);
+            paragraphDic = new Dictionary<int, string>(paragraphDic);
             UpdateText();
         }
 

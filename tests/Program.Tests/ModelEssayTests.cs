@@ -49,6 +49,15 @@ namespace Program.Tests
             Assert.Equal("", sort.paragraphText.text);
             Assert.True(items[1].isClick);
 
+            // A sentence given back and tapped again goes after those still placed.
+            Tap(0); Tap(1);
+            ClickText(sort.paragraphText, "six o'clock");
+            Tap(0);
+            Assert.StartsWith("<link=\"1\">Then I eat breakfast", sort.paragraphText.text);
+            ClickText(sort.paragraphText, "breakfast");
+            ClickText(sort.paragraphText, "six o'clock");
+            Assert.Equal("", sort.paragraphText.text);
+
             // Wrong order: after the banner the passage is emptied and every sentence can be tapped again.
             Tap(1); Tap(0); Tap(2);
             Assert.True(RunFrames(() => sort.paragraphText.text == "", 5));
