@@ -143,8 +143,8 @@ public class MyUIEvent : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
 
 	private void ClickEvent()
 	{
-		// isShow only becomes true in the moveX callback, so with moveX off every click calls
-		// ShowUI again.
+		// isShow becomes true in a callback once the show tween ends, so clicks during the show
+		// call ShowUI again.
 		if (isShow)
 		{
 			if (isResetWhenClick)
@@ -169,9 +169,9 @@ public class MyUIEvent : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
 			if (moveX)
 			{
 				Sequence s = DOTween.Sequence();
-				// Only the X axis moves here; Y is kept from the current position, so moveX and
+				// Only the X axis is tweened here; Y is left to the moveY tween, so moveX and
 				// moveY together run two tweens on separate axes.
-				s.Append(base.GetComponent<RectTransform>().DOAnchorPos(new Vector2(targetPosition.x, base.GetComponent<RectTransform>().anchoredPosition.y), 0.2f)).AppendCallback(delegate
+				s.Append(base.GetComponent<RectTransform>().DOAnchorPosX(targetPosition.x, 0.2f)).AppendCallback(delegate
 				{
 					isShow = true;
 					if (maskImage != null)
@@ -182,11 +182,22 @@ public class MyUIEvent : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
 			}
 			if (moveY)
 			{
-				DOTween.Sequence().Append(base.GetComponent<RectTransform>().DOAnchorPos(new Vector2(base.GetComponent<RectTransform>().anchoredPosition.x, targetPosition.y), 0.2f));
+				DOTween.Sequence().Append(base.GetComponent<RectTransform>().DOAnchorPosY(targetPosition.y, 0.2f));
 			}
 			if (changeScale)
 			{
 				DOTween.Sequence().Append(base.GetComponent<RectTransform>().DOScale(targetScale, 0.2f));
+			}
+			if (!moveX && (moveY || changeScale))
+			{
+				DOTween.Sequence().AppendInterval(0.2f).AppendCallback(delegate
+				{
+					isShow = true;
+					if (maskImage != null)
+					{
+						maskImage.SetActive(true);
+					}
+				});
 			}
 		}
 	}
