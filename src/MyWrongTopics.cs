@@ -194,9 +194,10 @@ public class MyWrongTopics : MyBase
         List<string> tempStrings = new List<string>(wrongSubjectList.data.Select(d => d.value)); //提取出string类型的数据组成集合
         subjectDp.ClearOptions();
         subjectDp.AddOptions(tempStrings);
+        // Earlier listeners are removed first, so each successful fetch leaves exactly one
+        // handler on subjectDp.
+        subjectDp.onValueChanged.RemoveAllListeners();
         subjectDp.value = 0;
-        // Unlike the other dropdowns, listeners are not removed here, so each successful fetch
-        // adds another handler to subjectDp.
         subjectDp.onValueChanged.AddListener(delegate (int value)
         {
             //关闭之前的
