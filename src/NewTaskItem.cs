@@ -181,8 +181,7 @@ public class NewTaskItem : MonoBehaviour
             DownloadButton.onClick.AddListener(delegate
             {
                 // isDownload prevents a second coroutine from starting while one is running. On
-                // failure the flag is never reset, so later taps do nothing until the item is
-                // initialised again.
+                // failure the flag is reset, so a later tap starts the download again.
                 if (!isDownload)
                 {
                     isDownload = true;
@@ -196,6 +195,7 @@ public class NewTaskItem : MonoBehaviour
                     {
                         if (b)
                         {
+                            isDownload = false;
                             CoreEngine.Get.ConfirmDialog("下载出错，请重试", delegate
                             {
                                 CoreEngine.Get.confirmDialog.SetActive(false);
@@ -254,6 +254,8 @@ public class NewTaskItem : MonoBehaviour
                         {
                             if (b)
                             {
+                                isDownload = false;
+                                SetAB(bookName);
                                 CoreEngine.Get.ConfirmDialog("下载出错，请重试", delegate
                                 {
                                     CoreEngine.Get.confirmDialog.SetActive(false);
