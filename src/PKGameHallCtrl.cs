@@ -247,12 +247,11 @@ public class PKGameHallCtrl : MonoBehaviourPunCallbacks
             EnableCrateOrJoin();
             Debug.Log("进入大厅: " + PhotonNetwork.InLobby);
 
-            // When connected but outside a lobby, this reconnects through the settings flow.
-            // OnConnectedToMaster then joins the school lobby.
+            // When connected but outside a lobby, this joins the school lobby directly.
             if (!PhotonNetwork.InLobby)
             {
 
-                PhotonNetwork.ConnectUsingSettings();
+                PhotonNetwork.JoinLobby(new TypedLobby(Data.loginData.data.school, LobbyType.Default));
             }
             else
             {
@@ -576,8 +575,8 @@ public class PKGameHallCtrl : MonoBehaviourPunCallbacks
         // GetBookWords replaces words entirely, so the Clear only matters if that call throws.
         words.Clear();
         GetBookWords();
-        // This indexes words[0], so the chosen books must yield at least one word.
-        string tempstr = words[0];
+        // With no words from the chosen books the pool stays "".
+        string tempstr = words.Count > 0 ? words[0] : "";
         for (int i = 1; i < words.Count; i++)
         {
             tempstr += "|" + words[i];
@@ -593,9 +592,8 @@ public class PKGameHallCtrl : MonoBehaviourPunCallbacks
     void SetRacingGameProperties()
     {
         GetBookWords();
-        // Same precondition as the missile pool: words[0] requires at least one word from the
-        // chosen books.
-        string tempstr = words[0];
+        // Same as the missile pool: with no words from the chosen books the pool stays "".
+        string tempstr = words.Count > 0 ? words[0] : "";
         for (int i = 1; i < words.Count; i++)
         {
             tempstr += "|" + words[i];
@@ -699,10 +697,17 @@ public class PKGameHallCtrl : MonoBehaviourPunCallbacks
         // are set even when the check then stops creation.
         SetRoomProperties();
         SetPlayerProperties();
-        // Only Trade War is checked for an empty pool. The other types go through without this
-        // check.
+        // Trade War is checked for an empty pool, and the two word games for no words.
         if (PKManager.Instance.currentGameType == "Trade War" && !IsEnableCreatRoom())
         {
+            return;
+        }
+        if ((PKManager.Instance.currentGameType == "PK Car" || PKManager.Instance.currentGameType == "Missile Defense") && words.Count <= 0)
+        {
+            dialogBox.Show("提示", "当前选择的课本中没有【单词】，请重新选择", (index) =>
+            {
+                dialogBox.Close();
+            }, "确定");
             return;
         }
 
