@@ -78,6 +78,8 @@ public class PKLogin : MonoBehaviour
     {
         WWW postData = new WWW(Constants.LoginURL, from);
         yield return postData;
+        try
+        {
 
         if (postData.error != null)
         {
@@ -163,7 +165,11 @@ public class PKLogin : MonoBehaviour
             }
         }
 
-        isclick = false;
+        }
+        finally
+        {
+            isclick = false;
+        }
     }
 
     public void SetHint(string str)
