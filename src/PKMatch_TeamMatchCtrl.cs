@@ -39,6 +39,7 @@ public class PKMatch_TeamMatchCtrl : MonoBehaviour
             }
             players.Clear();
         }
+        groupPlayers.Clear();
 
         if (playerPrefabs.Length < groupCount)
         {
