@@ -97,11 +97,7 @@ public class PKUpdate : MonoBehaviour
             Debug.Log(www.text);
             PkVerData = JsonUtility.FromJson<PKVersion>(LitJson.JsonMapper.ToObject(www.text)["data"]["version"].ToJson());
 
-            int MyVer = DisVer(Application.version);
-            int OnlineVer = DisVer(PkVerData.version);
-            int MiniVer = DisVer(PkVerData.miniVer);
-
-            if (MyVer.Equals(OnlineVer))
+            if (CompareVer(Application.version, PkVerData.version) == 0)
             {
 
                 Btn_Close.gameObject.SetActive(true);
@@ -151,7 +147,7 @@ public class PKUpdate : MonoBehaviour
                 Btn_Update.gameObject.SetActive(true);
 
                 //强制更新
-                if (MyVer >= MiniVer)
+                if (CompareVer(Application.version, PkVerData.miniVer) >= 0)
                 {
                     Btn_Close.gameObject.SetActive(true);
 
@@ -180,9 +176,17 @@ public class PKUpdate : MonoBehaviour
         }
     }
 
-    private int DisVer(string ver)
+    private int CompareVer(string a, string b)
     {
-        return int.Parse(string.Join("", ver.Split('.')));
+        string[] pa = a.Split('.');
+        string[] pb = b.Split('.');
+        for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+        {
+            int x = i < pa.Length ? int.Parse(pa[i]) : 0;
+            int y = i < pb.Length ? int.Parse(pb[i]) : 0;
+            if (x != y) return x.CompareTo(y);
+        }
+        return 0;
     }
 
     /// <summary>
