@@ -112,8 +112,14 @@ public class ParagraphIndexCtrl : MonoBehaviour
     /// </summary>
     public virtual bool GetParagraphByIndex(int idx, out List<int> groupIndexList, out string groupStr)
     {
+        var b = paragraphIndexDic.ContainsKey(idx);
+        if (!b)
+        {
+            groupIndexList = new List<int>();
+            groupStr = "";
+            return false;
+        }
         this.paragraphIndex = idx;
-        var b = paragraphIndexDic.ContainsKey(paragraphIndex);
         groupIndexList = paragraphIndexDic[paragraphIndex];
         groupStr = "";
         foreach (var item in groupIndexList)
