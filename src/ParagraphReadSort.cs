@@ -219,6 +219,7 @@ public class ParagraphReadSort : GameModule
         {
             int wordI = int.Parse(GetLinkNum(onStr));
             m_TextMeshPro.text = m_TextMeshPro.text.Replace(onStr, wordStrList[wordI]);
+            wordLinkList[wordI] = wordStrList[wordI];
             onStr = "";
         }
         foreach (int pKey in wordNumDic.Keys)
@@ -241,7 +242,7 @@ public class ParagraphReadSort : GameModule
                         }
                         else
                         {
-                            m_TextMeshPro.text = m_TextMeshPro.text.Replace(wordLinkList[pNum], wordLinkList[pNum].Replace(selfWordList[pNum], "<u><#ff0033>" + rightWordList[pNum] + "</color></u>"));
+                            m_TextMeshPro.text = m_TextMeshPro.text.Replace(wordLinkList[pNum], wordLinkList[pNum].Replace("<u><#1A9EF8>" + selfWordList[pNum] + "</color></u>", "<u><#ff0033>" + rightWordList[pNum] + "</color></u>"));
                         }
 
                     }
@@ -420,7 +421,7 @@ public class ParagraphReadSort : GameModule
                 // DisStr keeps only letters, digits, apostrophe and hyphen, so this fails for
                 // words with punctuation in the middle. A word with trailing punctuation passes,
                 // and only the letters become the answer.
-                if (strList[idx].Contains(DisStr(strList[idx])))
+                if (DisStr(strList[idx]) != "" && strList[idx].Contains(DisStr(strList[idx])))
                 {
                     if(symbolList.Contains(strList[idx]))
                     {
@@ -577,6 +578,7 @@ public class ParagraphReadSort : GameModule
             {
                 int wordI = int.Parse(GetLinkNum(onStr));
                 m_TextMeshPro.text = m_TextMeshPro.text.Replace(onStr, wordStrList[wordI]);
+                wordLinkList[wordI] = wordStrList[wordI];
             }
             int tIdx = int.Parse(pId.Replace("&", ""));
             string tOldStr = wordStrList[tIdx];
