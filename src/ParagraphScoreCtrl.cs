@@ -35,8 +35,8 @@ public class ParagraphScoreCtrl : MonoBehaviour
     /// </summary>
     public void InitScoreByGroup(Dictionary<int, float> scoreDic)
     {
-        // Restored scores carry only the overall value. New entries get zero sub-scores, no clip
-        // and empty text, and existing entries keep their other fields.
+        // Restored scores carry only the overall value. New entries get -1 sub-scores (star rows
+        // hidden), no clip and empty text, and existing entries keep their other fields.
         foreach (var item in scoreDic)
         {
             if (paraScoreDic.ContainsKey(item.Key))
@@ -50,9 +50,9 @@ public class ParagraphScoreCtrl : MonoBehaviour
                     score = item.Value,
                     recordClip = null,
                     scoreStr = "",
-                    fluency = 0,
-                    accuracy = 0,
-                    integrity = 0,
+                    fluency = -1,
+                    accuracy = -1,
+                    integrity = -1,
                 });
             }
         }
