@@ -158,6 +158,7 @@ public class PhonePane_MePanel : MonoBehaviour
             Debug.Log(postData.error);
             SetHint("网路错误");
             LogManager.WebLog(postData.url, from, postData.error);
+            isclick = false;
         }
         else
         {
@@ -187,8 +188,7 @@ public class PhonePane_MePanel : MonoBehaviour
                 SetHint("修改失败");
             }
 
-            // Reset only after a response arrives. After a network error isclick stays true, so
-            // further submits are ignored.
+            // Reset once a response arrives.
             isclick = false;
         }
     }
