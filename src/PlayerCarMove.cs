@@ -41,10 +41,10 @@ public class PlayerCarMove : MonoBehaviour
         {
             aSpeed_Time -= Time.deltaTime;
             // distanceTravelled carries over from the normal branch and is used as the per-frame
-            // step. Example: at 60 fps the step is about 1.33; a boost first caps it at 1.5 and
-            // then grows it by 0.2 per second.
+            // step. Example: at 60 fps the step is about 1.33; a boost caps it at 1.5 (the cap scales
+            // with frame time) and grows it by 0.2 per second.
             distanceTravelled += aSpeed * Time.deltaTime;
-            distanceTravelled = Mathf.Min(1.5f, distanceTravelled);
+            distanceTravelled = Mathf.Min(1.5f * 60f * Time.deltaTime, distanceTravelled);
         }
         else if (aSpeed_Time < 0)
         {
