@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using Photon.Pun;
@@ -186,25 +187,42 @@ public class PlayerInfo : MonoBehaviour
         }
 
         
-            WWW wwwWeb = new WWW(url);
-        while (true)
+        StartCoroutine(LoadPortrait(url, playerInfo));
+        return headTexture;
+    }
+
+    /// <summary>
+    /// Downloads the portrait without blocking the frame and shows it once it arrives, unless the
+    /// slot has been given to another player meanwhile.
+    /// </summary>
+    private IEnumerator LoadPortrait(string url, Player owner)
+    {
+        WWW wwwWeb = new WWW(url);
+        yield return wwwWeb;
+        if (wwwWeb.error != null)
         {
-            if (wwwWeb.isDone)
-            {
-                if (wwwWeb.error != null)
-                {
-                    LogManager.WebLog(wwwWeb.url, null, wwwWeb.error);
-                    return null;
-                }
-                else
-                {
-                    break;
-                }
-            }
+            LogManager.WebLog(wwwWeb.url, null, wwwWeb.error);
+            yield break;
+        }
+        if (playerInfo != owner)
+        {
+            yield break;
         }
         isHaveHeadImage = true;
         headTexture = wwwWeb.texture;
-        return wwwWeb.texture;
+        ShowHeadTexture();
+    }
+
+    /// <summary>
+    /// Shows the portrait on the match slot's icon; the game's avatars show it on their own image.
+    /// </summary>
+    protected virtual void ShowHeadTexture()
+    {
+        Transform icon = transform.Find("Icon/Icon Background/Icon Background/Icon");
+        if (icon != null)
+        {
+            icon.GetComponent<RawImage>().texture = headTexture;
+        }
     }
 
     public virtual PlayerStatus GetPlayerStatu(){

@@ -82,6 +82,11 @@ public class PlayerInfo_Racing : PlayerInfo
 
     }
 
+    protected override void ShowHeadTexture()
+    {
+        headImage.texture = headTexture;
+    }
+
     /// <summary>
     /// 自身初始化
     /// </summary>

@@ -57,6 +57,11 @@ public class PlayerInfo_TW : PlayerInfo
     /// <summary>
     /// 初始化头像
     /// </summary>
+    protected override void ShowHeadTexture()
+    {
+        headImage.texture = headTexture;
+    }
+
     public override void Init()
     {
         base.Init();
