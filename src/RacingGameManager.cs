@@ -421,9 +421,9 @@ public class RacingGameManager : PKGameManager_Base
             redAnswerCount = count;
         }
 
-        // Runs on each score update that leaves the count at or above WORD_COUNT. Only the master
+        // Runs on the first score update that leaves the count at or above WORD_COUNT. Only the master
         // writes GAME_ISEND and ROOM_ENDTIME, which SaveSelfRank and SaveTeamRank later read.
-        if (count >= WORD_COUNT)
+        if (count >= WORD_COUNT && !IsEnd)
         {
             if (PhotonNetwork.IsMasterClient)
                 PhotonNetwork.CurrentRoom.SetCustomProperties(new ExitGames.Client.Photon.Hashtable() { { Constants.GAME_ISEND, true }, { PKGameHallCtrl.ROOM_ENDTIME, Tools.GetTimeStamp(true) } });
