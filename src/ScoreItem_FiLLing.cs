@@ -78,9 +78,9 @@ public class ScoreItem_FiLLing : MonoBehaviour
                 go.SetActive(true);
                 go.GetComponentInChildren<TextMeshProUGUI>().text = selfStrings[index];
 
-                // A blank passes when its answer text contains the trimmed learner text, so
+                // A blank passes when one of its answer alternatives equals the trimmed learner text, so
                 // alternatives joined by "^" all count. For example "is^was" accepts "was".
-                if (s.Contains(selfStrings[index].Trim()))
+                if (s.Split('^').Any(alt => alt.Trim() == selfStrings[index].Trim()))
                 {
                     go.transform.Find("BGImage").GetComponent<Image>().color =
                         new Color(40 / 255f, 214 / 255f, 72 / 255f);

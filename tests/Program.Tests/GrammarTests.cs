@@ -368,6 +368,9 @@ namespace Program.Tests
             Assert.Equal("<color=#28D648>1.They ___ football on Sundays.</color>", choiceRow.topText.text);
             var blankRow = Shown<ScoreItem_FiLLing>("ScoreItemFilling(Clone)");
             Assert.Equal("<color=#28D648>正确答案：reads</color>", blankRow.rightText.text);
+            // The blank's "read", a part of "reads", is marked wrong.
+            var blank = blankRow.A.transform.parent.Cast<Transform>().Single(t => t.gameObject.activeSelf && t.gameObject != blankRow.A);
+            Assert.Equal(new Color(254 / 255f, 66 / 255f, 26 / 255f), blank.Find("BGImage").GetComponent<Image>().color);
             Assert.True(RunFrames(() => ServerLog.ToString().Contains("POST /SaveGrammarExamUrl") && ServerLog.ToString().Contains("POST /SavePlanUrl"), 2));
             Assert.Contains("\"points\": \"PGM01-01-01\"", Kept("grammar_exams.json"));
             Assert.Contains("\"score\": \"50\"", Kept("grammar_exams.json"));
