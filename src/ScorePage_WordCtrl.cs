@@ -21,10 +21,11 @@ public class ScorePage_WordCtrl : MonoBehaviour
     public void Init()
     {
         wordItemPrefab.gameObject.SetActive(false);
-        // With no weak words the panel hides itself; the loop below then does nothing.
+        // With no weak words the panel hides itself and stops here.
         if (DialogueScoreCtrl.wordScoreInfos == null || DialogueScoreCtrl.wordScoreInfos.Count == 0)
         {
             gameObject.SetActive(false);
+            return;
         }
         foreach (DialogueScoreCtrl.ScoreInfo scoreInfo in DialogueScoreCtrl.wordScoreInfos)
         {
