@@ -84,7 +84,7 @@ public class ScorePanel_GrammarChoiseProblem : MonoBehaviour
             {
                 System.TimeSpan span = System.DateTime.Now - ExplainManager.beginDate;
                 int usetime = (int)span.TotalSeconds;
-                System.TimeSpan TimeSpan = ExplainManager.beginDate - new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
+                System.TimeSpan TimeSpan = ExplainManager.beginDate.ToUniversalTime() - new System.DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);
                 string endDateUnixTimestamp = System.Convert.ToInt64(TimeSpan.TotalSeconds).ToString();
                 string Jsondata = JsonUtility.ToJson(ExplainManager.exercise_GrammarScoreData.details, true);
                 StartCoroutine(WebTools.SendData(Constants.Set_Gm_Errors_ScoreUrl, new Dictionary<string, string>() { { "account", Data.loginData.data.account },
