@@ -124,7 +124,7 @@ public class ScoreStatistics_All : MonoBehaviour
         ((TextMeshProUGUI)obj.GetChild(2).GetComponentInChildren<TextMeshProUGUI>()).text = data.total.ToString();
         ((TextMeshProUGUI)obj.GetChild(3).GetComponentInChildren<TextMeshProUGUI>()).text = data.correct_num.ToString();
         //放到合计后面
-        obj.SetSiblingIndex(obj.childCount-2);
+        obj.SetSiblingIndex(obj.parent.childCount-2);
         //注册按钮事件
         obj.GetComponent<Button>().onClick.AddListener(() =>
         {
