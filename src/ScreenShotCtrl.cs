@@ -140,7 +140,7 @@ public class ScreenShotCtrl : MonoBehaviour
         openFileName.initialDir = Application.streamingAssetsPath.Replace('/', '\\');//默认路径
         openFileName.title = "选择文件夹";
         // These flag bits are passed straight to the native dialog.
-        openFileName.flags = 0x00000008 | 0x00080000 | 0x00000800 | 0x00001000;
+        openFileName.flags = 0x00000008 | 0x00080000 | 0x00000800;
 
         if (LocalDialog.GetSFN(openFileName))
         {
