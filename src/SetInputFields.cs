@@ -72,7 +72,7 @@ public class SetInputFields : MonoBehaviour
             // Consecutive spaces in the text yield empty entries from Split.
             if (pStrs[rInt] != "" && pStrs[rInt] != null)
             {
-                if (symbolList.Contains(pStrs[rInt]))
+                if (symbolList.Contains(pStrs[rInt]) || Regex.Replace(pStrs[rInt], "[\",.?!:;/$%¥]", "").Replace("°C", "") == "")
                 {
                     // Empty words or symbols retry the same group; j caps total attempts at 100 so
                     // an all-symbol group cannot loop forever.
