@@ -85,15 +85,18 @@ public class SettingPanel : MonoBehaviour
             textMesh.text = str;
             sliderText.text = "100%";
             slider.value = 1;
-            // After 1.5 seconds the tab that is selected then is rebuilt, which clears the message
-            // and the progress bar.
+            // After 1.5 seconds the tab that is selected then, if it is the log or feedback tab, is
+            // rebuilt, which clears the message and the progress bar.
             this.Invoke("ResetUpdateImage", 1.5f);
         }));
     }
 
     private void ResetUpdateImage()
     {
-        InitUpdateImage(lastNum);
+        if (lastNum == 1 || lastNum == 2)
+        {
+            InitUpdateImage(lastNum);
+        }
     }
 
 
@@ -109,6 +112,7 @@ public class SettingPanel : MonoBehaviour
             buttons[lastNum].GetComponentInChildren<Image>().enabled = false;
             buttons[lastNum].GetComponentInChildren<TextMeshProUGUI>().color = new Color(0.6f, 0.6f, 0.6f);
         }
+        CancelInvoke("ResetUpdateImage");
         images[num].SetActive(true);
         buttons[num].GetComponentInChildren<Image>().enabled = true;
         buttons[num].GetComponentInChildren<TextMeshProUGUI>().color = new Color(0.2f, 0.2f, 0.2f);
