@@ -506,8 +506,13 @@ public class SignUpPanelCtrl : MonoBehaviour
         {
 
             Debug.Log(postData.text);
-            var jsonData = LitJson.JsonMapper.ToObject(postData.text);
-            int pCode = int.Parse(jsonData["code"].ToString());
+            int pCode = -1;
+            try
+            {
+                var jsonData = LitJson.JsonMapper.ToObject(postData.text);
+                pCode = int.Parse(jsonData["code"].ToString());
+            }
+            catch (System.Exception) { }
             // Both 200 and 201 count as success and close the panel.
             if (pCode == 200 || pCode == 201)
             {
