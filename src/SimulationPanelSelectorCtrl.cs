@@ -107,7 +107,7 @@ public class SimulationPanelSelectorCtrl : ExamSelectPaperBase
             if (ls.Count > 0)
             {
 
-                if (paper != null)
+                if (paper != null && ls.Contains(paper.paper_year))
                 {
                     //有自定义记录
                     examYearDropdown.value = ls.IndexOf(paper.paper_year);
