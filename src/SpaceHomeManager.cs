@@ -17,7 +17,10 @@ public class SpaceHomeManager : MonoBehaviour
 
     private void Start()
     {
-        InitBrowser();
+        if (browser == null)
+        {
+            InitBrowser();
+        }
     }
 
     /// <summary>
