@@ -94,6 +94,10 @@ public class TTSEngine_Ifly : MonoBehaviour
     //Í£Ö¹Â¼ÒôÐ­³Ì
     IEnumerator StopRecorded()
     {
+        if (WebSocket == null)
+        {
+            yield break;
+        }
         if (WebSocket.State != WebSocketState.Open)
         {
             WebSocket?.Dispose();
@@ -131,9 +135,9 @@ public class TTSEngine_Ifly : MonoBehaviour
 
             apiKey, "hmac-sha256", "host date request-line", sha);
 
-        hostUrl = hostUrl + "?authorization=" + Convert.ToBase64String(
+        hostUrl = hostUrl + "?authorization=" + Uri.EscapeDataString(Convert.ToBase64String(
 
-     Encoding.UTF8.GetBytes(authorization)) + "&date=" + date + "&host=" + uri.Host;
+     Encoding.UTF8.GetBytes(authorization))) + "&date=" + date + "&host=" + uri.Host;
 
         return hostUrl;
 
@@ -158,7 +162,16 @@ public class TTSEngine_Ifly : MonoBehaviour
 
             Uri uri = new Uri(GetUrl(hostUrl, apiKey, apiSecret));
 
-            await WebSocket.ConnectAsync(uri, cancellationToken);
+            try
+            {
+                await WebSocket.ConnectAsync(uri, cancellationToken);
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning(e);
+                errorCallBack?.Invoke();
+                return;
+            }
 
             Debug.Log("连接成功");
 
