@@ -19,6 +19,8 @@ public class TWData
         Data_Area = JsonUtility.FromJson<TWData_Obj>(text.ToString()).data;
         Area_B = new List<int>();
         Area_R = new List<int>();
+        BlueArea = new List<int>() { 38, 44, 2, 23, 0, 35 };
+        RedArea = new List<int>() { 5, 47, 3, 18, 11, 48 };
     }
     public static int GetInitArea(TeamType type)
     {
@@ -44,6 +46,8 @@ public class TWData
         if (Area_B == null)
             return null;
         Debug.Log("B表长度：" + Area_B.Count);
+        if (Area_B.Count == 0)
+            return "";
         string s = Area_B[0] + "";
         for (int i = 1; i < Area_B.Count; i++)
         {
@@ -56,6 +60,8 @@ public class TWData
         if (Area_R == null)
             return null;
         Debug.Log("R表长度：" + Area_R.Count);
+        if (Area_R.Count == 0)
+            return "";
         string s = Area_R[0] + "";
         for (int i = 1; i < Area_R.Count; i++)
         {
