@@ -88,7 +88,10 @@ public class TagItem : MonoBehaviour
             pButton.onClick.AddListener(() => { onAllUnitButtonClicked(); });
             buttonList.Insert(0, pButton);
         }
-        onTagButton(buttonList[0]);
+        if (buttonList.Count > 0)
+        {
+            onTagButton(buttonList[0]);
+        }
     }
 
     private void onUnitButtonClicked(Button pButton)
