@@ -59,6 +59,7 @@ public class TaskCoursePane : MonoBehaviour
             courseDrop.options.Add(emp);
         }
 
+        courseDrop.value = 0;
         courseDrop.captionText.text = "课本";
         courseIdx = -1;
 
