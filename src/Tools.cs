@@ -1032,6 +1032,7 @@ public class Tools
             else
             {
                 image.SetNativeSize();
+                return;
             }
         }
         else
@@ -1045,6 +1046,7 @@ public class Tools
             else
             {
                 image.SetNativeSize();
+                return;
             }
         }
         image.GetComponent<RectTransform>().sizeDelta = new Vector2(newWidth, newHight);
@@ -1203,7 +1205,7 @@ public class Tools
             {
                 // Only the next scored unit is compared, case-insensitively. When it matches, it
                 // is coloured by its score and the loop skips past it.
-                char[] letters = sentTextNow.ToCharArray(i, charas[0].chara.Length);
+                char[] letters = sentTextNow.ToCharArray(i, Math.Min(charas[0].chara.Length, sentTextNow.Length - i));
                 string str = string.Join("", letters);
                 if (str.ToLower().Equals(charas[0].chara.ToLower()))
                 {
@@ -1403,7 +1405,7 @@ public class Tools
         }
         else
         {
-            rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x * ratio, rectTransform.sizeDelta.y);
+            rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.y * ratio, rectTransform.sizeDelta.y);
         }
         img.sprite = sprite;
     }
