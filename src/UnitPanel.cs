@@ -59,6 +59,7 @@ public class UnitPanel : MonoBehaviour
     public bool isBasicBook;
     private int bookNum = 0;
     private int planNum = 0;
+    private int courseBookRequestId = 0;
     List<UnitItem> extendUnitItemList;
 
     // Start is called before the first frame update
@@ -255,11 +256,15 @@ public class UnitPanel : MonoBehaviour
     {
         ClearButton();
 
-        // The section index is read when the request starts. If the user switches sections before
-        // the reply arrives, both replies can add items, since ClearButton runs only at request
-        // time.
+        // The section index is read when the request starts. Only the reply to the latest request
+        // is used, so a reply for a section the user has already left adds no items.
+        int requestId = ++courseBookRequestId;
         StartCoroutine(WebTools.GetCourseBookDesc(Data.openCourseBookSection.section[Data.openCourseBookSectionIdx].sid, (data, b) =>
         {
+            if (requestId != courseBookRequestId)
+            {
+                return;
+            }
             if (!b)
             {
                 // Failure retries immediately and without limit, so a server that keeps failing
