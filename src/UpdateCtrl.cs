@@ -91,21 +91,21 @@ public class UpdateCtrl : MonoBehaviour
                     text.text = "检测到新版本是否前往更新？";
                     updateButtonObj.gameObject.SetActive(true);
 
-                    // Versions are compared as integers with the dots removed, e.g. "1.2.3"
-                    // becomes 123. A part that is not digits makes int.Parse throw.
-                    var minversion = int.Parse(miniver.Replace("\"", "").Replace(".", ""));
-                    var currentversion = int.Parse(Application.version.Replace(".", ""));//当前版本
-                    var webversion = int.Parse(s.Replace("\"", "").Replace(".", ""));//远程版本
+                    // Versions are compared part by part as integers, e.g. "1.2.3" has parts
+                    // 1, 2 and 3. A part that is not digits makes int.Parse throw.
+                    var minversion = miniver.Replace("\"", "");
+                    var currentversion = Application.version;//当前版本
+                    var webversion = s.Replace("\"", "");//远程版本
                     // A version below the server minimum opens the forced update page. There is no
                     // return, so the check below still runs.
-                    if (currentversion < minversion)
+                    if (CompareVersion(currentversion, minversion) < 0)
                     {
                         //强制更新商城版式
                         PageManager.Get.ChangePage(Constants.AppPage.Update, true, true);
                     }
                     // A local version at or above the remote one hides the prompt, so a newer
                     // client is never asked to update.
-                    if (currentversion >= webversion)//屏蔽远程顶级版本
+                    if (CompareVersion(currentversion, webversion) >= 0)//屏蔽远程顶级版本
                     {
                         //版本号相同
                         text.text = "检测到是最新版本，无需更新";
@@ -135,5 +135,18 @@ public class UpdateCtrl : MonoBehaviour
     public void IgnorButton()
     {
         this.gameObject.SetActive(false);
+    }
+
+    private static int CompareVersion(string a, string b)
+    {
+        var pa = a.Split('.');
+        var pb = b.Split('.');
+        for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+        {
+            var x = i < pa.Length ? int.Parse(pa[i]) : 0;
+            var y = i < pb.Length ? int.Parse(pb[i]) : 0;
+            if (x != y) return x.CompareTo(y);
+        }
+        return 0;
     }
 }
