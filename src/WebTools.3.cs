@@ -192,6 +192,7 @@ public partial class WebTools
         {
             Debug.Log(postData.error);
             LogManager.WebLog(postData.url, form, postData.error);
+            CallBake(false);
         }
         else
         {
@@ -212,6 +213,7 @@ public partial class WebTools
             else
             {
                 LogManager.WebLog(postData.url, form, errCode.ToString());
+                CallBake(false);
             }
         }
     }
@@ -431,6 +433,7 @@ public partial class WebTools
                 LogManager.WebLog(postData.url, form, errCode.ToString());
             }
         }
+        CallBake?.Invoke();
     }
 
     /// <summary>
@@ -450,6 +453,8 @@ public partial class WebTools
         {
             Debug.Log(postData.error);
             LogManager.WebLog(postData.url, form, postData.error);
+            Data.gamePlanDataList = new List<GamePlanData>();
+            CallBake(false);
         }
         else
         {
