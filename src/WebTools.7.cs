@@ -439,6 +439,7 @@ public partial class WebTools
         {
             Debug.Log("[网络错误]" + postData.error);
             LogManager.WebLog(postData.url, form, postData.error);
+            action?.Invoke("网络错误", false);
         }
         else
         {
@@ -507,9 +508,9 @@ public partial class WebTools
         }
         else
         {
-            //创建WAV格式片段
-
-            AudioClip clip = www.GetAudioClip(false, false, AudioType.WAV);
+            //按扩展名创建音频片段
+            AudioType type = audioType == "mp3" ? AudioType.MPEG : audioType == "ogg" ? AudioType.OGGVORBIS : AudioType.WAV;
+            AudioClip clip = www.GetAudioClip(false, false, type);
             clip.name = clipName;
 
 
