@@ -111,7 +111,11 @@ public partial class WebTools
                     // The zip is written to disk, unpacked into the same folder, then deleted. If
                     // unpacking fails, the zip is still deleted.
                     File.WriteAllBytes(Constants.path_SSound_eval + "/SSound.zip", bytes);
-                    UnzipFile(Constants.path_SSound_eval + "/SSound.zip", Constants.path_SSound_eval);
+                    if (!UnzipFile(Constants.path_SSound_eval + "/SSound.zip", Constants.path_SSound_eval)
+                        && Directory.Exists(Constants.path_SSound_eval + "/eval"))
+                    {
+                        Directory.Delete(Constants.path_SSound_eval + "/eval", recursive: true);
+                    }
                     new FileInfo(Constants.path_SSound_eval + "/SSound.zip").Delete();
                 }
             }
@@ -199,6 +203,7 @@ public partial class WebTools
                 {
                     try
                     {
+                        Directory.CreateDirectory(Path.GetDirectoryName(tempFilePathName));
                         using (var fileStream = File.Create(tempFilePathName))
                         {
                             var bytes = new byte[1024];
