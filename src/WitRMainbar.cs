@@ -401,11 +401,17 @@ public class WitRMainBar:MonoBehaviour
     }
     private void SearchGC()
     {
-        // Each SetParent removes child 0 from the search content, so the loop ends once every card
-        // has been returned to its section list at its saved position.
+        // Each SetParent removes the card with the lowest saved index from the search content, so
+        // the loop ends once every card has been returned to its section list at its saved position.
         while (_SearchBar.GetComponent<ScrollRect>().content.childCount != 0)
         {
             Transform _temp = _SearchBar.GetComponent<ScrollRect>().content.GetChild(0);
+            for (int i = 1; i < _SearchBar.GetComponent<ScrollRect>().content.childCount; i++)
+            {
+                Transform _next = _SearchBar.GetComponent<ScrollRect>().content.GetChild(i);
+                if (_SearchIndex[_next.gameObject]._Index < _SearchIndex[_temp.gameObject]._Index)
+                    _temp = _next;
+            }
             _temp.SetParent(_SearchIndex[_temp.gameObject]._Parent);
             _temp.SetSiblingIndex(_SearchIndex[_temp.gameObject]._Index);
         }
