@@ -63,8 +63,8 @@ public class WitTest : MonoBehaviour
             {
                 SentScript = SentScript + "|" + Senreplace(SenList[j]);
             }
-            _time = Tools.GetRecordTime(SenList[j], false);
-            // MicSecond keeps the longest single-sentence time, truncated. 3.8 seconds becomes 3.
+            _time += Tools.GetRecordTime(SenList[j], false);
+            // MicSecond keeps the total time of all sentences, truncated. 3.8 seconds becomes 3.
             // Because it is a field, it never shrinks between clicks.
             if (_time > MicSecond)
             {
@@ -151,12 +151,12 @@ public class WitTest : MonoBehaviour
         // and Frequency must parse as an int.
         CurAudioSource.clip = Microphone.Start(null, true, MicSecond, int.Parse(Frequency));
 
-        // Blocks the main thread until the microphone reports a position past zero, so playback
-        // starts on real data.
+        // Blocks the main thread while the microphone is recording until it reports a position
+        // past zero, so playback starts on real data.
         do
         { }
         //等待麦克风采集数据
-        while (!(Microphone.GetPosition(null) > 0));
+        while (Microphone.IsRecording(null) && !(Microphone.GetPosition(null) > 0));
 
         CurAudioSource.Play();
     }
