@@ -294,6 +294,11 @@ public class WordCheckerManager
                 professionalListingCheckerList.Add(temp);
             }
         }
+
+        if (professionalListingCheckerList.Count > 0)
+        {
+            checkerData.questionInfos.AddRange(professionalListingCheckerList);
+        }
     }
 
 
@@ -365,15 +370,15 @@ public class WordCheckerManager
                     string content = "";
                     // Each option shows the first non-blank meaning out of c1, c2 and c3. An
                     // option with none of them shows an empty string.
-                    if (randomObjs[i].c1 != null && randomObjs[i].c1.Trim() != "" && rightAnswer.c1.Trim() != " ")
+                    if (randomObjs[i].c1 != null && randomObjs[i].c1.Trim() != "" && randomObjs[i].c1.Trim() != " ")
                     {
                         content = randomObjs[i].c1;
                     }
-                    else if (randomObjs[i].c2 != null && randomObjs[i].c2.Trim() != "" && rightAnswer.c2.Trim() != " ")
+                    else if (randomObjs[i].c2 != null && randomObjs[i].c2.Trim() != "" && randomObjs[i].c2.Trim() != " ")
                     {
                         content += randomObjs[i].c2;
                     }
-                    else if (randomObjs[i].c3 != null && randomObjs[i].c3.Trim() != "" && rightAnswer.c3.Trim() != " ")
+                    else if (randomObjs[i].c3 != null && randomObjs[i].c3.Trim() != "" && randomObjs[i].c3.Trim() != " ")
                     {
                         content += randomObjs[i].c3;
                     }
@@ -425,15 +430,15 @@ public class WordCheckerManager
             {
                 // Type 2 is answered by typing, so it has no options and right_Answer is the word
                 // itself.
-                if (rightAnswer.c1.Trim() != "")
+                if (rightAnswer.c1 != null && rightAnswer.c1.Trim() != "")
                 {
                     result.content = rightAnswer.c1;
                 }
-                else if (rightAnswer.c2.Trim() != "")
+                else if (rightAnswer.c2 != null && rightAnswer.c2.Trim() != "")
                 {
                     result.content = rightAnswer.c2;
                 }
-                else if (rightAnswer.c3.Trim() != "")
+                else if (rightAnswer.c3 != null && rightAnswer.c3.Trim() != "")
                 {
                     result.content = rightAnswer.c3;
                 }
