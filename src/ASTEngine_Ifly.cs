@@ -214,7 +214,7 @@ public class ASTEngine_Ifly : MonoBehaviour
 			text = Convert.ToBase64String(hMACSHA.ComputeHash(Encoding.UTF8.GetBytes(stringBuilder.ToString())));
 		}
 		string s = string.Format("hmac username=\"{0}\", algorithm=\"{1}\", headers=\"{2}\", signature=\"{3}\"", apiKey, "hmac-sha256", "host date request-line", text);
-		hostUrl = hostUrl + "?authorization=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(s)) + "&date=" + stringValue + "&host=" + uri.Host;
+		hostUrl = hostUrl + "?authorization=" + Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(s))) + "&date=" + stringValue + "&host=" + uri.Host;
 		return hostUrl;
 	}
 
