@@ -280,8 +280,8 @@ public class BsaicWordItem : MonoBehaviour
 			iPAPanelRect.anchoredPosition3D
 			= new Vector3(iPAPanelRect.anchoredPosition3D.x, iPAPanelRect.anchoredPosition3D.y, 0);
 			Text barXLabel = iPAPanelItem.GetComponentInChildren<Text>();
-			// ipaChart must contain every chara value, or the lookup throws.
-			string tChara = Constants.ipaChart[item.chara];
+			// A chara missing from ipaChart shows as itself.
+			string tChara = Constants.ipaChart.ContainsKey(item.chara) ? Constants.ipaChart[item.chara] : item.chara;
 			barXLabel.text = tChara;
 			barXipas.Add(item.chara);
 			barXLabels.Add(barXLabel);
