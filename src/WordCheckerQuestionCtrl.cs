@@ -621,8 +621,8 @@ public class WordCheckerQuestionCtrl : MonoBehaviour, IPointerEnterHandler, IPoi
             instantiateBarRect.position = new Vector3(0, 0, instantiateBarRect.position.z);
             instantiateBarRect.anchoredPosition3D = new Vector3(instantiateBarRect.anchoredPosition3D.x, instantiateBarRect.anchoredPosition3D.y, 0);
             var texts = instantiateBar.GetComponentInChildren<Text>();
-            // A chara missing from ipaChart throws KeyNotFoundException.
-            string ipaName = Constants.ipaChart[charaObj.chara];
+            // A chara missing from ipaChart shows as itself.
+            string ipaName = Constants.ipaChart.ContainsKey(charaObj.chara) ? Constants.ipaChart[charaObj.chara] : charaObj.chara;
             texts.text = ipaName;
             barXipas.Add(charaObj.chara);
             barXLabels.Add(texts);
