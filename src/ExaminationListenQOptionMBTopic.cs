@@ -187,7 +187,7 @@ public class ExaminationListenQOptionMBTopic : ExaminationTopicBase
         }
         else
         {
-            rect.sizeDelta = new Vector2(rect.sizeDelta.x*h, rect.sizeDelta.y);
+            rect.sizeDelta = new Vector2(rect.sizeDelta.y*h, rect.sizeDelta.y);
         }
         img.sprite = sprite;
     }
