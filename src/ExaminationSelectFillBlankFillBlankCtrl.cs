@@ -249,7 +249,7 @@ public class ExaminationSelectFillBlankFillBlankCtrl : ExaminationChoiseProblemB
                             }
 
                             choise.isDo = true;
-                            if (choise.answers.Contains(str))
+                            if (choise.answers.Exists(a => Tools.RemoveSpace(a) == str))
                             {
                                 choise.isRight = true;
                             }
