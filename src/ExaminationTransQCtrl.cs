@@ -279,7 +279,7 @@ public class ExaminationTransQCtrl : ExaminationChoiseProblemBase
                             choise.isDo = true;
                             // The answer is right only on an exact match with one of the accepted
                             // answers, after spaces are removed.
-                            if (choise.answers.Contains(pStr2))
+                            if (choise.answers.Exists(a => Tools.RemoveSpace(a) == pStr2))
                             {
                                 choise.isRight = true;
                             }
