@@ -189,6 +189,7 @@ public class ExaminationMistakesPanel_WordPane : ExaminationMistakesPanel_Pane
                 dropdown.options.Add(t);
             }
 
+            dropdown.value = 0;
             dropdown.onValueChanged.AddListener(ConsoleResult);
 
             // The caption is set by hand because the options were replaced in code, and option 0
