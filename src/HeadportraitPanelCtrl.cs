@@ -187,7 +187,7 @@ public class HeadportraitPanelCtrl : MonoBehaviour
         openFileName.maxFileTitle = openFileName.fileTitle.Length;
         openFileName.initialDir = Application.streamingAssetsPath.Replace('/', '\\');//默认路径  
         openFileName.title = "选择文件夹";
-        openFileName.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000008;
+        openFileName.flags = 0x00080000 | 0x00000800 | 0x00000008;
         if (LocalDialog.GetSFN(openFileName))
         {
             Debug.Log(openFileName.file);
