@@ -194,16 +194,15 @@ public class LearnRecord_Progress : MyBase
     }
 
     /// <summary>
-    /// While the popup is open it follows the mouse; the point is in canvas-local coordinates but
-    /// is written to world position, which only agrees when the two spaces coincide.
+    /// While the popup is open it follows the mouse, at the mouse's world point on the canvas plane.
     /// </summary>
     void Update()
     {
         if (winObj.activeSelf)
         {
-            Vector2 localPos = Vector2.one;   //返回的Vector2为鼠标在窗口中的坐标
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, Input.mousePosition, canvas.worldCamera, out localPos);
-            winObj.transform.position = localPos;
+            Vector3 worldPos = Vector3.one;
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(canvas.transform as RectTransform, Input.mousePosition, canvas.worldCamera, out worldPos);
+            winObj.transform.position = worldPos;
         }
     }
 
