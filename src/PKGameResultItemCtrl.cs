@@ -1,3 +1,4 @@
+using System.Collections;
 using Photon.Realtime;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -52,26 +53,24 @@ public class PKGameResultItemCtrl : MonoBehaviour
         // request.
         if (url.Trim() == "")
             return null;
-        WWW www = new WWW(url);
-        // Busy-waits on the main thread until the download finishes, so the frame blocks for the
-        // whole request.
-        while (true)
-        {
-            if (www.isDone)
-            {
-                // On error the failure is logged and null is returned.
-                if (www.error != null)
-                {
-                    LogManager.WebLog(www.url, null, www.error);
-                }
-                else
-                {
-                    return www.texture;
-                }
-                break;
-            }
-        }
+        StartCoroutine(LoadPortrait(url));
         return null;
+    }
+
+    /// <summary>
+    /// Downloads the portrait without blocking the frame and shows it once it arrives; on error the
+    /// failure is logged and the image keeps no texture.
+    /// </summary>
+    private IEnumerator LoadPortrait(string url)
+    {
+        WWW www = new WWW(url);
+        yield return www;
+        if (www.error != null)
+        {
+            LogManager.WebLog(www.url, null, www.error);
+            yield break;
+        }
+        rawImage.texture = www.texture;
     }
 
 }
