@@ -108,7 +108,7 @@ public class SimulationAutoPanelCtrl : MonoBehaviour
             {
                 //false 继续上一次的练习卷生成
                 Debug.Log("继续上次模拟试卷");
-                ExamNormalManager.Get.paperName = pd.paper_name;
+                ExamNormalManager.Get.paperName = pd != null ? pd.paper_name : "";
                 if (ExamNormalManager.Get.LoadNormalExamPaper(lastExerciesePaper))
                 {
                     exam_DownLoadAssetsCtrl.InitSlider();
