@@ -431,6 +431,7 @@ public class TaskItem : MonoBehaviour
                                 if (b)
                                 {
                                     isDownload = false;
+                                    SetAB(bookName);
                                     CoreEngine.Get.ConfirmDialog("下载出错，请重试", () => { CoreEngine.Get.confirmDialog.SetActive(false); }, () => { }, false);
                                 }
                                 else
