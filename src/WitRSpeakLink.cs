@@ -393,7 +393,7 @@ public class WitRSpeakLink : MonoBehaviour
             CurAudioSource.clip = Microphone.Start(null, true, MicSecond, Frequency);
             SecordDisPos();
             // 等待，直到录音开始
-            while (Microphone.GetPosition(null) <= 0) { }
+            while (Microphone.IsRecording(null) && Microphone.GetPosition(null) <= 0) { }
             // The source is muted, so playing it only keeps clip time running, not audible.
             CurAudioSource.Play();
             _isRecord = true;
