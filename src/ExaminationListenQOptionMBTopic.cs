@@ -81,6 +81,14 @@ public class ExaminationListenQOptionMBTopic : ExaminationTopicBase
             GetExamTitle(choise.complex.title, paragraphText, image, ref gameObjects);
         }
         imageOption.SetActive(false);
+        if (imageOptionList != null)
+        {
+            for (int i = 0; i < imageOptionList.Count; i++)
+            {
+                Destroy(imageOptionList[i]);
+            }
+            imageOptionList.Clear();
+        }
         if (topic.complex.options != null)
         {
             if (topic.complex.optionsType.Equals(ExaminationChoosePBaseTopic.OptionsType.TXT.ToString()))
@@ -179,7 +187,7 @@ public class ExaminationListenQOptionMBTopic : ExaminationTopicBase
         }
         else
         {
-            rect.sizeDelta = new Vector2(rect.sizeDelta.x*h, rect.sizeDelta.y);
+            rect.sizeDelta = new Vector2(rect.sizeDelta.y*h, rect.sizeDelta.y);
         }
         img.sprite = sprite;
     }

@@ -111,7 +111,10 @@ public class ExaminationTransQCtrl : ExaminationChoiseProblemBase
             }
             for (int i = 0; i < inputFieldList.Count; i++)
             {
-                Destroy(inputFieldList[i].gameObject);
+                if (inputFieldList[i] != inputField)
+                {
+                    Destroy(inputFieldList[i].gameObject);
+                }
             }
             inputFieldList.Clear();
 
@@ -276,7 +279,7 @@ public class ExaminationTransQCtrl : ExaminationChoiseProblemBase
                             choise.isDo = true;
                             // The answer is right only on an exact match with one of the accepted
                             // answers, after spaces are removed.
-                            if (choise.answers.Contains(pStr2))
+                            if (choise.answers.Exists(a => Tools.RemoveSpace(a) == pStr2))
                             {
                                 choise.isRight = true;
                             }
@@ -287,6 +290,7 @@ public class ExaminationTransQCtrl : ExaminationChoiseProblemBase
                         }
                         else
                         {
+                            userAnswerList[pNum] = "";
                             choise.isDo = false;
                             choise.isRight = false;
                         }
