@@ -98,8 +98,8 @@ namespace Player
         }
 
         /// <summary>
-        /// The IPA video page's tutorial (its first picture, a button over it going on); the page's video is issue 9's
-        /// (BooksPages).
+        /// The IPA video page's tutorial (its first picture, a button over it going on); the page's video is built
+        /// by BooksPages.
         /// </summary>
         static void BuildTutorial(IPAPanel ipa)
         {

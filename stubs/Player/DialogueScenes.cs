@@ -1,5 +1,5 @@
 // Part of the player, the stand-in for Unity's part of running the app: builds the scenes of the dialogue games
-// (issue 12) from the project's classes, on the frame of PassageGameFrame, with the children and templates their code
+// from the project's classes, on the frame of PassageGameFrame, with the children and templates their code
 // looks for.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Part of the player, the stand-in for Unity's part of running the app: builds the scene ModelEssay (issue 12) on the
+// Part of the player, the stand-in for Unity's part of running the app: builds the scene ModelEssay on the
 // frame of PassageGameFrame: ModelEssay with its sort pane (the shuffled sentences, tapped into the passage, whose
 // sentences are links that give them back), its base panel (read each sentence aloud, with the pie timers, the stars
 // and the scores), and in it the shot pane (ModelEssay_ShotPane with ScreenShotCtrl: the passage in order, saved as a picture).

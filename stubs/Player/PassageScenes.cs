@@ -1,5 +1,5 @@
 // Part of the player, the stand-in for Unity's part of running the app: builds the scenes of the passage games
-// (issue 12) from the project's classes, with the children and templates their code looks for, and the frame that
+// from the project's classes, with the children and templates their code looks for, and the frame that
 // every game scene of a practice session shares: the Canvas, the GameController object that holds the game's class and
 // its AudioController, and the prefabs GameModule loads (GameTopBar, ConfirmGroup).
 using System;

@@ -1,4 +1,4 @@
-// Part of the player, the stand-in for Unity's part of running the app: builds the scene PPTGame (issue 12), the
+// Part of the player, the stand-in for Unity's part of running the app: builds the scene PPTGame, the
 // slides of the current MEQ item: PPTGame with its thumbnail button template, the large image, the title and the
 // quit button.
 using TMPro;

@@ -2,7 +2,7 @@
 // the homework papers the account submitted (SaveExercisesHomeworkExamUrl keeps them in exercises/homework.json, each
 // with its answers in the order of the paper's questions, papers/homework/) within the time asked (b_ts to e_ts): the
 // questions right by question type, by knowledge point and by paper. (The list of papers done and a paper to review,
-// GetExercisesHomeworkRecordListUrl and GetExercisesHomeworkPaperExamUrl, are issue 15's.)
+// GetExercisesHomeworkRecordListUrl and GetExercisesHomeworkPaperExamUrl, are answered elsewhere.)
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 // Part of the stand-in for the app's own web server: the new AI plan (the word coach). The course a teacher sets for
 // an account is content (newtask/<account>.json, NewTaskData's shape) as is the list of courses to choose from
 // (newtask/courses.json); whether the account opened the coach (SetCheckCourse) is kept per account, and each task's
-// score as SetNewTaskScore keeps it (taskscores.json, issue 9's route) is answered again: a task with a score is done,
+// score as SetNewTaskScore keeps it (taskscores.json) is answered again: a task with a score is done,
 // a unit's rate follows. Choosing the next course (SetPlanCourseUrl) answers the chosen unit's start test (content:
 // newtask/startexam/<courseId>.json, by unit name) and keeps the choice (plancourse.json); its score
 // (SetPlanCourseScoreUrl) is kept with it, and from then on the plan is the chosen course from that unit on, its start

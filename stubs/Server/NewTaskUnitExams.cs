@@ -1,7 +1,7 @@
 // Part of the stand-in for the app's own web server: the new AI plan's unit exams. A unit exam's paper is content
 // (newtask/unitexam/<taskId>.json, NewTaskExamObj's shape: name and title, the topics), answered by the task id the app
 // asks for. The score the exam screen posts for a task (SetNewTaskUnitExam: score, duration and each topic's answers)
-// is kept per account with the other task scores (taskscores.json, the shape of issue 9's SetNewTaskScore: {taskId:
+// is kept per account with the other task scores (taskscores.json, the shape of SetNewTaskScore's: {taskId:
 // {score, duration}}, here with the posted result too), so the plan's task list (GetNewTask) shows the task done with
 // that score.
 using Newtonsoft.Json;

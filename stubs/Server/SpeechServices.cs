@@ -5,7 +5,7 @@
 // s) and answers the text kept beside the recording that was fed (speech/<name>.wav of the data folder, whose samples
 // the audio matches, and speech/<name>.txt; nothing where none matches); synthesis answers a 220 Hz tone as long as the
 // text (80 ms a character); auto_speak answers a paper of the content (the first of examination/papers, the papers of
-// ExaminationScene, issue 14's) when the text asks for a paper, exam or test, with code 201 where there is none, and else
+// ExaminationScene) when the text asks for a paper, exam or test, with code 201 where there is none, and else
 // speaks back what it heard (code 204 with its info).
 using System;
 using System.Collections.Generic;

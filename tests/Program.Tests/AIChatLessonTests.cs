@@ -9,7 +9,7 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// The AI chat lesson (issue 17): the Unit page's ABC button opens the alphabet unit in the AIChat scene, whose
+    /// The AI chat lesson: the Unit page's ABC button opens the alphabet unit in the AIChat scene, whose
     /// action list (Resources/ActionLists/MainScene.json) runs the coach's chat. Each test begins behind the card check
     /// and opens the books page by its own call (the main menu's book button checks the same card), and goes behind the
     /// speech checks by its own calls before each recording (the shipped account has no evaluation count and the

@@ -304,7 +304,7 @@ namespace Program.Tests
         public void LeavingTheCyclopediaDuringATaskPostsTheTaskScoreByItsTime(int seconds, int score)
         {
             var cyclopedia = OpenCyclopedia();
-            // The task page starts a task so (issue 10): the task flag and the task's score record.
+            // The task page starts a task so: the task flag and the task's score record.
             Director.isTask = true;
             Data.newTaskScoreObj = new NewTaskScoreObj { taskId = "7", prc_date = int.Parse(Tools.GetTimeStamp(true)) - seconds };
             try

@@ -11,7 +11,7 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// The cloze and reading records and their statistics (issue 15), behind the login's card check
+    /// The cloze and reading records and their statistics, behind the login's card check
     /// (StartBehindTheCardCheck). The account's attempts are made as a user makes them: the course books page starts a
     /// cloze paper (the server gives the one taken least), the exam scene's submit posts its score
     /// (SaveClozeTitleScoreUrl, kept by the server in cloze/Cloze.json), and back on the course books page the records

@@ -11,7 +11,7 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// The essays (issue 15): the record list, writing and scoring an essay, the countdown, a new topic, review, and a
+    /// The essays: the record list, writing and scoring an essay, the countdown, a new topic, review, and a
     /// photo read by OCR. They begin behind the login's card check (StartBehindTheCardCheck) and behind the essay
     /// engine's count, which the shipped account does not have: the tests give it by their own call.
     /// </summary>

@@ -126,7 +126,7 @@ namespace Program.Tests
         public void TheMistakesListShowsTheKeptMistakesLatestFirst()
         {
             StartBehindTheCardCheck();
-            // What the games post of a mistake (no page of this issue posts one).
+            // What the games post of a mistake (no page of the exams posts one).
             using (var client = new System.Net.Http.HttpClient())
                 foreach (var (title, ts) in new[] { ("apple", "1797000000"), ("pear", "1797000100") })
                     client.PostAsync(Constants.SaveMistakesURL, new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>

@@ -13,7 +13,7 @@ using ZenFulcrum.EmbeddedBrowser;
 namespace Program.Tests
 {
     /// <summary>
-    /// The subject exercises (issue 15): the exercises page with its knowledge tree and buttons, the exercise browser
+    /// The subject exercises: the exercises page with its knowledge tree and buttons, the exercise browser
     /// scene and the homework. They begin behind the login's card check (StartBehindTheCardCheck) and then give the
     /// account the subject cards by their own call, since the shipped account has none and the page lists only the
     /// subjects of cards in force.

@@ -11,7 +11,7 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// The reports of MyInfo (issue 16): the learning record, the homework and exam reports and the wrong-topic
+    /// The reports of MyInfo: the learning record, the homework and exam reports and the wrong-topic
     /// notebook. They begin behind the login's card check and give the account the subject cards by their own call
     /// (the shipped account has none), as the subject exercises' tests do; the data they show is kept by a homework
     /// paper played and submitted in the exam scene before.

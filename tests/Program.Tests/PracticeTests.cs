@@ -8,7 +8,7 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// Practice sessions and the word games, behind the login's card check. The unit page's tiles (issue 7) are not
+    /// Practice sessions and the word games, behind the login's card check. The unit page's tiles are not
     /// built yet: a session starts by the test's own calls of what a word tile does (the book package downloaded, the
     /// bundles loaded, Director.gameType set, Director.StartRun).
     /// </summary>
@@ -574,7 +574,7 @@ namespace Program.Tests
         }
     
         /// <summary>
-        /// A book's first unit as its unit page leaves it (issue 9's part, here by the test's own calls): the course, the
+        /// A book's first unit as its unit page leaves it (here by the test's own calls): the course, the
         /// book and its units, the package in the books folder, the bundles loaded.
         /// </summary>
         void OpenUnit(string version, int grade)
@@ -675,7 +675,7 @@ namespace Program.Tests
         public void ALessonsScorePanelShowsItsStarsWeakSoundsAndBestScoreAndRestartsOrQuits()
         {
             StartBehindTheCardCheck();
-            // The unit page's ABC button (issue 9's page): the alphabet unit in the AIChat scene. The test gives what the
+            // The unit page's ABC button: the alphabet unit in the AIChat scene. The test gives what the
             // lesson's speaking leaves (the words said with their sounds' scores, the run's score) and ends it as the
             // lesson's last list does (the lesson itself is played in AIChatLessonTests, its weak sounds in WeakSoundTests).
             Data.InitTaskAIMSScoreData(0);
@@ -820,7 +820,7 @@ namespace Program.Tests
 namespace Program.Tests
 {
     /// <summary>
-    /// A passage session left and resumed (issue 12's passage games and book, PEP 5's first unit), behind the card check.
+    /// A passage session left and resumed (the passage games of PEP 5's first unit), behind the card check.
     /// </summary>
     public class PracticePlanTests : PracticeSession
     {

@@ -9,7 +9,7 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// Records (issue 16) on the Me page's first tab, behind the login's card check: the mastery panes; and the spoken
+    /// Records on the Me page's first tab, behind the login's card check: the mastery panes; and the spoken
     /// words, listed in the session's results. Their data is kept by a practice session played before (started by the
     /// test's own calls of what a word tile does, as the practice tests do).
     /// </summary>
@@ -208,7 +208,7 @@ namespace Program.Tests
 namespace Program.Tests
 {
     /// <summary>
-    /// The word detail page (issue 16, job 6) on the score page of a BBC dialogue (issue 12's run, started as its unit
+    /// The word detail page on the score page of a BBC dialogue (its run, started as its unit
     /// tile does), behind the login's card check and the speech checks by the test's own calls.
     /// </summary>
     public class WordDetailTests : PracticeSession, System.IDisposable
@@ -290,7 +290,7 @@ namespace Program.Tests
 namespace Program.Tests
 {
     /// <summary>
-    /// The weak sounds (issue 16, job 7) on the score panel at the end of the AI chat lesson (issue 17's AIChat scene,
+    /// The weak sounds on the score panel at the end of the AI chat lesson (the AIChat scene,
     /// opened from the Unit page's ABC button), behind the card check and, before each recording, the speech checks,
     /// by the test's own calls.
     /// </summary>

@@ -10,7 +10,7 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// Speech scoring (issue 17) through the app as the player builds it: behind the card check, and behind the speech
+    /// Speech scoring through the app as the player builds it: behind the card check, and behind the speech
     /// checks by the test's own calls (the speech cloud's authorization, which the cloud refuses, and the evaluation
     /// count, which the shipped account does not have).
     /// </summary>

@@ -8,7 +8,7 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// The AI tutor chat (issue 17), made as the player's `add RootChatManager` makes it, behind the card check: speech
+    /// The AI tutor chat, made as the player's `add RootChatManager` makes it, behind the card check: speech
     /// recognition and synthesis are the server stand-in's WebSocket services (PROGRAM_WEBSOCKET_REDIRECT).
     /// </summary>
     public class TutorChatTests : StartScene, IDisposable

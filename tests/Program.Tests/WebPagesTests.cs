@@ -6,7 +6,7 @@ using ZenFulcrum.EmbeddedBrowser;
 
 namespace Program.Tests
 {
-    /// <summary>The embedded web pages of issue 17 (TelraDex, the space home), begun behind the card check.</summary>
+    /// <summary>The embedded web pages (TelraDex, the space home), begun behind the card check.</summary>
     public class WebPagesTests : StartScene
     {
         [Fact]

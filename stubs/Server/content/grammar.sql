@@ -1,4 +1,4 @@
--- The grammar rows of AI.db (issue 13): the pages of the grammar lessons (MasterGrammarExplainList, by the point's
+-- The grammar rows of AI.db: the pages of the grammar lessons (MasterGrammarExplainList, by the point's
 -- name and grade type: 0 primary, 1 junior), the grammar course's books (GER, the course page's 小学 and 初中: rows of
 -- CourseData, grade type 3 the courses), the explain lesson of its primary book's first unit (MsarerExplainList, by the
 -- unit's name and the book's version_grade) and its quiz (MsarerChoiseProblemList). A plain sample.

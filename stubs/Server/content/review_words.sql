@@ -1,4 +1,4 @@
--- Plain sample words of PEP 3's Unit 3 (issue 11): with Unit 1's three, the 30 practised words the review
+-- Plain sample words of PEP 3's Unit 3: with Unit 1's three, the 30 practised words the review
 -- (智能复习, Data.InitReview) needs.
 INSERT INTO MasterWordList VALUES ('pen', 'pen', 'n. 钢笔', '', '', 'review');
 INSERT INTO MasterWordList VALUES ('chair', 'tʃeə', 'n. 椅子', '', '', 'review');
