@@ -119,10 +119,10 @@ public class ScoreStatistics_All : MonoBehaviour
         // removes only the clones.
         Transform obj = Instantiate(prefab, prefab.parent);
 
-        ((TextMeshProUGUI)obj.GetChild(0).GetComponentInChildren<TextMeshProUGUI>()).text = data.date;
-        ((TextMeshProUGUI)obj.GetChild(1).GetComponentInChildren<TextMeshProUGUI>()).text = data.accuracy.ToString() + "%";
-        ((TextMeshProUGUI)obj.GetChild(2).GetComponentInChildren<TextMeshProUGUI>()).text = data.total.ToString();
-        ((TextMeshProUGUI)obj.GetChild(3).GetComponentInChildren<TextMeshProUGUI>()).text = data.correct_num.ToString();
+        obj.GetChild(0).GetComponentInChildren<TextMeshProUGUI>().text = data.date;
+        obj.GetChild(1).GetComponentInChildren<TextMeshProUGUI>().text = data.accuracy.ToString() + "%";
+        obj.GetChild(2).GetComponentInChildren<TextMeshProUGUI>().text = data.total.ToString();
+        obj.GetChild(3).GetComponentInChildren<TextMeshProUGUI>().text = data.correct_num.ToString();
         //放到合计后面
         obj.SetSiblingIndex(obj.parent.childCount-2);
         //注册按钮事件
