@@ -50,10 +50,10 @@ public class ExaminationBasicBookScoreCtrl : MonoBehaviour
         ExaminationManager.Get.CalculateGmScore();
         BasicBookEmphasisData = ExaminationManager.Get.basicBookEmphasisData;
 
-        int num = 0;
-        int num2 = 0;
-        int num3 = 0;
-        int num4 = 0;
+        int firstRightNum = 0;
+        int secondRightNum = 0;
+        int firstAllNum = 0;
+        int secondAllNum = 0;
         foreach (ExaminationTypeScore data in pExaminationScoreData.examinationTypeScoreList)
         {
             GameObject gameobject;
@@ -62,14 +62,14 @@ public class ExaminationBasicBookScoreCtrl : MonoBehaviour
             if (data.typeNum == 0)
             {
                 gameobject = Instantiate(wordObj, wordObj.transform.parent);
-                num += data.rightNum;
-                num3 += data.allNum;
+                firstRightNum += data.rightNum;
+                firstAllNum += data.allNum;
             }
             else
             {
                 gameobject = Instantiate(wordObj2, wordObj2.transform.parent);
-                num2 += data.rightNum;
-                num4 += data.allNum;
+                secondRightNum += data.rightNum;
+                secondAllNum += data.allNum;
             }
             gameobject.SetActive(true);
             wordObjList.Add(gameobject.gameObject);
@@ -92,18 +92,18 @@ public class ExaminationBasicBookScoreCtrl : MonoBehaviour
 
         }
         //合计
-        TextMeshProUGUI[] text1 = allTeXtObj1.GetComponentsInChildren<TextMeshProUGUI>();
-        text1[0].text = "合计";
-        text1[1].text = num.ToString();
-        text1[2].text = num3.ToString();
-        // If a group has no questions num3 or num4 is zero and the rate shows as NaN%.
-        text1[3].text = (Math.Round((float)num / (float)num3 * 100, 0) + "%").ToString();
+        TextMeshProUGUI[] firstTotalTexts = allTeXtObj1.GetComponentsInChildren<TextMeshProUGUI>();
+        firstTotalTexts[0].text = "合计";
+        firstTotalTexts[1].text = firstRightNum.ToString();
+        firstTotalTexts[2].text = firstAllNum.ToString();
+        // If a group has no questions firstAllNum or secondAllNum is zero and the rate shows as NaN%.
+        firstTotalTexts[3].text = (Math.Round((float)firstRightNum / (float)firstAllNum * 100, 0) + "%").ToString();
 
-        TextMeshProUGUI[] text2 = allTextObj2.GetComponentsInChildren<TextMeshProUGUI>();
-        text2[0].text = "合计";
-        text2[1].text = num2.ToString();
-        text2[2].text = num4.ToString();
-        text2[3].text = (Math.Round((float)num2 / (float)num4 * 100, 0) + "%").ToString();
+        TextMeshProUGUI[] secondTotalTexts = allTextObj2.GetComponentsInChildren<TextMeshProUGUI>();
+        secondTotalTexts[0].text = "合计";
+        secondTotalTexts[1].text = secondRightNum.ToString();
+        secondTotalTexts[2].text = secondAllNum.ToString();
+        secondTotalTexts[3].text = (Math.Round((float)secondRightNum / (float)secondAllNum * 100, 0) + "%").ToString();
 
         //排序
         wordObjList = wordObjList.OrderBy(a => double.Parse(a.name)).ToList();
