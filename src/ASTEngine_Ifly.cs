@@ -311,15 +311,15 @@ public class ASTEngine_Ifly : MonoBehaviour
 	{
 		if (socket.State == WebSocketState.Open)
 		{
-			string text = ((audio == null) ? "" : Convert.ToBase64String(audio));
+			string audioText = ((audio == null) ? "" : Convert.ToBase64String(audio));
 			JsonClass_IflyAST.Data data = new JsonClass_IflyAST.Data();
 			data.status = status;
 			data.format = "audio/L16;rate=16000";
 			data.encoding = "raw";
-			data.audio = text;
-			string text2 = "{\"data\":" + JsonConvert.SerializeObject(data) + "}";
-			UnityEngine.Debug.Log("发送消息:" + text2);
-			socket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(text2)), WebSocketMessageType.Text, true, default(CancellationToken));
+			data.audio = audioText;
+			string message = "{\"data\":" + JsonConvert.SerializeObject(data) + "}";
+			UnityEngine.Debug.Log("发送消息:" + message);
+			socket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(message)), WebSocketMessageType.Text, true, default(CancellationToken));
 		}
 	}
 
@@ -404,17 +404,16 @@ public class ASTEngine_Ifly : MonoBehaviour
 	/// </summary>
 	public static byte[] GetAudioData(int star, int length, AudioClip recordedClip)
 	{
-		float[] array = new float[length];
-		recordedClip.GetData(array, star);
-		int num = 32767;
-		byte[] array2 = new byte[array.Length * 2];
-		for (int i = 0; i < array.Length; i++)
+		float[] samples = new float[length];
+		recordedClip.GetData(samples, star);
+		byte[] pcm = new byte[samples.Length * 2];
+		for (int i = 0; i < samples.Length; i++)
 		{
-			byte[] bytes = BitConverter.GetBytes((short)(array[i] * (float)num));
-			array2[i * 2] = bytes[0];
-			array2[i * 2 + 1] = bytes[1];
+			byte[] bytes = BitConverter.GetBytes((short)(samples[i] * short.MaxValue));
+			pcm[i * 2] = bytes[0];
+			pcm[i * 2 + 1] = bytes[1];
 		}
-		return array2;
+		return pcm;
 	}
 
 	private void onMessage(string json)
@@ -509,16 +508,15 @@ public class ASTEngine_Ifly : MonoBehaviour
 
 	private byte[] ConvertClipToBytes(AudioClip clip)
 	{
-		float[] array = new float[clip.samples];
-		clip.GetData(array, 0);
-		short[] array2 = new short[array.Length];
-		byte[] array3 = new byte[array.Length * 2];
-		int num = 32767;
-		for (int i = 0; i < array.Length; i++)
+		float[] samples = new float[clip.samples];
+		clip.GetData(samples, 0);
+		short[] values = new short[samples.Length];
+		byte[] pcm = new byte[samples.Length * 2];
+		for (int i = 0; i < samples.Length; i++)
 		{
-			array2[i] = (short)(array[i] * (float)num);
-			BitConverter.GetBytes(array2[i]).CopyTo(array3, i * 2);
+			values[i] = (short)(samples[i] * short.MaxValue);
+			BitConverter.GetBytes(values[i]).CopyTo(pcm, i * 2);
 		}
-		return array3;
+		return pcm;
 	}
 }
