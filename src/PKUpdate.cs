@@ -97,7 +97,7 @@ public class PKUpdate : MonoBehaviour
             Debug.Log(www.text);
             PkVerData = JsonUtility.FromJson<PKVersion>(LitJson.JsonMapper.ToObject(www.text)["data"]["version"].ToJson());
 
-            if (CompareVer(Application.version, PkVerData.version) == 0)
+            if (Tools.CompareVersion(Application.version, PkVerData.version) == 0)
             {
 
                 Btn_Close.gameObject.SetActive(true);
@@ -147,7 +147,7 @@ public class PKUpdate : MonoBehaviour
                 Btn_Update.gameObject.SetActive(true);
 
                 //强制更新
-                if (CompareVer(Application.version, PkVerData.miniVer) >= 0)
+                if (Tools.CompareVersion(Application.version, PkVerData.miniVer) >= 0)
                 {
                     Btn_Close.gameObject.SetActive(true);
 
@@ -174,19 +174,6 @@ public class PKUpdate : MonoBehaviour
 
             UpdateBar.SetActive(true);
         }
-    }
-
-    private int CompareVer(string a, string b)
-    {
-        string[] pa = a.Split('.');
-        string[] pb = b.Split('.');
-        for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
-        {
-            int x = i < pa.Length ? int.Parse(pa[i]) : 0;
-            int y = i < pb.Length ? int.Parse(pb[i]) : 0;
-            if (x != y) return x.CompareTo(y);
-        }
-        return 0;
     }
 
     /// <summary>

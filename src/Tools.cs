@@ -1947,4 +1947,21 @@ public class Tools
 
         return eData;
     }
+
+    /// <summary>
+    /// Compares two versions part by part as integers, e.g. "1.2.10" is above "1.2.9"; a missing
+    /// part counts as 0. A part that is not digits makes int.Parse throw.
+    /// </summary>
+    public static int CompareVersion(string a, string b)
+    {
+        var pa = a.Split('.');
+        var pb = b.Split('.');
+        for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+        {
+            var x = i < pa.Length ? int.Parse(pa[i]) : 0;
+            var y = i < pb.Length ? int.Parse(pb[i]) : 0;
+            if (x != y) return x.CompareTo(y);
+        }
+        return 0;
+    }
 }

@@ -98,14 +98,14 @@ public class UpdateCtrl : MonoBehaviour
                     var webversion = s.Replace("\"", "");//远程版本
                     // A version below the server minimum opens the forced update page. There is no
                     // return, so the check below still runs.
-                    if (CompareVersion(currentversion, minversion) < 0)
+                    if (Tools.CompareVersion(currentversion, minversion) < 0)
                     {
                         //强制更新商城版式
                         PageManager.Get.ChangePage(Constants.AppPage.Update, true, true);
                     }
                     // A local version at or above the remote one hides the prompt, so a newer
                     // client is never asked to update.
-                    if (CompareVersion(currentversion, webversion) >= 0)//屏蔽远程顶级版本
+                    if (Tools.CompareVersion(currentversion, webversion) >= 0)//屏蔽远程顶级版本
                     {
                         //版本号相同
                         text.text = "检测到是最新版本，无需更新";
@@ -135,18 +135,5 @@ public class UpdateCtrl : MonoBehaviour
     public void IgnorButton()
     {
         this.gameObject.SetActive(false);
-    }
-
-    private static int CompareVersion(string a, string b)
-    {
-        var pa = a.Split('.');
-        var pb = b.Split('.');
-        for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
-        {
-            var x = i < pa.Length ? int.Parse(pa[i]) : 0;
-            var y = i < pb.Length ? int.Parse(pb[i]) : 0;
-            if (x != y) return x.CompareTo(y);
-        }
-        return 0;
     }
 }
