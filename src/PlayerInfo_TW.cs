@@ -54,14 +54,14 @@ public class PlayerInfo_TW : PlayerInfo
     {
 
     }
-    /// <summary>
-    /// 初始化头像
-    /// </summary>
     protected override void ShowHeadTexture()
     {
         headImage.texture = headTexture;
     }
 
+    /// <summary>
+    /// 初始化头像
+    /// </summary>
     public override void Init()
     {
         base.Init();
