@@ -47,10 +47,9 @@ public class LoginTools : MonoBehaviour
     /// <summary>
     /// 储存用户登入信息
     /// </summary>    
-    private void SavePlayerLoginInfo(string pAccount, string pPassword)
+    private void SavePlayerLoginInfo(string pAccount)
     {
         PlayerPrefs.SetString(Constants.ppLoginAccount, pAccount);
-        PlayerPrefs.SetString(Constants.ppLoginPassword, pPassword);
     }
 
     /// <summary>
@@ -300,7 +299,7 @@ public class LoginTools : MonoBehaviour
     {
         if (isSave)
         {
-            SavePlayerLoginInfo(_account, _password);
+            SavePlayerLoginInfo(_account);
         }
         Data.LoadStudentData();
         Data.LoadStudentWordBankData();

@@ -97,9 +97,23 @@ namespace Program.Tests
         [Fact]
         public void TheNextStartFillsTheRememberedAccount()
         {
-            PlayerPrefs.SetString(Constants.ppLoginAccount, "student1");
+            // A login with "remember" on, behind the card check (its own call goes on with the toggle's choice), keeps
+            // the account and not the password.
             Start();
             var login = Get<LoginPanel>();
+            login.passwordToggle.isOn = true;
+            LogInTheShippedAccount();
+            Assert.True(RunFrames(() => login.errorPopup.activeSelf, 5));
+            Data.InitCardDic();
+            typeof(LoginTools).GetMethod("LoginSuccess", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(Get<LoginTools>(), new object[] { true });
+            Assert.True(RunFrames(() => PageManager.Get.CurrentPage == Constants.AppPage.MainMenu, 10));
+            Assert.Equal("student1", PlayerPrefs.GetString(Constants.ppLoginAccount));
+            Assert.False(PlayerPrefs.HasKey(Constants.ppLoginPassword));
+            EngineLoop.Reset();
+
+            Start();
+            login = Get<LoginPanel>();
             Assert.Equal("student1", ((InputField)Field(login, "_accountInputText")).text);
             Assert.True(login.passwordToggle.isOn);
             Assert.True(login.agreementToggle.isOn);
