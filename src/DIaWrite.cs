@@ -136,7 +136,6 @@ public class DIaWrite : GameModule
                 element.listListeningScore[Num_Que] = 100;
                 Data.mastery.gold += 5;
                 UpdateGold();
-                NextQue();
                 // Audio length is subtracted from the answer time when possible; the result is
                 // seconds per letter.
                 if (gameOKTime > QueAudio.clip.length)
@@ -147,6 +146,7 @@ public class DIaWrite : GameModule
                 {
                     time = gameOKTime / wordNum;
                 }
+                NextQue();
                 score = 100;
             }
             else

@@ -60,7 +60,14 @@ namespace Program.Tests
             game.EndInput();
             Assert.Equal("1/4", game.Te.text);
             game._Input.text = "Hello Tom how are you";
+            // The time evaluated is the answered line's: the time taken (less its clip) over its 17 letters.
+            float taken = game.gameOKTime, clip = game.QueAudio.clip.length;
+            var log = new StringWriter();
+            Application.LogCallback keep = (text, stack, type) => log.WriteLine(text);
+            Application.logMessageReceived += keep;
             game.EndInput();
+            Application.logMessageReceived -= keep;
+            Assert.Contains("[更新时间]" + (taken > clip ? (taken - clip) / 17 : taken / 17) + "  100", log.ToString());
             Assert.Equal(100, game.element.listListeningScore[0]);
             Assert.Equal("2/4", game.Te.text);
             Assert.Equal("Tom", game.HName.text);
