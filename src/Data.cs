@@ -1057,9 +1057,9 @@ public class Data
         if (isOver)
         {
             List<ElementData> pList2 = new List<ElementData>();
+            int duration = 0;
             for (int i = 0; i < pList.Count; i++)
             {
-                int duration = 0;
                 switch (pList[i].type)
                 {
                     case ElementType.Word:
@@ -1075,8 +1075,7 @@ public class Data
                         duration += 60;
                         break;
                 }
-                // duration is reset for every element, so this test only ever sees 3, 10 or 60 and
-                // never passes 300; every element is kept.
+                // Elements are kept in rank order until their summed duration passes 300.
                 if (duration > 300)
                 {
                     return pList2;
