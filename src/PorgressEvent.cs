@@ -32,7 +32,7 @@ public class PorgressEvent : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
     /// <summary>
     /// Tooltip text is filled only after Init has supplied data. The three text fields are looked
-    /// up once, by child name, the first time the window opens.
+    /// up once, by child name, the first time the pointer enters.
     /// </summary>
     public void OnPointerEnter(PointerEventData eventData)
     {
@@ -43,12 +43,12 @@ public class PorgressEvent : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         if (!winObj.activeSelf)
         {
             winObj.SetActive(true);
-            if (allText == null)
-            {
-                allText = winObj.transform.Find("AllText").GetComponent<TextMeshProUGUI>();
-                trueText = winObj.transform.Find("TrueText").GetComponent<TextMeshProUGUI>();
-                falseText = winObj.transform.Find("FalseText").GetComponent<TextMeshProUGUI>();
-            }
+        }
+        if (allText == null)
+        {
+            allText = winObj.transform.Find("AllText").GetComponent<TextMeshProUGUI>();
+            trueText = winObj.transform.Find("TrueText").GetComponent<TextMeshProUGUI>();
+            falseText = winObj.transform.Find("FalseText").GetComponent<TextMeshProUGUI>();
         }
         if (isKnowlege)
         {

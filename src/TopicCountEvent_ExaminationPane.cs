@@ -21,10 +21,10 @@ public class TopicCountEvent_ExaminationPane : MonoBehaviour, IPointerEnterHandl
         if (!winObj.activeSelf)
         {
             winObj.SetActive(true);
-            if (allText==null)
-            {
-                allText=winObj.GetComponentInChildren<TextMeshProUGUI>();
-            }
+        }
+        if (allText==null)
+        {
+            allText=winObj.GetComponentInChildren<TextMeshProUGUI>();
         }
         allText.text=topicName;
         // Rebuilds the layout right away so the window size fits the new text in the same frame.

@@ -198,6 +198,18 @@ namespace Program.Tests
             Assert.Contains("POST /GetSubjectExaminationKnowledgeUrl {account=student1, subjectId=3, b_ts=", ServerLog.ToString());
             Assert.Equal(new[] { new[] { "Greetings", "1", "1", "100%" }, new[] { "Colours", "0", "1", "0%" } }, Rows(points.prefab));
             Assert.Equal(("1", "2", "50%"), (points.correctText.text, points.totalText.text, points.rateText.text));
+            // A point's hover tip shows its name. Rows rebuilt under the pointer (the tag again) get no exit, so the tip
+            // stays open, and the pointer entering a new row's point shows that one's name.
+            TopicCountEvent_ExaminationPane Tip(int row) => points.prefab.parent.Cast<Transform>()
+                .Where(r => r != points.prefab && r.gameObject.activeSelf).ElementAt(row).GetChild(0).GetComponent<TopicCountEvent_ExaminationPane>();
+            var tip = Tip(1);
+            tip.OnPointerEnter(null);
+            Assert.Equal("Colours", points.winObj.GetComponentInChildren<TextMeshProUGUI>().text);
+            report.transform.Find("topicCountTag").GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => tip == null && Rows(points.prefab).Length == 2, 30));
+            Assert.True(points.winObj.activeSelf);
+            Tip(0).OnPointerEnter(null);
+            Assert.Equal("Greetings", points.winObj.GetComponentInChildren<TextMeshProUGUI>().text);
 
             report.transform.Find("topicScoreTag").GetComponent<Button>().onClick.Invoke();
             var types = report.GetComponentInChildren<HomeworkPane_ScoreStatistics>(true);
