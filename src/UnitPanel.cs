@@ -267,9 +267,8 @@ public class UnitPanel : MonoBehaviour
             }
             if (!b)
             {
-                // Failure retries immediately and without limit, so a server that keeps failing
-                // makes this loop for as long as the component runs its coroutines.
-                GetCourseBookSection();
+                // Failure retries a second later, unless another request has started meanwhile.
+                StartCoroutine(Tools.TimeIenumerator(1f, () => { if (requestId == courseBookRequestId) GetCourseBookSection(); }));
                 return;
             }
             InitButton(data);

@@ -128,6 +128,22 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ASectionWhosePapersTheServerLacksIsAskedForAgainASecondLater()
+        {
+            // The server lacks the first section's papers and videos (a 404).
+            File.Delete(Path.Combine(DataFolder, "CourseDesc", "101.json"));
+            var courseBooks = OpenCourseBooks();
+            Choose(courseBooks, "FENG");
+            courseBooks.onOkButtonClicked();
+            var course = Get<CoursePanel>();
+            Assert.True(RunFrames(() => course.buttonText.text == "名师课堂 第一讲", 3));
+            course.onOkButtonClicked();
+            RunFrames(() => false, 2.5f);
+            Assert.InRange(ServerLog.ToString().Split('\n').Count(l => l.StartsWith("POST /GetCourseDescURL {sid=101}")), 2, 4);
+            Assert.Empty(Get<UnitPanel>().highUnitItem.transform.parent.GetComponentsInChildren<CourseUnitItem>());
+        }
+
+        [Fact]
         public void AVideoCourseUnitPlaysItsUnitsVideoFromTheServersVideoFolder()
         {
             var courseBooks = OpenCourseBooks();
