@@ -394,10 +394,10 @@ public class CrossWordGame : GameModule {
                                     return false;
                                 else {
                                     if (_T.ID.Equals(temp.ID)) {
-                                        // The existing grid letter is marked as shared once the
-                                        // whole word fits (below), so no third word can cross at
-                                        // the same cell.
-                                        _T = temp;
+                                        // The word takes the existing grid letter in place of its
+                                        // own; that letter is marked as shared once the whole word
+                                        // fits (below), so no third word can cross at the same cell.
+                                        _T = word.Letters[i] = temp;
                                         _shared.Add(_T);
                                     } else
                                         return false;
@@ -421,7 +421,7 @@ public class CrossWordGame : GameModule {
                                     return false;
                                 else {
                                     if (_T.ID.Equals(temp.ID)) {
-                                        _T = temp;
+                                        _T = word.Letters[i] = temp;
                                         _shared.Add(_T);
                                     } else
                                         return false;
