@@ -94,22 +94,21 @@ public class ExamInputOptionCtrl : ExamInputOptionBase
                 {
                     foreach (string str1 in choise.right_answers)
                     {
-                        // All '$' parts of one right answer must match the input, ignoring case
-                        // and edges; the first right answer whose parts all match stops the
-                        // search.
+                        // Any '$' part of a right answer may match the input, ignoring case and
+                        // edges; the first match stops the search.
                         string[] inputAnswers = str1.Split('$');
                         if (inputAnswers != null)
                         {
                             for (int i = 0; i < inputAnswers.Length; i++)
                             {
-                                if (inputAnswers[i].ToLower().Trim() != str.ToLower().Trim())
+                                if (inputAnswers[i].ToLower().Trim() == str.ToLower().Trim())
                                 {
-                                    choise.isRight = false;
+                                    choise.isRight = true;
                                     break;
                                 }
                                 else
                                 {
-                                    choise.isRight = true;
+                                    choise.isRight = false;
                                 }
                             }
 

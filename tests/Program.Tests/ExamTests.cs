@@ -247,6 +247,7 @@ namespace Program.Tests
             Choose(1, "A");
             exam.OnNextButtonClicked();
             Type(0, "a");
+            // One of the right answer's '$' parts ("is$'s").
             Type(1, "is");
             exam.OnNextButtonClicked();
             Choose(0, "A");
