@@ -215,11 +215,10 @@ public class PKGameJoinRoomCtrl : MonoBehaviour
     /// </summary>
     private void SortByType()
     {
+        // The old grouping is cleared even when no room is left, so no row of a closed room is rebuilt.
+        roomListType?.Clear();
         if (rooms != null && rooms.Count > 0)
         {
-            // When rooms is empty the old grouping is not cleared, so InitRoomsByType would still
-            // rebuild rows from it.
-            roomListType?.Clear();
             foreach (var room in rooms)
             {
                 // Entries flagged as removed are skipped here in case they are still held in the
