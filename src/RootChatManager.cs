@@ -58,12 +58,14 @@ public class RootChatManager : MonoBehaviour
         audioImage.SetActive(false);
         recordResult.gameObject.SetActive(true);
         _isRecording = true;
-        // The second callback ends recording without a result and resets the meter.
+        // The second callback ends recording without a result, resets the meter and brings the mic
+        // button back.
         ASTEngine_Ifly.Get.StartRecorded(ASTCallBack, () =>
         {
             _isRecording = false;
             recordResult.gameObject.SetActive(false);
             ResultInit();
+            audioImage.SetActive(true);
         });
     }
 
