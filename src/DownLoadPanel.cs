@@ -384,6 +384,14 @@ public class DownloadPanel : MonoBehaviour
         //加载服务器AB包的依赖
         downloadOperation = new WWW(uri);
         yield return downloadOperation;
+        // A failed download saves nothing and records no version; the book keeps its download button.
+        if (downloadOperation.error != null)
+        {
+            Debug.Log(downloadOperation.error);
+            isDownload = false;
+            downImage.SetActive(false);
+            yield break;
+        }
         var fileInfo = new FileInfo(saveLocalPath + "/" + AssetName);
         if (!Directory.Exists(saveLocalPath))
         {

@@ -429,6 +429,17 @@ namespace Program.Tests
             var item = panel.content.Find("SCHOOL_RJ_7");
             Assert.Equal("人教新目标七年级上册", item.GetComponentInChildren<TextMeshProUGUI>().text);
 
+            // While the server lacks the package (404), a download saves nothing and records no version: the popup
+            // closes and the book keeps its download button.
+            var served = Path.Combine(DataFolder, "DownloadURL", "school_rj_7.ab");
+            File.Move(served, served + ".away");
+            var version = Data.FindVersion("school_rj_7").version;
+            item.Find("DownloadButton").GetComponent<Button>().onClick.Invoke();
+            Assert.True(RunFrames(() => !panel.downImage.activeSelf, 5));
+            Assert.False(File.Exists(Package("school_rj_7")));
+            Assert.Equal(version, Data.FindVersion("school_rj_7").version);
+            File.Move(served + ".away", served);
+
             item.Find("DownloadButton").GetComponent<Button>().onClick.Invoke();
             Assert.True(RunFrames(() => panel.text.text == "100%", 5));
             Assert.True(File.Exists(Package("school_rj_7")));
